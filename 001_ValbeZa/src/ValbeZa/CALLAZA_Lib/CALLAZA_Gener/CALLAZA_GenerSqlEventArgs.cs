@@ -1,0 +1,58 @@
+using System;
+
+namespace CALLAZA.Base.DBGenerSql		
+{
+	public class CALLAZA_InsertingEventArgs : EventArgs
+	{
+		private long					callaza_i_lInsertingProgressMaxValue;
+		private long					callaza_i_lInsertingProgressCurrentValue;
+		private string					callaza_i_sInsertingCurrentObject = "";
+		private string					callaza_i_sInsertingCurrentMessage = "";
+
+		public CALLAZA_InsertingEventArgs(long callaza_a_iInsertingProgressMaxValue
+									, long callaza_a_iInsertingProgressCurrentValue
+									, string callaza_a_sInsertingCurrentObject
+									, string callaza_a_sInsertingCurrentMessage)
+		{
+			// Inserting event
+			callaza_i_lInsertingProgressMaxValue	= callaza_a_iInsertingProgressMaxValue;
+			callaza_i_lInsertingProgressCurrentValue = callaza_a_iInsertingProgressCurrentValue;
+			callaza_i_sInsertingCurrentObject		= callaza_a_sInsertingCurrentObject;
+			callaza_i_sInsertingCurrentMessage		= callaza_a_sInsertingCurrentMessage;
+		}
+		
+		public long CALLAZA_p_InsertingProgressMaxValue
+		{
+			get 
+			{
+				return callaza_i_lInsertingProgressMaxValue;
+			}
+		}
+
+		public long CALLAZA_p_InsertingProgressCurrentValue
+		{
+			get 
+			{ 
+				return callaza_i_lInsertingProgressCurrentValue;
+			}
+		}
+
+
+		public string CALLAZA_p_InsertingCurrentObject
+		{
+			get 
+			{
+				return callaza_i_sInsertingCurrentObject;
+			}
+		}
+
+
+		public string CALLAZA_p_InsertingCurrentMessage
+		{
+			get 
+			{
+				return callaza_i_sInsertingCurrentMessage;
+			}
+		}
+	}
+}
