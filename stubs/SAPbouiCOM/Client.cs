@@ -1,0 +1,111 @@
+// Stand-in for SAP Business One's client / UI API (SAPbouiCOM): the one client of the process, what it prints,
+// and its console (the user's actions read from standard input when SAP started the program).
+using System;
+using System.Collections.Generic;
+using System.Threading;
+
+namespace SAPbouiCOM
+{
+    internal static class Client
+    {
+        static readonly object gate = new object();
+        static bool consoleStarted;
+
+        internal static Application App;
+        internal static string DbPath;
+        internal static readonly Queue<int> Answers = new Queue<int>();
+        internal static readonly List<string> Log = new List<string>();
+        internal static string LastError;
+
+        /// <summary>The first Connect starts the client on the company database file; later ones attach to it.</summary>
+        internal static void Connect(string connectionString)
+        {
+            lock (gate)
+            {
+                if (App != null) return;
+                if (string.IsNullOrEmpty(connectionString)) throw new System.Runtime.InteropServices.COMException("Connection string is empty");
+                SAPbobsCOM.ComRelease.Install();
+                DbPath = connectionString;
+                var company = Db.Company;            // opens (and initialises) the company database file
+                App = new Application(connectionString);
+                SystemForms.Install(App);
+                var args = Environment.GetCommandLineArgs();
+                if (!consoleStarted && args.Length > 1 && args[1] == connectionString)
+                {
+                    consoleStarted = true;
+                    ConsoleLoop.Start(SynchronizationContext.Current);
+                }
+            }
+        }
+
+        internal static void Reset()
+        {
+            lock (gate)
+            {
+                if (App != null) App.DropHandlers();
+                App = null;
+                Db.Close();
+                DbPath = null;
+                Answers.Clear();
+                LastError = null;
+                lock (Log) Log.Clear();
+            }
+        }
+
+        /// <summary>One line of what SAP would show, with its prefix ([msgbox], [status], [form], [menu], ...).</summary>
+        internal static void Print(string line)
+        {
+            lock (Log) Log.Add(line);
+            Console.Out.WriteLine(line);
+            Console.Out.Flush();
+        }
+
+        /// <summary>An exception thrown by an add-on's event handler (SAP swallows it; the stand-in prints it).</summary>
+        internal static void Error(Exception e)
+        {
+            LastError = e.ToString();
+            Print("[error] " + e.GetType().Name + ": " + e.Message.Replace("\r", " ").Replace("\n", " "));
+        }
+    }
+
+    /// <summary>
+    /// Reads the user's actions from standard input, one per line, and runs each on the add-on's UI thread.
+    /// End of input is SAP shutting down: the ShutDown app event, then the program's message loop ends.
+    /// </summary>
+    internal static class ConsoleLoop
+    {
+        internal static void Start(SynchronizationContext ui)
+        {
+            var t = new Thread(() => Loop(ui)) { IsBackground = true, Name = "SAP client console" };
+            t.Start();
+        }
+
+        static void Loop(SynchronizationContext ui)
+        {
+            string line;
+            while ((line = Console.In.ReadLine()) != null)
+            {
+                if (line.Trim().Length == 0) continue;
+                string l = line;
+                Run(ui, () => UserActions.Run(l));
+            }
+            Run(ui, () =>
+            {
+                var app = Client.App;
+                if (app != null) app.FireAppEvent(BoAppEventTypes.aet_ShutDown);
+                System.Windows.Forms.Application.Exit();
+            });
+        }
+
+        static void Run(SynchronizationContext ui, Action a)
+        {
+            SendOrPostCallback safe = _ =>
+            {
+                try { a(); }
+                catch (Exception e) { Client.Print("[error] " + e.Message.Replace("\r", " ").Replace("\n", " ")); }
+            };
+            try { if (ui != null) ui.Send(safe, null); else safe(null); }
+            catch (Exception e) { Client.Print("[error] " + e.Message); }
+        }
+    }
+}
