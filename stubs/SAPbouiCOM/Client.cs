@@ -74,21 +74,31 @@ namespace SAPbouiCOM
     /// </summary>
     internal static class ConsoleLoop
     {
+        /// <summary>Starts reading; actions wait until the UI thread's message loop is first idle (the program has started).</summary>
         internal static void Start(SynchronizationContext ui)
         {
-            var t = new Thread(() => Loop(ui)) { IsBackground = true, Name = "SAP client console" };
+            var ready = new ManualResetEvent(ui == null);
+            if (ui != null)
+            {
+                EventHandler idle = null;
+                idle = (s, e) => { System.Windows.Forms.Application.Idle -= idle; ready.Set(); };
+                System.Windows.Forms.Application.Idle += idle;
+            }
+            var t = new Thread(() => Loop(ui, ready)) { IsBackground = true, Name = "SAP client console" };
             t.Start();
         }
 
-        static void Loop(SynchronizationContext ui)
+        static void Loop(SynchronizationContext ui, ManualResetEvent ready)
         {
             string line;
             while ((line = Console.In.ReadLine()) != null)
             {
                 if (line.Trim().Length == 0) continue;
                 string l = line;
+                ready.WaitOne();
                 Run(ui, () => UserActions.Run(l));
             }
+            ready.WaitOne();
             Run(ui, () =>
             {
                 var app = Client.App;

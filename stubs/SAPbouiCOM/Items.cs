@@ -105,7 +105,7 @@ namespace SAPbouiCOM
 
         internal Slot ItemSlot()
         {
-            return new Slot { Get = () => Value, Set = v => Value = v, DataBind = Bind, ValidValues = ValidValues, Item = this, ValOn = () => ValOn, ValOff = () => ValOff };
+            return new Slot { Get = () => Value, Set = v => { if (v != Value) { Value = v; Touched(); } }, DataBind = Bind, ValidValues = ValidValues, Item = this, ValOn = () => ValOn, ValOff = () => ValOff };
         }
 
         /// <summary>The item's value: its bound data source's when it is bound.</summary>
@@ -113,6 +113,12 @@ namespace SAPbouiCOM
         {
             get { return Bind.DataBound ? Bind.Read() : value; }
             set { if (Bind.DataBound) Bind.Write(value ?? ""); else this.value = value ?? ""; }
+        }
+
+        /// <summary>A value changed on a form in OK mode (by the user or the code) puts it in UPDATE mode.</summary>
+        internal void Touched()
+        {
+            if (AffectsFormMode && Form.Mode == BoFormMode.fm_OK_MODE) Form.Mode = BoFormMode.fm_UPDATE_MODE;
         }
 
         public void Click(BoCellClickType ClickType = BoCellClickType.ct_Regular) { UserActions.ClickItem(this, ClickType); }
@@ -181,7 +187,7 @@ namespace SAPbouiCOM
                 case BoFormItemTypes.it_LINKED_BUTTON: return new LinkedButton(s);
                 case BoFormItemTypes.it_PICTURE: return new PictureBox(s);
                 case BoFormItemTypes.it_MATRIX: return item != null ? item.Form.MatrixOf(item) : null;
-                default: return new Rectangle(s);
+                default: return new PlainItem();
             }
         }
     }
@@ -279,6 +285,7 @@ namespace SAPbouiCOM
         internal static void SetSelected(Item i, bool on)
         {
             if (i.Bind.DataBound) { if (on) i.Value = i.ValOn; else if (i.Value == i.ValOn) i.Value = i.ValOff; }
+            if (on && !IsSelected(i)) i.Touched();
             if (on) foreach (var o in i.Group) o.OwnSelected = false;
             i.OwnSelected = on;
         }
@@ -320,9 +327,9 @@ namespace SAPbouiCOM
         public string Picture { get; set; }
     }
 
-    public class Rectangle
+    /// <summary>What Specific returns for items without a control of their own (rectangles and the like).</summary>
+    internal sealed class PlainItem
     {
-        internal Rectangle(Slot s) { }
     }
 
     public class ValidValues : IEnumerable

@@ -237,7 +237,8 @@ namespace SAPbouiCOM
         {
             return new Slot
             {
-                Get = () => Matrix.GetCell(this, row), Set = v => Matrix.SetCell(this, row, v),
+                Get = () => Matrix.GetCell(this, row),
+                Set = v => { if (v != Matrix.GetCell(this, row)) { Matrix.SetCell(this, row, v); Matrix.ItemOf.Touched(); } },
                 DataBind = Bind, ValidValues = ValidValues, Item = Matrix.ItemOf, Column = this, Row = row,
                 ValOn = () => ValOn, ValOff = () => ValOff
             };

@@ -68,6 +68,20 @@ namespace SAPbouiCOM
             else ClickItem(item, BoCellClickType.ct_Double);
         }
 
+        /// <summary>Right-clicks an item, or a matrix cell, of the active form (SAP's RightClickEvent, before and after).</summary>
+        public static void RightClick(string itemUid, int row = 0, string colUid = null)
+        {
+            var f = Active;
+            var item = f.Items.Item(itemUid);
+            if (row > 0 && colUid != null) ((Matrix)item.Specific).Row(row);
+            Func<bool, ContextMenuInfo> info = before => new ContextMenuInfo
+            {
+                FormUID = f.UniqueID, ItemUID = item.UniqueID, ColUID = colUid ?? "", Row = row,
+                EventType = BoEventTypes.et_RIGHT_CLICK, BeforeAction = before, ActionSuccess = !before
+            };
+            if (f.App.FireRightClickEvent(info(true))) f.App.FireRightClickEvent(info(false));
+        }
+
         /// <summary>The answer (button number) the next message box gets.</summary>
         public static void Answer(int button) { Client.Answers.Enqueue(button); }
 
@@ -92,7 +106,7 @@ namespace SAPbouiCOM
             return string.Join(Environment.NewLine, lines);
         }
 
-        /// <summary>Runs one console line: menu, form, set, cell, click, dblclick, show, answer.</summary>
+        /// <summary>Runs one console line: menu, form, set, cell, click, dblclick, rightclick, show, answer.</summary>
         public static void Run(string line)
         {
             var t = Split(line);
@@ -113,6 +127,10 @@ namespace SAPbouiCOM
                 case "dblclick":
                     Need(t, 2, line);
                     if (t.Count >= 4) DoubleClick(t[1], Int(t[2]), t[3]); else DoubleClick(t[1]);
+                    break;
+                case "rightclick":
+                    Need(t, 2, line);
+                    if (t.Count >= 4) RightClick(t[1], Int(t[2]), t[3]); else RightClick(t[1]);
                     break;
                 case "show": Show(); break;
                 case "answer": Need(t, 2, line); Answer(Int(t[1])); break;
@@ -313,10 +331,7 @@ namespace SAPbouiCOM
         }
 
         /// <summary>A user's change on a form in OK mode puts it in UPDATE mode.</summary>
-        static void Changed(Item item)
-        {
-            if (item.AffectsFormMode && item.Form.Mode == BoFormMode.fm_OK_MODE) item.Form.Mode = BoFormMode.fm_UPDATE_MODE;
-        }
+        static void Changed(Item item) { item.Touched(); }
 
         static bool Editable(Column c, int row)
         {
