@@ -8,7 +8,6 @@ using SAPbouiCOM;
 using SAPbobsCOM;
 
 using CALLAZA.Base.AddOn;
-using CALLAZA.Base.Business;
 
 namespace CALLAZA.Base
 {

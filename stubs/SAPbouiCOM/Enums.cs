@@ -18,7 +18,7 @@ namespace SAPbouiCOM
         et_FORM_DEACTIVATE = 19, et_FORM_CLOSE = 20, et_FORM_RESIZE = 21, et_FORM_KEY_DOWN = 22, et_FORM_MENU_HILIGHT = 23,
         et_PRINT = 24, et_PRINT_DATA = 25, et_EDIT_REPORT = 26, et_CHOOSE_FROM_LIST = 27, et_RIGHT_CLICK = 28,
         et_MENU_CLICK = 32, et_FORM_DATA_ADD = 33, et_FORM_DATA_UPDATE = 34, et_FORM_DATA_DELETE = 35,
-        et_FORM_DATA_LOAD = 36, et_PICKER_CLICKED = 37
+        et_FORM_DATA_LOAD = 36, et_PICKER_CLICKED = 37, et_GRID_SORT = 38
     }
 
     public enum BoAppEventTypes { aet_ShutDown = 64, aet_CompanyChanged = 65, aet_LanguageChanged = 66, aet_ServerTerminition = 67 }

@@ -34,6 +34,7 @@ namespace SAPbouiCOM
 
     public interface IChooseFromListEvent
     {
+        string FormUID { get; }
         string ChooseFromListUID { get; }
         DataTable SelectedObjects { get; }
     }

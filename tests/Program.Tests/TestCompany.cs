@@ -12,6 +12,7 @@ namespace Program.Tests
 
         public TestCompany()
         {
+            WinFormsMessageBoxes.Install();
             Folder = Path.Combine(Path.GetTempPath(), "program-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Folder);
             DbPath = Path.Combine(Folder, "company.db");

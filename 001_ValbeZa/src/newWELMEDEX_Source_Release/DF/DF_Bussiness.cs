@@ -7,7 +7,6 @@ using SAPbouiCOM;
 using SAPbobsCOM;
 
 using CALLAZA.Base.DataSupply;
-using CALLAZA.Base.Log;
 
 
 namespace CALLAZA.Base.Bussiness

@@ -5,8 +5,6 @@ using System.IO;
 using SAPbobsCOM;
 using SAPbouiCOM;
 using CALLAZA.Base.AddOn;
-using CALLAZA.Base.DataSource;
-using CALLAZA.Base.SystemForms;
 using System.Collections;
 
 namespace CALLAZA.Base.UpgradeLog

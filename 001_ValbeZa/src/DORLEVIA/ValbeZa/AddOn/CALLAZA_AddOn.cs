@@ -23,7 +23,7 @@ namespace CALLAZA.Base.AddOn
     /// <summary>
     /// Základná trieda pre konkrétny segment
     /// </summary>
-    public class CALLAZA_AddOn
+    public partial class CALLAZA_AddOn
     {
         #region Premenné
 

@@ -10,7 +10,6 @@ using System.Security.Cryptography;
 using SAPbobsCOM;
 
 using CALLAZA.Base.Form;
-using CALLAZA.Base.Msg;
 using CALLAZA.Base.AddOn;
 
 namespace CALLAZA.Base.Bussiness

@@ -1,0 +1,89 @@
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using CALLAZA.Base.AddOn;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// A Base add-on started as SAP starts the main one: a temp folder with a fresh company database, the stand-in
+    /// client started on it first, the data files the Base reads, then the add-on's own 20-argument constructor ("M").
+    /// </summary>
+    public class TestAddOn : IDisposable
+    {
+        public string Folder { get; }
+        public CALLAZA_AddOn AddOn { get; }
+        public SAPbobsCOM.Company Company { get { return AddOn.CALLAZA_p_SboCompany; } }
+
+        public TestAddOn()
+        {
+            WinFormsMessageBoxes.Install();
+            Folder = Path.Combine(Path.GetTempPath(), "callaza-base-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Folder);
+            SAPbouiCOM.SboGuiApi.Reset();
+            new SAPbouiCOM.SboGuiApiClass().Connect(Path.Combine(Folder, "company.db"));
+
+            Write("MainSchema/CALLAZA_Messages.xsd", MessagesXsd);
+            Write("MainMessages/CALLAZA_Messages.xml", "<messages/>");
+
+            var main = new CALLAZA.Base.MainAddOn.CALLAZA_MainAddOn { CALLAZA_p_AddOnCode = "AB", CALLAZA_p_AddOnName = "AB1A" };
+            AddOn = new CALLAZA_AddOn("M", main, "AB1A", "", "A", Folder, "MainForms", "MainMenu", "MainCodeList", "", "MainMessages",
+                "MainReports", "", "MainSchema", "MainSqlSource", "MainImages", "MainTemplates", "", "AB", 2);
+        }
+
+        /// <summary>Writes a file under the add-on's folder and gives its full path.</summary>
+        public string Write(string relativePath, string text)
+        {
+            string path = Path.Combine(Folder, relativePath);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, text);
+            return path;
+        }
+
+        /// <summary>Arranges a user table (no object) with text fields, as SAP's meta data objects create it.</summary>
+        public void CreateUserTable(string name, params string[] fields)
+        {
+            var table = (SAPbobsCOM.UserTablesMD)Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oUserTables);
+            table.TableName = name;
+            table.TableDescription = name;
+            Assert.Equal(0, table.Add());
+            foreach (string field in fields)
+            {
+                var udf = (SAPbobsCOM.UserFieldsMD)Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oUserFields);
+                udf.TableName = "@" + name;
+                udf.Name = field;
+                udf.Description = field;
+                udf.Type = SAPbobsCOM.BoFieldTypes.db_Alpha;
+                udf.EditSize = 30;
+                Assert.Equal(0, udf.Add());
+            }
+        }
+
+        public void Dispose()
+        {
+            try { if (Company != null) Company.Disconnect(); } catch (COMException) { }
+            SAPbouiCOM.SboGuiApi.Reset();
+            try { Directory.Delete(Folder, true); } catch (IOException) { }
+        }
+
+        // The plainest schema of an add-on's messages file (form / menu / business groups).
+        const string MessagesXsd =
+@"<?xml version=""1.0"" encoding=""utf-8""?>
+<xs:schema id=""messages"" xmlns:xs=""http://www.w3.org/2001/XMLSchema"" xmlns:msdata=""urn:schemas-microsoft-com:xml-msdata"">
+  <xs:complexType name=""msg""><xs:attribute name=""msguid"" type=""xs:string""/><xs:attribute name=""formuid"" type=""xs:string""/>
+    <xs:attribute name=""lng"" type=""xs:string""/><xs:attribute name=""txt"" type=""xs:string""/></xs:complexType>
+  <xs:element name=""messages"" msdata:IsDataSet=""true""><xs:complexType><xs:choice minOccurs=""0"" maxOccurs=""unbounded"">
+    <xs:element name=""form""><xs:complexType><xs:sequence><xs:element name=""fmessages"" minOccurs=""0"" maxOccurs=""unbounded""><xs:complexType><xs:sequence>
+      <xs:element name=""fmsg"" type=""msg"" minOccurs=""0"" maxOccurs=""unbounded""/></xs:sequence></xs:complexType></xs:element></xs:sequence>
+      <xs:attribute name=""uid"" type=""xs:string""/></xs:complexType></xs:element>
+    <xs:element name=""menu""><xs:complexType><xs:sequence><xs:element name=""mmessages"" minOccurs=""0"" maxOccurs=""unbounded""><xs:complexType><xs:sequence>
+      <xs:element name=""mmsg"" type=""msg"" minOccurs=""0"" maxOccurs=""unbounded""/></xs:sequence></xs:complexType></xs:element></xs:sequence>
+      <xs:attribute name=""uid"" type=""xs:string""/></xs:complexType></xs:element>
+    <xs:element name=""business""><xs:complexType><xs:sequence><xs:element name=""bmessages"" minOccurs=""0"" maxOccurs=""unbounded""><xs:complexType><xs:sequence>
+      <xs:element name=""bmsg"" type=""msg"" minOccurs=""0"" maxOccurs=""unbounded""/></xs:sequence></xs:complexType></xs:element></xs:sequence>
+      <xs:attribute name=""uid"" type=""xs:string""/></xs:complexType></xs:element>
+  </xs:choice></xs:complexType></xs:element>
+</xs:schema>";
+    }
+}
