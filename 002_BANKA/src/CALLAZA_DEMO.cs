@@ -2,7 +2,6 @@ using System;
 using CALLAZA.Base.DataSupply;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.AddOn;
-using CALLAZA.Base.Database;
 
 namespace CALLAZA.BANKA
 {
@@ -42,14 +41,14 @@ namespace CALLAZA.BANKA
 		//
 		// public methods
 		//
-		public static bool CALLAZA_m_CheckDemo(object callaza_a_ParentObject, CALLAZA.Base.Database.CALLAZA_Bussiness callaza_a_clsBussiness) 
+		public static bool CALLAZA_m_CheckDemo(object callaza_a_ParentObject, CALLAZA.BANKA.CALLAZA_Bussiness callaza_a_clsBussiness) 
 		{
 			string callaza_l_sErrMessage = "";
 
 			return CALLAZA_m_CheckDemo(callaza_a_ParentObject, callaza_a_clsBussiness, out callaza_l_sErrMessage);
 		}
 
-		public static bool CALLAZA_m_CheckDemo(object callaza_a_ParentObject, CALLAZA.Base.Database.CALLAZA_Bussiness callaza_a_clsBussiness, out string callaza_a_sErrorMessage) 
+		public static bool CALLAZA_m_CheckDemo(object callaza_a_ParentObject, CALLAZA.BANKA.CALLAZA_Bussiness callaza_a_clsBussiness, out string callaza_a_sErrorMessage) 
 		{
 			callaza_a_sErrorMessage = "";
 			

@@ -101,7 +101,7 @@ namespace CALLAZA.BANKA
                             {
                                 case "CALLAZA_BDflt":
                                     bFromCancel = true;
-                                    bRes = CALLAZA_p_Bussiness.m_SortTableSetDflt(_sSrcFormType, sCode, ref _sErrMsg);
+                                    bRes = CALLAZA_p_Bussiness.m_SortTableSetDflt(_sSrcFormType, sCode, out _sErrMsg);
                                     break;
                                 case "CALLAZA_BRen":
                                     _iRow = iSelectedRow;
@@ -118,7 +118,7 @@ namespace CALLAZA.BANKA
                                     if (CALLAZA_p_SboApplication.MessageBox(_sErrMsg, 2, CALLAZA_p_Bussiness.CALLAZA_p_MessageYes, CALLAZA_p_Bussiness.CALLAZA_p_MessageNo) == 1)
                                     {
                                         bFromCancel = true;
-                                        bRes = CALLAZA_p_Bussiness.m_SortTableDelete(sCode, ref _sErrMsg);
+                                        bRes = CALLAZA_p_Bussiness.m_SortTableDelete(sCode, out _sErrMsg);
                                     }
                                     break;
                                 default:
@@ -177,7 +177,7 @@ namespace CALLAZA.BANKA
                                 string sName = "\"" + CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(_sboMatrix, "Col3", iRow) + "\"";
                                 string sNameNat = CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(_sboMatrix, "Col4", iRow);
                                 string sCheck = CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(_sboMatrix, "Col5", iRow).ToLower();
-                                bRes = CALLAZA_p_Bussiness.m_SortTableUpSert(_sSrcFormType, sCode, sName, sNameNat, sCheck == "true", true, sCodeOld, ref _sErrMsg);
+                                bRes = CALLAZA_p_Bussiness.m_SortTableUpSert(_sSrcFormType, sCode, sName, sNameNat, sCheck == "true", true, sCodeOld, out _sErrMsg);
                             }
                             else
                             {

@@ -6,7 +6,6 @@ using SAPbouiCOM;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.AddOn;
 using CALLAZA.Base.DataSupply;
-using CALLAZA.APP.Starter;
 using CrystalDecisions.Windows.Forms;
 
 
@@ -75,7 +74,7 @@ namespace CALLAZA.BANKA
 		{
 			get	{return callaza_i_clsAddOn;}
 		}
-		public	CALLAZA.Base.Database.CALLAZA_Bussiness CALLAZA_p_Bussiness
+		public	CALLAZA.BANKA.CALLAZA_Bussiness CALLAZA_p_Bussiness
 		{
 			get	{return CALLAZA_p_AddOn.CALLAZA_p_Bussiness;}
 		}
@@ -135,7 +134,7 @@ namespace CALLAZA.BANKA
 
 			if (BubbleEvent)
 			{
-				base.CALLAZA_m_FORM_CLOSE_BeforeActionTRUE(ref pVal, ref BubbleEvent);
+				base.CALLAZA_m_FORM_CLOSE_BeforeActionTRUE(ref pVal, out BubbleEvent);
 			}
 		}
 

@@ -426,7 +426,7 @@ namespace CALLAZA.BANKA
                         this.CALLAZA_p_SboCompany.StartTransaction();
                         bool l_bOps = true;
                         l_sSql = this.callaza_i_sSelectDeletePoklOper.Replace("callaza_parameter1", this.callaza_i_sKodPokladny.Replace("'", "''"));
-                        if (this.CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(l_sSql, ref this.callaza_i_sErrMsg))
+                        if (this.CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(l_sSql, out this.callaza_i_sErrMsg))
                         {
                             CALLAZA_RecordResult l_prsRecordDelete = this.CALLAZA_p_FormDataProcess.CALLAZA_m_RecordDelete(this.callaza_i_sUserTableName,
                                                                             this.CALLAZA_p_PrimaryKeyItem.CALLAZA_p_Value);

@@ -8,19 +8,10 @@ using System.Windows.Forms;
 using SAPbouiCOM;
 using SAPbobsCOM;
 
-using CALLAZA.Base.Application;
-using CALLAZA.Base.Application.Exceptions;
 using CALLAZA.Base.AddOn;
-using CALLAZA.Base.Crypting;
-using CALLAZA.Base.Db;
 using CALLAZA.Base.Form;
-using CALLAZA.Base.Functions;
-using CALLAZA.Base.Generals;
 using CALLAZA.Base.Hash;
-using CALLAZA.Base.Security;
-using CALLAZA.Base.String;
-using CALLAZA.Base.Xml;
-using CALLAZA.Base.Zip;
+using DataTable = System.Data.DataTable;
 
 namespace CALLAZA.AB1A
 {
@@ -82,7 +73,7 @@ namespace CALLAZA.AB1A
                     callaza_l_sSqlQuery = callaza_l_sSqlQuery.Replace("callaza_parameter1", (callaza_i_clsAddSegm.CALLAZA_p_TablePrefix == 2 ? callaza_i_clsAddSegm.CALLAZA_p_AddOnCode : callaza_i_clsAddSegm.CALLAZA_p_AddOnPrefix));
                     callaza_l_sSqlQuery = callaza_l_sSqlQuery.Replace("callaza_parameter2", (callaza_l_iLastActionNumberNew).ToString());
 
-                    callaza_i_clsAddSegm.CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(callaza_l_sSqlQuery, ref callaza_a_sErrorMessage);
+                    callaza_i_clsAddSegm.CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(callaza_l_sSqlQuery, out callaza_a_sErrorMessage);
 
                     callaza_l_bRetValue = (callaza_a_sErrorMessage == "");
                     if (callaza_l_bRetValue)
@@ -109,7 +100,7 @@ namespace CALLAZA.AB1A
                         callaza_l_sSqlQuery = callaza_l_sSqlQuery.Replace("callaza_parameter1", (callaza_i_clsAddSegm.CALLAZA_p_TablePrefix == 2 ? callaza_i_clsAddSegm.CALLAZA_p_AddOnCode : callaza_i_clsAddSegm.CALLAZA_p_AddOnPrefix));
                         callaza_l_sSqlQuery = callaza_l_sSqlQuery.Replace("callaza_parameter2", (callaza_l_iLastActionNumberNew).ToString());
 
-                        callaza_i_clsAddSegm.CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(callaza_l_sSqlQuery, ref callaza_a_sErrorMessage);
+                        callaza_i_clsAddSegm.CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(callaza_l_sSqlQuery, out callaza_a_sErrorMessage);
 
                         callaza_l_bRetValue = (callaza_a_sErrorMessage == "");
                         if (callaza_l_bRetValue)
@@ -137,7 +128,7 @@ namespace CALLAZA.AB1A
                         callaza_l_sSqlQuery = callaza_l_sSqlQuery.Replace("callaza_parameter1", (callaza_i_clsAddSegm.CALLAZA_p_TablePrefix == 2 ? callaza_i_clsAddSegm.CALLAZA_p_AddOnCode : callaza_i_clsAddSegm.CALLAZA_p_AddOnPrefix));
                         callaza_l_sSqlQuery = callaza_l_sSqlQuery.Replace("callaza_parameter2", (callaza_l_iLastActionNumberNew).ToString());
 
-                        callaza_i_clsAddSegm.CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(callaza_l_sSqlQuery, ref callaza_a_sErrorMessage);
+                        callaza_i_clsAddSegm.CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(callaza_l_sSqlQuery, out callaza_a_sErrorMessage);
 
                         callaza_l_bRetValue = (callaza_a_sErrorMessage == "");
                         if (callaza_l_bRetValue)
@@ -205,7 +196,7 @@ namespace CALLAZA.AB1A
                     callaza_l_sSqlQuery = callaza_i_clsAddOn.CALLAZA_p_Bussiness.CALLAZA_m_GetSelectFromXml(callaza_i_clsParentForm.CALLAZA_p_SqlSourceFileName, 1102);
                     callaza_l_sSqlQuery = callaza_l_sSqlQuery.Replace("callaza_parameter1", callaza_l_sNewLicKey);
                     callaza_l_sSqlQuery = callaza_l_sSqlQuery.Replace("callaza_parameter2", callaza_l_sNewVersion);
-                    callaza_i_clsAddSegm.CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(callaza_l_sSqlQuery, ref callaza_a_sErrorMessage);
+                    callaza_i_clsAddSegm.CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(callaza_l_sSqlQuery, out callaza_a_sErrorMessage);
                 }
             }
             catch (Exception callaza_l_exError)

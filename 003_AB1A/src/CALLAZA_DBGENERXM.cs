@@ -5,19 +5,9 @@ using System.Windows.Forms;
 using SAPbouiCOM;
 using SAPbobsCOM;
 
-using CALLAZA.Base.Application;
-using CALLAZA.Base.Application.Exceptions;
 using CALLAZA.Base.AddOn;
-using CALLAZA.Base.Crypting;
-using CALLAZA.Base.Db;
 using CALLAZA.Base.Form;
-using CALLAZA.Base.Functions;
-using CALLAZA.Base.Generals;
 using CALLAZA.Base.Hash;
-using CALLAZA.Base.Security;
-using CALLAZA.Base.String;
-using CALLAZA.Base.Xml;
-using CALLAZA.Base.Zip;
 
 namespace CALLAZA.AB1A
 {

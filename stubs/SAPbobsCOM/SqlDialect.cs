@@ -473,7 +473,7 @@ namespace SAPbobsCOM
             { "OBJECTPROPERTY", (a, l) =>
                 {
                     string prop = LitValue(A(a, 1), l) ?? "";
-                    return "(SELECT COUNT(*) FROM sysobjects sop WHERE sop.id=" + A(a, 0) + " AND sop.type='" + (ObjectTypes.TryGetValue(prop, out var t) ? t : "?") + "')";
+                    return "(CASE WHEN " + A(a, 0) + " IN (SELECT sop.id FROM sysobjects sop WHERE sop.type='" + (ObjectTypes.TryGetValue(prop, out var t) ? t : "?") + "') THEN 1 ELSE 0 END)";
                 } },
         };
     }

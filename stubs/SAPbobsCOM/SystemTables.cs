@@ -23,7 +23,7 @@ namespace SAPbobsCOM
             "VatSum numeric(19,6), AcctCode nvarchar(15), OcrCode nvarchar(8), Project nvarchar(20), BaseType int, BaseEntry int, BaseLine int, " +
             "LineStatus nvarchar(1) DEFAULT 'O', WhsCode nvarchar(8), PRIMARY KEY (DocEntry, LineNum)";
         const string DocInst = "DocEntry int, InstlmntID int, DueDate datetime, InsTotal numeric(19,6), InsTotalFC numeric(19,6), " +
-            "PaidToDate numeric(19,6), PaidFC numeric(19,6), Status nvarchar(1) DEFAULT 'O', ObjType nvarchar(20), PRIMARY KEY (DocEntry, InstlmntID)";
+            "PaidToDate numeric(19,6), PaidFC numeric(19,6), Status nvarchar(1) DEFAULT 'O', Confirmed nvarchar(1), ObjType nvarchar(20), PRIMARY KEY (DocEntry, InstlmntID)";
         const string PayHead = "DocEntry int PRIMARY KEY, DocNum int, DocType nvarchar(1) DEFAULT 'C', Canceled nvarchar(1) DEFAULT 'N', ObjType nvarchar(20), " +
             "DocDate datetime, DocDueDate datetime, TaxDate datetime, VatDate datetime, CardCode nvarchar(15), CardName nvarchar(100), Address nvarchar(254), " +
             "DocCurr nvarchar(3), DocRate numeric(19,6), DocTotal numeric(19,6), DocTotalFC numeric(19,6), CashAcct nvarchar(15), CashSum numeric(19,6), " +
@@ -61,9 +61,9 @@ namespace SAPbobsCOM
                 "ZipCode nvarchar(20), City nvarchar(100), Country nvarchar(3), Phone1 nvarchar(20), E_Mail nvarchar(100), LicTradNum nvarchar(32), " +
                 "VatIdUnCmp nvarchar(32), AddID nvarchar(64), Currency nvarchar(3), Balance numeric(19,6), DebPayAcct nvarchar(15), " +
                 "BankCode nvarchar(30), BankCountr nvarchar(3), DflAccount nvarchar(50), DflIBAN nvarchar(50), DflSwift nvarchar(50), " +
-                "PymCode nvarchar(15), ListNum int, GroupNum int, validFor nvarchar(1) DEFAULT 'Y', frozenFor nvarchar(1) DEFAULT 'N')",
+                "PymCode nvarchar(15), CntctPrsn nvarchar(90), ListNum int, GroupNum int, validFor nvarchar(1) DEFAULT 'Y', frozenFor nvarchar(1) DEFAULT 'N')",
             "OCRB(CardCode nvarchar(15), BankCode nvarchar(30), Account nvarchar(50), IBAN nvarchar(50), SwiftNum nvarchar(50), Country nvarchar(3), " +
-                "AcctName nvarchar(250), Branch nvarchar(50))",
+                "AcctName nvarchar(250), Branch nvarchar(50), Street nvarchar(100), City nvarchar(100))",
             "ODSC(AbsEntry int PRIMARY KEY, BankCode nvarchar(30), BankName nvarchar(250), CountryCod nvarchar(3), SwiftNum nvarchar(50), DfltAcct nvarchar(50))",
             "DSC1(AbsEntry int PRIMARY KEY, BankCode nvarchar(30), Country nvarchar(3), Account nvarchar(50), Branch nvarchar(50), GLAccount nvarchar(15), " +
                 "IBAN nvarchar(50), AcctName nvarchar(250), NextCheck int)",

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using SAPbouiCOM;
 using SAPbobsCOM;
+using Button = SAPbouiCOM.Button;
 using CALLAZA.Base;
 using CALLAZA.Base.Form;
 using Microsoft.VisualBasic;

@@ -3,8 +3,6 @@ using System;
 using CALLAZA.Base;
 using CALLAZA.Base.DataSupply;
 
-using CALLAZA.Base.DBFormat;
-using DFXotros.str;
 
 namespace CALLAZA.BANKA
 {

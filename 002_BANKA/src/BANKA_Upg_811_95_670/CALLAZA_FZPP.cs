@@ -63,7 +63,7 @@ namespace CALLAZA.BANKA
         /// <summary>
         /// Returns bussiness layer object
         /// </summary>
-        public Base.CALLAZA_Bussiness CALLAZA_p_Bussiness
+        public BANKA.CALLAZA_Bussiness CALLAZA_p_Bussiness
         {
             get { return this.CALLAZA_p_AddOn.CALLAZA_p_Bussiness; }
         }

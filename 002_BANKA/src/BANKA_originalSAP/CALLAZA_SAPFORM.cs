@@ -147,7 +147,7 @@ namespace CALLAZA.BANKA {
 				if (callaza_l_sAdmin47ActSep != callaza_l_s59ActSep) {
 					string callaza_l_sSql = callaza_i_sSelectUpdateUcty1.Replace("callaza_parameter1", callaza_l_s59ActSep);
 					callaza_l_sSql = callaza_l_sSql.Replace("callaza_parameter2", callaza_l_sAdmin47ActSep);
-					if (CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(callaza_l_sSql, ref callaza_i_sErrMsg) == true) {
+					if (CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(callaza_l_sSql, out callaza_i_sErrMsg) == true) {
 						CALLAZA_p_AddOn.CALLAZA_p_AccountSegmentsSeparator = callaza_l_sAdmin47ActSep;
 					} else {
 						CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");

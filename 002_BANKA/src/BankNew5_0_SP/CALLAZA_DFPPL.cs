@@ -1235,7 +1235,7 @@ namespace CALLAZA.BANKA
                 {
                     callaza_l_sQryAll = callaza_l_sQueryAll.Replace("callaza_parameter(Series)", callaza_i_sSeries);
 
-                    if (!CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(callaza_l_sQryAll, ref callaza_i_sErrMsg))
+                    if (!CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(callaza_l_sQryAll, out callaza_i_sErrMsg))
                     {
                         callaza_i_sSeries = "";
 

@@ -730,7 +730,7 @@ namespace CALLAZA.BANKA
             }
             return lbFuncRetVal;
         }
-        private string CALLAZA_m_Date1To2(string callaza_a_sYYYYMMDD, string callaza_a_sSeparator, bool a_bYear4)
+        private string CALLAZA_m_Date1To2(string callaza_a_sYYYYMMDD, string callaza_a_sSeparator, bool a_bYear4 = false)
         {
             string lsFuncRetVal = "";
             if (a_bYear4)

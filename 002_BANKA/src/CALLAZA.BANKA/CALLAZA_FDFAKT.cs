@@ -9,6 +9,7 @@ using CALLAZA.Base.Form;
 using SAPbobsCOM;
 using SAPbouiCOM;
 using DataTable = System.Data.DataTable;
+using ChooseFromList = SAPbouiCOM.ChooseFromList;
 
 namespace CALLAZA.BANKA
 {

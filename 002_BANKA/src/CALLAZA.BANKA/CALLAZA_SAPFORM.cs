@@ -3,8 +3,6 @@ using System.Data;
 using System.Windows.Forms;
 using System.Collections;
 using CALLAZA.Base.Form;
-using CALLAZA.Base.SBO;
-using CALLAZA.Base.Action;
 
 namespace CALLAZA.BANKA
 {

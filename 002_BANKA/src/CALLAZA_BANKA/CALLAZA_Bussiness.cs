@@ -7,12 +7,7 @@ using Microsoft.VisualBasic;
 using CALLAZA.Base;
 using CALLAZA.Base.AddOn;
 using CALLAZA.Base.Bussiness;
-using CALLAZA.Base.DataBase;
-using CALLAZA.Base.FileOperation;
 using CALLAZA.Base.Form;
-using CALLAZA.Base.SBOFunctions;
-using CALLAZA.Base.Tax;
-using CALLAZA.Base.UserInterface;
 
 
 namespace CALLAZA.BANKA
@@ -180,7 +175,7 @@ namespace CALLAZA.BANKA
 		{
 			return CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(callaza_i_clsAddOn.CALLAZA_p_AddOnCode,callaza_i_sFormName,"CALLAZA_m_ManualSeriesName_01");
 		}
-		public string CALLAZA_m_GetCompanyAddresses(out string callaza_a_sAddress1,out string callaza_a_sAddress2,out string callaza_a_sAddress3, bool a_bCountry)
+		public string CALLAZA_m_GetCompanyAddresses(out string callaza_a_sAddress1,out string callaza_a_sAddress2,out string callaza_a_sAddress3, bool a_bCountry = false)
 		{
 			string sCountry = "";
 			callaza_a_sAddress1 = ""; callaza_a_sAddress2 = ""; callaza_a_sAddress3 = "";

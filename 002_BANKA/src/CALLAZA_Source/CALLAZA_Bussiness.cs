@@ -28,7 +28,7 @@ private bool CALLAZA_m_SaveFinished (string a_sTypPlatby, string callaza_a_sSeri
   string callaza_l_sCommand;
   try
   {
-    callaza_p_SboCompany.StartTransaction();
+    CALLAZA_p_SboCompany.StartTransaction();
 
     if (a_sTypPlatby == "PLN")
     {
@@ -136,16 +136,16 @@ private bool CALLAZA_m_SaveFinished (string a_sTypPlatby, string callaza_a_sSeri
     callaza_l_sCommand = callaza_l_sCommand.Replace("callaza_parameter3", "1");
     CALLAZA_m_ExecSQLCommand (callaza_l_sCommand);
 
-    callaza_p_SboCompany.EndTransaction(SAPbobsCOM.BoWfTransOpt.wf_Commit);
+    CALLAZA_p_SboCompany.EndTransaction(SAPbobsCOM.BoWfTransOpt.wf_Commit);
     callaza_l_bReturnValue = true;
   }
   catch
   {
     try
     {
-      if (callaza_p_SboCompany.InTransaction)
+      if (CALLAZA_p_SboCompany.InTransaction)
       {
-        callaza_p_SboCompany.EndTransaction (SAPbobsCOM.BoWfTransOpt.wf_RollBack);
+        CALLAZA_p_SboCompany.EndTransaction (SAPbobsCOM.BoWfTransOpt.wf_RollBack);
       }
 
       callaza_l_sCommand = callaza_i_sSelectDeleteBABO1.Replace("callaza_parameter", callaza_a_sSeries);
@@ -167,10 +167,10 @@ private bool CALLAZA_m_SaveDraft (string callaza_a_sSeries)
     string callaza_l_sCommand = callaza_i_sSelectUpdateBABO1.Replace("callaza_parameter1", callaza_a_sSeries);
     callaza_l_sCommand = callaza_l_sCommand.Replace("callaza_parameter2", "");
     callaza_l_sCommand = callaza_l_sCommand.Replace("callaza_parameter3", "8");
-    if (CALLAZA_m_ExecSQLCommand (callaza_l_sCommand, ref callaza_i_sErrMsg))  callaza_l_bReturnValue = true;
+    if (CALLAZA_m_ExecSQLCommand (callaza_l_sCommand, out callaza_i_sErrMsg))  callaza_l_bReturnValue = true;
     else
     {
-      callaza_p_SboApplication.MessageBox (callaza_i_sErrMsg, 1, "", "", "");
+      CALLAZA_p_SboApplication.MessageBox (callaza_i_sErrMsg, 1, "", "", "");
 
       callaza_l_sCommand = callaza_i_sSelectDeleteBABO1.Replace("callaza_parameter", callaza_a_sSeries);
       CALLAZA_m_ExecSQLCommand (callaza_l_sCommand);
@@ -234,7 +234,7 @@ private bool CALLAZA_m_CreateFile_KM_T (string callaza_a_sStrOut, string callaza
       callaza_l_sPar = callaza_l_tabGrouping.Rows[0][0].ToString();
       callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness (callaza_i_clsAddOn.CALLAZA_p_AddOnCode, "CALLAZA_SP", callaza_l_sPar);
       callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par1%", "\r\n");
-      callaza_p_SboApplication.MessageBox (callaza_i_sErrMsg, 1, "OK");
+      CALLAZA_p_SboApplication.MessageBox (callaza_i_sErrMsg, 1, "OK");
 
       return callaza_l_bReturnValue;
     }
@@ -476,7 +476,7 @@ private bool CALLAZA_m_CreateFile_KM_T (string callaza_a_sStrOut, string callaza
     }
     catch {}
 
-    callaza_p_SboApplication.MessageBox (e.Message, 1, "");
+    CALLAZA_p_SboApplication.MessageBox (e.Message, 1, "");
   }
 
   return callaza_l_bReturnValue;
@@ -520,7 +520,7 @@ private bool CALLAZA_m_CreateFile_Gemini_T (string callaza_a_sStrOut, string cal
       callaza_l_sPar = callaza_l_tabData.Rows[0][0].ToString();
       callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness (callaza_i_clsAddOn.CALLAZA_p_AddOnCode, "CALLAZA_SP", callaza_l_sPar);
       callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par1%", "\r\n");
-      callaza_p_SboApplication.MessageBox (callaza_i_sErrMsg, 1, "OK");
+      CALLAZA_p_SboApplication.MessageBox (callaza_i_sErrMsg, 1, "OK");
 
       return callaza_l_bReturnValue;
     }
@@ -652,7 +652,7 @@ private bool CALLAZA_m_CreateFile_Gemini_T (string callaza_a_sStrOut, string cal
     }
     catch {}
 
-    callaza_p_SboApplication.MessageBox (e.Message, 1, "");
+    CALLAZA_p_SboApplication.MessageBox (e.Message, 1, "");
   }
 
   return callaza_l_bReturnValue;

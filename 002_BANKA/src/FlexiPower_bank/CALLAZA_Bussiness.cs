@@ -7,9 +7,7 @@ using System.Windows.Forms;
 using System.IO;
 using CALLAZA;
 using CALLAZA.Base;
-using CALLAZA.Base.Templates;
 using CALLAZA.Base.Bussiness;
-using CALLAZA.Base.Events;
 using CALLAZA.Base.Form;
 
 namespace CALLAZA.BANKA
@@ -393,7 +391,7 @@ namespace CALLAZA.BANKA
             {
                 string callaza_loc_sExec = callaza_i_sSelectUpdateBLK.Replace("callaza_parameter1", CALLAZA_m_EscapeSqlValue(callaza_a_sKey));
                 callaza_loc_sExec = callaza_loc_sExec.Replace("callaza_parameter2", callaza_a_sBlokuj ? "Y" : "N");
-                if (CALLAZA_m_ExecSQLCommand(callaza_loc_sExec, ref callaza_i_sErrMsg))
+                if (CALLAZA_m_ExecSQLCommand(callaza_loc_sExec, out callaza_i_sErrMsg))
                 {
                     if (callaza_a_sboForm != null)
                     {

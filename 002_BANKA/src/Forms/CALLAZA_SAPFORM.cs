@@ -1,11 +1,7 @@
 using System;
 using System.Collections;
-using TAlphaPlusMain;
 using CALLAZA.Base;
 using CALLAZA.Base.Form;
-using CALLAZA.BANKAApp;
-using CALLAZA.BANKA.Invoice;
-using CALLAZA.BANKA.Delivery;
 using SAPbouiCOM;
 using SAPbobsCOM;
 using System.Windows.Forms;
@@ -232,7 +228,7 @@ namespace CALLAZA.BANKA
             }
             if (BubbleEvent)
             {
-                base.CALLAZA_m_CLICK_BeforeActionTRUE(ref pVal, ref BubbleEvent);
+                base.CALLAZA_m_CLICK_BeforeActionTRUE(ref pVal, out BubbleEvent);
             }
         }
         #endregion
@@ -259,7 +255,7 @@ namespace CALLAZA.BANKA
             }
             if (BubbleEvent)
             {
-                base.CALLAZA_m_DOUBLE_CLICK_BeforeActionTRUE(ref pVal, ref BubbleEvent);
+                base.CALLAZA_m_DOUBLE_CLICK_BeforeActionTRUE(ref pVal, out BubbleEvent);
             }
         }
 
@@ -333,7 +329,7 @@ namespace CALLAZA.BANKA
             catch { }
             if (BubbleEvent)
             {
-                base.CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE(ref pVal, ref BubbleEvent);
+                base.CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE(ref pVal, out BubbleEvent);
             }
         }
 
@@ -611,7 +607,7 @@ namespace CALLAZA.BANKA
             catch { }
             if (BubbleEvent)
             {
-                base.CALLAZA_m_FORM_CLOSE_BeforeActionTRUE(ref pVal, ref BubbleEvent);
+                base.CALLAZA_m_FORM_CLOSE_BeforeActionTRUE(ref pVal, out BubbleEvent);
             }
         }
         #endregion

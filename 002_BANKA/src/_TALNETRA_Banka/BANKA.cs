@@ -3,6 +3,7 @@ using System.Collections;
 using System.Runtime.InteropServices;
 using System.Data;
 using SAPbouiCOM;
+using DataTable = System.Data.DataTable;
 using CrystalDecisions.Windows.Forms;
 using CrystalDecisions.Shared;
 using CrystalDecisions.CrystalReports.Engine;
@@ -239,7 +240,7 @@ namespace CALLAZA.BANKA
         /// <param name="callaza_a_sboMatrix"></param>
         /// <param name="callaza_a_dtData"></param>
         /// <remarks></remarks>
-        public void CALLAZA_m_FillMatrixFromDataTable(SAPbouiCOM.Form callaza_a_sboForm, ref SAPbouiCOM.Matrix callaza_a_sboMatrix, ref DataTable callaza_a_dtData, bool a_bNumerate)
+        public void CALLAZA_m_FillMatrixFromDataTable(SAPbouiCOM.Form callaza_a_sboForm, ref SAPbouiCOM.Matrix callaza_a_sboMatrix, ref DataTable callaza_a_dtData, bool a_bNumerate = false)
         {
             SAPbouiCOM.Columns _sboColumns = null;
             SAPbouiCOM.UserDataSources _sboUserDataSources = null;

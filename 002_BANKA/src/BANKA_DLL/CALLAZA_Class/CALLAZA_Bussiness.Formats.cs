@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using CALLAZA.Base;
 using SAPbouiCOM;
+using DataTable = System.Data.DataTable;
 
 namespace CALLAZA.BANKA
 {
@@ -825,7 +826,7 @@ namespace CALLAZA.BANKA
                     callaza_l_sStreamWriter.WriteLine(callaza_l_sLine);
 
                     callaza_l_sAux = callaza_l_drDoc["CardName"].ToString().PadRight(20, ' ').Substring(0, 20).Trim();
-                    callaza_l_sLine = CALLAZA_m_PrekodujRetazec(callaza_l_sAux, ""); // odstránim diakritiku
+                    callaza_l_sLine = CALLAZA_m_PrekodujRetazec(callaza_l_sAux, "", false); // odstránim diakritiku
                     callaza_l_sStreamWriter.WriteLine(callaza_l_sLine);
 
                     callaza_l_sLine = "16";
@@ -848,7 +849,7 @@ namespace CALLAZA.BANKA
                         callaza_l_sStreamWriter.WriteLine(callaza_l_sLine);
 
                         callaza_l_sAux = callaza_l_drDoc["Pozn"].ToString().PadRight(35, ' ').Substring(0, 35).Trim();
-                        callaza_l_sLine = CALLAZA_m_PrekodujRetazec(callaza_l_sAux, ""); // odstránim diakritiku
+                        callaza_l_sLine = CALLAZA_m_PrekodujRetazec(callaza_l_sAux, "", false); // odstránim diakritiku
                         callaza_l_sStreamWriter.WriteLine(callaza_l_sLine);
 
                         callaza_l_sLine = "";

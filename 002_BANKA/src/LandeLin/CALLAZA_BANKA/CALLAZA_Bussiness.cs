@@ -83,7 +83,7 @@ namespace CALLAZA.BANKA
 
                     callaza_i_sErrMsg = CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, "CALLAZA_SP", sErrCode);
                     callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par1%", "\r\n");
-                    callaza_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "OK", "", "");
+                    CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "OK", "", "");
 
                     return callaza_l_bRetVal;
                 }
@@ -448,7 +448,7 @@ namespace CALLAZA.BANKA
                 }
                 catch {}
 
-                callaza_p_SboApplication.MessageBox(ex.Message, 1, "", "", "");
+                CALLAZA_p_SboApplication.MessageBox(ex.Message, 1, "", "", "");
             }
             finally
             {
@@ -512,7 +512,7 @@ namespace CALLAZA.BANKA
 
                     callaza_i_sErrMsg = CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, "CALLAZA_SP", sErrCode);
                     callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par1%", "\r\n");
-                    callaza_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "OK", "", "");
+                    CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "OK", "", "");
 
                     return callaza_l_bRetVal;
                 }
@@ -529,7 +529,7 @@ namespace CALLAZA.BANKA
                 if (callaza_l_dtItemsData.Rows.Count > 99)
                 {
                     callaza_i_sErrMsg = CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_CreateFile_CitiBank_T_01");
-                    callaza_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "OK", "", "");
+                    CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "OK", "", "");
 
                     a_bErrSoft          = true;
 
@@ -634,7 +634,7 @@ namespace CALLAZA.BANKA
                 }
                 catch {}
 
-                callaza_p_SboApplication.MessageBox(ex.Message, 1, "", "", "");
+                CALLAZA_p_SboApplication.MessageBox(ex.Message, 1, "", "", "");
             }
             
             return callaza_l_bRetVal;

@@ -1,14 +1,11 @@
 using System;
 using System.Collections;
 using CALLAZA.Base;
-using CALLAZA.Base.Utils;
 using CALLAZA.Base.DataSupply;
-using CALLAZA.Base.FileManagement;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.AddOn;
 using CALLAZA.Base.Menu;
 using CALLAZA.Base.Record;
-using CALLAZA.Base.SapConsts;
 
 namespace CALLAZA.BANKA
 {
@@ -192,12 +189,12 @@ namespace CALLAZA.BANKA
 
                         if (callaza_i_clsFZCIS != null)
                         {
-                            if (callaza_i_clsFZCIS.CALLAZA_p_PressedADD == true && pVal.FormMode == (int)SAPFormActionMode.Add)
+                            if (callaza_i_clsFZCIS.CALLAZA_p_PressedADD == true && pVal.FormMode == (int)SAPbouiCOM.BoFormMode.fm_ADD_MODE)
                             {
                                 CALLAZA_m_ADDCiselnik();
                             }
 
-                            if (callaza_i_clsFZCIS.CALLAZA_p_PressedMODIFY == true && pVal.FormMode == (int)SAPFormActionMode.Update)
+                            if (callaza_i_clsFZCIS.CALLAZA_p_PressedMODIFY == true && pVal.FormMode == (int)SAPbouiCOM.BoFormMode.fm_UPDATE_MODE)
                             {
                                 CALLAZA_m_MODIFYCiselnik();
                             }

@@ -9,6 +9,7 @@ using CALLAZA.Base.Form;
 using CALLAZA.Base.StoredProcs;
 using SAPbouiCOM;
 using SAPbobsCOM;
+using ChooseFromList = SAPbouiCOM.ChooseFromList;
 
 namespace CALLAZA.BANKA
 {
@@ -970,7 +971,7 @@ namespace CALLAZA.BANKA
                 {
                     sSql = sSqlCommand.Replace("callaza_parameter(Series)", callaza_i_sSeries);
 
-                    if (!CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(sSql, ref callaza_i_sErrMsg))
+                    if (!CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(sSql, out callaza_i_sErrMsg))
                     {
                         callaza_i_sSeries = "";
                         base.CALLAZA_p_SboCompany.EndTransaction(BoWfTransOpt.wf_RollBack);

@@ -1851,7 +1851,7 @@ namespace CALLAZA.BANKA
 				bool callaza_l_bLoadOk = CALLAZA_p_Bussiness.m_SortTableTestName(callaza_i_sFormName, callaza_l_sSortNameIn, "add", ref callaza_l_sSortName, ref callaza_l_sMessage);
 				if (callaza_l_bLoadOk)
 				{
-					callaza_l_bLoadOk = CALLAZA_p_Bussiness.m_SortTableUpSert(callaza_i_sFormName, callaza_l_sSortName, callaza_l_sDefaultSort, callaza_l_sDefaultSortView, callaza_l_sDefault == "Y", callaza_l_sDefaultSetting == "1", callaza_l_sSortNameOld, ref callaza_i_sErrMsg);
+					callaza_l_bLoadOk = CALLAZA_p_Bussiness.m_SortTableUpSert(callaza_i_sFormName, callaza_l_sSortName, callaza_l_sDefaultSort, callaza_l_sDefaultSortView, callaza_l_sDefault == "Y", callaza_l_sDefaultSetting == "1", callaza_l_sSortNameOld, out callaza_i_sErrMsg);
 					if (callaza_l_bLoadOk) m_SortTableManage(false);
 					else CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
 				}
@@ -2181,7 +2181,7 @@ namespace CALLAZA.BANKA
 					foreach (string callaza_l_sInsert in callaza_l_alInsertSql)
 					{
 						string callaza_l_sInsert2 = callaza_l_sInsert;
-						if (!CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(callaza_l_sInsert2, ref callaza_i_sErrMsg))
+						if (!CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(callaza_l_sInsert2, out callaza_i_sErrMsg))
 						{
 							callaza_i_sSeries = "";
 							CALLAZA_p_SboCompany.EndTransaction(BoWfTransOpt.wf_RollBack);
@@ -2198,7 +2198,7 @@ namespace CALLAZA.BANKA
 					{
 						string callaza_l_sInsert2 = callaza_l_sInsert.Replace("callaza_parameter(Series)", callaza_i_sSeries);
 						callaza_l_sInsert2 = callaza_l_sInsert2.Replace("callaza_parameter(Finished)", (callaza_a_bFromDraft) ? "8" : "0");
-						if (!CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(callaza_l_sInsert2,ref callaza_i_sErrMsg))
+						if (!CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(callaza_l_sInsert2,out callaza_i_sErrMsg))
 						{
 							callaza_i_sSeries = "";
 							CALLAZA_p_SboCompany.EndTransaction(BoWfTransOpt.wf_RollBack);

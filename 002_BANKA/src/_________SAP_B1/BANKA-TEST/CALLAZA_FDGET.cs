@@ -1,8 +1,5 @@
 using System;
 
-using DFXotros.DB;
-using SAPFunctions;
-using SAPLocalMDT;
 using SAPbobsCOM;
 using SAPbouiCOM;
 using CALLAZA.Base;

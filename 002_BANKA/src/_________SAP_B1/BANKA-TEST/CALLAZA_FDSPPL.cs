@@ -1,8 +1,5 @@
 using System;
 
-using DFXotros.DB;
-using SAPFunctions;
-using SAPLocalMDT;
 using SAPbobsCOM;
 using SAPbouiCOM;
 using CALLAZA.Base;
@@ -322,7 +319,7 @@ namespace CALLAZA.BANKA
                     dl_sValue = dl_sValue2;
                     dl_sUpdate = dl_sUpdate.Replace("callaza_parameter(U_WELRILIO_BStr)", CALLAZA_m_EscapeSql(dl_sValue));
 
-                    dl_bOk = CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(dl_sUpdate, ref callaza_i_sErrMsg);
+                    dl_bOk = CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(dl_sUpdate, out callaza_i_sErrMsg);
                 }
             }
             catch (Exception ex)

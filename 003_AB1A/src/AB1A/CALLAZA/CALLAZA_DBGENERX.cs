@@ -18,6 +18,7 @@ using CALLAZA.Base.StoredProcs;
 using CALLAZA.Base.MainAddOn;
 using CALLAZA.Base.UpgradeLog;
 using CALLAZA.Base.DataSupply;
+using DataTable = System.Data.DataTable;
 
 namespace CALLAZA.AB1A
 {
@@ -1694,7 +1695,7 @@ namespace CALLAZA.AB1A
 					callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_GenerateStructureDB_01");
 					CALLAZA_m_ProgressMessage(callaza_i_sMessageIdent + callaza_i_sErrMsg);
 
-					callaza_i_clsDBGenerSQL = new CALLAZA_DBGenerSQL(callaza_a_clsAddSegm, base.CALLAZA_p_SboCompany, out callaza_i_swLog);
+					callaza_i_clsDBGenerSQL = new CALLAZA_DBGenerSQL(callaza_a_clsAddSegm, base.CALLAZA_p_SboCompany, ref callaza_i_swLog);
 					callaza_i_clsDBGenerSQL.CALLAZA_p_Storno = false;
 					callaza_i_clsDBGenerSQL.CALLAZA_p_ProcessMessageWidth = callaza_i_iProcessMessageWidth;
 
@@ -1706,7 +1707,7 @@ namespace CALLAZA.AB1A
 					callaza_i_clsDBGenerSQL.CALLAZA_p_GenStorno = callaza_i_sStorno;
 
 					callaza_i_clsDBGenerSQL.callaza_Inserting += new CALLAZA.Base.DBGenerSql.callaza_InsertingEventHandler(CALLAZA_m_OnInsertingDB);
-					bReturn = callaza_i_clsDBGenerSQL.CALLAZA_m_DBGenerCompany(callaza_a_htTemp, callaza_a_iMaxCounter, out callaza_a_iIncrementCount);
+					bReturn = callaza_i_clsDBGenerSQL.CALLAZA_m_DBGenerCompany(callaza_a_htTemp, callaza_a_iMaxCounter, ref callaza_a_iIncrementCount);
 				}
 				catch (Exception err)
 				{
@@ -1744,7 +1745,7 @@ namespace CALLAZA.AB1A
 					callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_GenerateStoredProcedures_01");
 					CALLAZA_m_ProgressMessage(callaza_i_sMessageIdent + callaza_i_sErrMsg);
 
-					callaza_i_clsDBGenerSQL = new CALLAZA_DBGenerSQL(callaza_a_clsAddSegm, base.CALLAZA_p_SboCompany, out callaza_i_swLog);
+					callaza_i_clsDBGenerSQL = new CALLAZA_DBGenerSQL(callaza_a_clsAddSegm, base.CALLAZA_p_SboCompany, ref callaza_i_swLog);
 					callaza_i_clsDBGenerSQL.CALLAZA_p_Storno = false;
 					callaza_i_clsDBGenerSQL.CALLAZA_p_ProcessMessageWidth = callaza_i_iProcessMessageWidth;
 
@@ -1756,7 +1757,7 @@ namespace CALLAZA.AB1A
 					callaza_i_clsDBGenerSQL.CALLAZA_p_GenStorno = callaza_i_sStorno;
 
 					callaza_i_clsDBGenerSQL.callaza_Inserting += new CALLAZA.Base.DBGenerSql.callaza_InsertingEventHandler(CALLAZA_m_OnInsertingDB);
-					bReturn = callaza_i_clsDBGenerSQL.CALLAZA_m_DBGenerStoredProcedures(callaza_a_htTemp, callaza_a_iMaxCounter, out callaza_a_iIncrementCount, out sError);
+					bReturn = callaza_i_clsDBGenerSQL.CALLAZA_m_DBGenerStoredProcedures(callaza_a_htTemp, callaza_a_iMaxCounter, ref callaza_a_iIncrementCount, out sError);
 				}
 				catch (Exception err)
 				{
@@ -1793,7 +1794,7 @@ namespace CALLAZA.AB1A
 					callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_GenerateObjects_01");
 					CALLAZA_m_ProgressMessage(callaza_i_sMessageIdent + callaza_i_sErrMsg);
 
-					callaza_i_clsDBGenerSQL = new CALLAZA_DBGenerSQL(callaza_a_clsAddSegm, base.CALLAZA_p_SboCompany, out callaza_i_swLog);
+					callaza_i_clsDBGenerSQL = new CALLAZA_DBGenerSQL(callaza_a_clsAddSegm, base.CALLAZA_p_SboCompany, ref callaza_i_swLog);
 					callaza_i_clsDBGenerSQL.CALLAZA_p_Storno = false;
 					callaza_i_clsDBGenerSQL.CALLAZA_p_ProcessMessageWidth = callaza_i_iProcessMessageWidth;
 
@@ -1805,7 +1806,7 @@ namespace CALLAZA.AB1A
 					callaza_i_clsDBGenerSQL.CALLAZA_p_GenStorno = callaza_i_sStorno;
 
 					callaza_i_clsDBGenerSQL.callaza_Inserting += new CALLAZA.Base.DBGenerSql.callaza_InsertingEventHandler(CALLAZA_m_OnInsertingDB);
-					bReturn = callaza_i_clsDBGenerSQL.CALLAZA_m_DBGenerObjects(callaza_a_htTemp, callaza_a_iMaxCounter, out callaza_a_iIncrementCount);
+					bReturn = callaza_i_clsDBGenerSQL.CALLAZA_m_DBGenerObjects(callaza_a_htTemp, callaza_a_iMaxCounter, ref callaza_a_iIncrementCount);
 				}
 				catch (Exception err)
 				{
@@ -1994,7 +1995,7 @@ namespace CALLAZA.AB1A
 
 			try
 			{
-				callaza_i_clsCodeListSQL = new CALLAZA_CodeListSQL(callaza_a_clsAddSegm, base.CALLAZA_p_SboCompany, out callaza_i_swLog);
+				callaza_i_clsCodeListSQL = new CALLAZA_CodeListSQL(callaza_a_clsAddSegm, base.CALLAZA_p_SboCompany, ref callaza_i_swLog);
 				callaza_i_clsCodeListSQL.CALLAZA_p_Storno = false;
 				callaza_i_clsCodeListSQL.CALLAZA_p_ProcessMessageWidth = callaza_i_iProcessMessageWidth;
 
@@ -2003,7 +2004,7 @@ namespace CALLAZA.AB1A
 				callaza_i_clsCodeListSQL.CALLAZA_p_GenStorno = callaza_i_sStorno;
 
 				callaza_i_clsCodeListSQL.callaza_Deleting += new callaza_DeletingEventHandler(CALLAZA_m_OnDeletingCL);
-				bReturn = callaza_i_clsCodeListSQL.CALLAZA_m_DeleteCodeListFromSQL(callaza_a_htTemp, "U_" + (callaza_a_clsAddSegm.CALLAZA_p_PrefixNamespace2 != "" ? callaza_a_clsAddSegm.CALLAZA_p_PrefixNamespace2 : callaza_a_clsAddSegm.CALLAZA_p_PrefixNamespace) + "CALLAZA", "CALLAZA", callaza_a_iMaxCounter, out callaza_a_iIncrementCount);
+				bReturn = callaza_i_clsCodeListSQL.CALLAZA_m_DeleteCodeListFromSQL(callaza_a_htTemp, "U_" + (callaza_a_clsAddSegm.CALLAZA_p_PrefixNamespace2 != "" ? callaza_a_clsAddSegm.CALLAZA_p_PrefixNamespace2 : callaza_a_clsAddSegm.CALLAZA_p_PrefixNamespace) + "CALLAZA", "CALLAZA", callaza_a_iMaxCounter, ref callaza_a_iIncrementCount);
 			}
 			catch (Exception err)
 			{
@@ -2033,7 +2034,7 @@ namespace CALLAZA.AB1A
 
 			try
 			{
-				callaza_i_clsCodeListSQL = new CALLAZA_CodeListSQL(callaza_a_clsAddSegm, base.CALLAZA_p_SboCompany, out callaza_i_swLog);
+				callaza_i_clsCodeListSQL = new CALLAZA_CodeListSQL(callaza_a_clsAddSegm, base.CALLAZA_p_SboCompany, ref callaza_i_swLog);
 				callaza_i_clsCodeListSQL.CALLAZA_p_Storno = false;
 				callaza_i_clsCodeListSQL.CALLAZA_p_ProcessMessageWidth = callaza_i_iProcessMessageWidth;
 
@@ -2042,7 +2043,7 @@ namespace CALLAZA.AB1A
 				callaza_i_clsCodeListSQL.CALLAZA_p_GenStorno = callaza_i_sStorno;
 
 				callaza_i_clsCodeListSQL.callaza_Inserting += new CALLAZA.Base.CodeListSql.callaza_InsertingEventHandler(CALLAZA_m_OnInsertingCL);
-				bReturn = callaza_i_clsCodeListSQL.CALLAZA_m_InsertCodeListToSQL(callaza_a_htTemp, callaza_a_iMaxCounter, out callaza_a_iIncrementCount);
+				bReturn = callaza_i_clsCodeListSQL.CALLAZA_m_InsertCodeListToSQL(callaza_a_htTemp, callaza_a_iMaxCounter, ref callaza_a_iIncrementCount);
 
 				if (bReturn == true)
 				{
@@ -2055,7 +2056,7 @@ namespace CALLAZA.AB1A
 						callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_FillCodeList_01");
 						CALLAZA_m_ProgressMessage(callaza_i_sMessageIdent + callaza_i_sErrMsg);
 
-						callaza_i_clsUdfProcessor = new CALLAZA_UdfProcessor(callaza_a_clsAddSegm.CALLAZA_p_Bussiness, out callaza_i_swLog);
+						callaza_i_clsUdfProcessor = new CALLAZA_UdfProcessor(callaza_a_clsAddSegm.CALLAZA_p_Bussiness, ref callaza_i_swLog);
 						callaza_i_clsUdfProcessor.CALLAZA_p_Storno = false;
 						callaza_i_clsUdfProcessor.CALLAZA_p_ProcessMessageWidth = callaza_i_iProcessMessageWidth;
 
@@ -2064,7 +2065,7 @@ namespace CALLAZA.AB1A
 						callaza_i_clsUdfProcessor.CALLAZA_p_GenStorno = callaza_i_sStorno;
 
 						callaza_i_clsUdfProcessor.callaza_Inserting += new CALLAZA.Base.UdfProcessor.callaza_InsertingEventHandler(CALLAZA_m_OnInsertingUDF);
-						bReturn = callaza_i_clsUdfProcessor.CALLAZA_m_StartUdfProcessing(callaza_a_htTemp, callaza_a_iMaxCounter, out callaza_a_iIncrementCount);
+						bReturn = callaza_i_clsUdfProcessor.CALLAZA_m_StartUdfProcessing(callaza_a_htTemp, callaza_a_iMaxCounter, ref callaza_a_iIncrementCount);
 					}
 
 					#endregion

@@ -6,10 +6,7 @@ using CALLAZA.Base;
 using CALLAZA.Base.AddOn;
 using CALLAZA.Base.Bussiness;
 using CALLAZA.Base.Form;
-using CALLAZA.Base.Form.DBDataSource;
 using CALLAZA.Base.Record;
-using CALLAZA.Base.SboConstants;
-using CALLAZA.Core.Bussiness;
 
 using COM = SAPbobsCOM;
 using UI = SAPbouiCOM;
@@ -472,7 +469,7 @@ namespace CALLAZA.AB1A {
                     {
                         string callaza_l_sSelect = callaza_i_sSelectAlterPassword.Replace("callaza_parameter1", (callaza_l_sLogin ?? "").Replace("'", "''"));
                         callaza_l_sSelect = callaza_l_sSelect.Replace("callaza_parameter2", (callaza_l_sPassword ?? "").Replace("'", "''"));
-                        if (CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(callaza_l_sSelect, ref callaza_i_sErrMsg))
+                        if (CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(callaza_l_sSelect, out callaza_i_sErrMsg))
                         {
                             bWrite = true;
                         }

@@ -240,13 +240,13 @@ namespace CALLAZA.BANKA
                             case "AccountDB":
                                 callaza_l_clsValues.AccountDB = callaza_l_sVal;
                                 if (callaza_l_bIsValue &&
-                                    callaza_l_clsValues.AccountTypeDB == CALLAZA_e_IMPDAccountType.NOVAL)
+                                    callaza_l_clsValues.AccountTypeDB == CALLAZA_e_IMPDAccountType.None)
                                     callaza_l_clsValues.AccountTypeDB = CALLAZA_e_IMPDAccountType.HK;
                                 break;
                             case "AccountCR":
                                 callaza_l_clsValues.AccountCR = callaza_l_sVal;
                                 if (callaza_l_bIsValue &&
-                                    callaza_l_clsValues.AccountTypeCR == CALLAZA_e_IMPDAccountType.NOVAL)
+                                    callaza_l_clsValues.AccountTypeCR == CALLAZA_e_IMPDAccountType.None)
                                     callaza_l_clsValues.AccountTypeCR = CALLAZA_e_IMPDAccountType.HK;
                                 break;
                             case "Debit":

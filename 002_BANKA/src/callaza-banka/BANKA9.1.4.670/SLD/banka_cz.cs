@@ -270,18 +270,18 @@ namespace CALLAZA.BANKA
                 CALLAZA_m_GetAdminInfo("CompanyName", ref callaza_l_sPart2);
                 callaza_l_sCompanyName = callaza_l_sPart2;
                 callaza_l_sCompanyName = CALLAZA_m_OcistiRetazecPreXML(callaza_l_sCompanyName);
-                callaza_l_sCompanyName = CALLAZA_m_PrekodujRetazec(callaza_l_sCompanyName, CC: "");
+                callaza_l_sCompanyName = CALLAZA_m_PrekodujRetazec(callaza_l_sCompanyName, "", false);
                 callaza_l_sCompanyName = (callaza_l_sCompanyName.PadRight(callaza_l_iLenghtName, ' ')).Substring(0, callaza_l_iLenghtName);
                 callaza_l_sCompanyName = callaza_l_sCompanyName.Trim();
                 CALLAZA_m_GetCompanyAddresses(out callaza_l_sCompanyAddress1, out callaza_l_sCompanyAddress2, out callaza_l_sCompanyAddress3, true);
                 callaza_l_sCompanyAddress1 = CALLAZA_m_OcistiRetazecPreXML(callaza_l_sCompanyAddress1);
                 callaza_l_sCompanyAddress1 = (callaza_l_sCompanyAddress1.PadRight(callaza_l_iLenghtAdress, ' ')).Substring(0, callaza_l_iLenghtAdress);
                 callaza_l_sCompanyAddress1 = callaza_l_sCompanyAddress1.Trim();
-                callaza_l_sCompanyAddress1 = CALLAZA_m_PrekodujRetazec(callaza_l_sCompanyAddress1, CC: "");
+                callaza_l_sCompanyAddress1 = CALLAZA_m_PrekodujRetazec(callaza_l_sCompanyAddress1, "", false);
                 callaza_l_sCompanyAddress2 = CALLAZA_m_OcistiRetazecPreXML(callaza_l_sCompanyAddress2);
                 callaza_l_sCompanyAddress2 = (callaza_l_sCompanyAddress2.PadRight(callaza_l_iLenghtAdress, ' ')).Substring(0, callaza_l_iLenghtAdress);
                 callaza_l_sCompanyAddress2 = callaza_l_sCompanyAddress2.Trim();
-                callaza_l_sCompanyAddress2 = CALLAZA_m_PrekodujRetazec(callaza_l_sCompanyAddress2, CC: "");
+                callaza_l_sCompanyAddress2 = CALLAZA_m_PrekodujRetazec(callaza_l_sCompanyAddress2, "", false);
                 CALLAZA_m_GetAdminInfo("Country", ref callaza_l_sPart2);
                 callaza_l_sCompanyCountry = callaza_l_sPart2;
                 // The 3 BEAUTIES - Document, Sender, Payments 
@@ -417,7 +417,7 @@ namespace CALLAZA.BANKA
                         callaza_l_qqq = (rowBABO["CardName"].ToString());
                         callaza_l_qqq = CALLAZA_m_OcistiRetazecPreXML(callaza_l_qqq);
                         callaza_l_qqq = (callaza_l_qqq.PadRight(callaza_l_iLenghtWholeName, ' ')).Substring(0, callaza_l_iLenghtWholeName).Trim();
-                        callaza_l_qqq = CALLAZA_m_PrekodujRetazec(callaza_l_qqq);
+                        callaza_l_qqq = CALLAZA_m_PrekodujRetazec(callaza_l_qqq, "", false);
                         callaza_l_sPart1 += "<Nm>" + callaza_l_qqq + "</Nm>";
                         callaza_l_sPart1 += "</Cdtr>";
                         callaza_l_sPart1 += "<CdtrAcct>";
@@ -428,7 +428,7 @@ namespace CALLAZA.BANKA
                         callaza_l_sPart1 += "</CdtrAcct>";
                         callaza_l_qqq = (rowBABO["Pozn"].ToString());
                         callaza_l_qqq = CALLAZA_m_OcistiRetazecPreXML(callaza_l_qqq);
-                        callaza_l_qqq = CALLAZA_m_PrekodujRetazec(callaza_l_qqq);
+                        callaza_l_qqq = CALLAZA_m_PrekodujRetazec(callaza_l_qqq, "", false);
                         if (callaza_l_qqq != "")
                         {
                             callaza_l_sPart1 += "<RmtInf>";
@@ -483,7 +483,7 @@ namespace CALLAZA.BANKA
                     callaza_l_sPart2 = (callaza_l_htBankInfo["bankname"]).ToString();
                     callaza_l_sPart2 = CALLAZA_m_OcistiRetazecPreXML(callaza_l_sPart2);
                     callaza_l_sPart2 = (callaza_l_sPart2.PadRight(callaza_l_iLenghtWholeName, ' ')).Substring(0, callaza_l_iLenghtWholeName).Trim();
-                    callaza_l_sPart2 = CALLAZA_m_PrekodujRetazec(callaza_l_sPart2);
+                    callaza_l_sPart2 = CALLAZA_m_PrekodujRetazec(callaza_l_sPart2, "", false);
                     callaza_l_sPart1 += "<Nm>" + callaza_l_sPart2 + "</Nm>";
                     callaza_l_sPart1 += "</FinInstnId>";
                     callaza_l_sPart1 += "</DbtrAgt>";

@@ -4,9 +4,9 @@ using System.Data;
 
 using CALLAZA.Base.MainAddOn;
 using CALLAZA.Base.AddOn;
-using CALLAZA.Base.Message;
 using CALLAZA.Base.Form;
-using CALLAZA.Base.Matrix;
+using MainAddOn = CALLAZA.AB1A;
+using AddOn = CALLAZA.AB1A;
 
 namespace CALLAZA.AB1A
 {

@@ -2,9 +2,8 @@ using System.Collections.Generic;
 using System.Threading;
 
 using CALLAZA.Base.Form;
-using CALLAZA.Base.Matrix;
-using CALLAZA.Base.ChooseFromList;
-using CALLAZA.Base.Message;
+using MainAddOn = CALLAZA.AB1A;
+using AddOn = CALLAZA.AB1A;
 
 namespace CALLAZA.AB1A
 {

@@ -4,12 +4,9 @@ using System.Windows.Forms;
 using System.Drawing;
 
 using CALLAZA.Base.AddOn;
-using CALLAZA.Base.SDK;
 using CALLAZA.Base.Form;
-using CALLAZA.Base.Matrix;
-using CALLAZA.Base.ChooseFromList;
-using CALLAZA.Base.Message;
 using CALLAZA.Base.MainAddOn;
+using MainAddOn = CALLAZA.AB1A;
 
 namespace CALLAZA.AB1A
 {

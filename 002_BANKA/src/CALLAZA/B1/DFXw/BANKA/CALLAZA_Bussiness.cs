@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using SAPbouiCOM;
+using DataTable = System.Data.DataTable;
 using sapbo = SAPbobsCOM;
 using CALLAZA.Base;
 

@@ -4,8 +4,6 @@ using System.Data.SqlClient;
 using System.Windows.Forms;
 using SAPbobsCOM;
 using CALLAZA.Base.Form;
-using CALLAZA.Base.DataInterface;
-using CALLAZA.Base.CrystalReport;
 using CALLAZA.Base.AddOn;
 using CrystalDecisions.Windows.Forms;
 using CrystalDecisions.CrystalReports.Engine;

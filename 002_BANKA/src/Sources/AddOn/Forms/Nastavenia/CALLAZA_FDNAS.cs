@@ -6,7 +6,6 @@ using System.Threading;
 using SAPbouiCOM;
 
 using CALLAZA.Base;
-using CALLAZA.Demo;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.Record;
 using CALLAZA.BANKA;

@@ -282,7 +282,7 @@ namespace CALLAZA.AB1A
 							{
 								this.callaza_i_sErrMsg = CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.callaza_i_clsAddOn.CALLAZA_p_AddOnCode,this.callaza_i_sFormName,"CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE_02");
 								this.callaza_i_sErrMsg = this.callaza_i_sErrMsg.Replace("%par1%",s + "\r\n");
-								bContinue = (base.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg,2,base.CALLAZA_p_Bussiness.CALLAZA_p_MessageYes,base.CALLAZA_p_Bussiness.CALLAZA_p_MessageNo,"") == 1);
+								bContinue = (base.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg,2,CALLAZA_p_Bussiness.CALLAZA_p_MessageYes,CALLAZA_p_Bussiness.CALLAZA_p_MessageNo,"") == 1);
 							}
 							if (bContinue)
 							{
@@ -601,7 +601,7 @@ namespace CALLAZA.AB1A
 							{
 								this.callaza_i_sErrMsg = CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.callaza_i_clsAddOn.CALLAZA_p_AddOnCode,this.callaza_i_sFormName,"CALLAZA_m_SendLicenceRequest_09");
 								this.callaza_i_sErrMsg = this.callaza_i_sErrMsg.Replace("%par1%",s + "\r\n");
-								bContinue = (base.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg,2,base.CALLAZA_p_Bussiness.CALLAZA_p_MessageYes,base.CALLAZA_p_Bussiness.CALLAZA_p_MessageNo,"") == 1);
+								bContinue = (base.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg,2,CALLAZA_p_Bussiness.CALLAZA_p_MessageYes,CALLAZA_p_Bussiness.CALLAZA_p_MessageNo,"") == 1);
 							}
 
 							if (bContinue)

@@ -1,0 +1,127 @@
+using System;
+using System.IO;
+using System.Linq;
+using HarmonyLib;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The program's start as CALLAZA_StartForm does it: the stand-in client started on a fresh company of its own,
+    /// then new CALLAZA.AB1A.CALLAZA_MainAddOn() on the data files of the build (copied to the start's folder).
+    /// </summary>
+    [Collection("SAP client")]
+    public class StartTests : IDisposable
+    {
+        private static readonly string[] DataFolders = { "MainForms", "MainMenu", "MainMessages", "MainSchema", "MainSqlSource", "INTRASTAT", "LEGVYKAZY", "MAJETOK", "BANKA" };
+        private readonly string folder;
+        private readonly SAPbouiCOM.Application app;
+        private CALLAZA.AB1A.CALLAZA_MainAddOn main;
+
+        public StartTests()
+        {
+            WinFormsMessageBoxes.Install();
+            folder = Path.Combine(Path.GetTempPath(), "callaza-start-" + Guid.NewGuid().ToString("N"));
+            foreach (string dir in DataFolders)
+            {
+                foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dir), "*", SearchOption.AllDirectories))
+                {
+                    string to = Path.Combine(folder, file.Substring(AppDomain.CurrentDomain.BaseDirectory.Length).TrimStart('/'));
+                    Directory.CreateDirectory(Path.GetDirectoryName(to));
+                    File.Copy(file, to);
+                }
+            }
+            StartupFolder.Set(folder);
+            SAPbouiCOM.SboGuiApi.Reset();
+            var gui = new SAPbouiCOM.SboGuiApiClass();
+            gui.Connect(Path.Combine(folder, "company.db"));
+            app = gui.GetApplication(-1);
+        }
+
+        [Fact]
+        public void OnAFreshCompanyTheSegmentsStartTheMenusAreAddedAndTheUpgradeWizardOpens()
+        {
+            int shown = WinFormsMessageBoxes.Shown.Count;
+
+            main = new CALLAZA.AB1A.CALLAZA_MainAddOn();
+
+            Assert.True(WinFormsMessageBoxes.Shown.Count == shown, string.Join(" | ", WinFormsMessageBoxes.Shown.Skip(shown)));
+            Assert.Equal("CONTINUE", main.CALLAZA_p_Action);
+            Assert.Equal(new[] { "IS", "LV", "MJ", "KB" }, main.CALLAZA_p_Segments.Keys.ToArray());
+            Assert.Equal(new[] { "CALLAZA.INTRASTAT.CALLAZA_AddOn", "CALLAZA.LEGVYKAZY.CALLAZA_AddOn", "CALLAZA.MAJETOK.CALLAZA_AddOn", "CALLAZA.BANKA.CALLAZA_AddOn" },
+                main.CALLAZA_p_Segments.Values.Select(s => s[0].CALLAZA_p_Class.GetType().FullName).ToArray());
+            Assert.True(main.CALLAZA_p_UpgradeNotCompleted);
+
+            foreach (string menu in new[] { "CALLAZA_AB_AddOnA", "CALLAZA_AB_Segmenty", "CALLAZA_AB_Moduly", "CALLAZA_AB_FDLICX", "CALLAZA_AB_FDNASX", "CALLAZA_AB_UpgradeN" })
+            {
+                Assert.True(app.Menus.Exists(menu), menu);
+            }
+
+            SAPbouiCOM.Form wizard = app.Forms.Item("CALLAZA_DBGENERX");
+            Assert.Equal("AB1A", Value(wizard, "CALLAZA_EAN"));
+            Assert.Equal("SK", Value(wizard, "CALLAZA_ECLC"));
+            Assert.Equal(new[] { "INTRASTAT", "LEGVYKAZY", "MAJETOK", "BANKA" }, new[] { 1, 2, 3, 4 }.Select(i => Value(wizard, "CALLAZA_ES" + i + "N")).ToArray());
+            Assert.True(wizard.Items.Item("CALLAZA_OS4A").Enabled);
+        }
+
+        [Fact]
+        public void TheStartStopsWhenCheckSARIFindsAnAddOnRegisteredUnderASegmentsName()
+        {
+            var company = new SAPbobsCOM.Company();
+            company.SetSboLoginContext(Path.Combine(folder, "company.db"));
+            Assert.Equal(0, company.Connect());
+            var rs = (SAPbobsCOM.Recordset)company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
+            rs.DoQuery("INSERT INTO OUDO (Code, Name, TableName, ExtName) VALUES ('XBNK', 'Bank statements', 'XBNK', 'BANKA')");
+            company.Disconnect();
+            int log = SAPbouiCOM.UserActions.Log.Count;
+
+            main = new CALLAZA.AB1A.CALLAZA_MainAddOn();
+
+            Assert.Equal("EXIT", main.CALLAZA_p_Action);
+            Assert.Empty(main.CALLAZA_p_Segments);
+            Assert.Contains(SAPbouiCOM.UserActions.Log.Skip(log), l => l.StartsWith("[msgbox]") && l.Contains("BANKA (XBNK)"));
+            Assert.False(app.Menus.Exists("CALLAZA_AB_AddOnA"));
+        }
+
+        private static string Value(SAPbouiCOM.Form form, string itemUid)
+        {
+            return ((SAPbouiCOM.EditText)form.Items.Item(itemUid).Specific).Value;
+        }
+
+        public void Dispose()
+        {
+            if (main != null && main.CALLAZA_p_SboCompany != null)
+            {
+                main.CALLAZA_p_SboCompany.Disconnect();
+            }
+            SAPbouiCOM.SboGuiApi.Reset();
+            try { Directory.Delete(folder, true); } catch (IOException) { }
+        }
+    }
+
+    /// <summary>
+    /// The start reads its files under System.Windows.Forms.Application.StartupPath, the folder of the process's program.
+    /// Under dotnet test that program is the SDK's test host, so the test points StartupPath at its own start folder.
+    /// </summary>
+    internal static class StartupFolder
+    {
+        private static string path;
+        private static bool installed;
+
+        public static void Set(string folder)
+        {
+            path = folder;
+            if (installed) return;
+            installed = true;
+            new Harmony("program.tests.startuppath").Patch(
+                AccessTools.PropertyGetter(typeof(System.Windows.Forms.Application), "StartupPath"),
+                prefix: new HarmonyMethod(typeof(StartupFolder).GetMethod(nameof(Prefix))));
+        }
+
+        public static bool Prefix(ref string __result)
+        {
+            __result = path;
+            return false;
+        }
+    }
+}
