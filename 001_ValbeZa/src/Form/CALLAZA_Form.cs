@@ -22,7 +22,7 @@ namespace CALLAZA.Base.Form
         private string callaza_i_sFormName = "";
         private string callaza_i_sFormUID = "";
         private object callaza_i_oParentObject;
-        private CALLAZA_Form callaza_i_clsCallerForm;
+        private static CALLAZA_Form callaza_i_clsCallerForm;
         private CALLAZA_Form callaza_i_clsModalForm;
         private bool callaza_i_bModal;
         private SAPbouiCOM.Form callaza_i_sboForm;

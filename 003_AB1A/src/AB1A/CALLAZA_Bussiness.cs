@@ -13,7 +13,7 @@ namespace CALLAZA.AB1A
     /// <summary>
     /// Predstavuje triedu vrstvy obchodnej logiky.
     /// </summary>
-    public class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussiness
+    public partial class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussiness
     {
         #region Class Variables
 

@@ -7,14 +7,14 @@ namespace CALLAZA.AB1A
     /// Contact data of the signed-in user for the licence request (CALLAZA_FDLICRX): the employee linked to the
     /// user (OHEM), the user's name, e-mail and mobile (OUSR). Members of AB1A's CALLAZA_Bussiness.
     /// </summary>
-    public static class CALLAZA_BussinessUser
+    public partial class CALLAZA_Bussiness
     {
         /// <summary>
         /// Fills FIRSTNAME, LASTNAME, OFFICETEL, MOBILE and EMAIL of the employee linked to the user (left as they are without one).
         /// </summary>
-        public static void CALLAZA_m_GetEmployeeInfo(this CALLAZA_Bussiness callaza_a_clsBussiness, int callaza_a_iUserSign, ref Hashtable callaza_a_htEmployee)
+        public void CALLAZA_m_GetEmployeeInfo(int callaza_a_iUserSign, ref Hashtable callaza_a_htEmployee)
         {
-            DataTable callaza_l_dt = callaza_a_clsBussiness.CALLAZA_m_GetDataTable(
+            DataTable callaza_l_dt = CALLAZA_m_GetDataTable(
                 "SELECT COALESCE(firstName, '') AS FIRSTNAME, COALESCE(lastName, '') AS LASTNAME, COALESCE(officeTel, '') AS OFFICETEL, " +
                 "COALESCE(mobile, '') AS MOBILE, COALESCE(email, '') AS EMAIL FROM OHEM WHERE userId = " + callaza_a_iUserSign.ToString());
             if (callaza_l_dt.Rows.Count > 0)
@@ -29,13 +29,13 @@ namespace CALLAZA.AB1A
         /// <summary>
         /// The user's e-mail ("eMail") and mobile phone ("MobilePhoneNumber", OUSR.PortNum).
         /// </summary>
-        public static Hashtable CALLAZA_m_GetUserContact(this CALLAZA_Bussiness callaza_a_clsBussiness, int callaza_a_iUserSign)
+        public Hashtable CALLAZA_m_GetUserContact(int callaza_a_iUserSign)
         {
             Hashtable callaza_l_htUser = new Hashtable();
             callaza_l_htUser.Add("eMail", "");
             callaza_l_htUser.Add("MobilePhoneNumber", "");
 
-            DataTable callaza_l_dt = callaza_a_clsBussiness.CALLAZA_m_GetDataTable("SELECT * FROM OUSR WHERE USERID = " + callaza_a_iUserSign.ToString());
+            DataTable callaza_l_dt = CALLAZA_m_GetDataTable("SELECT * FROM OUSR WHERE USERID = " + callaza_a_iUserSign.ToString());
             if (callaza_l_dt.Rows.Count > 0)
             {
                 if (callaza_l_dt.Columns.Contains("E_Mail"))
@@ -53,9 +53,9 @@ namespace CALLAZA.AB1A
         /// <summary>
         /// The user's name (OUSR.U_NAME).
         /// </summary>
-        public static void CALLAZA_m_GetUserName(this CALLAZA_Bussiness callaza_a_clsBussiness, int callaza_a_iUserSign, ref string callaza_a_sUserName)
+        public void CALLAZA_m_GetUserName(int callaza_a_iUserSign, ref string callaza_a_sUserName)
         {
-            callaza_a_sUserName = callaza_a_clsBussiness.CALLAZA_m_GetFirstValueFromRecord("SELECT U_NAME FROM OUSR WHERE USERID = " + callaza_a_iUserSign.ToString());
+            callaza_a_sUserName = CALLAZA_m_GetFirstValueFromRecord("SELECT U_NAME FROM OUSR WHERE USERID = " + callaza_a_iUserSign.ToString());
         }
     }
 }
