@@ -164,16 +164,43 @@ namespace CALLAZA.BANKA
             System.Collections.Hashtable callaza_l_htVERXX = new System.Collections.Hashtable();
             bool callaza_l_bExist = base.CALLAZA_p_Bussiness.CALLAZA_m_CheckVersionTable88(CALLAZA_p_TableSEGMXX, CALLAZA_p_AddOnCode, false, ref callaza_l_htVERXX);
 
-            //No structure datasets are embedded for the segment: its structures are not tested here
-            base.CALLAZA_p_CompanyTestOK = true;
-            base.CALLAZA_p_CompanySPTestOK = true;
-            base.CALLAZA_p_CompanyOBTestOK = true;
-            base.CALLAZA_p_CompanyCLTestOK = true;
+            //Structures of the segment (embedded datasets) and the code list of its localization
+            base.CALLAZA_p_CompanyDataset = CALLAZA_m_GetResourceDataset("Resources.CALLAZA_Company.xml");
+            base.CALLAZA_p_SPDataset = CALLAZA_m_GetResourceDataset("Resources.CALLAZA_SP.xml");
+            base.CALLAZA_p_OBDataset = CALLAZA_m_GetResourceDataset("Resources.CALLAZA_OB.xml");
+            base.CALLAZA_p_CompanyCLVersionReq = "";
+            foreach (System.Data.DataRow callaza_l_dtr in base.CALLAZA_p_AddOnDataset.Tables["clversion"].Select("mainclspec='" + base.CALLAZA_p_CLCReq + "'"))
+            {
+                base.CALLAZA_p_CompanyCLVersionReq = callaza_l_dtr["version"].ToString();
+            }
+            base.CALLAZA_p_CompanyCLVersionEx = callaza_l_htVERXX["cl"].ToString();
+
             base.CALLAZA_p_AddonVersionChanged = (callaza_l_htVERXX["ad"].ToString() != base.CALLAZA_p_AddOnVersion);
+            base.CALLAZA_p_CompanyTestOK = !base.CALLAZA_p_AddonVersionChanged || base.CALLAZA_m_TestCompany(base.CALLAZA_p_CompanyDataset);
+            base.CALLAZA_p_CompanySPTestOK = (callaza_l_htVERXX["sp"].ToString() == base.CALLAZA_p_SPDataset.Tables["SP"].Rows[0]["version"].ToString());
+            base.CALLAZA_p_CompanyOBTestOK = (callaza_l_htVERXX["ob"].ToString() == base.CALLAZA_p_OBDataset.Tables["OB"].Rows[0]["version"].ToString());
+            base.CALLAZA_p_CompanyCLTestOK = (base.CALLAZA_p_CompanyCLVersionReq == "" || base.CALLAZA_p_CompanyCLVersionEx == base.CALLAZA_p_CompanyCLVersionReq);
             base.CALLAZA_p_AddOnWasActive = (callaza_l_bExist && callaza_l_htVERXX["akt"].ToString() == "Y");
-            base.CALLAZA_p_AddOnAllOK = !base.CALLAZA_p_AddonVersionChanged;
+            base.CALLAZA_p_AddOnAllOK = base.CALLAZA_p_CompanyTestOK && base.CALLAZA_p_CompanySPTestOK && base.CALLAZA_p_CompanyOBTestOK
+                && base.CALLAZA_p_CompanyCLTestOK && !base.CALLAZA_p_AddonVersionChanged;
             base.CALLAZA_p_AddOnWasAllOK = base.CALLAZA_p_AddOnAllOK;
             base.CALLAZA_p_AddOnActive = (base.CALLAZA_p_AddOnAllOK && base.CALLAZA_p_AddOnWasActive);
+        }
+
+        /// <summary>
+        /// An embedded dataset of the segment (CALLAZA.BANKA.Resources.*), or null
+        /// </summary>
+        private System.Data.DataSet CALLAZA_m_GetResourceDataset(string callaza_a_sResourceName)
+        {
+            System.Data.DataSet callaza_l_dstResource = null;
+            System.IO.Stream callaza_l_srm = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(callaza_i_sProjectNamespace + callaza_a_sResourceName);
+            if (callaza_l_srm != null)
+            {
+                callaza_l_dstResource = new System.Data.DataSet();
+                callaza_l_dstResource.ReadXml(callaza_l_srm);
+                callaza_l_srm.Close();
+            }
+            return callaza_l_dstResource;
         }
 
         private void CALLAZA_m_AccountSegmentation()

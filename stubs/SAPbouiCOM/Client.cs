@@ -77,6 +77,7 @@ namespace SAPbouiCOM
         /// <summary>Starts reading; actions wait until the UI thread's message loop is first idle (the program has started).</summary>
         internal static void Start(SynchronizationContext ui)
         {
+            AddOnThreads.Install();
             var ready = new ManualResetEvent(ui == null);
             if (ui != null)
             {
@@ -96,9 +97,11 @@ namespace SAPbouiCOM
                 if (line.Trim().Length == 0) continue;
                 string l = line;
                 ready.WaitOne();
+                AddOnThreads.WaitAll();
                 Run(ui, () => UserActions.Run(l));
             }
             ready.WaitOne();
+            AddOnThreads.WaitAll();
             Run(ui, () =>
             {
                 var app = Client.App;
@@ -116,6 +119,39 @@ namespace SAPbouiCOM
             };
             try { if (ui != null) ui.Send(safe, null); else safe(null); }
             catch (Exception e) { Client.Print("[error] " + e.Message); }
+        }
+    }
+
+    /// <summary>
+    /// The work a user's action sets off on threads of the add-on (an upgrade run by a worker thread): the user waits
+    /// for it before the next action, as at SAP's client. Every foreground thread started once the console runs is kept.
+    /// </summary>
+    internal static class AddOnThreads
+    {
+        static readonly List<Thread> started = new List<Thread>();
+
+        internal static void Install()
+        {
+            var harmony = new HarmonyLib.Harmony("SAPbouiCOM.AddOnThreads");
+            var postfix = new HarmonyLib.HarmonyMethod(typeof(AddOnThreads).GetMethod(nameof(Started), System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic));
+            foreach (var m in typeof(Thread).GetMethods())
+                if (m.Name == "Start" && m.GetParameters().Length <= 1) harmony.Patch(m, postfix: postfix);
+        }
+
+        static void Started(Thread __instance)
+        {
+            if (!__instance.IsBackground) lock (started) started.Add(__instance);
+        }
+
+        internal static void WaitAll()
+        {
+            Thread t;
+            while (true)
+            {
+                lock (started) { started.RemoveAll(x => !x.IsAlive); t = started.Find(x => x != Thread.CurrentThread); }
+                if (t == null) return;
+                t.Join();
+            }
         }
     }
 }

@@ -36,8 +36,8 @@ namespace Program.Tests
             // The segment is upgraded and activated (its row in the segments version table, as the upgrade wizard writes it).
             main.CreateUserTable("CALLAZA_XXSEGM", "CALLAZA_SEGM", "CALLAZA_SGCODE", "CALLAZA_VSG", "CALLAZA_VDB", "CALLAZA_VSP", "CALLAZA_VOB", "CALLAZA_VCL", "CALLAZA_CLC", "CALLAZA_SGACT");
             var version = (SAPbobsCOM.Recordset)main.Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            version.DoQuery("INSERT INTO \"@CALLAZA_XXSEGM\" (\"Code\", \"Name\", \"U_CALLAZA_SEGM\", \"U_CALLAZA_SGCODE\", \"U_CALLAZA_VSG\", \"U_CALLAZA_SGACT\") "
-                + "VALUES ('1', '1', '1', 'KB', '9.1.4.670', 'Y')");
+            version.DoQuery("INSERT INTO \"@CALLAZA_XXSEGM\" (\"Code\", \"Name\", \"U_CALLAZA_SEGM\", \"U_CALLAZA_SGCODE\", \"U_CALLAZA_VSG\", \"U_CALLAZA_VSP\", \"U_CALLAZA_VOB\", \"U_CALLAZA_VCL\", \"U_CALLAZA_SGACT\") "
+                + "VALUES ('1', '1', '1', 'KB', '9.1.4.670', '9.1.4.670', '9.1.4.670', '9.1.4.670', 'Y')");
             var mainAddOn = main.AddOn.CALLAZA_p_MainAddOn;
             mainAddOn.CALLAZA_p_CLCReq = "SK";
             mainAddOn.CALLAZA_p_Action = "CONTINUE";

@@ -6,36 +6,17 @@ using Xunit;
 
 namespace Program.Tests
 {
-    /// <summary>
-    /// The program's start as CALLAZA_StartForm does it: the stand-in client started on a fresh company of its own,
-    /// then new CALLAZA.AB1A.CALLAZA_MainAddOn() on the data files of the build (copied to the start's folder).
-    /// </summary>
+    /// <summary>The program's start as CALLAZA_StartForm does it (see ProgramStart).</summary>
     [Collection("SAP client")]
     public class StartTests : IDisposable
     {
-        private static readonly string[] DataFolders = { "MainForms", "MainMenu", "MainMessages", "MainSchema", "MainSqlSource", "INTRASTAT", "LEGVYKAZY", "MAJETOK", "BANKA" };
-        private readonly string folder;
+        private readonly ProgramStart start = new ProgramStart();
         private readonly SAPbouiCOM.Application app;
         private CALLAZA.AB1A.CALLAZA_MainAddOn main;
 
         public StartTests()
         {
-            WinFormsMessageBoxes.Install();
-            folder = Path.Combine(Path.GetTempPath(), "callaza-start-" + Guid.NewGuid().ToString("N"));
-            foreach (string dir in DataFolders)
-            {
-                foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dir), "*", SearchOption.AllDirectories))
-                {
-                    string to = Path.Combine(folder, file.Substring(AppDomain.CurrentDomain.BaseDirectory.Length).TrimStart('/'));
-                    Directory.CreateDirectory(Path.GetDirectoryName(to));
-                    File.Copy(file, to);
-                }
-            }
-            StartupFolder.Set(folder);
-            SAPbouiCOM.SboGuiApi.Reset();
-            var gui = new SAPbouiCOM.SboGuiApiClass();
-            gui.Connect(Path.Combine(folder, "company.db"));
-            app = gui.GetApplication(-1);
+            app = start.App;
         }
 
         [Fact]
@@ -43,7 +24,7 @@ namespace Program.Tests
         {
             int shown = WinFormsMessageBoxes.Shown.Count;
 
-            main = new CALLAZA.AB1A.CALLAZA_MainAddOn();
+            main = start.Start();
 
             Assert.True(WinFormsMessageBoxes.Shown.Count == shown, string.Join(" | ", WinFormsMessageBoxes.Shown.Skip(shown)));
             Assert.Equal("CONTINUE", main.CALLAZA_p_Action);
@@ -68,14 +49,14 @@ namespace Program.Tests
         public void TheStartStopsWhenCheckSARIFindsAnAddOnRegisteredUnderASegmentsName()
         {
             var company = new SAPbobsCOM.Company();
-            company.SetSboLoginContext(Path.Combine(folder, "company.db"));
+            company.SetSboLoginContext(start.DbPath);
             Assert.Equal(0, company.Connect());
             var rs = (SAPbobsCOM.Recordset)company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
             rs.DoQuery("INSERT INTO OUDO (Code, Name, TableName, ExtName) VALUES ('XBNK', 'Bank statements', 'XBNK', 'BANKA')");
             company.Disconnect();
             int log = SAPbouiCOM.UserActions.Log.Count;
 
-            main = new CALLAZA.AB1A.CALLAZA_MainAddOn();
+            main = start.Start();
 
             Assert.Equal("EXIT", main.CALLAZA_p_Action);
             Assert.Empty(main.CALLAZA_p_Segments);
@@ -90,12 +71,77 @@ namespace Program.Tests
 
         public void Dispose()
         {
-            if (main != null && main.CALLAZA_p_SboCompany != null)
+            start.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// The program's start folder, as CALLAZA_StartForm starts the program: the stand-in client started on a fresh company of
+    /// its own, then new CALLAZA.AB1A.CALLAZA_MainAddOn() on the data files of the build (copied to the start's folder).
+    /// </summary>
+    public sealed class ProgramStart : IDisposable
+    {
+        private static readonly string[] DataFolders = { "MainForms", "MainMenu", "MainMessages", "MainSchema", "MainSqlSource", "INTRASTAT", "LEGVYKAZY", "MAJETOK", "BANKA" };
+        public readonly string Folder;
+        public SAPbouiCOM.Application App { get; private set; }
+        public CALLAZA.AB1A.CALLAZA_MainAddOn Main { get; private set; }
+        public string DbPath { get { return Path.Combine(Folder, "company.db"); } }
+
+        public ProgramStart()
+        {
+            WinFormsMessageBoxes.Install();
+            Folder = Path.Combine(Path.GetTempPath(), "callaza-start-" + Guid.NewGuid().ToString("N"));
+            foreach (string dir in DataFolders)
             {
-                main.CALLAZA_p_SboCompany.Disconnect();
+                foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dir), "*", SearchOption.AllDirectories))
+                {
+                    string to = Path.Combine(Folder, file.Substring(AppDomain.CurrentDomain.BaseDirectory.Length).TrimStart('/'));
+                    Directory.CreateDirectory(Path.GetDirectoryName(to));
+                    File.Copy(file, to);
+                }
+            }
+            // the reports folder of the runtime layout (AB1A's build makes it next to AB1A.exe)
+            Directory.CreateDirectory(Path.Combine(Folder, "MainReports"));
+            StartupFolder.Set(Folder);
+            Connect();
+        }
+
+        /// <summary>SAP's client started on the company; the program is started by Start().</summary>
+        private void Connect()
+        {
+            SAPbouiCOM.SboGuiApi.Reset();
+            var gui = new SAPbouiCOM.SboGuiApiClass();
+            gui.Connect(DbPath);
+            App = gui.GetApplication(-1);
+        }
+
+        public CALLAZA.AB1A.CALLAZA_MainAddOn Start()
+        {
+            Main = new CALLAZA.AB1A.CALLAZA_MainAddOn();
+            return Main;
+        }
+
+        /// <summary>The program ends (its company disconnected, SAP's client closed) and starts again on the same company.</summary>
+        public CALLAZA.AB1A.CALLAZA_MainAddOn Restart()
+        {
+            Stop();
+            Connect();
+            return Start();
+        }
+
+        private void Stop()
+        {
+            if (Main != null && Main.CALLAZA_p_SboCompany != null)
+            {
+                Main.CALLAZA_p_SboCompany.Disconnect();
             }
             SAPbouiCOM.SboGuiApi.Reset();
-            try { Directory.Delete(folder, true); } catch (IOException) { }
+        }
+
+        public void Dispose()
+        {
+            Stop();
+            try { Directory.Delete(Folder, true); } catch (IOException) { }
         }
     }
 

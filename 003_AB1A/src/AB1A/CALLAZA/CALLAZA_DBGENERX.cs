@@ -377,7 +377,7 @@ namespace CALLAZA.AB1A
 						{
 							if (callaza_i_bEnabled)
 							{
-								string masDoic = pVal.ItemUID.Substring(6, pVal.ItemUID.Length-7);
+								string masDoic = pVal.ItemUID.Substring(10, pVal.ItemUID.Length-11);
 								CALLAZA_m_ModulActivator(masDoic);
 							}
 							else

@@ -1,0 +1,144 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Threading;
+using SAPbouiCOM;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The upgrade wizard CALLAZA_DBGENERX, which the start opens on a company not yet upgraded: the user ticks the segments,
+    /// presses OK and the wizard creates every add-on's structures, writes the versions and a log.
+    /// </summary>
+    [Collection("SAP client")]
+    public class UpgradeTests : IDisposable
+    {
+        private readonly ProgramStart start = new ProgramStart();
+
+        [Fact]
+        public void TheWizardUpgradesAFreshCompanyAndTheNextStartOpensNoWizard()
+        {
+            var main = start.Start();
+            int log = UserActions.Log.Count;
+
+            for (int i = 1; i <= 4; i++)
+            {
+                UserActions.Set("CALLAZA_OS" + i + "A", "Y");
+            }
+            UserActions.Click("1");
+            WaitForUpgrade(main);
+
+            Assert.Contains("[msgbox] " + Message("CALLAZA_m_AktualizaciaFirmy_01"), UserActions.Log.Skip(log));
+            // every user table and field of every add-on's structure data
+            var addOns = new List<CALLAZA.Base.AddOn.CALLAZA_AddOn> { MainAddOn(main) };
+            addOns.AddRange(main.CALLAZA_p_Segments.Values.Select(s => s[0].CALLAZA_p_Class));
+            var missing = new List<string>();
+            foreach (var addOn in addOns.Where(a => a.CALLAZA_p_CompanyDataset != null))
+            {
+                foreach (DataRow table in addOn.CALLAZA_p_CompanyDataset.Tables["Table"].Rows)
+                {
+                    string name = table["Name"].ToString();
+                    bool udt = name.StartsWith("CALLAZA_") || name.StartsWith("WELRILIO_");
+                    if (udt && Scalar(main, "SELECT COUNT(*) FROM OUTB WHERE TableName='" + name + "'") != "1") missing.Add(name);
+                    foreach (DataRow column in table.GetChildRows("Table_Column"))
+                    {
+                        if (Scalar(main, "SELECT COUNT(*) FROM CUFD WHERE TableID='" + (udt ? "@" : "") + name + "' AND AliasID='" + column["Name"] + "'") != "1")
+                            missing.Add(name + ".U_" + column["Name"]);
+                    }
+                }
+            }
+            Assert.Empty(missing);
+            Assert.Equal("AB 8.80.05.02 8.80.05.02 8.80.05.02 8.80.05.02 SK",
+                Row(main, "SELECT U_CALLAZA_ACODE, U_CALLAZA_VAD, U_CALLAZA_VDB, U_CALLAZA_VSP, U_CALLAZA_VOB, U_CALLAZA_CLC FROM [@CALLAZA_XXVER]"));
+            foreach (var segment in main.CALLAZA_p_Segments.Values.Select(s => s[0].CALLAZA_p_Class))
+            {
+                Assert.Equal(segment.CALLAZA_p_AddOnVersion, Scalar(main, "SELECT U_CALLAZA_VSG FROM [@CALLAZA_XXSEGM] WHERE U_CALLAZA_SGCODE='" + segment.CALLAZA_p_AddOnCode + "'"));
+            }
+            string text = File.ReadAllText(Directory.GetFiles(Path.Combine(start.Folder, "MainReports"), "DBGENERX_*.log").Single());
+            string created = Message("CALLAZA_DBGENERX_02");
+            foreach (string line in new[] { "CALLAZA_XXVER", "CALLAZA_ABNAS", "CALLAZA_XXVER.U_CALLAZA_VAD", "OQCN.U_CALLAZA_CODE", "sp_CALLAZA_AB_BatchActionsX" })
+            {
+                Assert.Matches(new Regex("^" + Regex.Escape(line) + @"\s+\.+ " + Regex.Escape(created) + "\r?$", RegexOptions.Multiline), text);
+            }
+            Assert.Contains(Message("CALLAZA_m_AktualizaciaFirmy_01"), text);
+            UserActions.Click("2");
+
+            // the next start finds the company upgraded: no wizard, the upgrade wizard's menu entry is removed
+            log = UserActions.Log.Count;
+            main = start.Restart();
+
+            Assert.False(main.CALLAZA_p_UpgradeNotCompleted);
+            Assert.DoesNotContain(UserActions.Log.Skip(log), l => l.Contains("CALLAZA_DBGENERX"));
+            Assert.True(start.App.Menus.Exists("CALLAZA_AB_AddOnA"));
+            Assert.False(start.App.Menus.Exists("CALLAZA_AB_UpgradeN"));
+        }
+
+        [Fact]
+        public void WhenATableCannotBeCreatedTheWizardReportsTheDIErrorAndWritesNoVersion()
+        {
+            // a table of that name is in the database already, but not as SAP's user table
+            var company = new SAPbobsCOM.Company();
+            company.SetSboLoginContext(start.DbPath);
+            Assert.Equal(0, company.Connect());
+            ((SAPbobsCOM.Recordset)company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset)).DoQuery("CREATE TABLE \"@CALLAZA_ABNAS\" (Code nvarchar(50))");
+            company.Disconnect();
+            var main = start.Start();
+            int log = UserActions.Log.Count;
+
+            UserActions.Click("1");
+            WaitForUpgrade(main);
+
+            Assert.Contains(UserActions.Log.Skip(log), l => l.StartsWith("[msgbox] " + Message("CALLAZA_m_AktualizaciaFirmy_02")) && l.Contains("DBGENERX_"));
+            string text = File.ReadAllText(Directory.GetFiles(Path.Combine(start.Folder, "MainReports"), "DBGENERX_*.log").Single());
+            Assert.Matches(@"CALLAZA_ABNAS\s+\.+ " + Regex.Escape(Message("CALLAZA_DBGENERX_04")), text);
+            Assert.Contains("CreateUserTables :: ErrorCode=-2035 Description=This entry already exists", text);
+            Assert.Equal("0", Scalar(main, "SELECT COUNT(*) FROM [@CALLAZA_XXVER]"));
+            Assert.True(main.CALLAZA_p_UpgradeNotCompleted);
+        }
+
+        /// <summary>The wizard's message in the UI language (the start read the messages).</summary>
+        private static string Message(string key)
+        {
+            return CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm("AB", "CALLAZA_DBGENERX", key);
+        }
+
+        private static CALLAZA.AB1A.CALLAZA_AddOn MainAddOn(CALLAZA.AB1A.CALLAZA_MainAddOn main)
+        {
+            return (CALLAZA.AB1A.CALLAZA_AddOn)typeof(CALLAZA.AB1A.CALLAZA_MainAddOn)
+                .GetField("callaza_i_clsAddOn", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(main);
+        }
+
+        /// <summary>The user waits until the wizard's upgrade (the work thread its OK started) has finished.</summary>
+        private static void WaitForUpgrade(CALLAZA.AB1A.CALLAZA_MainAddOn main)
+        {
+            object wizard = MainAddOn(main).CALLAZA_p_FormsCollection["CALLAZA_DBGENERX"];
+            var work = (Thread)typeof(CALLAZA.AB1A.CALLAZA_DBGENERX).GetField("callaza_i_WorkThread", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(wizard);
+            Assert.True(work.Join(TimeSpan.FromMinutes(2)), "the upgrade did not finish");
+        }
+
+        private static string Scalar(CALLAZA.AB1A.CALLAZA_MainAddOn main, string sql)
+        {
+            var rs = (SAPbobsCOM.Recordset)main.CALLAZA_p_SboCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
+            rs.DoQuery(sql);
+            return rs.RecordCount == 0 ? null : Convert.ToString(rs.Fields.Item(0).Value);
+        }
+
+        /// <summary>The values of the first row, blank-separated (null: no row).</summary>
+        private static string Row(CALLAZA.AB1A.CALLAZA_MainAddOn main, string sql)
+        {
+            var rs = (SAPbobsCOM.Recordset)main.CALLAZA_p_SboCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
+            rs.DoQuery(sql);
+            return rs.RecordCount == 0 ? null : string.Join(" ", Enumerable.Range(0, rs.Fields.Count).Select(i => Convert.ToString(rs.Fields.Item(i).Value)));
+        }
+
+        public void Dispose()
+        {
+            start.Dispose();
+        }
+    }
+}
