@@ -2,17 +2,10 @@ namespace CALLAZA.LEGVYKAZY
 {
     /// <summary>
     /// BusinessOne Add-on segment LEGVYKAZY of the main add-on AB1A
-    /// Inherits from 'CALLAZA_AddOn' class (BusinessOne Add-on Base Class)
+    /// Inherits from 'CALLAZA_SegmentAddOn' class (segment of AB1A without structures of its own)
     /// </summary>
-    public class CALLAZA_AddOn : CALLAZA.Base.AddOn.CALLAZA_AddOn
+    public class CALLAZA_AddOn : CALLAZA.AB1A.CALLAZA_SegmentAddOn
     {
-        #region --Constants and Variables
-
-        private string callaza_i_sProjectNamespace = "CALLAZA.LEGVYKAZY.";
-        private string callaza_i_sResourceAddOn = "Resources.CALLAZA_Addon.xml";
-
-        #endregion --Constants and Variables
-
         #region --Constructor
 
         /// <summary>
@@ -24,57 +17,13 @@ namespace CALLAZA.LEGVYKAZY
                     string callaza_a_sReportsDirectory, string callaza_a_sRptDirectory, string callaza_a_sSchemaDirectory, string callaza_a_sSqlSourceDirectory,
                     string callaza_a_sImagesDirectory, string callaza_a_sTemplatesDirectory, string callaza_a_sPrefixNamespace2, string callaza_a_sAddOnCode,
                     int callaza_a_iTablePrefix)
-            : base(callaza_a_sMainCode, callaza_a_clsMainAddOn, callaza_a_sAddOnName, callaza_a_sAddOnPrefix, callaza_a_sConnectMode, callaza_a_sApplicationStartUpPath, callaza_a_sFormsDirectory,
+            : base("CALLAZA.LEGVYKAZY.", callaza_a_sMainCode, callaza_a_clsMainAddOn, callaza_a_sAddOnName, callaza_a_sAddOnPrefix, callaza_a_sConnectMode, callaza_a_sApplicationStartUpPath, callaza_a_sFormsDirectory,
                     callaza_a_sMenuDirectory, callaza_a_sCodeListDirectory, callaza_a_sHelpDirectory, callaza_a_sMessagesDirectory, callaza_a_sReportsDirectory, callaza_a_sRptDirectory,
                     callaza_a_sSchemaDirectory, callaza_a_sSqlSourceDirectory, callaza_a_sImagesDirectory, callaza_a_sTemplatesDirectory, callaza_a_sPrefixNamespace2,
                     callaza_a_sAddOnCode, callaza_a_iTablePrefix)
         {
-            base.CALLAZA_p_ProjectNamespace = callaza_i_sProjectNamespace;
-            CALLAZA_m_GetAddOnInfo();
-            base.CALLAZA_m_HandleUserForms(true);
-            CALLAZA_m_GetDBInfo();
         }
 
         #endregion --Constructor
-
-        #region --Private Methods
-
-        /// <summary>
-        /// Version of the segment (resource table Addon, column addonversion)
-        /// </summary>
-        private void CALLAZA_m_GetAddOnInfo()
-        {
-            System.IO.Stream callaza_l_srm = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(callaza_i_sProjectNamespace + callaza_i_sResourceAddOn);
-            if (callaza_l_srm != null)
-            {
-                System.Data.DataSet callaza_l_dstResource = new System.Data.DataSet();
-                callaza_l_dstResource.ReadXml(callaza_l_srm);
-                callaza_l_srm.Close();
-                base.CALLAZA_p_AddOnDataset = callaza_l_dstResource;
-                base.CALLAZA_p_AddOnVersion = callaza_l_dstResource.Tables["Addon"].Rows[0]["addonversion"].ToString();
-            }
-        }
-
-        /// <summary>
-        /// Upgrade and activation of the segment from its row in the segments version table
-        /// </summary>
-        private void CALLAZA_m_GetDBInfo()
-        {
-            System.Collections.Hashtable callaza_l_htVERXX = new System.Collections.Hashtable();
-            bool callaza_l_bExist = CALLAZA_p_Bussiness.CALLAZA_m_CheckVersionTable88(CALLAZA_p_TableSEGMXX, CALLAZA_p_AddOnCode, false, ref callaza_l_htVERXX);
-
-            //The segment has no structures of its own
-            base.CALLAZA_p_CompanyTestOK = true;
-            base.CALLAZA_p_CompanySPTestOK = true;
-            base.CALLAZA_p_CompanyOBTestOK = true;
-            base.CALLAZA_p_CompanyCLTestOK = true;
-            base.CALLAZA_p_AddonVersionChanged = (callaza_l_htVERXX["ad"].ToString() != base.CALLAZA_p_AddOnVersion);
-            base.CALLAZA_p_AddOnWasActive = (callaza_l_bExist && callaza_l_htVERXX["akt"].ToString() == "Y");
-            base.CALLAZA_p_AddOnAllOK = !base.CALLAZA_p_AddonVersionChanged;
-            base.CALLAZA_p_AddOnWasAllOK = base.CALLAZA_p_AddOnAllOK;
-            base.CALLAZA_p_AddOnActive = (base.CALLAZA_p_AddOnAllOK && base.CALLAZA_p_AddOnWasActive);
-        }
-
-        #endregion --Private Methods
     }
 }
