@@ -12,6 +12,7 @@ namespace CALLAZA.BANKA
         private CALLAZA_Bussiness callaza_i_clsBussiness;
         private string callaza_i_sProjectNamespace = "CALLAZA.BANKA.";
         private string callaza_i_sResourceAddOn = "Resources.CALLAZA_AddOn.xml";
+        private string callaza_i_sResourceModul = "Resources.CALLAZA_Modul.xml";
         private string callaza_i_sLocalCurrency = "";
         private string callaza_i_sAccountSegmentsSeparator = "";
         private string callaza_i_sCurrentFormName = "";
@@ -44,6 +45,7 @@ namespace CALLAZA.BANKA
             CALLAZA_m_GetAddOnInfo();
             base.CALLAZA_m_HandleUserForms(true);
             CALLAZA_m_GetDBInfo();
+            CALLAZA_m_GetModuls();
             callaza_i_clsBussiness = new CALLAZA_Bussiness(this);
             CALLAZA_p_Bussiness.CALLAZA_m_ReadStandardMessages();
             CALLAZA_p_Bussiness.CALLAZA_m_GetAdminInfo("LocalCurrency", ref callaza_i_sLocalCurrency);
@@ -201,6 +203,38 @@ namespace CALLAZA.BANKA
                 callaza_l_srm.Close();
             }
             return callaza_l_dstResource;
+        }
+
+        /// <summary>
+        /// Modules of the segment from its module resource, as the main add-on reads its own: "free;demo;description;atab;acod;apref"
+        /// by code; a row with a submodule by "code;scode". Every row is a submodule too ("code;" for a module): the upgrade writes the
+        /// submodules into the segment's modules table (CALLAZA_DBGENERX.CALLAZA_m_SetModuls), where a module is registered.
+        /// </summary>
+        private void CALLAZA_m_GetModuls()
+        {
+            System.Collections.Hashtable callaza_l_htModul = new System.Collections.Hashtable();
+            System.Collections.Hashtable callaza_l_htSubModul = new System.Collections.Hashtable();
+            System.Data.DataSet callaza_l_dstResource = CALLAZA_m_GetResourceDataset(callaza_i_sResourceModul);
+            if (callaza_l_dstResource != null)
+            {
+                if (callaza_l_dstResource.Tables.Contains("modul"))
+                {
+                    System.Data.DataRow[] callaza_l_dtrModuls = callaza_l_dstResource.Tables["modul"].Select("lng='" + base.CALLAZA_p_MessagesLng + "'", "id");
+                    foreach (System.Data.DataRow callaza_l_dtrModul in callaza_l_dtrModuls)
+                    {
+                        string callaza_l_sModul = callaza_l_dtrModul["free"].ToString() + ";" + callaza_l_dtrModul["demo"].ToString() + ";" + callaza_l_dtrModul["description"].ToString()
+                            + ";" + callaza_l_dtrModul["atab"].ToString() + ";" + callaza_l_dtrModul["acod"].ToString() + ";" + callaza_l_dtrModul["apref"].ToString();
+                        if (callaza_l_dtrModul["scode"].ToString() == "")
+                        {
+                            callaza_l_htModul.Add(callaza_l_dtrModul["code"].ToString(), callaza_l_sModul);
+                        }
+                        callaza_l_htSubModul.Add(callaza_l_dtrModul["code"].ToString() + ";" + callaza_l_dtrModul["scode"].ToString(), callaza_l_sModul);
+                    }
+                }
+                callaza_l_dstResource.Dispose();
+            }
+            base.CALLAZA_p_Moduls = callaza_l_htModul;
+            base.CALLAZA_p_SubModuls = callaza_l_htSubModul;
         }
 
         private void CALLAZA_m_AccountSegmentation()

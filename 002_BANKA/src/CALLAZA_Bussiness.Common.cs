@@ -48,7 +48,7 @@ namespace CALLAZA.BANKA
             try
             {
                 string callaza_l_sSql = "SELECT COUNT(*) FROM \"@" + callaza_i_clsAddOn.CALLAZA_p_TableMODUL + "\" WHERE \"U_CALLAZA_CODE\"='" + CALLAZA_m_EscapeSqlValue(callaza_a_sModul)
-                    + "' AND COALESCE(\"U_CALLAZA_SCODE\",'')='" + CALLAZA_m_EscapeSqlValue(callaza_a_sSubModul) + "' AND COALESCE(\"U_CALLAZA_REG\",'')<>''";
+                    + "' AND COALESCE(\"U_CALLAZA_SCODE\",'')='" + CALLAZA_m_EscapeSqlValue(callaza_a_sSubModul) + "' AND COALESCE(\"U_CALLAZA_REG\",'') NOT IN ('','N')";
                 return CALLAZA_m_ParseInt(CALLAZA_m_GetFirstValueFromRecord(callaza_l_sSql)) > 0;
             }
             catch

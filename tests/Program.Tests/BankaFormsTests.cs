@@ -14,10 +14,10 @@ namespace Program.Tests
         // Menu entry (CALLAZA_KB_<item>) of each form the menu opens; the other forms are opened by their caller.
         static readonly string[][] MenuForms =
         {
-            new[] { "FVPLN", "CALLAZA_FVPLN" }, new[] { "FVPZP", "CALLAZA_FVPZP" }, new[] { "FVPPL", "CALLAZA_FVPPL" },
-            new[] { "FVPPLN", "CALLAZA_FVPPLN" }, new[] { "PYM", "CALLAZA_FZCIS" }, new[] { "FVPOKL", "CALLAZA_FVPOKL" },
-            new[] { "PoklKniha", "CALLAZA_FTLAC" }, new[] { "FDZAP", "CALLAZA_FDZAP" }, new[] { "FDFAKT", "CALLAZA_FDFAKT" },
-            new[] { "PrecMan", "CALLAZA_FDPREC" }, new[] { "FDNAS", "CALLAZA_FDNAS" },
+            new[] { "FVPLN", "CALLAZA_FVPLN" }, new[] { "FVPZP", "CALLAZA_FVPZP" }, new[] { "FVPPLN", "CALLAZA_FVPPLN" },
+            new[] { "PYM", "CALLAZA_FZCIS" }, new[] { "FVPOKL", "CALLAZA_FVPOKL" }, new[] { "PoklKniha", "CALLAZA_FTLAC" },
+            new[] { "FDZAP", "CALLAZA_FDZAP" }, new[] { "FDFAKT", "CALLAZA_FDFAKT" }, new[] { "PrecMan", "CALLAZA_FDPREC" },
+            new[] { "FDNAS", "CALLAZA_FDNAS" },
         };
         static readonly string[][] CalledForms =
         {
@@ -61,17 +61,11 @@ namespace Program.Tests
                 var banka = StartBanka(main);
                 var menus = ((SAPbouiCOM.Application)banka.CALLAZA_p_SboApplication).Menus;
 
-                // No licence: the demo limits are in force and no module of the segment's (empty) module list is permitted.
+                // No licence: the demo limits are in force; the menu offers the modules of the segment's module list that allow
+                // demo use (payment orders, cash desk, ...), not the others (received and provided payments).
                 Assert.True(CALLAZA.BANKA.CALLAZA_DEMO.CALLAZA_p_UseDemo);
-                Assert.True(menus.Exists("CALLAZA_KB_FDNAS"));
-                Assert.False(menus.Exists("CALLAZA_KB_FVPLN"));
-
-                // Modules that allow demo use (free = N, demo = Y) appear in the menu under the demo limits.
-                foreach (string modul in new[] { "PLPR", "PRIPRPL", "POKL", "ZAP", "FAKTOR", "PREC" })
-                {
-                    banka.CALLAZA_p_Moduls[modul] = "N;Y;" + modul;
-                }
-                banka.CALLAZA_m_RefreshMenu();
+                Assert.True(menus.Exists("CALLAZA_KB_FDNAS") && menus.Exists("CALLAZA_KB_FVPLN") && menus.Exists("CALLAZA_KB_FVPOKL"));
+                Assert.False(menus.Exists("CALLAZA_KB_FVPPL"));
 
                 var failures = new List<string>();
                 var forms = new Hashtable();
@@ -106,6 +100,8 @@ namespace Program.Tests
                         return banka.CALLAZA_p_FormsCollection.Values.OfType<CALLAZA.Base.Form.CALLAZA_Form>().LastOrDefault(f => f.GetType().Name == entry[1]);
                     });
                 }
+                // Behind the menu's gate: the form of a module without demo use.
+                open("CALLAZA_FVPPL", () => banka.CALLAZA_m_CreateForm("CALLAZA_FVPPL", banka.CALLAZA_p_Menu));
                 // Forms opened by a button of their caller.
                 open("CALLAZA_FZPPLN", () => Press(banka, (CALLAZA.Base.Form.CALLAZA_Form)forms["CALLAZA_FVPPLN"], "CALLAZA_ESER", "1", "3"));
                 open("CALLAZA_FINDR", () => Press(banka, (CALLAZA.Base.Form.CALLAZA_Form)forms["CALLAZA_FDFAKT"], null, null, "CALLAZA_BFINDR"));
@@ -122,6 +118,16 @@ namespace Program.Tests
 
                 Assert.True(failures.Count == 0, string.Join(Environment.NewLine, failures));
                 Assert.Equal(30, forms.Count);
+
+                // A demo-limited job refuses once the company holds its limit of records: payment orders (batches of BABO1), 10.
+                string demoMessage;
+                for (int series = 1; series <= 10; series++)
+                {
+                    Assert.True(CALLAZA.BANKA.CALLAZA_DEMO.CALLAZA_m_CheckDemo(forms["CALLAZA_FDPLN"], banka.CALLAZA_p_Bussiness, out demoMessage));
+                    settings.DoQuery("INSERT INTO \"@WELRILIO_BABO1\" (\"Code\", \"Name\", \"U_WELRILIO_Series\") VALUES ('" + series + "', '" + series + "', " + series + ")");
+                }
+                Assert.False(CALLAZA.BANKA.CALLAZA_DEMO.CALLAZA_m_CheckDemo(forms["CALLAZA_FDPLN"], banka.CALLAZA_p_Bussiness, out demoMessage));
+                Assert.Equal("Demo version: the company may hold at most 10 payment orders.", demoMessage);
             }
         }
 
