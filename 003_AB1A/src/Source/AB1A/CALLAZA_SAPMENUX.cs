@@ -1,28 +1,15 @@
-using System;
-using System.Collections;
 using System.Data;
 using SAPbouiCOM;
 
 namespace CALLAZA.AB1A
 {
     /// <summary>
-    /// Menu of the main add-on: built from MainMenu\CALLAZA_SAPMENU_[CLC].xml (one line per entry, fields of
-    /// CALLAZA_e_MenuStruct; an entry whose item is a SAP menu UID is that SAP menu); a click opens the upgrade,
-    /// segment activation or module activation (CALLAZA_DBGENERX in mode U, A, M), the settings or the licences.
+    /// Menu of the main add-on: built from MainMenu\CALLAZA_SAPMENU_[CLC].xml (CALLAZA_Menu's menu file; an entry
+    /// whose item is a SAP menu UID is that SAP menu); a click opens the upgrade, segment activation or module
+    /// activation (CALLAZA_DBGENERX in mode U, A, M), the settings or the licences.
     /// </summary>
     public class CALLAZA_SAPMENUX : CALLAZA.Base.Menu.CALLAZA_Menu
     {
-        #region --Constants and Variables
-
-        private const string callaza_i_sFormMenu = "f";
-        private System.Data.DataTable callaza_i_dtMenu = null;
-        private ArrayList callaza_i_alMenuUIDs = new ArrayList();
-        private ArrayList callaza_i_alExtendedMenuUIDs = new ArrayList();
-        private Hashtable callaza_i_htFormMenus = new Hashtable();
-        private string callaza_i_sKodCiselnika = "";
-
-        #endregion --Constants and Variables
-
         #region --Constructor
 
         public CALLAZA_SAPMENUX(CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sMenuName)
@@ -44,162 +31,51 @@ namespace CALLAZA.AB1A
             get { return CALLAZA_p_AddOn.CALLAZA_p_Bussiness; }
         }
 
-        /// <summary>
-        /// Mode of CALLAZA_DBGENERX opened by the last menu click: "U" upgrade, "A" segments, "M" modules
-        /// </summary>
-        public string CALLAZA_p_KodCiselnika
-        {
-            get { return callaza_i_sKodCiselnika; }
-        }
-
         #endregion --Public Properties
 
         #region --Overrides
 
         public override void CALLAZA_m_SetMenuInfoGroups()
         {
-            DataSet callaza_l_dstMenu = new DataSet();
-            callaza_l_dstMenu.ReadXmlSchema(CALLAZA_p_MenuSchema);
-            callaza_l_dstMenu.ReadXml(CALLAZA_p_MenuFileName);
-            callaza_i_dtMenu = callaza_l_dstMenu.Tables[0];
+            CALLAZA_m_ReadMenuFile();
         }
 
         public override void CALLAZA_m_LoadCallazaMenu()
         {
-            CALLAZA_m_UnLoadCallazaMenu();
-            CALLAZA_m_AddEntries(false, callaza_i_alMenuUIDs);
+            CALLAZA_m_LoadEntries(false);
         }
 
         public override void CALLAZA_m_LoadCallazaExtendedMenu()
         {
-            CALLAZA_m_UnLoadCallazaExtendedMenu();
-            CALLAZA_m_AddEntries(true, callaza_i_alExtendedMenuUIDs);
+            CALLAZA_m_LoadEntries(true);
         }
 
         public override void CALLAZA_m_UnLoadCallazaMenu()
         {
-            CALLAZA_m_RemoveEntries(callaza_i_alMenuUIDs);
+            CALLAZA_m_RemoveEntries(false);
         }
 
         public override void CALLAZA_m_UnLoadCallazaExtendedMenu()
         {
-            CALLAZA_m_RemoveEntries(callaza_i_alExtendedMenuUIDs);
+            CALLAZA_m_RemoveEntries(true);
         }
 
         protected override void CALLAZA_m_MenuEvent_BeforeActionFALSE(ref MenuEvent pVal, out bool BubbleEvent)
         {
-            try
-            {
-                string callaza_l_sItem = (string)callaza_i_htFormMenus[pVal.MenuUID];
-                if (callaza_l_sItem != null)
-                {
-                    string callaza_l_sFormName = "CALLAZA_DBGENERX";
-                    switch (callaza_l_sItem)
-                    {
-                        case "UpgradeN":
-                            callaza_i_sKodCiselnika = "U";
-                            break;
-                        case "Segmenty":
-                            callaza_i_sKodCiselnika = "A";
-                            break;
-                        case "Moduly":
-                            callaza_i_sKodCiselnika = "M";
-                            break;
-                        default:
-                            callaza_i_sKodCiselnika = "";
-                            callaza_l_sFormName = "CALLAZA_" + callaza_l_sItem;
-                            break;
-                    }
-                    CALLAZA_p_AddOn.CALLAZA_m_CreateForm(callaza_l_sFormName, this);
-                }
-            }
-            catch (Exception callaza_l_exc)
-            {
-                CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_l_exc.Message, 1, "", "", "");
-            }
+            CALLAZA_m_OpenEntryForm(pVal.MenuUID);
             base.CALLAZA_m_MenuEvent_BeforeActionFALSE(ref pVal, out BubbleEvent);
-        }
-
-        #endregion --Overrides
-
-        #region --Private Methods
-
-        /// <summary>
-        /// Adds the permitted entries of the menu file: normal ones (N, L, U) or the extended ones (E, X)
-        /// </summary>
-        private void CALLAZA_m_AddEntries(bool callaza_a_bExtended, ArrayList callaza_a_alMenuUIDs)
-        {
-            Hashtable callaza_l_htParents = new Hashtable();
-            callaza_l_htParents[0] = CALLAZA_m_GetModuleMenu();
-
-            foreach (DataRow callaza_l_dtr in callaza_i_dtMenu.Rows)
-            {
-                int callaza_l_iLevel = int.Parse(CALLAZA_m_Field(callaza_l_dtr, CALLAZA_e_MenuStruct.level));
-                string callaza_l_sType = CALLAZA_m_Field(callaza_l_dtr, CALLAZA_e_MenuStruct.type);
-                string callaza_l_sItem = CALLAZA_m_Field(callaza_l_dtr, CALLAZA_e_MenuStruct.item);
-                char callaza_l_cInfo = (CALLAZA_m_Field(callaza_l_dtr, CALLAZA_e_MenuStruct.info) + "N")[0];
-                bool callaza_l_bExtended = (callaza_l_cInfo == (char)CALLAZA_e_MenuInfo.Extended || callaza_l_cInfo == (char)CALLAZA_e_MenuInfo.LicenceExtended);
-
-                if (callaza_l_bExtended != callaza_a_bExtended || !callaza_l_htParents.ContainsKey(callaza_l_iLevel) || !CALLAZA_m_EntryPermitted(callaza_l_dtr, callaza_l_cInfo))
-                {
-                    continue;
-                }
-
-                MenuItem callaza_l_sboParent = (MenuItem)callaza_l_htParents[callaza_l_iLevel];
-                MenuItem callaza_l_sboMenu;
-                if (callaza_l_sType != callaza_i_sFormMenu && callaza_l_sboParent.SubMenus.Exists(callaza_l_sItem))
-                {
-                    //SAP menu (Administration, Add-Ons ...) on the way to the add-on's entries
-                    callaza_l_sboMenu = callaza_l_sboParent.SubMenus.Item(callaza_l_sItem);
-                }
-                else
-                {
-                    string callaza_l_sMenuUID = CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_" + callaza_l_sItem;
-                    if (CALLAZA_p_AddOn.CALLAZA_p_SboApplication.Menus.Exists(callaza_l_sMenuUID))
-                    {
-                        CALLAZA_p_AddOn.CALLAZA_p_SboApplication.Menus.RemoveEx(callaza_l_sMenuUID);
-                    }
-
-                    MenuCreationParams callaza_l_sboParams = (MenuCreationParams)CALLAZA_p_AddOn.CALLAZA_p_SboApplication.CreateObject(BoCreatableObjectType.cot_MenuCreationParams);
-                    callaza_l_sboParams.UniqueID = callaza_l_sMenuUID;
-                    callaza_l_sboParams.String = CALLAZA_m_Field(callaza_l_dtr, CALLAZA_e_MenuStruct.txt);
-                    callaza_l_sboParams.Type = (callaza_l_sType == callaza_i_sFormMenu) ? BoMenuType.mt_STRING : BoMenuType.mt_POPUP;
-                    callaza_l_sboParams.Position = CALLAZA_m_GetPosition(callaza_l_sboParent, CALLAZA_m_Field(callaza_l_dtr, CALLAZA_e_MenuStruct.beforeitem));
-                    if (CALLAZA_m_Field(callaza_l_dtr, CALLAZA_e_MenuStruct.img) != "")
-                    {
-                        callaza_l_sboParams.Image = CALLAZA_p_AddOn.CALLAZA_p_ImagesDirectoryPath + CALLAZA_m_Field(callaza_l_dtr, CALLAZA_e_MenuStruct.img);
-                    }
-
-                    callaza_l_sboMenu = callaza_l_sboParent.SubMenus.AddEx(callaza_l_sboParams);
-                    callaza_a_alMenuUIDs.Add(callaza_l_sMenuUID);
-                    if (callaza_l_sType == callaza_i_sFormMenu)
-                    {
-                        callaza_i_htFormMenus[callaza_l_sMenuUID] = callaza_l_sItem;
-                    }
-                }
-
-                if (callaza_l_sType != callaza_i_sFormMenu)
-                {
-                    callaza_l_htParents[callaza_l_iLevel + 1] = callaza_l_sboMenu;
-                }
-                //a deeper level hangs only under the popup just passed
-                for (int i = callaza_l_iLevel + 2; callaza_l_htParents.ContainsKey(i); i++)
-                {
-                    callaza_l_htParents.Remove(i);
-                }
-            }
         }
 
         /// <summary>
         /// Licence (L, X) and module permission of one menu entry
         /// </summary>
-        private bool CALLAZA_m_EntryPermitted(DataRow callaza_a_dtr, char callaza_a_cInfo)
+        protected override bool CALLAZA_m_EntryPermitted(DataRow callaza_a_dtr, char callaza_a_cInfo)
         {
             if ((callaza_a_cInfo == (char)CALLAZA_e_MenuInfo.Licence || callaza_a_cInfo == (char)CALLAZA_e_MenuInfo.LicenceExtended) && !CALLAZA_p_AddOn.CALLAZA_p_LicenceValid)
             {
                 return false;
             }
-            string callaza_l_sModul = CALLAZA_m_Field(callaza_a_dtr, CALLAZA_e_MenuStruct.modul);
+            string callaza_l_sModul = CALLAZA_m_MenuField(callaza_a_dtr, CALLAZA_e_MenuColumn.modul);
             if (callaza_l_sModul == "")
             {
                 return true;
@@ -209,42 +85,26 @@ namespace CALLAZA.AB1A
             return callaza_l_sModulInfo != null && (callaza_l_sModulInfo.StartsWith("Y;") || CALLAZA_p_AddOn.CALLAZA_p_LicenceValid);
         }
 
-        private int CALLAZA_m_GetPosition(MenuItem callaza_a_sboParent, string callaza_a_sBeforeItem)
+        /// <summary>
+        /// CALLAZA_DBGENERX in mode "U" upgrade, "A" segments, "M" modules; other entries their form
+        /// </summary>
+        protected override string CALLAZA_m_GetEntryForm(string callaza_a_sItem, out string callaza_a_sKodCiselnika)
         {
-            if (callaza_a_sBeforeItem != "")
+            switch (callaza_a_sItem)
             {
-                int callaza_l_iPos = 0;
-                foreach (MenuItem callaza_l_sboMenu in callaza_a_sboParent.SubMenus)
-                {
-                    if (callaza_l_sboMenu.UID == callaza_a_sBeforeItem || callaza_l_sboMenu.UID == CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_" + callaza_a_sBeforeItem)
-                    {
-                        return callaza_l_iPos;
-                    }
-                    callaza_l_iPos++;
-                }
+                case "UpgradeN":
+                    callaza_a_sKodCiselnika = "U";
+                    return "CALLAZA_DBGENERX";
+                case "Segmenty":
+                    callaza_a_sKodCiselnika = "A";
+                    return "CALLAZA_DBGENERX";
+                case "Moduly":
+                    callaza_a_sKodCiselnika = "M";
+                    return "CALLAZA_DBGENERX";
             }
-            return -1;
+            return base.CALLAZA_m_GetEntryForm(callaza_a_sItem, out callaza_a_sKodCiselnika);
         }
 
-        private void CALLAZA_m_RemoveEntries(ArrayList callaza_a_alMenuUIDs)
-        {
-            for (int i = callaza_a_alMenuUIDs.Count - 1; i >= 0; i--)
-            {
-                string callaza_l_sMenuUID = (string)callaza_a_alMenuUIDs[i];
-                if (CALLAZA_p_AddOn.CALLAZA_p_SboApplication.Menus.Exists(callaza_l_sMenuUID))
-                {
-                    CALLAZA_p_AddOn.CALLAZA_p_SboApplication.Menus.RemoveEx(callaza_l_sMenuUID);
-                }
-                callaza_i_htFormMenus.Remove(callaza_l_sMenuUID);
-            }
-            callaza_a_alMenuUIDs.Clear();
-        }
-
-        private static string CALLAZA_m_Field(DataRow callaza_a_dtr, CALLAZA_e_MenuStruct callaza_a_eField)
-        {
-            return callaza_a_dtr[(int)callaza_a_eField].ToString().Trim();
-        }
-
-        #endregion --Private Methods
+        #endregion --Overrides
     }
 }

@@ -10,7 +10,7 @@ namespace CALLAZA.Base.Menu
     /// <summary>
     /// Class that is base for all user defined menus.
     /// </summary>
-    public class CALLAZA_Menu
+    public partial class CALLAZA_Menu
     {
         /// <summary>
         /// Backing field for CALLAZA_p_MenuUID.
