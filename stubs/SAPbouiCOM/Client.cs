@@ -78,6 +78,7 @@ namespace SAPbouiCOM
         internal static void Start(SynchronizationContext ui)
         {
             AddOnThreads.Install();
+            WindowsMessageBoxes.Install();
             var ready = new ManualResetEvent(ui == null);
             if (ui != null)
             {
@@ -152,6 +153,28 @@ namespace SAPbouiCOM
                 if (t == null) return;
                 t.Join();
             }
+        }
+    }
+
+    /// <summary>
+    /// A Windows message box of the add-on itself (System.Windows.Forms.MessageBox) would wait for a click on the
+    /// screen, which the console user cannot give: it is printed and answered OK, its only button in the add-on's calls.
+    /// </summary>
+    internal static class WindowsMessageBoxes
+    {
+        internal static void Install()
+        {
+            var harmony = new HarmonyLib.Harmony("SAPbouiCOM.WindowsMessageBoxes");
+            var prefix = new HarmonyLib.HarmonyMethod(typeof(WindowsMessageBoxes).GetMethod(nameof(Shown), System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic));
+            foreach (var m in typeof(System.Windows.Forms.MessageBox).GetMethods())
+                if (m.Name == "Show" && Array.Exists(m.GetParameters(), p => p.Name == "text")) harmony.Patch(m, prefix: prefix);
+        }
+
+        static bool Shown(string text, ref System.Windows.Forms.DialogResult __result)
+        {
+            Client.Print("[winforms msgbox] " + text);
+            __result = System.Windows.Forms.DialogResult.OK;
+            return false;
         }
     }
 }
