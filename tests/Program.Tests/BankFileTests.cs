@@ -24,8 +24,8 @@ namespace Program.Tests
         public BankFiles()
         {
             Main = new TestAddOn();
-            Table("WELRILIO_BNAS", "KELAR_ZPPD");
-            Table("WELRILIO_BPYM", "BC");
+            Table("WELRILIO_BNAS", "KELAR_ZPPD", "PD", "DP", "JE", "PNAK", "ZDS");
+            Table("WELRILIO_BPYM", "BC", "SM");
             Table("WELRILIO_BABO1", "CardCode", "CardName", "Account", "BankCode", "IBAN", "DocCur", "Charges", "VarSym", "ConsSym", "SpecSym",
                 "ABO1", "Pozn", "DocNum", "DocType", "OutFile", "Status");
             Field("@WELRILIO_BABO1", "Series", BoFieldTypes.db_Numeric);
@@ -34,6 +34,7 @@ namespace Program.Tests
             Field("@WELRILIO_BABO1", "DueDate", BoFieldTypes.db_Date);
             Field("@WELRILIO_BABO1", "Amount", BoFieldTypes.db_Float, BoFldSubTypes.st_Sum);
             foreach (string f in new[] { "BOut", "BExt", "BStr" }) Field("OPYM", f, BoFieldTypes.db_Alpha);
+            foreach (string t in new[] { "OPCH", "ODPO", "ORPC", "OCPI", "ODRF" }) Field(t, "BAmP", BoFieldTypes.db_Float, BoFldSubTypes.st_Sum);
 
             Exec("UPDATE OADM SET CompnyName='" + Company + "', CompnyAddr='Hlavna 1\rBratislava\r81101', AddIdNumber='12345678', PrintHeadr='ALFA', Phone1='0212345678'");
             Exec("INSERT INTO [@WELRILIO_BNAS] (Code, Name, U_KELAR_ZPPD) VALUES ('1', '1', 'N')");
@@ -481,6 +482,39 @@ namespace Program.Tests
             Assert.Equal("Hlavna 1|Bratislava|Hauptstr. 7|Berlin", X(x, "AdrLine"));
             Assert.Equal("SK3111000000192000145399|DE89370400440532013000", X(x, "IBAN"));
             Assert.Equal("Invoice 9|/EMCV/0005000111|/EMCS/", X(x, "Ustrd"));
+        }
+
+        [Fact]
+        public void SelectionRefusesASepaMethodWhoseHouseBankAccountHasNoIban()
+        {
+            // a SEPA method paying from a house bank account without IBAN
+            string method = b.Method("S01O", "xml");
+            b.Exec("INSERT INTO [@WELRILIO_BPYM] (Code, Name, U_WELRILIO_SM) VALUES ('S01O', 'S01O', 'S01')");
+            b.Exec("INSERT INTO DSC1 (AbsEntry, BankCode, Country, Account, GLAccount, IBAN) VALUES (2, '1100', 'SK', '19-2000999999', '221000', '')");
+            b.Exec("UPDATE OPYM SET DflAccount='19-2000999999' WHERE PayMethCod='" + method + "'");
+            var banka = b.Bus.CALLAZA_p_AddOn;
+            SAPbouiCOM.UserActions.Menu("CALLAZA_KB_FVPLN");
+            var form = banka.CALLAZA_p_FormsCollection.Values.OfType<CALLAZA.BANKA.CALLAZA_FVPLN>().Last();
+            Func<string> press = () =>
+            {
+                int log = SAPbouiCOM.UserActions.Log.Count;
+                SAPbouiCOM.UserActions.Form(form.CALLAZA_p_FormUID);
+                SAPbouiCOM.UserActions.Click("3");
+                return string.Join(" | ", SAPbouiCOM.UserActions.Log.Skip(log));
+            };
+            SAPbouiCOM.UserActions.Set("CALLAZA_CMet", method);
+            SAPbouiCOM.UserActions.Set("CALLAZA_CMen", "EUR");
+            SAPbouiCOM.UserActions.Click("CALLAZA_HDle");   // by due date: no batch date asked
+
+            string shown = press();
+            Assert.Contains("The payment method cannot be used for SEPA payments:\nThe house bank account of the payment method has no IBAN.", shown);
+            Assert.DoesNotContain("SEPA payments must be in EUR", shown);
+            Assert.Empty(banka.CALLAZA_p_FormsCollection.Values.OfType<CALLAZA.BANKA.CALLAZA_FDPLN>());
+
+            b.Exec("UPDATE DSC1 SET IBAN='SK4011000000192000999999' WHERE Account='19-2000999999'");
+            shown = press();
+            Assert.DoesNotContain("has no IBAN", shown);
+            Assert.Single(banka.CALLAZA_p_FormsCollection.Values.OfType<CALLAZA.BANKA.CALLAZA_FDPLN>());
         }
 
         [Theory]
