@@ -8,7 +8,6 @@ namespace CALLAZA.BANKA
     {
         #region --Constants and Variables
 
-        private CALLAZA.Base.MainAddOn.CALLAZA_MainAddOn callaza_i_clsMainAddOn;
         private CALLAZA_Bussiness callaza_i_clsBussiness;
         private string callaza_i_sProjectNamespace = "CALLAZA.BANKA.";
         private string callaza_i_sResourceAddOn = "Resources.CALLAZA_AddOn.xml";
@@ -37,10 +36,9 @@ namespace CALLAZA.BANKA
                     callaza_a_sSchemaDirectory, callaza_a_sSqlSourceDirectory, callaza_a_sImagesDirectory, callaza_a_sTemplatesDirectory, callaza_a_sPrefixNamespace2,
                     callaza_a_sAddOnCode, callaza_a_iTablePrefix)
         {
-            callaza_i_clsMainAddOn = callaza_a_clsMainAddOn;
             base.CALLAZA_p_ProjectNamespace = callaza_i_sProjectNamespace;
-            base.CALLAZA_p_CLCReq = callaza_i_clsMainAddOn.CALLAZA_p_CLCReq;
-            base.CALLAZA_p_CLCEx = callaza_i_clsMainAddOn.CALLAZA_p_CLCEx;
+            base.CALLAZA_p_CLCReq = base.CALLAZA_p_MainAddOn.CALLAZA_p_CLCReq;
+            base.CALLAZA_p_CLCEx = base.CALLAZA_p_MainAddOn.CALLAZA_p_CLCEx;
 
             CALLAZA_m_GetAddOnInfo();
             base.CALLAZA_m_HandleUserForms(true);
@@ -53,7 +51,7 @@ namespace CALLAZA.BANKA
             callaza_i_bFunctionality88 = (this.CALLAZA_p_SboCompany.Version > 880000);
             CALLAZA_m_UseDemoSetting();
 
-            if (callaza_i_clsMainAddOn.CALLAZA_p_Action == "CONTINUE")
+            if (base.CALLAZA_p_MainAddOn.CALLAZA_p_Action == "CONTINUE")
             {
                 base.CALLAZA_m_RefreshMenu();
                 //Load SAP forms
@@ -117,16 +115,6 @@ namespace CALLAZA.BANKA
             CALLAZA_DEMO.CALLAZA_p_UseDemo = !base.CALLAZA_m_VerifyLicences();
         }
 
-        public override void CALLAZA_m_UseDemoSettingT()
-        {
-            CALLAZA_DEMO.CALLAZA_p_UseDemo = true;
-        }
-
-        public override void CALLAZA_m_UseDemoSettingF()
-        {
-            CALLAZA_DEMO.CALLAZA_p_UseDemo = false;
-        }
-
         /// <summary>
         /// Handle a changing of language (called by the main add-on for each segment)
         /// </summary>
@@ -147,12 +135,9 @@ namespace CALLAZA.BANKA
         /// </summary>
         private void CALLAZA_m_GetAddOnInfo()
         {
-            System.IO.Stream callaza_l_srm = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(callaza_i_sProjectNamespace + callaza_i_sResourceAddOn);
-            if (callaza_l_srm != null)
+            System.Data.DataSet callaza_l_dstResource = CALLAZA_m_GetResourceDataset(callaza_i_sResourceAddOn);
+            if (callaza_l_dstResource != null)
             {
-                System.Data.DataSet callaza_l_dstResource = new System.Data.DataSet();
-                callaza_l_dstResource.ReadXml(callaza_l_srm);
-                callaza_l_srm.Close();
                 base.CALLAZA_p_AddOnDataset = callaza_l_dstResource;
                 base.CALLAZA_p_AddOnVersion = callaza_l_dstResource.Tables["Addon"].Rows[0]["addonversion"].ToString();
             }

@@ -19,25 +19,9 @@ namespace CALLAZA.BANKA
         private bool CALLAZA_m_CreateFile_Gemini_Z(string callaza_a_sStrOut, string callaza_a_sPathOut, string callaza_a_sFileName, string callaza_a_sExt, int callaza_a_iLength,
             string callaza_a_sPayMethCod, bool callaza_a_bGroupPayments, string callaza_a_sSeries, out string callaza_a_sOutputFile)
         {
-            bool callaza_l_bRetVal = false;
-            callaza_a_sOutputFile = "";
-            StreamWriter callaza_l_sStreamWriter = null;
-
-            try
+            return CALLAZA_m_WriteFile(callaza_a_sStrOut, callaza_a_sPathOut, callaza_a_sFileName, callaza_a_sExt, callaza_a_iLength, callaza_a_sPayMethCod, callaza_a_bGroupPayments, callaza_a_sSeries,
+                Encoding.ASCII, out callaza_a_sOutputFile, (callaza_l_sStreamWriter, callaza_l_dtDoc, callaza_l_hBankInfo, callaza_l_sFileName) =>
             {
-                DataTable callaza_l_dtDoc = CALLAZA_m_GetPaymentRows(callaza_a_sSeries, callaza_a_bGroupPayments);
-                if (callaza_l_dtDoc == null)
-                    return false;
-
-                // generujem meno súboru
-                if (!CALLAZA_m_GetNextFileNameDB(callaza_a_sStrOut, callaza_a_sPathOut, callaza_a_sFileName, callaza_a_sExt, callaza_a_iLength, callaza_a_sSeries, out callaza_a_sFileName))
-                    return false;
-
-                callaza_l_sStreamWriter = new StreamWriter(callaza_a_sPathOut + callaza_a_sFileName + callaza_a_sExt, false, Encoding.ASCII);
-                callaza_a_sOutputFile = callaza_a_sPathOut + callaza_a_sFileName + callaza_a_sExt;
-
-                // informaje o mojej banke
-                Hashtable callaza_l_hBankInfo = CALLAZA_m_GetMyBankInfo(callaza_a_sPayMethCod);
                 string callaza_l_sToday = CALLAZA_m_GetCurrentDateForSQL(false).Substring(2, 6);
 
                 int callaza_l_iCount = 0;
@@ -71,16 +55,7 @@ namespace CALLAZA.BANKA
                     callaza_l_sLine += CALLAZA_m_Fix(callaza_l_drDoc["Pozn"], 140);
                     callaza_l_sStreamWriter.WriteLine(CALLAZA_m_PrekodujRetazec(callaza_l_sLine.ToUpper(), "", false));
                 }
-
-                callaza_l_sStreamWriter.Flush();
-                callaza_l_sStreamWriter.Close();
-                callaza_l_bRetVal = true;
-            }
-            catch (Exception callaza_l_oException)
-            {
-                CALLAZA_m_CancelFile(callaza_l_sStreamWriter, callaza_a_sPathOut + callaza_a_sFileName + callaza_a_sExt, callaza_a_sSeries, callaza_l_oException);
-            }
-            return callaza_l_bRetVal;
+            });
         }
 
         /// <summary>SDF = VUB tuzemsky prikaz.</summary>
@@ -104,28 +79,14 @@ namespace CALLAZA.BANKA
         private bool CALLAZA_m_CreateFile_VB_SDF(bool callaza_a_bForeign, string callaza_a_sStrOut, string callaza_a_sPathOut, string callaza_a_sFileName, string callaza_a_sExt, int callaza_a_iLength,
             string callaza_a_sPayMethCod, bool callaza_a_bGroupPayments, string callaza_a_sSeries, out string callaza_a_sOutputFile)
         {
-            bool callaza_l_bRetVal = false;
-            callaza_a_sOutputFile = "";
-            StreamWriter callaza_l_sStreamWriter = null;
-
-            try
+            return CALLAZA_m_WriteFile(callaza_a_sStrOut, callaza_a_sPathOut, callaza_a_sFileName, callaza_a_sExt, callaza_a_iLength, callaza_a_sPayMethCod, callaza_a_bGroupPayments, callaza_a_sSeries,
+                Encoding.ASCII, out callaza_a_sOutputFile, (callaza_l_sStreamWriter, callaza_l_dtDoc, callaza_l_hBankInfo, callaza_l_sFileName) =>
             {
-                DataTable callaza_l_dtDoc = CALLAZA_m_GetPaymentRows(callaza_a_sSeries, callaza_a_bGroupPayments);
-                if (callaza_l_dtDoc == null)
-                    return false;
-
-                if (!CALLAZA_m_GetNextFileNameDB(callaza_a_sStrOut, callaza_a_sPathOut, callaza_a_sFileName, callaza_a_sExt, callaza_a_iLength, callaza_a_sSeries, out callaza_a_sFileName))
-                    return false;
-
-                callaza_l_sStreamWriter = new StreamWriter(callaza_a_sPathOut + callaza_a_sFileName + callaza_a_sExt, false, Encoding.ASCII);
-                callaza_a_sOutputFile = callaza_a_sPathOut + callaza_a_sFileName + callaza_a_sExt;
-
-                Hashtable callaza_l_hBankInfo = CALLAZA_m_GetMyBankInfo(callaza_a_sPayMethCod);
                 string callaza_l_sCompany = "";
                 CALLAZA_m_GetAdminInfo("CompanyName", ref callaza_l_sCompany);
 
                 // hlavicka
-                string callaza_l_sLine = "H;" + callaza_a_sFileName + ";" + CALLAZA_m_GetCurrentDateForSQL(false);
+                string callaza_l_sLine = "H;" + callaza_l_sFileName + ";" + CALLAZA_m_GetCurrentDateForSQL(false);
                 callaza_l_sLine += ";" + CALLAZA_m_GetPrefixOnlyFromAccount(callaza_l_hBankInfo["account"].ToString()).PadLeft(6, '0').Substring(0, 6);
                 callaza_l_sLine += "-" + CALLAZA_m_GetAccountOnlyFromAccount(callaza_l_hBankInfo["account"].ToString()).PadLeft(10, '0').Substring(0, 10);
                 callaza_l_sLine += ";" + callaza_l_hBankInfo["bankcode"].ToString().PadLeft(4, '0').Substring(0, 4);
@@ -173,16 +134,7 @@ namespace CALLAZA.BANKA
 
                 // koncova veta
                 callaza_l_sStreamWriter.WriteLine("T;" + callaza_l_iCount.ToString() + ";" + CALLAZA_m_TransformNumberToString(callaza_l_dTotal, 2, false));
-
-                callaza_l_sStreamWriter.Flush();
-                callaza_l_sStreamWriter.Close();
-                callaza_l_bRetVal = true;
-            }
-            catch (Exception callaza_l_oException)
-            {
-                CALLAZA_m_CancelFile(callaza_l_sStreamWriter, callaza_a_sPathOut + callaza_a_sFileName + callaza_a_sExt, callaza_a_sSeries, callaza_l_oException);
-            }
-            return callaza_l_bRetVal;
+            });
         }
 
         /// <summary>CFD = Multicash CZ tuzemsky prikaz.</summary>
@@ -242,23 +194,9 @@ namespace CALLAZA.BANKA
         private bool CALLAZA_m_CreateFile_MC3_2Domestic(string callaza_a_sStrOut, string callaza_a_sPathOut, string callaza_a_sFileName, string callaza_a_sExt, int callaza_a_iLength,
             string callaza_a_sPayMethCod, bool callaza_a_bGroupPayments, string callaza_a_sSeries, out string callaza_a_sOutputFile)
         {
-            bool callaza_l_bRetVal = false;
-            callaza_a_sOutputFile = "";
-            StreamWriter callaza_l_sStreamWriter = null;
-
-            try
+            return CALLAZA_m_WriteFile(callaza_a_sStrOut, callaza_a_sPathOut, callaza_a_sFileName, callaza_a_sExt, callaza_a_iLength, callaza_a_sPayMethCod, callaza_a_bGroupPayments, callaza_a_sSeries,
+                Encoding.GetEncoding(852), out callaza_a_sOutputFile, (callaza_l_sStreamWriter, callaza_l_dtDoc, callaza_l_hBankInfo, callaza_l_sFileName) =>
             {
-                DataTable callaza_l_dtDoc = CALLAZA_m_GetPaymentRows(callaza_a_sSeries, callaza_a_bGroupPayments);
-                if (callaza_l_dtDoc == null)
-                    return false;
-
-                if (!CALLAZA_m_GetNextFileNameDB(callaza_a_sStrOut, callaza_a_sPathOut, callaza_a_sFileName, callaza_a_sExt, callaza_a_iLength, callaza_a_sSeries, out callaza_a_sFileName))
-                    return false;
-
-                callaza_l_sStreamWriter = new StreamWriter(callaza_a_sPathOut + callaza_a_sFileName + callaza_a_sExt, false, Encoding.GetEncoding(852));
-                callaza_a_sOutputFile = callaza_a_sPathOut + callaza_a_sFileName + callaza_a_sExt;
-
-                Hashtable callaza_l_hBankInfo = CALLAZA_m_GetMyBankInfo(callaza_a_sPayMethCod);
                 string callaza_l_sCompany = "";
                 CALLAZA_m_GetAdminInfo("CompanyName", ref callaza_l_sCompany);
                 string callaza_l_sToday = CALLAZA_m_GetCurrentDateForSQL(false).Substring(2, 6);
@@ -267,7 +205,7 @@ namespace CALLAZA.BANKA
                 foreach (DataRow callaza_l_drDoc in callaza_l_dtDoc.Rows)
                 {
                     callaza_l_alLines.Clear();
-                    callaza_l_alLines.Add("HD:11 " + callaza_l_sToday + " " + callaza_l_hBankInfo["bankcode"].ToString().PadLeft(4, '0').Substring(0, 4) + " " + callaza_a_sFileName);
+                    callaza_l_alLines.Add("HD:11 " + callaza_l_sToday + " " + callaza_l_hBankInfo["bankcode"].ToString().PadLeft(4, '0').Substring(0, 4) + " " + callaza_l_sFileName);
                     callaza_l_alLines.Add("KC:" + CALLAZA_m_AmountInCents(callaza_l_drDoc).PadLeft(15, '0') + " " + callaza_l_drDoc["DueDate"].ToString().Substring(2, 6) + " " + CALLAZA_m_Field(callaza_l_drDoc["DocCur"], 3));
                     callaza_l_alLines.Add("UD:" + CALLAZA_m_GetPrefixOnlyFromAccount(callaza_l_hBankInfo["account"].ToString()).PadLeft(6, '0').Substring(0, 6)
                         + " " + CALLAZA_m_GetAccountOnlyFromAccount(callaza_l_hBankInfo["account"].ToString()).PadLeft(10, '0').Substring(0, 10) + " " + CALLAZA_m_Field(callaza_l_sCompany, 20));
@@ -288,6 +226,40 @@ namespace CALLAZA.BANKA
                         callaza_l_sStreamWriter.WriteLine(CALLAZA_m_PrekodujRetazec(callaza_l_sLine.ToUpper(), "", false));
                     }
                 }
+            });
+        }
+
+        #endregion
+
+        #region Helpers of the files
+
+        /// <summary>
+        /// Subor davky: platobne riadky, meno suboru z DB, zapis riadkov (callaza_a_dWriteLines: subor, riadky, moja banka, meno suboru);
+        /// po chybe sa subor zrusi (CALLAZA_m_CancelFile).
+        /// </summary>
+        private bool CALLAZA_m_WriteFile(string callaza_a_sStrOut, string callaza_a_sPathOut, string callaza_a_sFileName, string callaza_a_sExt, int callaza_a_iLength,
+            string callaza_a_sPayMethCod, bool callaza_a_bGroupPayments, string callaza_a_sSeries, Encoding callaza_a_encFile, out string callaza_a_sOutputFile,
+            Action<StreamWriter, DataTable, Hashtable, string> callaza_a_dWriteLines)
+        {
+            bool callaza_l_bRetVal = false;
+            callaza_a_sOutputFile = "";
+            StreamWriter callaza_l_sStreamWriter = null;
+
+            try
+            {
+                DataTable callaza_l_dtDoc = CALLAZA_m_GetPaymentRows(callaza_a_sSeries, callaza_a_bGroupPayments);
+                if (callaza_l_dtDoc == null)
+                    return false;
+
+                // generujem meno súboru
+                if (!CALLAZA_m_GetNextFileNameDB(callaza_a_sStrOut, callaza_a_sPathOut, callaza_a_sFileName, callaza_a_sExt, callaza_a_iLength, callaza_a_sSeries, out callaza_a_sFileName))
+                    return false;
+
+                callaza_l_sStreamWriter = new StreamWriter(callaza_a_sPathOut + callaza_a_sFileName + callaza_a_sExt, false, callaza_a_encFile);
+                callaza_a_sOutputFile = callaza_a_sPathOut + callaza_a_sFileName + callaza_a_sExt;
+
+                // informaje o mojej banke
+                callaza_a_dWriteLines(callaza_l_sStreamWriter, callaza_l_dtDoc, CALLAZA_m_GetMyBankInfo(callaza_a_sPayMethCod), callaza_a_sFileName);
 
                 callaza_l_sStreamWriter.Flush();
                 callaza_l_sStreamWriter.Close();
@@ -299,10 +271,6 @@ namespace CALLAZA.BANKA
             }
             return callaza_l_bRetVal;
         }
-
-        #endregion
-
-        #region Helpers of the files
 
         /// <summary>Platobne riadky davky (#100, s nastavenim ZPPD #103); null, ak SQL vratilo chybu (stlpec ERR) - ta je uz ohlasena.</summary>
         private DataTable CALLAZA_m_GetPaymentRows(string callaza_a_sSeries, bool callaza_a_bGroupPayments)

@@ -17,7 +17,6 @@ namespace CALLAZA.BANKA
         #endregion
 
         #region variables
-        private CALLAZA_AddOn callaza_i_clsAddOn;
         private CALLAZA_FDPLN callaza_i_clsFDPLN = null;
         private CALLAZA_FDPPL callaza_i_clsFDPPL = null;
         private Matrix callaza_i_sboMatrix996;
@@ -29,7 +28,6 @@ namespace CALLAZA.BANKA
         public CALLAZA_FD996(CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sFormName, object callaza_a_ParentObject)
             : base(callaza_a_clsAddOn, callaza_a_sFormName, callaza_a_ParentObject)
         {
-            callaza_i_clsAddOn = callaza_a_clsAddOn;
             if (callaza_a_ParentObject != null)
             {
                 switch (CALLAZA_p_ParentObject.GetType().FullName)
@@ -42,13 +40,6 @@ namespace CALLAZA.BANKA
                         break;
                 }
             }
-        }
-        #endregion
-
-        #region properties
-        public CALLAZA_AddOn CALLAZA_p_AddOn
-        {
-            get { return callaza_i_clsAddOn; }
         }
         #endregion
 

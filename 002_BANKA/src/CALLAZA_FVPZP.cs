@@ -64,7 +64,7 @@ namespace CALLAZA.BANKA
                         {
                             callaza_i_bPermission = CALLAZA_p_Bussiness.CALLAZA_m_IsPermittedModul("PLPR", callaza_l_sSubModul, CALLAZA_DEMO.CALLAZA_p_UseDemo, true);
                         }
-                        string callaza_l_sSelect = callaza_i_sSelectUcet.Replace("callaza_parameter", (CALLAZA_p_Items[pVal.ItemUID].CALLAZA_p_ValueConverted ?? "").Replace("'", "''"));
+                        string callaza_l_sSelect = callaza_i_sSelectUcet.Replace("callaza_parameter", CALLAZA_p_Bussiness.CALLAZA_m_GetStringAsSqlString(CALLAZA_p_Items[pVal.ItemUID].CALLAZA_p_ValueConverted));
                         CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(CALLAZA_p_SboForm, "CALLAZA_EUCET", CALLAZA_p_Bussiness.CALLAZA_m_GetFirstValueFromRecord(callaza_l_sSelect));
                         break;
                     case "CALLAZA_CMEN":

@@ -46,7 +46,7 @@ namespace SAPbobsCOM
                 "E_Mail nvarchar(100), MainCurncy nvarchar(3), SysCurrncy nvarchar(3), DirectRate nvarchar(1), CurOnRight nvarchar(1), DateFormat int, " +
                 "DateSep nvarchar(1), TimeFormat int, ThousSep nvarchar(1), DecSep nvarchar(1), SumDec int, PriceDec int, RateDec int, QtyDec int, " +
                 "PercentDec int, MeasureDec int, QueryDec int, SegSep nvarchar(1), EnbSgmnAct nvarchar(1), LawsSet nvarchar(2), Version int)",
-            "OUSR(USERID int PRIMARY KEY, USER_CODE nvarchar(25), U_NAME nvarchar(155), SUPERUSER nvarchar(1), E_Mail nvarchar(100), " +
+            "OUSR(USERID int PRIMARY KEY, USER_CODE nvarchar(25), U_NAME nvarchar(155), SUPERUSER nvarchar(1), E_Mail nvarchar(100), PortNum nvarchar(50), " +
                 "Department int, Branch int, Locked nvarchar(1) DEFAULT 'N', Language int)",
             "OHEM(empID int PRIMARY KEY, firstName nvarchar(50), middleName nvarchar(50), lastName nvarchar(50), userId int, jobTitle nvarchar(20), " +
                 "email nvarchar(100), officeTel nvarchar(20), mobile nvarchar(50), dept int, branch int, Active nvarchar(1) DEFAULT 'Y')",

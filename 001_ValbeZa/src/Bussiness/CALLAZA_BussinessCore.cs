@@ -337,7 +337,7 @@ namespace CALLAZA.Base.Bussiness
 
         public string CALLAZA_m_GetCurrentDateForSQL(string callaza_a_sSeparator)
         {
-            return DateTime.Now.ToString("yyyy'" + callaza_a_sSeparator + "'MM'" + callaza_a_sSeparator + "'dd", System.Globalization.DateTimeFormatInfo.InvariantInfo);
+            return CALLAZA_m_ConvertDateTimeToFormat(DateTime.Now, "yyyy'" + callaza_a_sSeparator + "'MM'" + callaza_a_sSeparator + "'dd");
         }
 
         public string CALLAZA_m_GetCurrentDateForSAP()
@@ -509,11 +509,7 @@ namespace CALLAZA.Base.Bussiness
         /// </summary>
         public void CALLAZA_m_ActiveModuls(ArrayList callaza_a_alParams)
         {
-            string callaza_l_sSQL = callaza_i_sSelectActiveModul.Replace("callaza_parameter1", callaza_i_clsAddOn.CALLAZA_p_TableMODUL);
-            callaza_l_sSQL = callaza_l_sSQL.Replace("callaza_parameter2", CALLAZA_m_SqlLiteral(callaza_a_alParams[0].ToString()));
-            callaza_l_sSQL = callaza_l_sSQL.Replace("callaza_parameter3", CALLAZA_m_SqlLiteral(callaza_a_alParams[1].ToString()));
-            callaza_l_sSQL = callaza_l_sSQL.Replace("callaza_parameter4", CALLAZA_m_SqlLiteral(callaza_a_alParams[2].ToString()));
-            CALLAZA_m_ExecSQLCommand(callaza_l_sSQL);
+            CALLAZA_m_ExecModulSQL(callaza_i_sSelectActiveModul, callaza_a_alParams, 3);
         }
 
         /// <summary>
@@ -521,8 +517,14 @@ namespace CALLAZA.Base.Bussiness
         /// </summary>
         public void CALLAZA_m_SetModuls(ArrayList callaza_a_alParams)
         {
-            string callaza_l_sSQL = callaza_i_sSelectSetModul.Replace("callaza_parameter1", callaza_i_clsAddOn.CALLAZA_p_TableMODUL);
-            for (int callaza_l_i = 0; callaza_l_i < 4; callaza_l_i++)
+            CALLAZA_m_ExecModulSQL(callaza_i_sSelectSetModul, callaza_a_alParams, 4);
+        }
+
+        // callaza_parameter1 = tabuľka modulov segmentu, callaza_parameter2… = prvé parametre v poradí
+        private void CALLAZA_m_ExecModulSQL(string callaza_a_sSQL, ArrayList callaza_a_alParams, int callaza_a_iParams)
+        {
+            string callaza_l_sSQL = callaza_a_sSQL.Replace("callaza_parameter1", callaza_i_clsAddOn.CALLAZA_p_TableMODUL);
+            for (int callaza_l_i = 0; callaza_l_i < callaza_a_iParams; callaza_l_i++)
             {
                 callaza_l_sSQL = callaza_l_sSQL.Replace("callaza_parameter" + (callaza_l_i + 2), CALLAZA_m_SqlLiteral(callaza_a_alParams[callaza_l_i].ToString()));
             }

@@ -4,9 +4,9 @@ using SAPbouiCOM;
 namespace CALLAZA.Base.Form
 {
     /// <summary>
-    /// Routing of SAP's events of the form to its hooks: every event type and BeforeAction has a protected virtual
-    /// CALLAZA_m_&lt;EVENT&gt;_BeforeAction{TRUE|FALSE} the forms override (calling the base, which sets BubbleEvent
-    /// to true). BubbleEvent = false in a BeforeAction TRUE hook stops SAP's action and the FALSE pass.
+    /// Routing of SAP's events of the form to its hooks: the protected virtual CALLAZA_m_&lt;EVENT&gt;_BeforeAction{TRUE|FALSE}
+    /// the forms override (calling the base, which sets BubbleEvent to true); an event and BeforeAction no form
+    /// overrides has no hook. BubbleEvent = false in a BeforeAction TRUE hook stops SAP's action and the FALSE pass.
     /// </summary>
     public partial class CALLAZA_Form
     {
@@ -31,29 +31,11 @@ namespace CALLAZA.Base.Form
                         case BoEventTypes.et_FORM_CLOSE:
                             CALLAZA_m_FORM_CLOSE_BeforeActionTRUE(ref pVal, out BubbleEvent);
                             break;
-                        case BoEventTypes.et_COMBO_SELECT:
-                            CALLAZA_m_COMBO_SELECT_BeforeActionTRUE(ref pVal, out BubbleEvent);
-                            break;
-                        case BoEventTypes.et_FORM_RESIZE:
-                            CALLAZA_m_FORM_RESIZE_BeforeActionTRUE(ref pVal, out BubbleEvent);
-                            break;
-                        case BoEventTypes.et_FORM_ACTIVATE:
-                            CALLAZA_m_FORM_ACTIVATE_BeforeActionTRUE(ref pVal, out BubbleEvent);
-                            break;
-                        case BoEventTypes.et_CHOOSE_FROM_LIST:
-                            CALLAZA_m_CHOOSE_FROM_LIST_BeforeActionTRUE(ref pVal, out BubbleEvent);
-                            break;
                         case BoEventTypes.et_CLICK:
                             CALLAZA_m_CLICK_BeforeActionTRUE(ref pVal, out BubbleEvent);
                             break;
                         case BoEventTypes.et_VALIDATE:
                             CALLAZA_m_VALIDATE_BeforeActionTRUE(ref pVal, out BubbleEvent);
-                            break;
-                        case BoEventTypes.et_GOT_FOCUS:
-                            CALLAZA_m_GOT_FOCUS_BeforeActionTRUE(ref pVal, out BubbleEvent);
-                            break;
-                        case BoEventTypes.et_LOST_FOCUS:
-                            CALLAZA_m_LOST_FOCUS_BeforeActionTRUE(ref pVal, out BubbleEvent);
                             break;
                         case BoEventTypes.et_MATRIX_LINK_PRESSED:
                             CALLAZA_m_MATRIX_LINK_PRESSED_BeforeActionTRUE(ref pVal, out BubbleEvent);
@@ -63,12 +45,6 @@ namespace CALLAZA.Base.Form
                             break;
                         case BoEventTypes.et_KEY_DOWN:
                             CALLAZA_m_KEY_DOWN_BeforeActionTRUE(ref pVal, out BubbleEvent);
-                            break;
-                        case BoEventTypes.et_GRID_SORT:
-                            CALLAZA_m_GRID_SORT_BeforeActionTRUE(ref pVal, out BubbleEvent);
-                            break;
-                        case BoEventTypes.et_FORM_LOAD:
-                            CALLAZA_m_FORM_LOAD_BeforeActionTRUE(ref pVal, out BubbleEvent);
                             break;
                     }
                 }
@@ -132,7 +108,7 @@ namespace CALLAZA.Base.Form
         }
 
         /// <summary>
-        /// Data events of the form (SAP FormDataEvent), by event type and BeforeAction.
+        /// Data events of the form (SAP FormDataEvent) after SAP's action, by event type.
         /// </summary>
         public void CALLAZA_m_HandleFormDataEvent(ref SAPbouiCOM.BusinessObjectInfo BusinessObjectInfo, out bool BubbleEvent)
         {
@@ -140,20 +116,17 @@ namespace CALLAZA.Base.Form
 
             try
             {
-                switch (BusinessObjectInfo.EventType)
+                if (!BusinessObjectInfo.BeforeAction)
                 {
-                    case BoEventTypes.et_FORM_DATA_ADD:
-                        if (BusinessObjectInfo.BeforeAction)
-                            CALLAZA_m_FORM_DATA_ADD_BeforeActionTRUE(ref BusinessObjectInfo, out BubbleEvent);
-                        else
+                    switch (BusinessObjectInfo.EventType)
+                    {
+                        case BoEventTypes.et_FORM_DATA_ADD:
                             CALLAZA_m_FORM_DATA_ADD_BeforeActionFALSE(ref BusinessObjectInfo, out BubbleEvent);
-                        break;
-                    case BoEventTypes.et_FORM_DATA_LOAD:
-                        if (BusinessObjectInfo.BeforeAction)
-                            CALLAZA_m_FORM_DATA_LOAD_BeforeActionTRUE(ref BusinessObjectInfo, out BubbleEvent);
-                        else
+                            break;
+                        case BoEventTypes.et_FORM_DATA_LOAD:
                             CALLAZA_m_FORM_DATA_LOAD_BeforeActionFALSE(ref BusinessObjectInfo, out BubbleEvent);
-                        break;
+                            break;
+                    }
                 }
             }
             catch (Exception exc)
@@ -257,8 +230,6 @@ namespace CALLAZA.Base.Form
                     case "1292":
                         if (pVal.BeforeAction)
                             CALLAZA_m_RowAdd_BeforeActionTRUE(ref callaza_a_sboForm, ref pVal, out BubbleEvent);
-                        else
-                            CALLAZA_m_RowAdd_BeforeActionFALSE(ref callaza_a_sboForm, ref pVal, out BubbleEvent);
                         break;
                     case "1293":
                         if (pVal.BeforeAction)
@@ -269,14 +240,10 @@ namespace CALLAZA.Base.Form
                     case "1294":
                         if (pVal.BeforeAction)
                             CALLAZA_m_RowDuplicate_BeforeActionTRUE(ref callaza_a_sboForm, ref pVal, out BubbleEvent);
-                        else
-                            CALLAZA_m_RowDuplicate_BeforeActionFALSE(ref callaza_a_sboForm, ref pVal, out BubbleEvent);
                         break;
                     case "1296":
                         if (pVal.BeforeAction)
                             CALLAZA_m_CopyFromCellBelow_BeforeActionTRUE(ref callaza_a_sboForm, ref pVal, out BubbleEvent);
-                        else
-                            CALLAZA_m_CopyFromCellBelow_BeforeActionFALSE(ref callaza_a_sboForm, ref pVal, out BubbleEvent);
                         break;
                     case "1286":
                         if (pVal.BeforeAction)
@@ -286,9 +253,7 @@ namespace CALLAZA.Base.Form
                         break;
                     case "4869":
                     case "4870":
-                        if (pVal.BeforeAction)
-                            CALLAZA_m_SortTable_BeforeActionTRUE(ref callaza_a_sboForm, ref pVal, out BubbleEvent);
-                        else
+                        if (!pVal.BeforeAction)
                             CALLAZA_m_SortTable_BeforeActionFALSE(ref callaza_a_sboForm, ref pVal, out BubbleEvent);
                         break;
                 }
@@ -331,17 +296,7 @@ namespace CALLAZA.Base.Form
             BubbleEvent = true;
         }
 
-        protected virtual void CALLAZA_m_COMBO_SELECT_BeforeActionTRUE(ref SAPbouiCOM.ItemEvent pVal, out bool BubbleEvent)
-        {
-            BubbleEvent = true;
-        }
-
         protected virtual void CALLAZA_m_COMBO_SELECT_BeforeActionFALSE(ref SAPbouiCOM.ItemEvent pVal, out bool BubbleEvent)
-        {
-            BubbleEvent = true;
-        }
-
-        protected virtual void CALLAZA_m_FORM_RESIZE_BeforeActionTRUE(ref SAPbouiCOM.ItemEvent pVal, out bool BubbleEvent)
         {
             BubbleEvent = true;
         }
@@ -351,17 +306,7 @@ namespace CALLAZA.Base.Form
             BubbleEvent = true;
         }
 
-        protected virtual void CALLAZA_m_FORM_ACTIVATE_BeforeActionTRUE(ref SAPbouiCOM.ItemEvent pVal, out bool BubbleEvent)
-        {
-            BubbleEvent = true;
-        }
-
         protected virtual void CALLAZA_m_FORM_ACTIVATE_BeforeActionFALSE(ref SAPbouiCOM.ItemEvent pVal, out bool BubbleEvent)
-        {
-            BubbleEvent = true;
-        }
-
-        protected virtual void CALLAZA_m_CHOOSE_FROM_LIST_BeforeActionTRUE(ref SAPbouiCOM.ItemEvent pVal, out bool BubbleEvent)
         {
             BubbleEvent = true;
         }
@@ -391,17 +336,7 @@ namespace CALLAZA.Base.Form
             BubbleEvent = true;
         }
 
-        protected virtual void CALLAZA_m_GOT_FOCUS_BeforeActionTRUE(ref SAPbouiCOM.ItemEvent pVal, out bool BubbleEvent)
-        {
-            BubbleEvent = true;
-        }
-
         protected virtual void CALLAZA_m_GOT_FOCUS_BeforeActionFALSE(ref SAPbouiCOM.ItemEvent pVal, out bool BubbleEvent)
-        {
-            BubbleEvent = true;
-        }
-
-        protected virtual void CALLAZA_m_LOST_FOCUS_BeforeActionTRUE(ref SAPbouiCOM.ItemEvent pVal, out bool BubbleEvent)
         {
             BubbleEvent = true;
         }
@@ -441,17 +376,7 @@ namespace CALLAZA.Base.Form
             BubbleEvent = true;
         }
 
-        protected virtual void CALLAZA_m_GRID_SORT_BeforeActionTRUE(ref SAPbouiCOM.ItemEvent pVal, out bool BubbleEvent)
-        {
-            BubbleEvent = true;
-        }
-
         protected virtual void CALLAZA_m_GRID_SORT_BeforeActionFALSE(ref SAPbouiCOM.ItemEvent pVal, out bool BubbleEvent)
-        {
-            BubbleEvent = true;
-        }
-
-        protected virtual void CALLAZA_m_FORM_LOAD_BeforeActionTRUE(ref SAPbouiCOM.ItemEvent pVal, out bool BubbleEvent)
         {
             BubbleEvent = true;
         }
@@ -471,17 +396,7 @@ namespace CALLAZA.Base.Form
             BubbleEvent = true;
         }
 
-        protected virtual void CALLAZA_m_FORM_DATA_ADD_BeforeActionTRUE(ref SAPbouiCOM.BusinessObjectInfo BusinessObjectInfo, out bool BubbleEvent)
-        {
-            BubbleEvent = true;
-        }
-
         protected virtual void CALLAZA_m_FORM_DATA_ADD_BeforeActionFALSE(ref SAPbouiCOM.BusinessObjectInfo BusinessObjectInfo, out bool BubbleEvent)
-        {
-            BubbleEvent = true;
-        }
-
-        protected virtual void CALLAZA_m_FORM_DATA_LOAD_BeforeActionTRUE(ref SAPbouiCOM.BusinessObjectInfo BusinessObjectInfo, out bool BubbleEvent)
         {
             BubbleEvent = true;
         }
@@ -556,11 +471,6 @@ namespace CALLAZA.Base.Form
             BubbleEvent = true;
         }
 
-        protected virtual void CALLAZA_m_RowAdd_BeforeActionFALSE(ref SAPbouiCOM.Form callaza_a_sboForm, ref SAPbouiCOM.MenuEvent pVal, out bool BubbleEvent)
-        {
-            BubbleEvent = true;
-        }
-
         protected virtual void CALLAZA_m_RowDelete_BeforeActionTRUE(ref SAPbouiCOM.Form callaza_a_sboForm, ref SAPbouiCOM.MenuEvent pVal, out bool BubbleEvent)
         {
             BubbleEvent = true;
@@ -576,17 +486,7 @@ namespace CALLAZA.Base.Form
             BubbleEvent = true;
         }
 
-        protected virtual void CALLAZA_m_RowDuplicate_BeforeActionFALSE(ref SAPbouiCOM.Form callaza_a_sboForm, ref SAPbouiCOM.MenuEvent pVal, out bool BubbleEvent)
-        {
-            BubbleEvent = true;
-        }
-
         protected virtual void CALLAZA_m_CopyFromCellBelow_BeforeActionTRUE(ref SAPbouiCOM.Form callaza_a_sboForm, ref SAPbouiCOM.MenuEvent pVal, out bool BubbleEvent)
-        {
-            BubbleEvent = true;
-        }
-
-        protected virtual void CALLAZA_m_CopyFromCellBelow_BeforeActionFALSE(ref SAPbouiCOM.Form callaza_a_sboForm, ref SAPbouiCOM.MenuEvent pVal, out bool BubbleEvent)
         {
             BubbleEvent = true;
         }
@@ -597,11 +497,6 @@ namespace CALLAZA.Base.Form
         }
 
         protected virtual void CALLAZA_m_Close_BeforeActionFALSE(ref SAPbouiCOM.Form callaza_a_sboForm, ref SAPbouiCOM.MenuEvent pVal, out bool BubbleEvent)
-        {
-            BubbleEvent = true;
-        }
-
-        protected virtual void CALLAZA_m_SortTable_BeforeActionTRUE(ref SAPbouiCOM.Form callaza_a_sboForm, ref SAPbouiCOM.MenuEvent pVal, out bool BubbleEvent)
         {
             BubbleEvent = true;
         }

@@ -58,12 +58,7 @@ namespace CALLAZA.Base.Form
         public CALLAZA_RecordResult CALLAZA_m_RecordEstablish(string callaza_a_sTableName, out string callaza_a_sPrimaryKey,
             CALLAZA_Items callaza_a_clsItems, CALLAZA_AdditiveValues callaza_a_clsAdditiveValues)
         {
-            CALLAZA_RecordResult callaza_l_clsResult = CALLAZA_m_RecordAdd(callaza_a_sTableName, out callaza_a_sPrimaryKey, callaza_a_clsItems, callaza_a_clsAdditiveValues);
-            if (!callaza_l_clsResult.CALLAZA_p_IsError)
-            {
-                callaza_i_bRecordOnlyEstablished = true;
-            }
-            return callaza_l_clsResult;
+            return CALLAZA_m_RecordAdd(callaza_a_sTableName, out callaza_a_sPrimaryKey, callaza_a_clsItems, callaza_a_clsAdditiveValues, true);
         }
 
         public CALLAZA_RecordResult CALLAZA_m_RecordInsert(string callaza_a_sTableName, out string callaza_a_sPrimaryKey, CALLAZA_Items callaza_a_clsItems)
@@ -77,12 +72,7 @@ namespace CALLAZA.Base.Form
         public CALLAZA_RecordResult CALLAZA_m_RecordInsert(string callaza_a_sTableName, out string callaza_a_sPrimaryKey,
             CALLAZA_Items callaza_a_clsItems, CALLAZA_AdditiveValues callaza_a_clsAdditiveValues)
         {
-            CALLAZA_RecordResult callaza_l_clsResult = CALLAZA_m_RecordAdd(callaza_a_sTableName, out callaza_a_sPrimaryKey, callaza_a_clsItems, callaza_a_clsAdditiveValues);
-            if (!callaza_l_clsResult.CALLAZA_p_IsError)
-            {
-                callaza_i_bRecordOnlyEstablished = false;
-            }
-            return callaza_l_clsResult;
+            return CALLAZA_m_RecordAdd(callaza_a_sTableName, out callaza_a_sPrimaryKey, callaza_a_clsItems, callaza_a_clsAdditiveValues, false);
         }
 
         /// <summary>
@@ -91,34 +81,12 @@ namespace CALLAZA.Base.Form
         public CALLAZA_RecordResult CALLAZA_m_RecordUpdate(string callaza_a_sTableName, string callaza_a_sPrimaryKey,
             CALLAZA_Items callaza_a_clsItems, CALLAZA_AdditiveValues callaza_a_clsAdditiveValues)
         {
-            CALLAZA_RecordResult callaza_l_clsResult = null;
-            CALLAZA_Record callaza_l_clsRecord = null;
-
-            try
+            return CALLAZA_m_RecordWrite("RecordUpdate", callaza_a_sTableName, false, callaza_l_clsRecord =>
             {
-                callaza_l_clsRecord = new CALLAZA_Record(callaza_i_clsForm.CALLAZA_p_SboCompany, CALLAZA_m_TableName(callaza_a_sTableName));
                 callaza_l_clsRecord.CALLAZA_p_Code = callaza_a_sPrimaryKey;
                 CALLAZA_m_SetValues(callaza_l_clsRecord, callaza_a_sTableName, callaza_a_clsItems, callaza_a_clsAdditiveValues);
-                callaza_l_clsResult = callaza_l_clsRecord.CALLAZA_m_Update();
-
-                if (!callaza_l_clsResult.CALLAZA_p_IsError)
-                {
-                    callaza_i_bRecordOnlyEstablished = false;
-                }
-            }
-            catch (Exception exc)
-            {
-                throw new Exception("CALLAZA_FormDataProcess :: RecordUpdate :: " + exc.Message);
-            }
-            finally
-            {
-                if (callaza_l_clsRecord != null)
-                {
-                    callaza_l_clsRecord.Dispose();
-                }
-            }
-
-            return callaza_l_clsResult;
+                return callaza_l_clsRecord.CALLAZA_m_Update();
+            });
         }
 
         /// <summary>
@@ -126,33 +94,11 @@ namespace CALLAZA.Base.Form
         /// </summary>
         public CALLAZA_RecordResult CALLAZA_m_RecordDelete(string callaza_a_sTableName, string callaza_a_sPrimaryKey)
         {
-            CALLAZA_RecordResult callaza_l_clsResult = null;
-            CALLAZA_Record callaza_l_clsRecord = null;
-
-            try
+            return CALLAZA_m_RecordWrite("RecordDelete", callaza_a_sTableName, false, callaza_l_clsRecord =>
             {
-                callaza_l_clsRecord = new CALLAZA_Record(callaza_i_clsForm.CALLAZA_p_SboCompany, CALLAZA_m_TableName(callaza_a_sTableName));
                 callaza_l_clsRecord.CALLAZA_p_Code = callaza_a_sPrimaryKey;
-                callaza_l_clsResult = callaza_l_clsRecord.CALLAZA_m_Remove();
-
-                if (!callaza_l_clsResult.CALLAZA_p_IsError)
-                {
-                    callaza_i_bRecordOnlyEstablished = false;
-                }
-            }
-            catch (Exception exc)
-            {
-                throw new Exception("CALLAZA_FormDataProcess :: RecordDelete :: " + exc.Message);
-            }
-            finally
-            {
-                if (callaza_l_clsRecord != null)
-                {
-                    callaza_l_clsRecord.Dispose();
-                }
-            }
-
-            return callaza_l_clsResult;
+                return callaza_l_clsRecord.CALLAZA_m_Remove();
+            });
         }
 
         /// <summary>
@@ -230,41 +176,56 @@ namespace CALLAZA.Base.Form
             return true;
         }
 
+        /// <summary>
+        /// Adds a record with the next free primary key as its Code and Name; the record counts as only established
+        /// (callaza_a_bOnlyEstablished) or as saved.
+        /// </summary>
         private CALLAZA_RecordResult CALLAZA_m_RecordAdd(string callaza_a_sTableName, out string callaza_a_sPrimaryKey,
-            CALLAZA_Items callaza_a_clsItems, CALLAZA_AdditiveValues callaza_a_clsAdditiveValues)
+            CALLAZA_Items callaza_a_clsItems, CALLAZA_AdditiveValues callaza_a_clsAdditiveValues, bool callaza_a_bOnlyEstablished)
         {
-            CALLAZA_RecordResult callaza_l_clsResult = null;
-            CALLAZA_Record callaza_l_clsRecord = null;
-            callaza_a_sPrimaryKey = "";
+            string callaza_l_sPrimaryKey = "";
 
+            CALLAZA_RecordResult callaza_l_clsResult = CALLAZA_m_RecordWrite("RecordAdd", callaza_a_sTableName, callaza_a_bOnlyEstablished, callaza_l_clsRecord =>
+            {
+                string callaza_l_sNewKey = CALLAZA_m_GetNewPrimaryKey(callaza_a_sTableName);
+                callaza_l_clsRecord.CALLAZA_p_Code = callaza_l_sNewKey;
+                callaza_l_clsRecord.CALLAZA_p_Name = callaza_l_sNewKey;
+                CALLAZA_m_SetValues(callaza_l_clsRecord, callaza_a_sTableName, callaza_a_clsItems, callaza_a_clsAdditiveValues);
+                CALLAZA_RecordResult callaza_l_clsAdded = callaza_l_clsRecord.CALLAZA_m_Add();
+                if (!callaza_l_clsAdded.CALLAZA_p_IsError)
+                {
+                    callaza_l_sPrimaryKey = callaza_l_sNewKey;
+                }
+                return callaza_l_clsAdded;
+            });
+
+            callaza_a_sPrimaryKey = callaza_l_sPrimaryKey;
+            return callaza_l_clsResult;
+        }
+
+        /// <summary>
+        /// Runs one write of a record of the table; when it succeeds the record counts as only established or not.
+        /// An error is thrown with the name of the action.
+        /// </summary>
+        private CALLAZA_RecordResult CALLAZA_m_RecordWrite(string callaza_a_sAction, string callaza_a_sTableName, bool callaza_a_bOnlyEstablished,
+            Func<CALLAZA_Record, CALLAZA_RecordResult> callaza_a_Write)
+        {
             try
             {
-                string callaza_l_sPrimaryKey = CALLAZA_m_GetNewPrimaryKey(callaza_a_sTableName);
-
-                callaza_l_clsRecord = new CALLAZA_Record(callaza_i_clsForm.CALLAZA_p_SboCompany, CALLAZA_m_TableName(callaza_a_sTableName));
-                callaza_l_clsRecord.CALLAZA_p_Code = callaza_l_sPrimaryKey;
-                callaza_l_clsRecord.CALLAZA_p_Name = callaza_l_sPrimaryKey;
-                CALLAZA_m_SetValues(callaza_l_clsRecord, callaza_a_sTableName, callaza_a_clsItems, callaza_a_clsAdditiveValues);
-                callaza_l_clsResult = callaza_l_clsRecord.CALLAZA_m_Add();
-
-                if (!callaza_l_clsResult.CALLAZA_p_IsError)
+                using (CALLAZA_Record callaza_l_clsRecord = new CALLAZA_Record(callaza_i_clsForm.CALLAZA_p_SboCompany, CALLAZA_m_TableName(callaza_a_sTableName)))
                 {
-                    callaza_a_sPrimaryKey = callaza_l_sPrimaryKey;
+                    CALLAZA_RecordResult callaza_l_clsResult = callaza_a_Write(callaza_l_clsRecord);
+                    if (!callaza_l_clsResult.CALLAZA_p_IsError)
+                    {
+                        callaza_i_bRecordOnlyEstablished = callaza_a_bOnlyEstablished;
+                    }
+                    return callaza_l_clsResult;
                 }
             }
             catch (Exception exc)
             {
-                throw new Exception("CALLAZA_FormDataProcess :: RecordAdd :: " + exc.Message);
+                throw new Exception("CALLAZA_FormDataProcess :: " + callaza_a_sAction + " :: " + exc.Message);
             }
-            finally
-            {
-                if (callaza_l_clsRecord != null)
-                {
-                    callaza_l_clsRecord.Dispose();
-                }
-            }
-
-            return callaza_l_clsResult;
         }
 
         /// <summary>

@@ -4,16 +4,10 @@ using System.Collections;
 namespace CALLAZA.Base.Form
 {
     /// <summary>
-    /// Collection of the CALLAZA_Item objects of a form (every SBO:Item except the matrices).
-    /// Each item can be found by its UID and by its index.
+    /// Collection of the CALLAZA_Item objects of a form (every SBO:Item except the matrices), found by their UID.
     /// </summary>
     public class CALLAZA_Items : System.Collections.CollectionBase
     {
-        /// <summary>
-        /// UIDs of the items, in the order of the collection (quick look-up by UID).
-        /// </summary>
-        private System.Collections.ArrayList callaza_i_alNames;
-
         /// <summary>
         /// Form that contains the items.
         /// </summary>
@@ -23,7 +17,6 @@ namespace CALLAZA.Base.Form
         public CALLAZA_Items(CALLAZA_Form callaza_a_clsForm)
         {
             this.callaza_i_clsForm = callaza_a_clsForm;
-            callaza_i_alNames = new System.Collections.ArrayList();
         }
 
         /// <summary>
@@ -31,18 +24,7 @@ namespace CALLAZA.Base.Form
         /// </summary>
         public CALLAZA_Items CALLAZA_p_ItemsChanged
         {
-            get
-            {
-                CALLAZA_Items callaza_l_clsItems = new CALLAZA_Items(callaza_i_clsForm);
-                foreach (CALLAZA_Item callaza_l_clsItem in this)
-                {
-                    if (callaza_l_clsItem.CALLAZA_p_ValueChanged == true)
-                    {
-                        callaza_l_clsItems.CALLAZA_m_Add(callaza_l_clsItem);
-                    }
-                }
-                return callaza_l_clsItems;
-            }
+            get { return CALLAZA_m_Where(callaza_l_clsItem => callaza_l_clsItem.CALLAZA_p_ValueChanged); }
         }
 
         /// <summary>
@@ -50,18 +32,7 @@ namespace CALLAZA.Base.Form
         /// </summary>
         public CALLAZA_Items CALLAZA_p_MandatoryItems
         {
-            get
-            {
-                CALLAZA_Items callaza_l_clsItems = new CALLAZA_Items(callaza_i_clsForm);
-                foreach (CALLAZA_Item callaza_l_clsItem in this)
-                {
-                    if (callaza_l_clsItem.CALLAZA_p_Mandatory == true)
-                    {
-                        callaza_l_clsItems.CALLAZA_m_Add(callaza_l_clsItem);
-                    }
-                }
-                return callaza_l_clsItems;
-            }
+            get { return CALLAZA_m_Where(callaza_l_clsItem => callaza_l_clsItem.CALLAZA_p_Mandatory); }
         }
 
         /// <summary>
@@ -71,35 +42,15 @@ namespace CALLAZA.Base.Form
         {
             get
             {
-                string callaza_l_sErrMsg = string.Empty;
-                int callaza_l_iIndex = this.callaza_i_alNames.IndexOf(callaza_a_sItemUID);
+                int callaza_l_iIndex = CALLAZA_m_IndexOf(callaza_a_sItemUID);
 
                 if (callaza_l_iIndex == -1)
                 {
-                    callaza_l_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgBaseBusiness(callaza_i_sBaseFormName, "CALLAZA_Item_01");
-                    throw new System.IndexOutOfRangeException(callaza_l_sErrMsg + " {" + callaza_a_sItemUID + "} !");
+                    string callaza_l_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgBaseBusiness(callaza_i_sBaseFormName, "CALLAZA_Item_01");
+                    throw new System.IndexOutOfRangeException(callaza_l_sErrMsg.Replace("%par1%", callaza_a_sItemUID));
                 }
 
                 return (CALLAZA_Item)List[callaza_l_iIndex];
-            }
-        }
-
-        /// <summary>
-        /// The item at the given index; IndexOutOfRangeException when the index is out of the collection.
-        /// </summary>
-        public CALLAZA_Item this[int callaza_a_iIndex]
-        {
-            get
-            {
-                string callaza_l_sErrMsg = string.Empty;
-
-                if (callaza_a_iIndex < 0 || callaza_a_iIndex >= List.Count)
-                {
-                    callaza_l_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgBaseBusiness(callaza_i_sBaseFormName, "CALLAZA_Item_02");
-                    throw new System.IndexOutOfRangeException(callaza_l_sErrMsg + " [" + callaza_a_iIndex.ToString() + "] !");
-                }
-
-                return (CALLAZA_Item)List[callaza_a_iIndex];
             }
         }
 
@@ -110,10 +61,9 @@ namespace CALLAZA.Base.Form
         {
             CALLAZA_Item callaza_l_clsItem = null;
 
-            if (callaza_i_alNames.Contains(callaza_a_sItemUID) == false)
+            if (CALLAZA_m_IndexOf(callaza_a_sItemUID) == -1)
             {
                 callaza_l_clsItem = new CALLAZA_Item(callaza_a_sItemUID, this);
-                callaza_i_alNames.Add(callaza_a_sItemUID);
                 List.Add(callaza_l_clsItem);
             }
 
@@ -125,16 +75,13 @@ namespace CALLAZA.Base.Form
         /// </summary>
         public bool CALLAZA_m_Add(CALLAZA_Item callaza_a_clsItem)
         {
-            bool callaza_l_bReturn = false;
-
-            if (callaza_i_alNames.Contains(callaza_a_clsItem.CALLAZA_p_ItemUID) == false)
+            if (CALLAZA_m_IndexOf(callaza_a_clsItem.CALLAZA_p_ItemUID) != -1)
             {
-                callaza_i_alNames.Add(callaza_a_clsItem.CALLAZA_p_ItemUID);
-                List.Add(callaza_a_clsItem);
-                callaza_l_bReturn = true;
+                return false;
             }
 
-            return callaza_l_bReturn;
+            List.Add(callaza_a_clsItem);
+            return true;
         }
 
         /// <summary>
@@ -148,16 +95,32 @@ namespace CALLAZA.Base.Form
             }
         }
 
-        protected override void OnRemoveComplete(int index, object value)
+        private int CALLAZA_m_IndexOf(string callaza_a_sItemUID)
         {
-            callaza_i_alNames.RemoveAt(index);
-            base.OnRemoveComplete(index, value);
+            for (int callaza_l_i = 0; callaza_l_i < List.Count; callaza_l_i++)
+            {
+                if (((CALLAZA_Item)List[callaza_l_i]).CALLAZA_p_ItemUID == callaza_a_sItemUID)
+                {
+                    return callaza_l_i;
+                }
+            }
+            return -1;
         }
 
-        protected override void OnClearComplete()
+        /// <summary>
+        /// The items that meet the condition, in a new collection of the same form.
+        /// </summary>
+        private CALLAZA_Items CALLAZA_m_Where(Predicate<CALLAZA_Item> callaza_a_Condition)
         {
-            callaza_i_alNames.Clear();
-            base.OnClearComplete();
+            CALLAZA_Items callaza_l_clsItems = new CALLAZA_Items(callaza_i_clsForm);
+            foreach (CALLAZA_Item callaza_l_clsItem in this)
+            {
+                if (callaza_a_Condition(callaza_l_clsItem))
+                {
+                    callaza_l_clsItems.CALLAZA_m_Add(callaza_l_clsItem);
+                }
+            }
+            return callaza_l_clsItems;
         }
     }
 }

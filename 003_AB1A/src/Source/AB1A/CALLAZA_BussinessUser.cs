@@ -35,17 +35,11 @@ namespace CALLAZA.AB1A
             callaza_l_htUser.Add("eMail", "");
             callaza_l_htUser.Add("MobilePhoneNumber", "");
 
-            DataTable callaza_l_dt = CALLAZA_m_GetDataTable("SELECT * FROM OUSR WHERE USERID = " + callaza_a_iUserSign.ToString());
+            DataTable callaza_l_dt = CALLAZA_m_GetDataTable("SELECT COALESCE(E_Mail, '') AS E_Mail, COALESCE(PortNum, '') AS PortNum FROM OUSR WHERE USERID = " + callaza_a_iUserSign.ToString());
             if (callaza_l_dt.Rows.Count > 0)
             {
-                if (callaza_l_dt.Columns.Contains("E_Mail"))
-                {
-                    callaza_l_htUser["eMail"] = callaza_l_dt.Rows[0]["E_Mail"].ToString();
-                }
-                if (callaza_l_dt.Columns.Contains("PortNum"))
-                {
-                    callaza_l_htUser["MobilePhoneNumber"] = callaza_l_dt.Rows[0]["PortNum"].ToString();
-                }
+                callaza_l_htUser["eMail"] = callaza_l_dt.Rows[0]["E_Mail"].ToString();
+                callaza_l_htUser["MobilePhoneNumber"] = callaza_l_dt.Rows[0]["PortNum"].ToString();
             }
             return callaza_l_htUser;
         }

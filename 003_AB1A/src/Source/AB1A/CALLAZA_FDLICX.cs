@@ -14,7 +14,6 @@ namespace CALLAZA.AB1A
     public class CALLAZA_FDLICX : CALLAZA.Base.Form.CALLAZA_Form
     {
         private CALLAZA_AddOn callaza_i_clsAddOn;
-        private CALLAZA_MainAddOn callaza_i_clsMainAddOn;
         private string callaza_i_sFormName = "CALLAZA_FDLICX";
         private string callaza_i_sErrMsg = string.Empty;
         private ArrayList callaza_i_alWork = new ArrayList();
@@ -24,7 +23,6 @@ namespace CALLAZA.AB1A
             : base(callaza_a_clsAddOn, callaza_a_sFormName, callaza_a_ParentObject)
         {
             callaza_i_clsAddOn = callaza_a_clsAddOn;
-            callaza_i_clsMainAddOn = (CALLAZA_MainAddOn)callaza_i_clsAddOn.CALLAZA_p_MainAddOn;
             callaza_i_htParamsForFDLICRX.Add("WORK", callaza_i_alWork);
         }
 
@@ -88,7 +86,7 @@ namespace CALLAZA.AB1A
 
             string callaza_l_sToday = CALLAZA_p_Bussiness.CALLAZA_m_GetCurrentDateForSQL(false);
             int callaza_l_iIndex = 0;
-            foreach (KeyValuePair<string, List<CALLAZA_Segment>> callaza_l_item in callaza_i_clsMainAddOn.CALLAZA_p_Segments)
+            foreach (KeyValuePair<string, List<CALLAZA_Segment>> callaza_l_item in CALLAZA_p_AddOn.CALLAZA_p_MainAddOn.CALLAZA_p_Segments)
             {
                 callaza_l_iIndex++;
                 CALLAZA.Base.AddOn.CALLAZA_AddOn callaza_l_clsSegment = callaza_l_item.Value[0].CALLAZA_p_Class;

@@ -8,7 +8,6 @@ namespace CALLAZA.AB1A
     {
         #region --Constants and Variables
 
-        private string callaza_i_sProjectNamespace;
         private string callaza_i_sResourceAddOn = "Resources.CALLAZA_Addon.xml";
 
         #endregion --Constants and Variables
@@ -29,8 +28,7 @@ namespace CALLAZA.AB1A
                     callaza_a_sSchemaDirectory, callaza_a_sSqlSourceDirectory, callaza_a_sImagesDirectory, callaza_a_sTemplatesDirectory, callaza_a_sPrefixNamespace2,
                     callaza_a_sAddOnCode, callaza_a_iTablePrefix)
         {
-            callaza_i_sProjectNamespace = callaza_a_sProjectNamespace;
-            base.CALLAZA_p_ProjectNamespace = callaza_i_sProjectNamespace;
+            base.CALLAZA_p_ProjectNamespace = callaza_a_sProjectNamespace;
             CALLAZA_m_GetAddOnInfo();
             base.CALLAZA_m_HandleUserForms(true);
             CALLAZA_m_GetDBInfo();
@@ -45,7 +43,7 @@ namespace CALLAZA.AB1A
         /// </summary>
         private void CALLAZA_m_GetAddOnInfo()
         {
-            System.IO.Stream callaza_l_srm = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(callaza_i_sProjectNamespace + callaza_i_sResourceAddOn);
+            System.IO.Stream callaza_l_srm = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(base.CALLAZA_p_ProjectNamespace + callaza_i_sResourceAddOn);
             if (callaza_l_srm != null)
             {
                 System.Data.DataSet callaza_l_dstResource = new System.Data.DataSet();
