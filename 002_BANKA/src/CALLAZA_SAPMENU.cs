@@ -1,5 +1,4 @@
 using System.Data;
-using SAPbouiCOM;
 
 namespace CALLAZA.BANKA
 {
@@ -7,7 +6,7 @@ namespace CALLAZA.BANKA
     /// Menu of the segment BANKA: built under the SAP modules menu from Menu\CALLAZA_SAPMENU_[CLC].xml
     /// (CALLAZA_Menu's menu file); a click opens the entry's form.
     /// </summary>
-    public class CALLAZA_SAPMENU : CALLAZA.Base.Menu.CALLAZA_Menu
+    public class CALLAZA_SAPMENU : CALLAZA.Base.Menu.CALLAZA_MenuFile
     {
         #region --Constructor
 
@@ -33,37 +32,6 @@ namespace CALLAZA.BANKA
         #endregion --Public Properties
 
         #region --Overrides
-
-        public override void CALLAZA_m_SetMenuInfoGroups()
-        {
-            CALLAZA_m_ReadMenuFile();
-        }
-
-        public override void CALLAZA_m_LoadCallazaMenu()
-        {
-            CALLAZA_m_LoadEntries(false);
-        }
-
-        public override void CALLAZA_m_LoadCallazaExtendedMenu()
-        {
-            CALLAZA_m_LoadEntries(true);
-        }
-
-        public override void CALLAZA_m_UnLoadCallazaMenu()
-        {
-            CALLAZA_m_RemoveEntries(false);
-        }
-
-        public override void CALLAZA_m_UnLoadCallazaExtendedMenu()
-        {
-            CALLAZA_m_RemoveEntries(true);
-        }
-
-        protected override void CALLAZA_m_MenuEvent_BeforeActionFALSE(ref MenuEvent pVal, out bool BubbleEvent)
-        {
-            CALLAZA_m_OpenEntryForm(pVal.MenuUID);
-            base.CALLAZA_m_MenuEvent_BeforeActionFALSE(ref pVal, out BubbleEvent);
-        }
 
         /// <summary>
         /// None while the segment is not active; licence (L, X), upgrade (U), module permission and demo use of one menu entry

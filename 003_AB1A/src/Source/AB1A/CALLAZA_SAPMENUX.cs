@@ -1,5 +1,4 @@
 using System.Data;
-using SAPbouiCOM;
 
 namespace CALLAZA.AB1A
 {
@@ -8,7 +7,7 @@ namespace CALLAZA.AB1A
     /// whose item is a SAP menu UID is that SAP menu); a click opens the upgrade, segment activation or module
     /// activation (CALLAZA_DBGENERX in mode U, A, M), the settings or the licences.
     /// </summary>
-    public class CALLAZA_SAPMENUX : CALLAZA.Base.Menu.CALLAZA_Menu
+    public class CALLAZA_SAPMENUX : CALLAZA.Base.Menu.CALLAZA_MenuFile
     {
         #region --Constructor
 
@@ -34,37 +33,6 @@ namespace CALLAZA.AB1A
         #endregion --Public Properties
 
         #region --Overrides
-
-        public override void CALLAZA_m_SetMenuInfoGroups()
-        {
-            CALLAZA_m_ReadMenuFile();
-        }
-
-        public override void CALLAZA_m_LoadCallazaMenu()
-        {
-            CALLAZA_m_LoadEntries(false);
-        }
-
-        public override void CALLAZA_m_LoadCallazaExtendedMenu()
-        {
-            CALLAZA_m_LoadEntries(true);
-        }
-
-        public override void CALLAZA_m_UnLoadCallazaMenu()
-        {
-            CALLAZA_m_RemoveEntries(false);
-        }
-
-        public override void CALLAZA_m_UnLoadCallazaExtendedMenu()
-        {
-            CALLAZA_m_RemoveEntries(true);
-        }
-
-        protected override void CALLAZA_m_MenuEvent_BeforeActionFALSE(ref MenuEvent pVal, out bool BubbleEvent)
-        {
-            CALLAZA_m_OpenEntryForm(pVal.MenuUID);
-            base.CALLAZA_m_MenuEvent_BeforeActionFALSE(ref pVal, out BubbleEvent);
-        }
 
         /// <summary>
         /// Licence (L, X) and module permission of one menu entry

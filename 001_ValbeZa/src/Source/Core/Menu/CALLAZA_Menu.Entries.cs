@@ -212,4 +212,46 @@ namespace CALLAZA.Base.Menu
 
         #endregion --Private Methods
     }
+
+    /// <summary>
+    /// A menu built from its menu file: loads, unloads and opens the entries' forms with the menu-file code of CALLAZA_Menu
+    /// </summary>
+    public class CALLAZA_MenuFile : CALLAZA_Menu
+    {
+        public CALLAZA_MenuFile(AddOn.CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sMenuName)
+            : base(callaza_a_clsAddOn, callaza_a_sMenuName)
+        {
+        }
+
+        public override void CALLAZA_m_SetMenuInfoGroups()
+        {
+            CALLAZA_m_ReadMenuFile();
+        }
+
+        public override void CALLAZA_m_LoadCallazaMenu()
+        {
+            CALLAZA_m_LoadEntries(false);
+        }
+
+        public override void CALLAZA_m_LoadCallazaExtendedMenu()
+        {
+            CALLAZA_m_LoadEntries(true);
+        }
+
+        public override void CALLAZA_m_UnLoadCallazaMenu()
+        {
+            CALLAZA_m_RemoveEntries(false);
+        }
+
+        public override void CALLAZA_m_UnLoadCallazaExtendedMenu()
+        {
+            CALLAZA_m_RemoveEntries(true);
+        }
+
+        protected override void CALLAZA_m_MenuEvent_BeforeActionFALSE(ref MenuEvent pVal, out bool BubbleEvent)
+        {
+            CALLAZA_m_OpenEntryForm(pVal.MenuUID);
+            base.CALLAZA_m_MenuEvent_BeforeActionFALSE(ref pVal, out BubbleEvent);
+        }
+    }
 }
