@@ -34,7 +34,7 @@ namespace Program.Tests
             Field("@WELRILIO_BABO1", "DueDate", BoFieldTypes.db_Date);
             Field("@WELRILIO_BABO1", "Amount", BoFieldTypes.db_Float, BoFldSubTypes.st_Sum);
             foreach (string f in new[] { "BOut", "BExt", "BStr" }) Field("OPYM", f, BoFieldTypes.db_Alpha);
-            foreach (string t in new[] { "OPCH", "ODPO", "ORPC", "OCPI", "ODRF" }) Field(t, "BAmP", BoFieldTypes.db_Float, BoFldSubTypes.st_Sum);
+            foreach (string t in new[] { "OPCH", "ODPO", "ORPC", "OCPI", "ODRF", "JDT1", "OINV", "OCSI", "ORIN", "ORCT" }) Field(t, "BAmP", BoFieldTypes.db_Float, BoFldSubTypes.st_Sum);
 
             Exec("UPDATE OADM SET CompnyName='" + Company + "', CompnyAddr='Hlavna 1\rBratislava\r81101', AddIdNumber='12345678', PrintHeadr='ALFA', Phone1='0212345678'");
             Exec("INSERT INTO [@WELRILIO_BNAS] (Code, Name, U_KELAR_ZPPD) VALUES ('1', '1', 'N')");
@@ -199,6 +199,21 @@ namespace Program.Tests
             }, lines);
             Assert.Equal("1", b.Scalar("SELECT MAX(U_WELRILIO_Status) FROM [@WELRILIO_BABO1] WHERE U_WELRILIO_Series=" + s));
             Assert.Equal(Path.GetFileName(file), b.Scalar("SELECT MAX(U_WELRILIO_OutFile) FROM [@WELRILIO_BABO1] WHERE U_WELRILIO_Series=" + s));
+        }
+
+        [Fact]
+        public void PaymentOrderOfInvoicesFlagsTheInvoicesAsSent()
+        {
+            int s = b.Series(Domestic);
+            b.Exec("INSERT INTO OPCH (DocEntry, DocNum, CardCode) VALUES (" + s + ", " + s + ", 'S1')");
+            b.Exec("INSERT INTO PCH6 (DocEntry, InstlmntID) VALUES (" + s + ", 1)");
+            string method = b.Method("K01O", "KPC");
+            bool soft;
+            Assert.True(b.Bus.CALLAZA_m_CreateFileToBank(method, false, "PLN", "K01O", s.ToString(), "12345678", out soft));
+
+            Assert.Equal("1234.5", b.Scalar("SELECT U_WELRILIO_BAmP FROM OPCH WHERE DocEntry=" + s));
+            Assert.Equal("6", b.Scalar("SELECT Confirmed FROM PCH6 WHERE DocEntry=" + s));
+            Assert.Equal("1", b.Scalar("SELECT MAX(U_WELRILIO_Status) FROM [@WELRILIO_BABO1] WHERE U_WELRILIO_Series=" + s));
         }
 
         [Fact]
