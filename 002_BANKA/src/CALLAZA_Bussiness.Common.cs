@@ -11,7 +11,8 @@ namespace CALLAZA.BANKA
     {
         #region Moduls
 
-        public bool CALLAZA_m_IsPermittedModul(string callaza_a_sModul, bool callaza_a_bUseDemo, bool callaza_a_bMessage = true)
+        /// <summary>Without the message flag the check only decides (tabs, event branches); callers that refuse the user pass true.</summary>
+        public bool CALLAZA_m_IsPermittedModul(string callaza_a_sModul, bool callaza_a_bUseDemo, bool callaza_a_bMessage = false)
         {
             return CALLAZA_m_IsPermittedModul(callaza_a_sModul, "", callaza_a_bUseDemo, callaza_a_bMessage);
         }

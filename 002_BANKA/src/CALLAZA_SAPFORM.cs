@@ -302,9 +302,9 @@ namespace CALLAZA.BANKA {
                                                 oCol = oMtx.Columns.Item(iColIndex);
                                                 if (oCol.DataBind != null)
                                                 {
-                                                    if (oCol.DataBind.TableName == "@KELAR_BPPL")
+                                                    if (oCol.DataBind.TableName == "@WELRILIO_BPPL")
                                                     {
-                                                        sType = oForm.DataSources.DBDataSources.Item("@KELAR_BPPL").Fields.Item(oCol.DataBind.Alias).Type.ToString();
+                                                        sType = oForm.DataSources.DBDataSources.Item("@WELRILIO_BPPL").Fields.Item(oCol.DataBind.Alias).Type.ToString();
                                                     }
                                                 }
                                                 int iFindLength = sFind.Length;

@@ -56,7 +56,7 @@ namespace Program.Tests
                 main.CreateUserTable("WELRILIO_BNAS", "WELRILIO_PD", "WELRILIO_DP", "WELRILIO_JE", "WELRILIO_JEX", "WELRILIO_PNAK", "WELRILIO_ZDS", "WELRILIO_PZD", "WELRILIO_FHIV", "WELRILIO_FDAT", "WELRILIO_FSO", "WELRILIO_FPPAC", "WELRILIO_FOPAC", "WELRILIO_FPPR", "WELRILIO_FOPR", "WELRILIO_JTZ", "WELRILIO_IMPDP", "KELAR_FPM", "KELAR_FOZD");
                 var settings = (SAPbobsCOM.Recordset)main.Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
                 settings.DoQuery("INSERT INTO \"@WELRILIO_BNAS\" (\"Code\", \"Name\") VALUES ('1', '1')");
-                main.CreateUserTable("KELAR_BPYM", "KELAR_DIR", "KELAR_CT", "KELAR_BC", "KELAR_FD", "KELAR_CALLAZA");
+                main.CreateUserTable("WELRILIO_BPYM", "WELRILIO_DIR", "WELRILIO_CT", "WELRILIO_BC", "WELRILIO_FD", "WELRILIO_CALLAZA");
                 main.CreateUserTable("WELRILIO_BVV", "CALLAZA_FORM", "CALLAZA_ITEM", "CALLAZA_COL", "CALLAZA_VAL", "CALLAZA_DSC");
                 var banka = StartBanka(main);
                 var menus = ((SAPbouiCOM.Application)banka.CALLAZA_p_SboApplication).Menus;

@@ -76,6 +76,20 @@ namespace Program.Tests
             Assert.DoesNotContain(UserActions.Log.Skip(log), l => l.Contains("CALLAZA_DBGENERX"));
             Assert.True(start.App.Menus.Exists("CALLAZA_AB_AddOnA"));
             Assert.False(start.App.Menus.Exists("CALLAZA_AB_UpgradeN"));
+
+            // BANKA activated in the segments form: every entry of its menu opens its form on the structures the wizard made
+            UserActions.Menu("CALLAZA_AB_Segmenty");
+            UserActions.Click("CALLAZA_OS4A");
+            UserActions.Click("1");
+            Func<Menus, IEnumerable<MenuItem>> entries = null;
+            entries = menus => menus.Cast<MenuItem>().SelectMany(m => m.Type == BoMenuType.mt_POPUP ? entries(m.SubMenus) : new[] { m });
+            string[] banka = entries(start.App.Menus.Item("CALLAZA_KB_BANKA").SubMenus).Select(m => m.UID).ToArray();
+            log = UserActions.Log.Count;
+            int shown = WinFormsMessageBoxes.Shown.Count;
+            foreach (string entry in banka) UserActions.Menu(entry);
+            Assert.Equal(12, banka.Length);
+            Assert.Equal(12, UserActions.Log.Skip(log).Count(l => l.StartsWith("[form] opened CALLAZA_")));
+            Assert.Empty(UserActions.Log.Skip(log).Where(l => l.StartsWith("[error]") || l.StartsWith("[msgbox]")).Concat(WinFormsMessageBoxes.Shown.Skip(shown)));
         }
 
         [Fact]

@@ -420,7 +420,7 @@ namespace CALLAZA.BANKA
 				for (int i=0; i<callaza_a_alItems.Count; i++) 
 				{
 					string sItemUid = callaza_a_alItems[i].ToString();
-					string sItemID = "CALLAZA_L"+sItemUid.Substring(5);
+					string sItemID = "CALLAZA_L"+sItemUid.Substring(9);
 					StaticText callaza_i_LabelPoloz = 
 						(StaticText)callaza_a_sboForm.Items.Item(sItemID).Specific;
 					callaza_l_FrmBP.CALLAZA_p_Items[sItemUid].CALLAZA_p_MandatoryErrMsg = 

@@ -200,7 +200,7 @@ namespace CALLAZA.BANKA
                                 case "YY":
                                     string s_Type = s_Temp.Substring(3);
                                     this.CALLAZA_p_CallerForm = this;
-                                    _sboCFL_BPPL = this.CALLAZA_p_Bussiness.CALLAZA_m_ReSetCFL_Item(this.CALLAZA_p_SboForm, "CALLAZA_ECFL", "CALLAZA_CFL_BPPL", "KELAR_BPPL", "Code", BoConditionOperation.co_EQUAL, s_Type);
+                                    _sboCFL_BPPL = this.CALLAZA_p_Bussiness.CALLAZA_m_ReSetCFL_Item(this.CALLAZA_p_SboForm, "CALLAZA_ECFL", "CALLAZA_CFL_BPPL", "WELRILIO_BPPL", "Code", BoConditionOperation.co_EQUAL, s_Type);
                                     this.CALLAZA_p_SboForm.ActiveItem = "CALLAZA_ECFL";
                                     this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.SendKeys("{TAB}");
                                     break;

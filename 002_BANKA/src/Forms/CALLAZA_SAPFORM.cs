@@ -417,7 +417,7 @@ namespace CALLAZA.BANKA
                             break;
                         #endregion
                         #region F PLATBY PŘIJATÉ/POSKYTNUTÉ
-                        case "KELAR_BPPL":
+                        case "WELRILIO_BPPL":
                             this.m_HandleFormBPPL(pVal);
                             break;
                         #endregion

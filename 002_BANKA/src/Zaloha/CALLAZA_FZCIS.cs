@@ -27,7 +27,7 @@ namespace CALLAZA.BANKA
         private string callaza_i_sErrMsg = String.Empty;
 
         private string callaza_i_sUserTableName = "";
-        private string callaza_i_sNameSpace = "KELAR_";
+        private string callaza_i_sNameSpace = "WELRILIO_";
         private string callaza_i_sKodCiselnika = "";
         private string callaza_i_sMtxUID = "";
 
