@@ -90,6 +90,17 @@ namespace Program.Tests
             Assert.Equal(12, banka.Length);
             Assert.Equal(12, UserActions.Log.Skip(log).Count(l => l.StartsWith("[form] opened CALLAZA_")));
             Assert.Empty(UserActions.Log.Skip(log).Where(l => l.StartsWith("[error]") || l.StartsWith("[msgbox]")).Concat(WinFormsMessageBoxes.Shown.Skip(shown)));
+
+            // BANKA's settings: the user sets the output folder and ticks a choice, OK saves them into the settings row
+            // and the segment's business reads them back
+            string output = Path.Combine(start.Folder, "Output");
+            UserActions.Form("CALLAZA_FDNAS");
+            UserActions.Set("CALLAZA_EOUT", output);
+            UserActions.Click("CALLAZA_HJTZ");
+            UserActions.Click("1");
+            Assert.Equal(output + " Y", Row(main, "SELECT U_CALLAZA_OUT, U_WELRILIO_JTZ FROM [@WELRILIO_BNAS]"));
+            var settings = ((CALLAZA.BANKA.CALLAZA_AddOn)main.CALLAZA_p_Segments["KB"][0].CALLAZA_p_Class).CALLAZA_p_Bussiness.p_Nastavenia;
+            Assert.Equal(output + " Y", settings["U_CALLAZA_OUT"] + " " + settings["U_WELRILIO_JTZ"]);
         }
 
         [Fact]
