@@ -57,7 +57,7 @@ namespace SAPbobsCOM
                 "Postable nvarchar(1) DEFAULT 'Y', ActCurr nvarchar(3), Levels int, FatherNum nvarchar(15), GroupMask int, ActType nvarchar(1), " +
                 "Finanse nvarchar(1) DEFAULT 'N', LocManTran nvarchar(1) DEFAULT 'N', Frozen nvarchar(1) DEFAULT 'N')",
             "OCRG(GroupCode int PRIMARY KEY, GroupName nvarchar(20), GroupType nvarchar(1))",
-            "OCRD(CardCode nvarchar(15) PRIMARY KEY, CardName nvarchar(100), CardType nvarchar(1) DEFAULT 'C', GroupCode int, Address nvarchar(100), " +
+            "OCRD(CardCode nvarchar(15) PRIMARY KEY, CardName nvarchar(100), CardType nvarchar(1) DEFAULT 'C', GroupCode int, Address nvarchar(100), Block nvarchar(100), " +
                 "ZipCode nvarchar(20), City nvarchar(100), Country nvarchar(3), Phone1 nvarchar(20), E_Mail nvarchar(100), LicTradNum nvarchar(32), " +
                 "VatIdUnCmp nvarchar(32), AddID nvarchar(64), Currency nvarchar(3), Balance numeric(19,6), DebPayAcct nvarchar(15), " +
                 "BankCode nvarchar(30), BankCountr nvarchar(3), DflAccount nvarchar(50), DflIBAN nvarchar(50), DflSwift nvarchar(50), " +

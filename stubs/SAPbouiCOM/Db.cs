@@ -45,6 +45,9 @@ namespace SAPbouiCOM
             return rs;
         }
 
+        /// <summary>Runs a statement that returns no rows.</summary>
+        internal static void Exec(string sql) { Run(sql); }
+
         /// <summary>The rows of a query, each value as the UI shows it (dates yyyyMMdd, numbers invariant).</summary>
         internal static List<Dictionary<string, string>> Select(string sql)
         {

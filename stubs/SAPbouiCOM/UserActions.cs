@@ -166,7 +166,10 @@ namespace SAPbouiCOM
             switch (item.Type)
             {
                 case BoFormItemTypes.it_BUTTON:
-                    if (Raise(f, BoEventTypes.et_ITEM_PRESSED, item.UniqueID, "", 0, null)) StandardButton(f, item.UniqueID);
+                    var mode = f.Mode;
+                    bool saved = true;
+                    if (Raise(f, BoEventTypes.et_ITEM_PRESSED, item.UniqueID, "", 0, () => saved = SaveDocument(f, item.UniqueID), false, BoModifiersEnum.mt_None, () => saved) && saved)
+                        StandardButton(f, item.UniqueID, mode);
                     break;
                 case BoFormItemTypes.it_CHECK_BOX:
                     var cb = (CheckBox)item.Specific;
@@ -184,13 +187,52 @@ namespace SAPbouiCOM
             }
         }
 
-        /// <summary>SAP's own reaction to its standard buttons: "2" (Cancel) closes; "1" closes in OK mode, confirms an update.</summary>
-        static void StandardButton(Form f, string uid)
+        /// <summary>SAP's own reaction to its standard buttons: "2" (Cancel) closes; "1" closes in OK mode, confirms an update (the mode it was pressed in).</summary>
+        static void StandardButton(Form f, string uid, BoFormMode mode)
         {
             if (!f.App.Forms.All.Contains(f)) return;
             if (uid == "2") CloseForm(f);
-            else if (uid == "1" && f.Mode == BoFormMode.fm_OK_MODE) CloseForm(f);
-            else if (uid == "1" && f.Mode == BoFormMode.fm_UPDATE_MODE) f.Mode = BoFormMode.fm_OK_MODE;
+            else if (uid == "1" && mode == BoFormMode.fm_OK_MODE) CloseForm(f);
+            else if (uid == "1" && mode == BoFormMode.fm_UPDATE_MODE) f.Mode = BoFormMode.fm_OK_MODE;
+        }
+
+        /// <summary>
+        /// "1" on the form of a user-defined document (its ObjectType) in add or update mode: et_FORM_DATA_ADD/UPDATE
+        /// before, the bound matrices flushed and the DB data sources written to the UDO's tables, after with the key;
+        /// an added document leaves a fresh one in add mode. False: not saved.
+        /// </summary>
+        static bool SaveDocument(Form f, string uid)
+        {
+            bool add = f.Mode == BoFormMode.fm_ADD_MODE;
+            var udo = uid == "1" && (add || f.Mode == BoFormMode.fm_UPDATE_MODE) ? UdoDocument.Find(f.BusinessObject.Type) : null;
+            if (udo == null) return true;
+            var type = add ? BoEventTypes.et_FORM_DATA_ADD : BoEventTypes.et_FORM_DATA_UPDATE;
+            Func<bool, bool, string, BusinessObjectInfo> info = (before, success, key) => new BusinessObjectInfo
+            {
+                FormUID = f.UniqueID, FormTypeEx = f.TypeEx, Type = f.BusinessObject.Type, EventType = type,
+                BeforeAction = before, ActionSuccess = success, ObjectKey = key
+            };
+            if (!f.App.FireFormDataEvent(info(true, false, ""))) return false;
+            var matrices = f.Items.All.Where(i => i.Type == BoFormItemTypes.it_MATRIX).Select(i => (Matrix)i.Specific).ToList();
+            string entry;
+            try
+            {
+                matrices.ForEach(m => m.FlushToDataSource());
+                entry = UdoDocument.Save(f, udo, add);
+            }
+            catch (Exception e)
+            {
+                f.App.StatusBar.SetText(e.Message);
+                f.App.FireFormDataEvent(info(false, false, ""));
+                return false;
+            }
+            f.BusinessObject.Key = "<DocumentParams><DocEntry>" + entry + "</DocEntry></DocumentParams>";
+            f.App.FireFormDataEvent(info(false, true, f.BusinessObject.Key));
+            if (!add) { f.Mode = BoFormMode.fm_OK_MODE; return true; }
+            foreach (DBDataSource ds in f.DataSources.DBDataSources) { ds.Clear(); ds.InsertRecord(0); }
+            matrices.ForEach(m => m.Clear());
+            f.Mode = BoFormMode.fm_ADD_MODE;
+            return true;
         }
 
         internal static void ClickCell(Column c, int row, BoCellClickType type, BoModifiersEnum mod)
@@ -300,7 +342,7 @@ namespace SAPbouiCOM
         }
 
         /// <summary>Raises an item event before and, if it bubbles, runs SAP's action and raises it after.</summary>
-        internal static bool Raise(Form f, BoEventTypes type, string item, string col, int row, Action action, bool changed = false, BoModifiersEnum mod = BoModifiersEnum.mt_None)
+        internal static bool Raise(Form f, BoEventTypes type, string item, string col, int row, Action action, bool changed = false, BoModifiersEnum mod = BoModifiersEnum.mt_None, Func<bool> success = null)
         {
             var app = f.App;
             var before = new ItemEvent();
@@ -309,7 +351,7 @@ namespace SAPbouiCOM
             if (action != null) action();
             var after = new ItemEvent();
             Fill(after, f, type, item, col, row, false, changed, mod);
-            after.ActionSuccess = true;
+            after.ActionSuccess = success == null || success();
             app.FireItemEvent(after);
             return true;
         }

@@ -101,6 +101,19 @@ namespace Program.Tests
             Assert.Equal(output + " Y", Row(main, "SELECT U_CALLAZA_OUT, U_WELRILIO_JTZ FROM [@WELRILIO_BNAS]"));
             var settings = ((CALLAZA.BANKA.CALLAZA_AddOn)main.CALLAZA_p_Segments["KB"][0].CALLAZA_p_Class).CALLAZA_p_Bussiness.p_Nastavenia;
             Assert.Equal(output + " Y", settings["U_CALLAZA_OUT"] + " " + settings["U_WELRILIO_JTZ"]);
+
+            // a netting agreement of an internal reconciliation, entered and saved with OK, lands in its UDO's table
+            // numbered by the document's series, and the form shows it
+            var rs = (SAPbobsCOM.Recordset)main.CALLAZA_p_SboCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
+            rs.DoQuery("INSERT INTO OCRD (CardCode, CardName) VALUES ('C1', 'Customer One')");
+            rs.DoQuery("INSERT INTO OITR (ReconNum, ReconDate, Canceled) VALUES (1, '2026-01-10', 'N')");
+            rs.DoQuery("INSERT INTO ITR1 (ReconNum, LineSeq, ShortName) VALUES (1, 0, 'C1')");
+            UserActions.Form("CALLAZA_FDZAP");
+            UserActions.Set("CALLAZA_ENUMO", "1");
+            UserActions.Click("1");
+            Assert.Equal("1 1 C1 Customer One 1", Row(main, "SELECT DocEntry, DocNum, U_CardCode, U_CardName, U_NumOsdh FROM [@WELRILIO_BZAPOCTY]"));
+            Assert.Equal("2", Scalar(main, "SELECT NextNumber FROM NNM1 WHERE ObjectCode='WELRILIO_BZAPOCTY'"));
+            Assert.Equal(BoFormMode.fm_OK_MODE, start.App.Forms.Item("CALLAZA_FDZAP").Mode);
         }
 
         [Fact]
