@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using HarmonyLib;
 using Xunit;
 
@@ -121,6 +122,76 @@ namespace Program.Tests
             return Main;
         }
 
+        private static string upgraded;
+
+        /// <summary>
+        /// Starts the program on a company the wizard upgraded (every segment ticked) and with BANKA activated in the
+        /// segments form, as a user leaves it; the upgrade runs once per test run and each test gets its own copy.
+        /// </summary>
+        public CALLAZA.AB1A.CALLAZA_MainAddOn StartUpgraded()
+        {
+            if (upgraded == null)
+            {
+                using (var first = new ProgramStart())
+                {
+                    var main = first.Start();
+                    for (int i = 1; i <= 4; i++) SAPbouiCOM.UserActions.Set("CALLAZA_OS" + i + "A", "Y");
+                    SAPbouiCOM.UserActions.Click("1");
+                    WaitForUpgrade(main);
+                    SAPbouiCOM.UserActions.Click("2");
+                    first.Restart();
+                    SAPbouiCOM.UserActions.Menu("CALLAZA_AB_Segmenty");
+                    SAPbouiCOM.UserActions.Click("CALLAZA_OS4A");
+                    SAPbouiCOM.UserActions.Click("1");
+                    first.Stop();
+                    string copy = Path.Combine(Path.GetTempPath(), "callaza-upgraded-" + Guid.NewGuid().ToString("N") + ".db");
+                    File.Copy(first.DbPath, copy);
+                    upgraded = copy;
+                }
+                StartupFolder.Set(Folder);
+            }
+            Stop();
+            File.Copy(upgraded, DbPath, true);
+            Connect();
+            return Start();
+        }
+
+        /// <summary>The user waits until the wizard's upgrade (the work thread its OK started) has finished.</summary>
+        public static void WaitForUpgrade(CALLAZA.AB1A.CALLAZA_MainAddOn main)
+        {
+            object wizard = MainAddOn(main).CALLAZA_p_FormsCollection["CALLAZA_DBGENERX"];
+            var work = (System.Threading.Thread)typeof(CALLAZA.AB1A.CALLAZA_DBGENERX).GetField("callaza_i_WorkThread", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(wizard);
+            Assert.True(work.Join(TimeSpan.FromMinutes(2)), "the upgrade did not finish");
+        }
+
+        public static CALLAZA.AB1A.CALLAZA_AddOn MainAddOn(CALLAZA.AB1A.CALLAZA_MainAddOn main)
+        {
+            return (CALLAZA.AB1A.CALLAZA_AddOn)typeof(CALLAZA.AB1A.CALLAZA_MainAddOn)
+                .GetField("callaza_i_clsAddOn", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(main);
+        }
+
+        /// <summary>Runs SQL on the started program's company (seeding data, reading results back).</summary>
+        public SAPbobsCOM.Recordset Exec(string sql)
+        {
+            var rs = (SAPbobsCOM.Recordset)Main.CALLAZA_p_SboCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
+            rs.DoQuery(sql);
+            return rs;
+        }
+
+        /// <summary>The first value of the first row (null: no row).</summary>
+        public string Scalar(string sql)
+        {
+            var rs = Exec(sql);
+            return rs.RecordCount == 0 ? null : Convert.ToString(rs.Fields.Item(0).Value);
+        }
+
+        /// <summary>The values of the first row, blank-separated (null: no row).</summary>
+        public string Row(string sql)
+        {
+            var rs = Exec(sql);
+            return rs.RecordCount == 0 ? null : string.Join(" ", Enumerable.Range(0, rs.Fields.Count).Select(i => Convert.ToString(rs.Fields.Item(i).Value)));
+        }
+
         /// <summary>The program ends (its company disconnected, SAP's client closed) and starts again on the same company.</summary>
         public CALLAZA.AB1A.CALLAZA_MainAddOn Restart()
         {
@@ -129,7 +200,7 @@ namespace Program.Tests
             return Start();
         }
 
-        private void Stop()
+        public void Stop()
         {
             if (Main != null && Main.CALLAZA_p_SboCompany != null)
             {

@@ -31,11 +31,11 @@ namespace Program.Tests
                 UserActions.Set("CALLAZA_OS" + i + "A", "Y");
             }
             UserActions.Click("1");
-            WaitForUpgrade(main);
+            ProgramStart.WaitForUpgrade(main);
 
             Assert.Contains("[msgbox] " + Message("CALLAZA_m_AktualizaciaFirmy_01"), UserActions.Log.Skip(log));
             // every user table and field of every add-on's structure data
-            var addOns = new List<CALLAZA.Base.AddOn.CALLAZA_AddOn> { MainAddOn(main) };
+            var addOns = new List<CALLAZA.Base.AddOn.CALLAZA_AddOn> { ProgramStart.MainAddOn(main) };
             addOns.AddRange(main.CALLAZA_p_Segments.Values.Select(s => s[0].CALLAZA_p_Class));
             var missing = new List<string>();
             foreach (var addOn in addOns.Where(a => a.CALLAZA_p_CompanyDataset != null))
@@ -44,20 +44,20 @@ namespace Program.Tests
                 {
                     string name = table["Name"].ToString();
                     bool udt = name.StartsWith("CALLAZA_") || name.StartsWith("WELRILIO_");
-                    if (udt && Scalar(main, "SELECT COUNT(*) FROM OUTB WHERE TableName='" + name + "'") != "1") missing.Add(name);
+                    if (udt && start.Scalar("SELECT COUNT(*) FROM OUTB WHERE TableName='" + name + "'") != "1") missing.Add(name);
                     foreach (DataRow column in table.GetChildRows("Table_Column"))
                     {
-                        if (Scalar(main, "SELECT COUNT(*) FROM CUFD WHERE TableID='" + (udt ? "@" : "") + name + "' AND AliasID='" + column["Name"] + "'") != "1")
+                        if (start.Scalar("SELECT COUNT(*) FROM CUFD WHERE TableID='" + (udt ? "@" : "") + name + "' AND AliasID='" + column["Name"] + "'") != "1")
                             missing.Add(name + ".U_" + column["Name"]);
                     }
                 }
             }
             Assert.Empty(missing);
             Assert.Equal("AB 8.80.05.02 8.80.05.02 8.80.05.02 8.80.05.02 SK",
-                Row(main, "SELECT U_CALLAZA_ACODE, U_CALLAZA_VAD, U_CALLAZA_VDB, U_CALLAZA_VSP, U_CALLAZA_VOB, U_CALLAZA_CLC FROM [@CALLAZA_XXVER]"));
+                start.Row("SELECT U_CALLAZA_ACODE, U_CALLAZA_VAD, U_CALLAZA_VDB, U_CALLAZA_VSP, U_CALLAZA_VOB, U_CALLAZA_CLC FROM [@CALLAZA_XXVER]"));
             foreach (var segment in main.CALLAZA_p_Segments.Values.Select(s => s[0].CALLAZA_p_Class))
             {
-                Assert.Equal(segment.CALLAZA_p_AddOnVersion, Scalar(main, "SELECT U_CALLAZA_VSG FROM [@CALLAZA_XXSEGM] WHERE U_CALLAZA_SGCODE='" + segment.CALLAZA_p_AddOnCode + "'"));
+                Assert.Equal(segment.CALLAZA_p_AddOnVersion, start.Scalar("SELECT U_CALLAZA_VSG FROM [@CALLAZA_XXSEGM] WHERE U_CALLAZA_SGCODE='" + segment.CALLAZA_p_AddOnCode + "'"));
             }
             string text = File.ReadAllText(Directory.GetFiles(Path.Combine(start.Folder, "MainReports"), "DBGENERX_*.log").Single());
             string created = Message("CALLAZA_DBGENERX_02");
@@ -98,7 +98,7 @@ namespace Program.Tests
             UserActions.Set("CALLAZA_EOUT", output);
             UserActions.Click("CALLAZA_HJTZ");
             UserActions.Click("1");
-            Assert.Equal(output + " Y", Row(main, "SELECT U_CALLAZA_OUT, U_WELRILIO_JTZ FROM [@WELRILIO_BNAS]"));
+            Assert.Equal(output + " Y", start.Row("SELECT U_CALLAZA_OUT, U_WELRILIO_JTZ FROM [@WELRILIO_BNAS]"));
             var settings = ((CALLAZA.BANKA.CALLAZA_AddOn)main.CALLAZA_p_Segments["KB"][0].CALLAZA_p_Class).CALLAZA_p_Bussiness.p_Nastavenia;
             Assert.Equal(output + " Y", settings["U_CALLAZA_OUT"] + " " + settings["U_WELRILIO_JTZ"]);
 
@@ -111,8 +111,8 @@ namespace Program.Tests
             UserActions.Form("CALLAZA_FDZAP");
             UserActions.Set("CALLAZA_ENUMO", "1");
             UserActions.Click("1");
-            Assert.Equal("1 1 C1 Customer One 1", Row(main, "SELECT DocEntry, DocNum, U_CardCode, U_CardName, U_NumOsdh FROM [@WELRILIO_BZAPOCTY]"));
-            Assert.Equal("2", Scalar(main, "SELECT NextNumber FROM NNM1 WHERE ObjectCode='WELRILIO_BZAPOCTY'"));
+            Assert.Equal("1 1 C1 Customer One 1", start.Row("SELECT DocEntry, DocNum, U_CardCode, U_CardName, U_NumOsdh FROM [@WELRILIO_BZAPOCTY]"));
+            Assert.Equal("2", start.Scalar("SELECT NextNumber FROM NNM1 WHERE ObjectCode='WELRILIO_BZAPOCTY'"));
             Assert.Equal(BoFormMode.fm_OK_MODE, start.App.Forms.Item("CALLAZA_FDZAP").Mode);
         }
 
@@ -129,13 +129,13 @@ namespace Program.Tests
             int log = UserActions.Log.Count;
 
             UserActions.Click("1");
-            WaitForUpgrade(main);
+            ProgramStart.WaitForUpgrade(main);
 
             Assert.Contains(UserActions.Log.Skip(log), l => l.StartsWith("[msgbox] " + Message("CALLAZA_m_AktualizaciaFirmy_02")) && l.Contains("DBGENERX_"));
             string text = File.ReadAllText(Directory.GetFiles(Path.Combine(start.Folder, "MainReports"), "DBGENERX_*.log").Single());
             Assert.Matches(@"CALLAZA_ABNAS\s+\.+ " + Regex.Escape(Message("CALLAZA_DBGENERX_04")), text);
             Assert.Contains("CreateUserTables :: ErrorCode=-2035 Description=This entry already exists", text);
-            Assert.Equal("0", Scalar(main, "SELECT COUNT(*) FROM [@CALLAZA_XXVER]"));
+            Assert.Equal("0", start.Scalar("SELECT COUNT(*) FROM [@CALLAZA_XXVER]"));
             Assert.True(main.CALLAZA_p_UpgradeNotCompleted);
         }
 
@@ -143,35 +143,6 @@ namespace Program.Tests
         private static string Message(string key)
         {
             return CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm("AB", "CALLAZA_DBGENERX", key);
-        }
-
-        private static CALLAZA.AB1A.CALLAZA_AddOn MainAddOn(CALLAZA.AB1A.CALLAZA_MainAddOn main)
-        {
-            return (CALLAZA.AB1A.CALLAZA_AddOn)typeof(CALLAZA.AB1A.CALLAZA_MainAddOn)
-                .GetField("callaza_i_clsAddOn", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(main);
-        }
-
-        /// <summary>The user waits until the wizard's upgrade (the work thread its OK started) has finished.</summary>
-        private static void WaitForUpgrade(CALLAZA.AB1A.CALLAZA_MainAddOn main)
-        {
-            object wizard = MainAddOn(main).CALLAZA_p_FormsCollection["CALLAZA_DBGENERX"];
-            var work = (Thread)typeof(CALLAZA.AB1A.CALLAZA_DBGENERX).GetField("callaza_i_WorkThread", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(wizard);
-            Assert.True(work.Join(TimeSpan.FromMinutes(2)), "the upgrade did not finish");
-        }
-
-        private static string Scalar(CALLAZA.AB1A.CALLAZA_MainAddOn main, string sql)
-        {
-            var rs = (SAPbobsCOM.Recordset)main.CALLAZA_p_SboCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            rs.DoQuery(sql);
-            return rs.RecordCount == 0 ? null : Convert.ToString(rs.Fields.Item(0).Value);
-        }
-
-        /// <summary>The values of the first row, blank-separated (null: no row).</summary>
-        private static string Row(CALLAZA.AB1A.CALLAZA_MainAddOn main, string sql)
-        {
-            var rs = (SAPbobsCOM.Recordset)main.CALLAZA_p_SboCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            rs.DoQuery(sql);
-            return rs.RecordCount == 0 ? null : string.Join(" ", Enumerable.Range(0, rs.Fields.Count).Select(i => Convert.ToString(rs.Fields.Item(i).Value)));
         }
 
         public void Dispose()
