@@ -97,7 +97,7 @@ namespace SAPbobsCOM
                 "LineMemo nvarchar(50), Ref1 nvarchar(100), Ref2 nvarchar(100), Ref3Line nvarchar(27), Project nvarchar(20), ProfitCode nvarchar(8), " +
                 "OcrCode2 nvarchar(8), OcrCode3 nvarchar(8), OcrCode4 nvarchar(8), OcrCode5 nvarchar(8), BalDueDeb numeric(19,6), BalDueCred numeric(19,6), " +
                 "BalFcDeb numeric(19,6), BalFcCred numeric(19,6), TransType nvarchar(20), BaseRef nvarchar(11), CreatedBy int, IntrnMatch int, ExtrMatch int, " +
-                "VatGroup nvarchar(8), PRIMARY KEY (TransId, Line_ID))",
+                "VatGroup nvarchar(8), PayBlock nvarchar(1), PRIMARY KEY (TransId, Line_ID))",
             "ORCT(" + PayHead + ")", "RCT1(" + PayChecks + ")", "RCT2(" + PayInvoices + ")", "RCT3(" + PayCards + ")",
             "OVPM(" + PayHead + ")", "VPM1(" + PayChecks + ")", "VPM2(" + PayInvoices + ")", "VPM3(" + PayCards + ")",
             "OUTB(TblNum int, TableName nvarchar(20) PRIMARY KEY, Descr nvarchar(30), ObjectType int, Archivable nvarchar(1) DEFAULT 'N')",

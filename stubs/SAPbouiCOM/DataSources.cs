@@ -42,7 +42,7 @@ namespace SAPbouiCOM
         internal static T At<T>(List<T> l, int i) where T : class { return i >= 0 && i < l.Count ? l[i] : null; }
     }
 
-    /// <summary>A user data source: one string value the form's items and matrix columns bind to.</summary>
+    /// <summary>A user data source: one string value the form's items and matrix columns bind to (a number is kept as a number).</summary>
     public class UserDataSource
     {
         string value = "";
@@ -50,8 +50,16 @@ namespace SAPbouiCOM
         public string UID { get; private set; }
         public BoDataType DataType { get; private set; }
         public int Length { get; private set; }
-        public string ValueEx { get { return value; } set { this.value = value ?? ""; } }
-        public string Value { get { return value; } set { this.value = value ?? ""; } }
+        public string ValueEx { get { return value; } set { this.value = Number(value ?? ""); } }
+        public string Value { get { return value; } set { this.value = Number(value ?? ""); } }
+
+        string Number(string v)
+        {
+            double d;
+            if (DataType == BoDataType.dt_SHORT_TEXT || DataType == BoDataType.dt_LONG_TEXT || DataType == BoDataType.dt_DATE
+                || !double.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out d)) return v;
+            return d.ToString("0.######", CultureInfo.InvariantCulture);
+        }
     }
 
     public class DBDataSources : IEnumerable

@@ -211,7 +211,7 @@ namespace CALLAZA.BANKA
                                 CALLAZA_p_Items["CALLAZA_HDle"].CALLAZA_p_ValueConverted = "N";
                                 CALLAZA_p_Items["CALLAZA_EDSpl"].CALLAZA_p_ValueConverted = aData.Rows[0]["U_WELRILIO_DateReq"].ToString();
                             }
-                            CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(CALLAZA_p_SboForm, "CALLAZA_HGrp", aData.Rows[0]["U_WELRILIO_Grouped"].ToString());
+                            CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(CALLAZA_p_SboForm, "CALLAZA_HGrp", aData.Rows[0]["U_WELRILIO_Grouped"].ToString() == "1");
                         }
                         CALLAZA_p_Bussiness.CALLAZA_m_ReleaseDataTable(aData);
                     }

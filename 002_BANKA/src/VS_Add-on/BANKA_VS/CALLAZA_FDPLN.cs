@@ -2378,7 +2378,7 @@ namespace CALLAZA.BANKA
                 
 				CALLAZA_m_SetItemValidValuesDB(_sboCSrt, callaza_l_sComboQry, true);
 
-				_sboCSrt.Select(callaza_l_sNoveSortovanie);
+				_sboCSrt.Select(callaza_l_sNoveSortovanie, BoSearchKey.psk_ByValue);
 
 				if (a_bDefault) callaza_l_sReturn = callaza_l_sNoveSortovanieView;
 				else if (callaza_l_sNoveSortovanie != callaza_l_sPovodne || callaza_l_sNoveSortovanieView != callaza_l_sPovodneView) CALLAZA_m_SortTable996(callaza_l_sNoveSortovanie);
