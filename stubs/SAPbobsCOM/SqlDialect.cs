@@ -294,6 +294,9 @@ namespace SAPbobsCOM
             st = Regex.Replace(st, @"(\u0001\d+\u0002)\s*\+(?!\+)", "$1 || ");
             st = Regex.Replace(st, @"(?<!\|)\+\s*(\u0001\d+\u0002)", " || $1");
             st = Regex.Replace(st, @"@@IDENTITY\b", "last_insert_rowid()", I);
+            st = Regex.Replace(st, ColRef + @"(\s*(?:<=|>=|<>|!=|=|<|>)\s*)\u0001(\d+)\u0002", m => m.Groups[1].Value + m.Groups[2].Value + DateLiteral(m.Groups[1].Value, m.Groups[3].Value, lits));
+            st = Regex.Replace(st, ColRef + @"(\s+BETWEEN\s+)\u0001(\d+)\u0002(\s+AND\s+)\u0001(\d+)\u0002", m => m.Groups[1].Value + m.Groups[2].Value
+                + DateLiteral(m.Groups[1].Value, m.Groups[3].Value, lits) + m.Groups[4].Value + DateLiteral(m.Groups[1].Value, m.Groups[5].Value, lits), I);
             if (Regex.IsMatch(st, @"^CREATE\s+", I))
             {
                 st = Regex.Replace(st, @"^CREATE\s+(UNIQUE\s+)?(NON)?CLUSTERED\s+", "CREATE $1", I);
@@ -301,6 +304,20 @@ namespace SAPbobsCOM
                 st = Regex.Replace(st, @"\s+ON\s+""PRIMARY""", "", I);
             }
             return Calls(Top(st), lits);
+        }
+
+        const string ColRef = @"(?<![\w@#$""'.\u0002])((?:[A-Za-z_][\w@#$]*|""[^""]+"")(?:\s*\.\s*(?:[A-Za-z_][\w@#$]*|""[^""]+""))?)";
+
+        /// <summary>
+        /// A 'yyyyMMdd' literal compared with a column: SQL Server converts it for a date column, whose values the stand-in
+        /// keeps as 'yyyy-MM-dd HH:mm:ss' text; so it is that date where the column holds one, else the literal as it was.
+        /// </summary>
+        static string DateLiteral(string column, string lit, List<string> lits)
+        {
+            DateTime d;
+            string v = lits[int.Parse(lit)], same = "\u0001" + lit + "\u0002";
+            if (!Regex.IsMatch(v, @"^(19|20)\d{6}$") || !DateTime.TryParseExact(v, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out d)) return same;
+            return "CASE WHEN " + column + " LIKE " + NewLit("____-__-__%", lits) + " THEN " + NewLit(d.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture), lits) + " ELSE " + same + " END";
         }
 
         static readonly Regex TopRx = new Regex(@"\bSELECT\s+(DISTINCT\s+)?TOP\s*\(?\s*(\d+)\s*\)?(\s+PERCENT)?\s+", I);

@@ -1,7 +1,7 @@
 // Stand-in for SAP Business One's DI API (SAPbobsCOM): SAP's system tables in the company database. Missing tables
 // are created when a file is opened (only the columns the project and the stand-in use; business objects add the
-// columns they write); a new file gets one OADM company row, the 'manager' user, its currency and a 'Primary'
-// numbering series per document type. Text columns compare case-insensitively, as on SAP's SQL Server.
+// columns they write); a new file gets one OADM company row, the 'manager' user, its currency, SAP's five
+// cost-accounting dimensions (the first active) and a 'Primary' numbering series per document type. Text columns compare case-insensitively, as on SAP's SQL Server.
 using System;
 using System.IO;
 using System.Linq;
@@ -17,11 +17,11 @@ namespace SAPbobsCOM
             "DocTotal numeric(19,6), DocTotalFC numeric(19,6), PaidToDate numeric(19,6), PaidFC numeric(19,6), VatSum numeric(19,6), " +
             "Ref1 nvarchar(11), Ref2 nvarchar(11), Comments nvarchar(254), JrnlMemo nvarchar(50), TransId int, GroupNum int, SlpCode int, " +
             "Series int, PeyMethod nvarchar(15), CtlAccount nvarchar(15), BPLId int, Project nvarchar(20), Indicator nvarchar(2), " +
-            "LicTradNum nvarchar(32), DocSubType nvarchar(2) DEFAULT '--', UserSign int, CreateDate datetime";
+            "LicTradNum nvarchar(32), DocSubType nvarchar(2) DEFAULT '--', UserSign int, CreateDate datetime, draftKey int, ReceiptNum int, LastPmnTyp nvarchar(1)";
         const string DocLine = "DocEntry int, LineNum int, ItemCode nvarchar(50), Dscription nvarchar(200), Quantity numeric(19,6), " +
             "Price numeric(19,6), Currency nvarchar(3), Rate numeric(19,6), LineTotal numeric(19,6), TotalFrgn numeric(19,6), VatGroup nvarchar(8), " +
             "VatSum numeric(19,6), AcctCode nvarchar(15), OcrCode nvarchar(8), Project nvarchar(20), BaseType int, BaseEntry int, BaseLine int, " +
-            "LineStatus nvarchar(1) DEFAULT 'O', WhsCode nvarchar(8), PRIMARY KEY (DocEntry, LineNum)";
+            "LineStatus nvarchar(1) DEFAULT 'O', WhsCode nvarchar(8), DocDate datetime, PRIMARY KEY (DocEntry, LineNum)";
         const string DocInst = "DocEntry int, InstlmntID int, DueDate datetime, InsTotal numeric(19,6), InsTotalFC numeric(19,6), " +
             "PaidToDate numeric(19,6), PaidFC numeric(19,6), Status nvarchar(1) DEFAULT 'O', Confirmed nvarchar(1), ObjType nvarchar(20), PRIMARY KEY (DocEntry, InstlmntID)";
         const string PayHead = "DocEntry int PRIMARY KEY, DocNum int, DocType nvarchar(1) DEFAULT 'C', Canceled nvarchar(1) DEFAULT 'N', ObjType nvarchar(20), " +
@@ -45,7 +45,9 @@ namespace SAPbobsCOM
                 "TaxIdNum2 nvarchar(32), TaxIdNum3 nvarchar(32), AddIdNumber nvarchar(32), Phone1 nvarchar(20), Phone2 nvarchar(20), Fax nvarchar(20), " +
                 "E_Mail nvarchar(100), MainCurncy nvarchar(3), SysCurrncy nvarchar(3), DirectRate nvarchar(1), CurOnRight nvarchar(1), DateFormat int, " +
                 "DateSep nvarchar(1), TimeFormat int, ThousSep nvarchar(1), DecSep nvarchar(1), SumDec int, PriceDec int, RateDec int, QtyDec int, " +
-                "PercentDec int, MeasureDec int, QueryDec int, SegSep nvarchar(1), EnbSgmnAct nvarchar(1), LawsSet nvarchar(2), Version int)",
+                "PercentDec int, MeasureDec int, QueryDec int, SegSep nvarchar(1), EnbSgmnAct nvarchar(1), LawsSet nvarchar(2), Version int, " +
+                "UseMltDims nvarchar(1) DEFAULT 'N', MDStyle nvarchar(1) DEFAULT 'S')",
+            "ODIM(DimCode int PRIMARY KEY, DimName nvarchar(30), DimDesc nvarchar(30), DimActive nvarchar(1) DEFAULT 'N')",
             "OUSR(USERID int PRIMARY KEY, USER_CODE nvarchar(25), U_NAME nvarchar(155), SUPERUSER nvarchar(1), E_Mail nvarchar(100), PortNum nvarchar(50), " +
                 "Department int, Branch int, Locked nvarchar(1) DEFAULT 'N', Language int)",
             "OHEM(empID int PRIMARY KEY, firstName nvarchar(50), middleName nvarchar(50), lastName nvarchar(50), userId int, jobTitle nvarchar(20), " +
@@ -61,7 +63,7 @@ namespace SAPbobsCOM
                 "ZipCode nvarchar(20), City nvarchar(100), Country nvarchar(3), Phone1 nvarchar(20), E_Mail nvarchar(100), LicTradNum nvarchar(32), " +
                 "VatIdUnCmp nvarchar(32), AddID nvarchar(64), Currency nvarchar(3), Balance numeric(19,6), DebPayAcct nvarchar(15), " +
                 "BankCode nvarchar(30), BankCountr nvarchar(3), DflAccount nvarchar(50), DflIBAN nvarchar(50), DflSwift nvarchar(50), " +
-                "PymCode nvarchar(15), CntctPrsn nvarchar(90), ListNum int, GroupNum int, validFor nvarchar(1) DEFAULT 'Y', frozenFor nvarchar(1) DEFAULT 'N')",
+                "PymCode nvarchar(15), CntctPrsn nvarchar(90), ListNum int, GroupNum int, validFor nvarchar(1) DEFAULT 'Y', frozenFor nvarchar(1) DEFAULT 'N', ConnBP nvarchar(15))",
             "OCRB(CardCode nvarchar(15), BankCode nvarchar(30), Account nvarchar(50), IBAN nvarchar(50), SwiftNum nvarchar(50), Country nvarchar(3), " +
                 "AcctName nvarchar(250), Branch nvarchar(50), Street nvarchar(100), City nvarchar(100))",
             "ODSC(AbsEntry int PRIMARY KEY, BankCode nvarchar(30), BankName nvarchar(250), CountryCod nvarchar(3), SwiftNum nvarchar(50), DfltAcct nvarchar(50))",
@@ -167,6 +169,7 @@ namespace SAPbobsCOM
                     "VALUES (@p0, '', 'SK', @p0, 'EUR', 'EUR', 'Y', 'N', @p1, '.', @p2, ' ', ',', 2, 2, 4, 2, 2, 2, 2, '-', 'N', 'SK', 1000180)",
                 Path.GetFileNameWithoutExtension(db.Path), (int)BoDateTemplate.dt_DDMMCCYY, (int)BoTimeTemplate.tt_24H);
             db.Exec("INSERT INTO OUSR (USERID, USER_CODE, U_NAME, SUPERUSER) VALUES (1, 'manager', 'manager', 'Y')");
+            for (int d = 1; d <= 5; d++) db.Exec("INSERT INTO ODIM (DimCode, DimName, DimDesc, DimActive) VALUES (@p0, @p1, @p1, @p2)", d, "Dimension " + d, d == 1 ? "Y" : "N");
             db.Exec("INSERT INTO OCRN (CurrCode, CurrName, DocCurrCod, ISOCurrCod) VALUES ('EUR', 'Euro', 'EUR', 'EUR')");
             foreach (int o in SeriesObjects)
             {

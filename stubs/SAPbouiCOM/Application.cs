@@ -63,7 +63,7 @@ namespace SAPbouiCOM
         public StatusBar StatusBar { get; private set; }
         public Desktop Desktop { get; private set; }
         public Company Company { get; private set; }
-        public BoLanguages Language { get; private set; }
+        public BoLanguages Language { get; internal set; }
         public bool MetadataAutoRefresh { get; set; }
 
         /// <summary>Shows a message; returns the pressed button (1-based): the user's queued answer, else the default.</summary>
@@ -71,7 +71,8 @@ namespace SAPbouiCOM
         {
             var buttons = new[] { Btn1Caption, Btn2Caption, Btn3Caption }.Where(b => !string.IsNullOrEmpty(b)).ToList();
             Client.Print("[msgbox] " + Text + (buttons.Count > 1 ? " [" + string.Join(" ", buttons.Select((b, i) => (i + 1) + "=" + b)) + "]" : ""));
-            return Client.Answers.Count > 0 ? Client.Answers.Dequeue() : DefaultBtn;
+            int answer;
+            return Client.NextAnswer(out answer) ? answer : DefaultBtn;
         }
 
         public void SetStatusBarMessage(string Text, BoMessageTime Seconds = BoMessageTime.bmt_Medium, bool IsError = true)
@@ -85,8 +86,8 @@ namespace SAPbouiCOM
         /// </summary>
         public void ActivateMenuItem(string MenuUID) { UserActions.ActivateMenu(this, MenuUID); }
 
-        /// <summary>Keys typed into the client; the stand-in has no keyboard focus to send them to.</summary>
-        public void SendKeys(string Keys) { }
+        /// <summary>Keys typed into the client's focused item or matrix cell.</summary>
+        public void SendKeys(string Keys) { UserActions.SendKeys(this, Keys); }
 
         public object CreateObject(BoCreatableObjectType ObjectType)
         {

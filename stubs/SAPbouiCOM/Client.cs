@@ -1,5 +1,6 @@
 // Stand-in for SAP Business One's client / UI API (SAPbouiCOM): the one client of the process, what it prints,
-// and its console (the user's actions read from standard input when SAP started the program).
+// its console (the user's actions read from standard input when SAP started the program) and the add-on's own
+// Windows dialogs and message boxes answered from it.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -14,6 +15,9 @@ namespace SAPbouiCOM
         internal static Application App;
         internal static string DbPath;
         internal static readonly Queue<int> Answers = new Queue<int>();
+        internal static readonly Queue<string> Dialogs = new Queue<string>();
+        /// <summary>Set once the console has read past the answer lines that precede the first action (or when there is no console).</summary>
+        internal static readonly ManualResetEvent LeadingAnswersRead = new ManualResetEvent(true);
         internal static readonly List<string> Log = new List<string>();
         internal static string LastError;
 
@@ -25,6 +29,7 @@ namespace SAPbouiCOM
                 if (App != null) return;
                 if (string.IsNullOrEmpty(connectionString)) throw new System.Runtime.InteropServices.COMException("Connection string is empty");
                 SAPbobsCOM.ComRelease.Install();
+                FileDialogs.Install();
                 DbPath = connectionString;
                 var company = Db.Company;            // opens (and initialises) the company database file
                 App = new Application(connectionString);
@@ -46,9 +51,21 @@ namespace SAPbouiCOM
                 App = null;
                 Db.Close();
                 DbPath = null;
-                Answers.Clear();
+                lock (Answers) Answers.Clear();
+                lock (Dialogs) Dialogs.Clear();
                 LastError = null;
                 lock (Log) Log.Clear();
+            }
+        }
+
+        /// <summary>The user's answer to a message box: the next queued one (a box the start raises waits for the console's first lines).</summary>
+        internal static bool NextAnswer(out int answer)
+        {
+            LeadingAnswersRead.WaitOne();
+            lock (Answers)
+            {
+                answer = Answers.Count > 0 ? Answers.Dequeue() : 0;
+                return answer > 0;
             }
         }
 
@@ -77,6 +94,7 @@ namespace SAPbouiCOM
         /// <summary>Starts reading; actions wait until the UI thread's message loop is first idle (the program has started).</summary>
         internal static void Start(SynchronizationContext ui)
         {
+            Client.LeadingAnswersRead.Reset();
             AddOnThreads.Install();
             WindowsMessageBoxes.Install();
             var ready = new ManualResetEvent(ui == null);
@@ -97,10 +115,18 @@ namespace SAPbouiCOM
             {
                 if (line.Trim().Length == 0) continue;
                 string l = line;
+                // answer lines before the first action answer the message boxes of the start itself
+                if (!Client.LeadingAnswersRead.WaitOne(0) && l.Trim().StartsWith("answer ", StringComparison.OrdinalIgnoreCase))
+                {
+                    UserActions.Run(l);
+                    continue;
+                }
+                Client.LeadingAnswersRead.Set();
                 ready.WaitOne();
                 AddOnThreads.WaitAll();
                 Run(ui, () => UserActions.Run(l));
             }
+            Client.LeadingAnswersRead.Set();
             ready.WaitOne();
             AddOnThreads.WaitAll();
             Run(ui, () =>
@@ -153,6 +179,38 @@ namespace SAPbouiCOM
                 if (t == null) return;
                 t.Join();
             }
+        }
+    }
+
+    /// <summary>
+    /// A file, folder or printer dialog of the add-on (System.Windows.Forms.CommonDialog.ShowDialog) would wait for the
+    /// screen: it takes the user's queued path (the console's dialog line) as OK, else it is printed and cancelled.
+    /// </summary>
+    internal static class FileDialogs
+    {
+        static bool installed;
+
+        internal static void Install()
+        {
+            if (installed) return;
+            installed = true;
+            var harmony = new HarmonyLib.Harmony("SAPbouiCOM.FileDialogs");
+            var prefix = new HarmonyLib.HarmonyMethod(typeof(FileDialogs).GetMethod(nameof(Shown), System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic));
+            foreach (var m in typeof(System.Windows.Forms.CommonDialog).GetMethods())
+                if (m.Name == "ShowDialog" && m.DeclaringType == typeof(System.Windows.Forms.CommonDialog)) harmony.Patch(m, prefix: prefix);
+        }
+
+        static bool Shown(System.Windows.Forms.CommonDialog __instance, ref System.Windows.Forms.DialogResult __result)
+        {
+            string path = null;
+            lock (Client.Dialogs) if (Client.Dialogs.Count > 0) path = Client.Dialogs.Dequeue();
+            Client.Print("[dialog] " + __instance.GetType().Name + " " + (path ?? "cancelled"));
+            __result = path == null ? System.Windows.Forms.DialogResult.Cancel : System.Windows.Forms.DialogResult.OK;
+            if (path == null) return false;
+            if (__instance is System.Windows.Forms.FileDialog) ((System.Windows.Forms.FileDialog)__instance).FileName = path;
+            else if (__instance is System.Windows.Forms.FolderBrowserDialog) ((System.Windows.Forms.FolderBrowserDialog)__instance).SelectedPath = path;
+            else if (__instance is System.Windows.Forms.PrintDialog) ((System.Windows.Forms.PrintDialog)__instance).PrinterSettings.PrinterName = path;
+            return false;
         }
     }
 

@@ -79,6 +79,9 @@ namespace SAPbouiCOM
 
         internal DBDataSource Find(string table) { return list.FirstOrDefault(d => string.Equals(d.TableName, table, StringComparison.OrdinalIgnoreCase)); }
         public IEnumerator GetEnumerator() { return list.ToList().GetEnumerator(); }
+
+        /// <summary>Shares another form's data source (a user-defined-fields form shows its main form's header).</summary>
+        internal void Attach(DBDataSource ds) { list.Add(ds); }
     }
 
     /// <summary>A database data source: the records of one table of the company database, read by Query.</summary>
@@ -166,79 +169,6 @@ namespace SAPbouiCOM
             }
             offset = 0;
         }
-    }
-
-    /// <summary>
-    /// SAP's save of a user-defined document's form: the header data source (the UDO's table) as one row, each
-    /// child data source (UDO1) as its rows, DocEntry and DocNum (from the document's series) as SAP assigns them.
-    /// </summary>
-    internal static class UdoDocument
-    {
-        /// <summary>The UDO document (OUDO TYPE 3) of the object type, or null.</summary>
-        internal static Dictionary<string, string> Find(string objectType)
-        {
-            if (string.IsNullOrEmpty(objectType)) return null;
-            return Db.Select("SELECT \"Code\", \"TableName\" FROM \"OUDO\" WHERE \"TYPE\" = 3 AND \"Code\" = " + Q(objectType)).FirstOrDefault();
-        }
-
-        /// <summary>Writes the form's records of the UDO (a new document, or the document's update); returns its DocEntry.</summary>
-        internal static string Save(Form f, Dictionary<string, string> udo, bool add)
-        {
-            string code = udo["Code"];
-            var head = f.DataSources.DBDataSources.Item("@" + udo["TableName"].TrimStart('@'));
-            var values = head.Columns.ToDictionary(c => c, c => head.GetValue(c, head.Offset), StringComparer.OrdinalIgnoreCase);
-            string entry = values["DocEntry"];
-            if (add)
-            {
-                entry = Db.Select("SELECT COALESCE(MAX(\"DocEntry\"), 0) + 1 AS \"N\" FROM \"" + head.TableName + "\"")[0]["N"];
-                if (values["Series"].Length == 0) values["Series"] = Db.Select("SELECT \"DfltSeries\" FROM \"ONNM\" WHERE \"ObjectCode\" = " + Q(code)).Select(r => r["DfltSeries"]).FirstOrDefault() ?? "";
-                var next = Db.Select("SELECT \"NextNumber\" FROM \"NNM1\" WHERE \"Series\" = " + Q(values["Series"])).Select(r => r["NextNumber"]).FirstOrDefault();
-                values["DocNum"] = next ?? entry;
-                if (next != null) Db.Exec("UPDATE \"NNM1\" SET \"NextNumber\" = " + (int.Parse(next) + 1) + " WHERE \"Series\" = " + Q(values["Series"]));
-                values["DocEntry"] = entry; values["Object"] = code; values["CreateDate"] = DateTime.Today.ToString("yyyyMMdd");
-                values["UserSign"] = Db.Company.UserSignature.ToString(CultureInfo.InvariantCulture);
-                Db.Exec(Insert(head, values));
-                head.SetValue("DocEntry", head.Offset, entry); head.SetValue("DocNum", head.Offset, values["DocNum"]);
-            }
-            else
-            {
-                values["UpdateDate"] = DateTime.Today.ToString("yyyyMMdd");
-                Db.Exec("UPDATE \"" + head.TableName + "\" SET " + string.Join(", ", values.Where(v => v.Key != "DocEntry").Select(v => "\"" + v.Key + "\" = " + Value(head, v.Key, v.Value))) + " WHERE \"DocEntry\" = " + Q(entry));
-            }
-            foreach (var child in Db.Select("SELECT \"TableName\" FROM \"UDO1\" WHERE \"Code\" = " + Q(code) + " ORDER BY \"SonNum\""))
-            {
-                var ds = f.DataSources.DBDataSources.Find("@" + child["TableName"].TrimStart('@'));
-                if (ds == null) continue;
-                Db.Exec("DELETE FROM \"" + ds.TableName + "\" WHERE \"DocEntry\" = " + Q(entry));
-                for (int i = 0; i < ds.Size; i++)
-                {
-                    var row = ds.Columns.ToDictionary(c => c, c => ds.GetValue(c, i), StringComparer.OrdinalIgnoreCase);
-                    row["DocEntry"] = entry; row["LineId"] = (i + 1).ToString(CultureInfo.InvariantCulture);
-                    row["VisOrder"] = i.ToString(CultureInfo.InvariantCulture); row["Object"] = code;
-                    Db.Exec(Insert(ds, row));
-                    ds.SetValue("DocEntry", i, entry); ds.SetValue("LineId", i, row["LineId"]);
-                }
-            }
-            return entry;
-        }
-
-        static string Insert(DBDataSource ds, Dictionary<string, string> values)
-        {
-            var cols = values.Keys.Where(k => values[k].Length > 0).ToList();
-            return "INSERT INTO \"" + ds.TableName + "\" (" + string.Join(", ", cols.Select(c => "\"" + c + "\"")) + ") VALUES (" + string.Join(", ", cols.Select(c => Value(ds, c, values[c]))) + ")";
-        }
-
-        /// <summary>A value as the column takes it: blank is NULL, dates (yyyyMMdd) as yyyy-MM-dd.</summary>
-        static string Value(DBDataSource ds, string column, string v)
-        {
-            if (v.Length == 0) return "NULL";
-            DateTime d;
-            if (Db.FieldType(ds.TableName, column) == BoFieldsType.ft_Date && DateTime.TryParseExact(v, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out d))
-                v = d.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
-            return Q(v);
-        }
-
-        static string Q(string s) { return "'" + (s ?? "").Replace("'", "''") + "'"; }
     }
 
     public class Fields : IEnumerable

@@ -141,7 +141,18 @@ namespace SAPbouiCOM
         public string DefButton { get; set; }
         public string ActiveItem { get; set; }
         public BoFormStateEnum State { get; set; }
-        public string UDFFormUID { get { return ""; } }
+        /// <summary>The user-defined-fields form of a system form with a header table (opened on first use), "" if none.</summary>
+        public string UDFFormUID
+        {
+            get
+            {
+                if (Type <= 0 || DataSources.DBDataSources.Count == 0) return "";
+                if (Udf == null || !app.Forms.All.Contains(Udf)) Udf = SystemForms.UdfForm(this);
+                return Udf == null ? "" : Udf.UniqueID;
+            }
+        }
+
+        internal Form Udf;
         public Items Items { get; private set; }
         public DataSource DataSources { get; private set; }
         public ChooseFromListCollection ChooseFromLists { get; private set; }

@@ -225,7 +225,16 @@ namespace SAPbouiCOM
         public bool Active { get { return false; } set { } }
         public Item Item { get { return S.Item; } }
 
-        public void Select(object Index, BoSearchKey SearchKey = BoSearchKey.psk_Index) { S.Set(S.ValidValues.Lookup(Index, SearchKey).Value); }
+        /// <summary>A selection from code raises COMBO_SELECT, as the user's does, when it changes the value.</summary>
+        public void Select(object Index, BoSearchKey SearchKey = BoSearchKey.psk_Index)
+        {
+            string v = S.ValidValues.Lookup(Index, SearchKey).Value;
+            if (v == S.Get()) return;
+            var f = S.Item == null ? null : S.Item.Form;
+            if (f == null || !f.App.Forms.All.Contains(f)) { S.Set(v); return; }
+            UserActions.Raise(f, BoEventTypes.et_COMBO_SELECT, S.Item.UniqueID, S.Column == null ? "" : S.Column.UniqueID, S.Row, () => S.Set(v), true);
+        }
+
         public void SelectExclusive(object Index, BoSearchKey SearchKey = BoSearchKey.psk_Index) { Select(Index, SearchKey); }
     }
 

@@ -1,5 +1,6 @@
 // Stand-in for SAP Business One's client / UI API (SAPbouiCOM): the client's own menus and system forms (main
-// menu 169, About 999999 opened by menu 257), what its system menus do, and its choose-from-list lookup.
+// menu 169, About 999999 opened by menu 257, and each form file under SystemForms/ opened by its SAP menu), what its
+// system menus do (find, add, record navigation, remove), and its choose-from-list lookup.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -51,12 +52,97 @@ namespace SAPbouiCOM
         internal static void MenuAction(Application app, string uid)
         {
             Form active = app.Forms.Active;
+            var udo = active == null ? null : ObjectForms.Udo(active);
+            string type;
             switch (uid)
             {
                 case "257": About(app); break;
-                case "1281": if (active != null && active.TypeEx != "169") active.Mode = BoFormMode.fm_FIND_MODE; break;
-                case "1282": if (active != null && active.TypeEx != "169") active.Mode = BoFormMode.fm_ADD_MODE; break;
+                case "1281":
+                case "1282":
+                    if (active == null || active.TypeEx == "169") break;
+                    if (udo != null) ObjectForms.Clear(active);
+                    active.Mode = uid == "1281" ? BoFormMode.fm_FIND_MODE : BoFormMode.fm_ADD_MODE;
+                    break;
+                case "1288": case "1289": case "1290": case "1291": if (udo != null) ObjectForms.Navigate(active, udo, uid); break;
+                case "1283": if (udo != null) ObjectForms.Remove(active, udo); break;
+                default: if (FormsByMenu.TryGetValue(uid, out type)) Open(app, type); break;
             }
+        }
+
+        // ---- SAP's system forms: one form file each (SystemForms/<FormType>.srf, an embedded resource) ----------
+        /// <summary>What "1" in add or update mode writes on a system form, by form type: the saver returns the new key.</summary>
+        static readonly Dictionary<string, Func<Form, string>> savers = new Dictionary<string, Func<Form, string>>
+        {
+        };
+
+        internal static Func<Form, string> Saver(string formType)
+        {
+            Func<Form, string> s;
+            return savers.TryGetValue(formType, out s) ? s : null;
+        }
+
+        static Dictionary<string, string> formsByMenu;
+
+        /// <summary>The SAP menus that open a system form (the form file's stand-in attribute menu="uid[,uid]").</summary>
+        static Dictionary<string, string> FormsByMenu
+        {
+            get
+            {
+                if (formsByMenu != null) return formsByMenu;
+                var map = new Dictionary<string, string>();
+                foreach (string res in typeof(SystemForms).Assembly.GetManifestResourceNames().Where(n => n.StartsWith("SystemForms.") && n.EndsWith(".srf")))
+                {
+                    string type = res.Substring(12, res.Length - 16);
+                    var form = System.Xml.Linq.XDocument.Parse(FormXml(type)).Descendants().First(e => e.Name.LocalName == "form");
+                    var menu = form.Attribute("menu");
+                    if (menu != null) foreach (string m in menu.Value.Split(',')) map[m.Trim()] = type;
+                }
+                return formsByMenu = map;
+            }
+        }
+
+        static string FormXml(string type)
+        {
+            using (var s = typeof(SystemForms).Assembly.GetManifestResourceStream("SystemForms." + type + ".srf"))
+            {
+                if (s == null) return null;
+                using (var r = new System.IO.StreamReader(s)) return r.ReadToEnd();
+            }
+        }
+
+        /// <summary>
+        /// Opens a SAP system form from its form file (uid F_n): et_FORM_LOAD, then it is shown and active; a form whose
+        /// header table has user-defined fields opens its user-defined-fields form (type minus the form type) beside it.
+        /// </summary>
+        internal static Form Open(Application app, string type)
+        {
+            string xml = FormXml(type);
+            if (xml == null) throw new System.Runtime.InteropServices.COMException("Form - Not found: system form " + type);
+            var f = Batch.Load(app, xml)[0];
+            UserActions.Raise(f, BoEventTypes.et_FORM_LOAD, "", "", 0, null);
+            f.Visible = true;
+            if (f.UDFFormUID.Length > 0) f.Select();
+            return f;
+        }
+
+        /// <summary>The user-defined-fields form of a system form: an edit item per U_ field of the header table, on the same data source.</summary>
+        internal static Form UdfForm(Form main)
+        {
+            var head = (DBDataSource)main.DataSources.DBDataSources.Item(0);
+            var fields = Db.Select("SELECT \"AliasID\" FROM \"CUFD\" WHERE \"TableID\" = '" + head.TableName.Replace("'", "''") + "' ORDER BY \"FieldID\"");
+            if (fields.Count == 0) return null;
+            var f = main.App.Forms.Open(null, "-" + main.TypeEx, main.Title + " - User-Defined Fields", false);
+            f.DataSources.DBDataSources.Attach(head);
+            int top = 5;
+            foreach (var field in fields)
+            {
+                var i = f.Items.Add("U_" + field["AliasID"], BoFormItemTypes.it_EDIT);
+                i.Left = 120; i.Top = top; top += 15;
+                i.Bind.SetBound(true, head.TableName, "U_" + field["AliasID"]);
+            }
+            UserActions.Raise(f, BoEventTypes.et_FORM_LOAD, "", "", 0, null);
+            f.Visible = true;
+            return f;
         }
 
         /// <summary>The About form: installation number (69), system number (77) and hardware key (79).</summary>

@@ -12,7 +12,7 @@ namespace SAPbouiCOM
 {
     /// <summary>
     /// Stand-in only: the user's actions on the client, as the console takes them (menu, form, set, cell, click,
-    /// show, answer). Each raises the events SAP raises, to the handlers the add-on registered: BeforeAction true,
+    /// dblclick, rightclick, link, show, answer, dialog, language, company). Each raises the events SAP raises, to the handlers the add-on registered: BeforeAction true,
     /// then, if no handler cleared BubbleEvent, SAP's own action and BeforeAction false with ActionSuccess true.
     /// </summary>
     public static class UserActions
@@ -82,8 +82,66 @@ namespace SAPbouiCOM
             if (f.App.FireRightClickEvent(info(true))) f.App.FireRightClickEvent(info(false));
         }
 
+        /// <summary>Presses the link arrow of an item (its linked button), or of a matrix cell (MATRIX_LINK_PRESSED).</summary>
+        public static void Link(string itemUid, int row = 0, string colUid = null)
+        {
+            var item = Active.Items.Item(itemUid);
+            if (row > 0 && colUid != null) { ClickCell(((Matrix)item.Specific).Columns.Item(colUid), row, BoCellClickType.ct_Linked, BoModifiersEnum.mt_None); return; }
+            var arrow = item.Type == BoFormItemTypes.it_LINKED_BUTTON ? item : Active.Items.All.FirstOrDefault(i => i.Type == BoFormItemTypes.it_LINKED_BUTTON && i.LinkTo == itemUid);
+            if (arrow == null) throw new COMException("Item - No link arrow: " + itemUid);
+            ClickItem(arrow, BoCellClickType.ct_Regular);
+        }
+
         /// <summary>The answer (button number) the next message box gets.</summary>
-        public static void Answer(int button) { Client.Answers.Enqueue(button); }
+        public static void Answer(int button) { lock (Client.Answers) Client.Answers.Enqueue(button); }
+
+        /// <summary>The path the next file, folder or printer dialog of the add-on is answered with (OK).</summary>
+        public static void Dialog(string path) { lock (Client.Dialogs) Client.Dialogs.Enqueue(path); }
+
+        /// <summary>The user switches the client's language: the application's language-changed event.</summary>
+        public static void Language(int language)
+        {
+            App.Language = (BoLanguages)language;
+            App.FireAppEvent(BoAppEventTypes.aet_LanguageChanged);
+        }
+
+        /// <summary>The user changes the company: the application's company-changed event.</summary>
+        public static void Company() { App.FireAppEvent(BoAppEventTypes.aet_CompanyChanged); }
+
+        /// <summary>
+        /// Keys the add-on sends to the client (Application.SendKeys): characters type into the focused item or matrix
+        /// cell; {TAB} (also ^{TAB}) leaves it, as a user's Tab (choose-from-list, VALIDATE, LOST_FOCUS); other keys do nothing.
+        /// </summary>
+        internal static void SendKeys(Application app, string keys)
+        {
+            var f = app.Forms.Active;
+            var item = f == null ? null : f.Items.Find(f.ActiveItem);
+            if (item == null) return;
+            string text = System.Text.RegularExpressions.Regex.Replace(keys, @"[\^%+]*(\{[^}]*\}|[\^%+].)", "");
+            bool tab = keys.IndexOf("{TAB}", StringComparison.OrdinalIgnoreCase) >= 0;
+            if (item.Type == BoFormItemTypes.it_MATRIX)
+            {
+                var m = (Matrix)item.Specific;
+                var at = m.GetCellFocus();
+                if (at == null) return;
+                var c = m.Columns.All[at.ColumnIndex];
+                if (text.Length > 0) { m.SetCell(c, at.rowIndex, text); Changed(item); }
+                if (tab) Leave(f, item.UniqueID, c.UniqueID, at.rowIndex, c.ChooseFromListUID, c.ChooseFromListAlias, m.GetCell(c, at.rowIndex));
+            }
+            else
+            {
+                if (text.Length > 0) { item.Value = text; Changed(item); }
+                if (tab) Leave(f, item.UniqueID, "", 0, item.CflUid, item.CflAlias, item.Value);
+            }
+        }
+
+        /// <summary>The user leaves an edited field: its choose-from-list for the typed value, VALIDATE, then LOST_FOCUS.</summary>
+        static void Leave(Form f, string item, string col, int row, string cfl, string alias, string value)
+        {
+            if (cfl.Length > 0) ChooseFromList(f, item, col, row, cfl, alias, value);
+            if (Raise(f, BoEventTypes.et_VALIDATE, item, col, row, null, true))
+                RaiseAfter(f, BoEventTypes.et_LOST_FOCUS, item, col, row);
+        }
 
         /// <summary>The active form: its uid, type, title and mode, then each item's uid, type and value (matrices: their rows).</summary>
         public static string Show()
@@ -106,7 +164,7 @@ namespace SAPbouiCOM
             return string.Join(Environment.NewLine, lines);
         }
 
-        /// <summary>Runs one console line: menu, form, set, cell, click, dblclick, rightclick, show, answer.</summary>
+        /// <summary>Runs one console line: menu, form, set, cell, click, dblclick, rightclick, link, show, answer, dialog, language, company.</summary>
         public static void Run(string line)
         {
             var t = Split(line);
@@ -132,8 +190,15 @@ namespace SAPbouiCOM
                     Need(t, 2, line);
                     if (t.Count >= 4) RightClick(t[1], Int(t[2]), t[3]); else RightClick(t[1]);
                     break;
+                case "link":
+                    Need(t, 2, line);
+                    if (t.Count >= 4) Link(t[1], Int(t[2]), t[3]); else Link(t[1]);
+                    break;
                 case "show": Show(); break;
                 case "answer": Need(t, 2, line); Answer(Int(t[1])); break;
+                case "dialog": Need(t, 2, line); Dialog(rest(1)); break;
+                case "language": Need(t, 2, line); Language(Int(t[1])); break;
+                case "company": Company(); break;
                 default: throw new ArgumentException("unknown command: " + line);
             }
         }
@@ -155,6 +220,7 @@ namespace SAPbouiCOM
             if (!app.Forms.All.Contains(f)) throw new COMException("Form - Invalid Form: " + f.UniqueID);
             if (!Raise(f, BoEventTypes.et_FORM_CLOSE, "", "", 0, null)) return;
             if (app.Forms.All.Contains(f)) app.Forms.Remove(f);
+            if (f.Udf != null && app.Forms.All.Contains(f.Udf)) CloseForm(f.Udf);
         }
 
         internal static void ClickItem(Item item, BoCellClickType type)
@@ -197,40 +263,40 @@ namespace SAPbouiCOM
         }
 
         /// <summary>
-        /// "1" on the form of a user-defined document (its ObjectType) in add or update mode: et_FORM_DATA_ADD/UPDATE
-        /// before, the bound matrices flushed and the DB data sources written to the UDO's tables, after with the key;
-        /// an added document leaves a fresh one in add mode. False: not saved.
+        /// "1" on the form of a user-defined object (its ObjectType) or of a SAP system form with a saver: in find mode
+        /// it loads the record typed; in add or update mode et_FORM_DATA_ADD/UPDATE before, the bound matrices flushed
+        /// and the records written, after with the key; an added record leaves a fresh form in add mode. False: not saved.
         /// </summary>
         static bool SaveDocument(Form f, string uid)
         {
             bool add = f.Mode == BoFormMode.fm_ADD_MODE;
-            var udo = uid == "1" && (add || f.Mode == BoFormMode.fm_UPDATE_MODE) ? UdoDocument.Find(f.BusinessObject.Type) : null;
-            if (udo == null) return true;
+            if (uid != "1" || !(add || f.Mode == BoFormMode.fm_UPDATE_MODE || f.Mode == BoFormMode.fm_FIND_MODE)) return true;
+            var saver = SystemForms.Saver(f.TypeEx);
+            var udo = saver == null ? ObjectForms.Udo(f) : null;
+            if (saver == null && udo == null) return true;
+            if (f.Mode == BoFormMode.fm_FIND_MODE) { if (udo != null) ObjectForms.Find(f, udo); return true; }
             var type = add ? BoEventTypes.et_FORM_DATA_ADD : BoEventTypes.et_FORM_DATA_UPDATE;
-            Func<bool, bool, string, BusinessObjectInfo> info = (before, success, key) => new BusinessObjectInfo
-            {
-                FormUID = f.UniqueID, FormTypeEx = f.TypeEx, Type = f.BusinessObject.Type, EventType = type,
-                BeforeAction = before, ActionSuccess = success, ObjectKey = key
-            };
-            if (!f.App.FireFormDataEvent(info(true, false, ""))) return false;
+            if (!f.App.FireFormDataEvent(ObjectForms.Info(f, type, true, ""))) return false;
             var matrices = f.Items.All.Where(i => i.Type == BoFormItemTypes.it_MATRIX).Select(i => (Matrix)i.Specific).ToList();
-            string entry;
+            string key;
             try
             {
                 matrices.ForEach(m => m.FlushToDataSource());
-                entry = UdoDocument.Save(f, udo, add);
+                key = saver != null ? saver(f) : ObjectForms.Save(f, udo, add);
             }
             catch (Exception e)
             {
                 f.App.StatusBar.SetText(e.Message);
-                f.App.FireFormDataEvent(info(false, false, ""));
+                var failed = ObjectForms.Info(f, type, false, "");
+                failed.ActionSuccess = false;
+                f.App.FireFormDataEvent(failed);
                 return false;
             }
-            f.BusinessObject.Key = "<DocumentParams><DocEntry>" + entry + "</DocEntry></DocumentParams>";
-            f.App.FireFormDataEvent(info(false, true, f.BusinessObject.Key));
+            var info = ObjectForms.Info(f, type, false, key);
+            f.BusinessObject.Key = info.ObjectKey;
+            f.App.FireFormDataEvent(info);
             if (!add) { f.Mode = BoFormMode.fm_OK_MODE; return true; }
-            foreach (DBDataSource ds in f.DataSources.DBDataSources) { ds.Clear(); ds.InsertRecord(0); }
-            matrices.ForEach(m => m.Clear());
+            ObjectForms.Clear(f);
             f.Mode = BoFormMode.fm_ADD_MODE;
             return true;
         }
@@ -250,11 +316,12 @@ namespace SAPbouiCOM
                     m.SelectRow(row, !(multi && m.IsRowSelected(row)), multi);
                 }
             }, false, mod);
-            if (ok && type == BoCellClickType.ct_Regular && c.Type == BoFormItemTypes.it_CHECK_BOX && Editable(c, row))
-            {
-                var cb = (CheckBox)c.Cells.Item(row).Specific;
-                Raise(f, BoEventTypes.et_ITEM_PRESSED, m.ItemOf.UniqueID, c.UniqueID, row, () => { cb.Checked = !cb.Checked; Changed(m.ItemOf); }, true, mod);
-            }
+            if (!ok || type != BoCellClickType.ct_Regular) return;
+            f.ActiveItem = m.ItemOf.UniqueID;
+            // SAP raises ITEM_PRESSED after the click on any cell; a check box the user may edit toggles
+            bool toggle = c.Type == BoFormItemTypes.it_CHECK_BOX && Editable(c, row);
+            var cb = toggle ? (CheckBox)c.Cells.Item(row).Specific : null;
+            Raise(f, BoEventTypes.et_ITEM_PRESSED, m.ItemOf.UniqueID, c.UniqueID, row, toggle ? () => { cb.Checked = !cb.Checked; Changed(m.ItemOf); } : (Action)null, toggle, mod);
         }
 
         static void SetItem(Item item, string value)
@@ -269,9 +336,7 @@ namespace SAPbouiCOM
                     RaiseAfter(f, BoEventTypes.et_GOT_FOCUS, item.UniqueID, "", 0);
                     item.Value = value;
                     Changed(item);
-                    if (item.CflUid.Length > 0) ChooseFromList(f, item.UniqueID, "", 0, item.CflUid, item.CflAlias, value);
-                    if (Raise(f, BoEventTypes.et_VALIDATE, item.UniqueID, "", 0, null, true))
-                        RaiseAfter(f, BoEventTypes.et_LOST_FOCUS, item.UniqueID, "", 0);
+                    Leave(f, item.UniqueID, "", 0, item.CflUid, item.CflAlias, value);
                     break;
                 case BoFormItemTypes.it_COMBO_BOX:
                 case BoFormItemTypes.it_PANE_COMBO_BOX:
@@ -301,12 +366,11 @@ namespace SAPbouiCOM
                 case BoFormItemTypes.it_EDIT:
                 case BoFormItemTypes.it_EXTEDIT:
                 case BoFormItemTypes.it_LINKED_BUTTON:
+                    f.ActiveItem = m.ItemOf.UniqueID;
                     RaiseAfter(f, BoEventTypes.et_GOT_FOCUS, m.ItemOf.UniqueID, c.UniqueID, row);
                     m.SetCell(c, row, value);
                     Changed(m.ItemOf);
-                    if (c.ChooseFromListUID.Length > 0) ChooseFromList(f, m.ItemOf.UniqueID, c.UniqueID, row, c.ChooseFromListUID, c.ChooseFromListAlias, value);
-                    if (Raise(f, BoEventTypes.et_VALIDATE, m.ItemOf.UniqueID, c.UniqueID, row, null, true))
-                        RaiseAfter(f, BoEventTypes.et_LOST_FOCUS, m.ItemOf.UniqueID, c.UniqueID, row);
+                    Leave(f, m.ItemOf.UniqueID, c.UniqueID, row, c.ChooseFromListUID, c.ChooseFromListAlias, value);
                     break;
                 case BoFormItemTypes.it_COMBO_BOX:
                     var vv = Pick(c.ValidValues, value);

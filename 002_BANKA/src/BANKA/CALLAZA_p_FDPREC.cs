@@ -1147,6 +1147,7 @@ namespace CALLAZA.BANKA
                 if (sSeriesCode != "")
                 {
                     CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(CALLAZA_p_SboForm, "CALLAZA_CSER", sSeriesCode);
+                    sRetVal = sSeriesCode;
                 }
             }
             catch (Exception e)
