@@ -65,6 +65,7 @@ namespace SAPbouiCOM
                     break;
                 case "1288": case "1289": case "1290": case "1291": if (udo != null) ObjectForms.Navigate(active, udo, uid); break;
                 case "1283": if (udo != null) ObjectForms.Remove(active, udo); break;
+                case "1286": if (active != null && active.TypeEx != "169") active.Close(); break;
                 default: if (FormsByMenu.TryGetValue(uid, out type)) Open(app, type); break;
             }
         }
