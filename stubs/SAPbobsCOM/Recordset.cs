@@ -132,16 +132,18 @@ namespace SAPbobsCOM
             if (d.Contains("real") || d.Contains("floa") || d.Contains("doub") || d.Contains("dec") || d.Contains("num") || d.Contains("money")) return BoFieldTypes.db_Float;
             if (d == "ntext") return BoFieldTypes.db_Memo;
             if (d.Length > 0) return BoFieldTypes.db_Alpha;
+            bool integer = false;   // an expression's whole numbers: a number column unless a later row holds a fraction
             foreach (var r in rows)
             {
                 var v = r[col];
                 if (v == null) continue;
-                if (v is int || v is long) return BoFieldTypes.db_Numeric;
+                if (v is int || v is long) { integer = true; continue; }
                 if (v is double) return BoFieldTypes.db_Float;
+                if (integer) break;
                 if (v is DateTime || v is string s && IsoDate.IsMatch(s)) return BoFieldTypes.db_Date;
                 return BoFieldTypes.db_Alpha;
             }
-            return BoFieldTypes.db_Alpha;
+            return integer ? BoFieldTypes.db_Numeric : BoFieldTypes.db_Alpha;
         }
 
         static readonly string[] DateFormats = { "yyyyMMdd", "yyyy-MM-dd", "yyyy-MM-dd HH:mm:ss", "yyyy-MM-dd HH:mm:ss.fff", "yyyy-MM-ddTHH:mm:ss", "yyyyMMdd HH:mm:ss" };

@@ -23,7 +23,7 @@ namespace Program.Tests
         /// <summary>
         /// Banks, the house bank account, three vendors (groups 101-103) with their bank accounts, two branches, a payment method per
         /// format (output folder under the start's folder) and the default bank charges of the format. The method of the format gets
-        /// an invoice of V1 (branch 1, 1234.56) and one of two instalments (789.12, 456.78, branch 2) of V3 for a domestic format,
+        /// an invoice of V1 (branch 1, 1250: a whole number before the fractions) and one of two instalments (789.12, 456.78, branch 2) of V3 for a domestic format,
         /// of V2 otherwise; an invoice of another method is not the order's.
         /// </summary>
         private string Company(string format)
@@ -49,7 +49,7 @@ namespace Program.Tests
             }
             start.Exec("INSERT INTO [@WELRILIO_BCHG] (Code, Name, U_WELRILIO_Str, U_WELRILIO_Dflt) VALUES ('" + (format.StartsWith("S") ? "SLEV" : "SHA") + "', 'Charges', '" + format + "', 'Y')");
             bool domestic = start.Scalar("SELECT U_WELRILIO_CT FROM [@WELRILIO_BPYM] WHERE Code='" + format + "'") == "T";
-            Invoice(1, "V1", "P" + format, 1, new[] { 1234.56m });
+            Invoice(1, "V1", "P" + format, 1, new[] { 1250m });
             Invoice(2, domestic ? "V3" : "V2", "P" + format, 2, new[] { 789.12m, 456.78m });
             Invoice(3, "V1", format == "G01O" ? "PK01O" : "PG01O", 1, new[] { 77m });
             return "P" + format;
@@ -126,18 +126,18 @@ namespace Program.Tests
             Assert.Contains("Amount to Pay", columns);
             Assert.DoesNotContain(columns, c => c.StartsWith("Col"));
             UserActions.Click("5");
-            Assert.Equal("2480,46", Value("CALLAZA_FDPLN", "CALLAZA_ESumar").TrimEnd('0'));
+            Assert.Equal("2495,9", Value("CALLAZA_FDPLN", "CALLAZA_ESumar").TrimEnd('0'));
 
             UserActions.Answer(1);
             UserActions.Click("3");
 
             string file = Directory.GetFiles(Out("K01O")).Single();
             string text = File.ReadAllText(file);
-            Assert.Contains("19-0123456788 123456 2024000101", text);
+            Assert.Contains("19-0123456788 125000 2024000101", text);
             Assert.Contains("2629873 78912 2024000102", text);
             Assert.Contains("2629873 45678 2024000102", text);
             Assert.Contains(" " + PayDate.ToString("ddMMyy"), text);
-            Assert.Equal("1234.56", start.Scalar("SELECT U_WELRILIO_BAmP FROM OPCH WHERE DocEntry=1"));
+            Assert.Equal("1250", start.Scalar("SELECT U_WELRILIO_BAmP FROM OPCH WHERE DocEntry=1"));
             Assert.Equal("1245.9", start.Scalar("SELECT U_WELRILIO_BAmP FROM OPCH WHERE DocEntry=2"));
             Assert.Equal("6 6 6", start.Row("SELECT MIN(Confirmed), MAX(Confirmed), (SELECT Confirmed FROM PCH6 WHERE DocEntry=2 AND InstlmntID=2) FROM PCH6 WHERE DocEntry IN (1, 2)"));
             Assert.Equal("3 1 " + Path.GetFileName(file) + " " + method,
@@ -169,7 +169,7 @@ namespace Program.Tests
                 string text = new StringBuilder(File.ReadAllText(files[0])).Replace(".", "").Replace(",", "").Replace("/", "").Replace("-", "").ToString();
                 string[] accounts = type != "T" ? new[] { "SK6809000000190123456788", "DE89370400440532013000" } : new[] { "0123456788", "2629873" };
                 string[] dates = { PayDate.ToString("ddMMyy"), PayDate.ToString("yyMMdd"), PayDate.ToString("ddMMyyyy"), PayDate.ToString("yyyyMMdd") };
-                foreach (string part in new[] { "123456", "78912", "45678" }.Concat(accounts))
+                foreach (string part in new[] { "1250", "78912", "45678" }.Concat(accounts))
                 {
                     if (!text.Contains(part)) failed.Add(format + ": no " + part);
                 }
