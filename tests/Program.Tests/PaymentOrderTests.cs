@@ -201,6 +201,7 @@ namespace Program.Tests
             Assert.Equal(method, ((ComboBox)start.App.Forms.Item("CALLAZA_FVPLN").Items.Item("CALLAZA_CMet").Specific).Value);
             Assert.Equal(PayDate.ToString("yyyyMMdd"), Value("CALLAZA_FVPLN", "CALLAZA_EDSpl"));
             Assert.Equal("1", Value("CALLAZA_FVPLN", "CALLAZA_EPD"));
+            Assert.False(start.App.Forms.Item("CALLAZA_FVPLN").Items.Item("CALLAZA_CMet").Enabled);     // the batch's method stays
             UserActions.Click("3");
             Assert.Equal(new[] { "FA-5001|1", "FA-5002|2" }, Documents());
             Assert.Equal("Y Y", Cell("CALLAZA_FDPLN", "CALLAZA_MFakt", "Col12", 1) + " " + Cell("CALLAZA_FDPLN", "CALLAZA_MFakt", "Col12", 2));
