@@ -205,6 +205,16 @@ namespace Program.Tests
             UserActions.Click("3");
             Assert.Equal(new[] { "FA-5001|1", "FA-5002|2" }, Documents());
             Assert.Equal("Y Y", Cell("CALLAZA_FDPLN", "CALLAZA_MFakt", "Col12", 1) + " " + Cell("CALLAZA_FDPLN", "CALLAZA_MFakt", "Col12", 2));
+
+            // the batch sent without its first row: only the second is paid, the first leaves the batch unflagged
+            UserActions.Click("CALLAZA_MFakt", 1, "Col12");
+            UserActions.Answer(1);
+            UserActions.Click("3");
+            string text = File.ReadAllText(Directory.GetFiles(Out("K01O")).Single());
+            Assert.Contains("2629873 45678 2024000102", text);
+            Assert.DoesNotContain("2024000101", text);
+            Assert.Equal("1 1 FA 2", start.Row("SELECT COUNT(*), MAX(U_WELRILIO_Status), MAX(U_WELRILIO_DocType), MAX(U_WELRILIO_LineId) FROM [@WELRILIO_BABO1]"));
+            Assert.Equal("0 456.78", start.Row("SELECT (SELECT COALESCE(U_WELRILIO_BAmP, 0) FROM OPCH WHERE DocEntry=1), U_WELRILIO_BAmP FROM OPCH WHERE DocEntry=2"));
         }
 
         [Fact]
