@@ -1702,7 +1702,7 @@ namespace CALLAZA.BANKA
             callaza_i_alStatus.Add("");
           }
           CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_CSTAT", "");
-          callaza_i_sboComboBoxStatus.ValidValues.Remove("", BoSearchKey.psk_Index);
+          callaza_i_sboComboBoxStatus.ValidValues.Remove("", BoSearchKey.psk_ByValue);
           callaza_i_alStatus.Remove("");
 
           CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_ESERN", "");
