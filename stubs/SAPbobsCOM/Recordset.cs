@@ -8,6 +8,9 @@ using System.Runtime.InteropServices;
 using System.Security;
 using System.Text;
 
+// the client stand-in reads its data sources through these recordsets and tells NULL from 0 (Field.IsNull)
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("SAPbouiCOM")]
+
 namespace SAPbobsCOM
 {
     public class Recordset
@@ -100,6 +103,12 @@ namespace SAPbobsCOM
         public string Name { get; }
         public BoFieldTypes Type { get; }
         public string Description => Name;
+
+        /// <summary>The column holds NULL in the current row (what Value turns into "", 0 or 1899-12-30).</summary>
+        internal bool IsNull
+        {
+            get { var r = Owner.Row(); return Owner.Backing == null && (r == null || r[Index] == null || r[Index] is DBNull); }
+        }
 
         public object Value
         {

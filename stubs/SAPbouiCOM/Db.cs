@@ -48,7 +48,7 @@ namespace SAPbouiCOM
         /// <summary>Runs a statement that returns no rows.</summary>
         internal static void Exec(string sql) { Run(sql); }
 
-        /// <summary>The rows of a query, each value as the UI shows it (dates yyyyMMdd, numbers invariant).</summary>
+        /// <summary>The rows of a query, each value as the UI shows it (dates yyyyMMdd, numbers invariant, NULL blank).</summary>
         internal static List<Dictionary<string, string>> Select(string sql)
         {
             var rows = new List<Dictionary<string, string>>();
@@ -57,7 +57,7 @@ namespace SAPbouiCOM
             for (int i = 0; i < rs.RecordCount; i++, rs.MoveNext())
             {
                 var r = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                foreach (SAPbobsCOM.Field f in rs.Fields) r[f.Name] = Text(f.Value);
+                foreach (SAPbobsCOM.Field f in rs.Fields) r[f.Name] = f.IsNull ? "" : Text(f.Value);
                 rows.Add(r);
             }
             return rows;

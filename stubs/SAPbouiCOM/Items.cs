@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.InteropServices;
 
@@ -197,7 +198,8 @@ namespace SAPbouiCOM
         internal readonly Slot S;
         internal EditText(Slot s) { S = s; }
         public string Value { get { return S.Get(); } set { S.Set(value); } }
-        public string String { get { return S.Get(); } set { S.Set(value); } }
+        /// <summary>The text shown: a database date field's value (yyyyMMdd) in the company's date format, parsed back when set.</summary>
+        public string String { get { return DbDate.Show(S.DataBind, S.Get()); } set { S.Set(DbDate.Read(S.DataBind, value)); } }
         public DataBind DataBind { get { return S.DataBind; } }
         public string ChooseFromListUID
         {
@@ -211,6 +213,39 @@ namespace SAPbouiCOM
         }
         public bool Active { get { return false; } set { if (value && S.Column == null) S.Item.Form.ActiveItem = S.Item.UniqueID; } }
         public Item Item { get { return S.Item; } }
+    }
+
+    /// <summary>A date field of a DB data source: its value is yyyyMMdd, the text shown is in the company's date format (OADM).</summary>
+    internal static class DbDate
+    {
+        static string Format()
+        {
+            var o = Db.Select("SELECT \"DateFormat\", \"DateSep\" FROM \"OADM\"").FirstOrDefault();
+            string sep = o == null ? "." : o["DateSep"];
+            switch (o == null ? "1" : o["DateFormat"])
+            {
+                case "0": return "dd" + sep + "MM" + sep + "yy";
+                case "2": return "MM" + sep + "dd" + sep + "yy";
+                case "3": return "MM" + sep + "dd" + sep + "yyyy";
+                case "4": return "yyyy" + sep + "MM" + sep + "dd";
+                case "6": return "yy" + sep + "MM" + sep + "dd";
+                default: return "dd" + sep + "MM" + sep + "yyyy";
+            }
+        }
+
+        static bool IsDate(DataBind b) { return b != null && b.IsDb && Db.FieldType(b.TableName, b.Alias) == BoFieldsType.ft_Date; }
+
+        internal static string Show(DataBind b, string v)
+        {
+            DateTime d;
+            return IsDate(b) && DateTime.TryParseExact(v, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? d.ToString(Format(), CultureInfo.InvariantCulture) : v;
+        }
+
+        internal static string Read(DataBind b, string text)
+        {
+            DateTime d;
+            return IsDate(b) && DateTime.TryParseExact(text, Format(), CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? d.ToString("yyyyMMdd", CultureInfo.InvariantCulture) : text;
+        }
     }
 
     public class ComboBox

@@ -334,7 +334,7 @@ namespace SAPbouiCOM
                 case BoFormItemTypes.it_EXTEDIT:
                     f.ActiveItem = item.UniqueID;
                     RaiseAfter(f, BoEventTypes.et_GOT_FOCUS, item.UniqueID, "", 0);
-                    item.Value = value;
+                    item.Value = DbDate.Read(item.Bind, value);
                     Changed(item);
                     Leave(f, item.UniqueID, "", 0, item.CflUid, item.CflAlias, value);
                     break;
