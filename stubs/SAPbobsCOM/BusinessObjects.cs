@@ -86,6 +86,7 @@ namespace SAPbobsCOM
             {
                 if (l.S("ShortName") == "") l["ShortName"] = l.S("Account");
                 if (l.S("Account") == "") l["Account"] = l.S("ShortName");
+                l["BalDueDeb"] = l.D("Debit"); l["BalDueCred"] = l.D("Credit");
             }
             if (!h.ContainsKey("RefDate")) h["RefDate"] = DateTime.Today;
             h["TransType"] = 30;
@@ -114,6 +115,7 @@ namespace SAPbobsCOM
                 var r = l.Copy();
                 r.Remove("TransId"); r.Remove("Line_ID");
                 r["Debit"] = l.D("Credit"); r["Credit"] = l.D("Debit"); r["FCDebit"] = l.D("FCCredit"); r["FCCredit"] = l.D("FCDebit");
+                r["BalDueDeb"] = l.D("Credit"); r["BalDueCred"] = l.D("Debit");
                 return r;
             }).ToList());
             int key = Doc.Add(company, "OJDT", "TransId", rev, Tuple.Create("JDT1", "TransId", "Line_ID", lines));

@@ -1,5 +1,6 @@
 // Stand-in for SAP Business One's DI API (SAPbobsCOM): CompanyService with AdminInfo/CompanyInfo (read from the
-// OADM company row), the SeriesService (ONNM/NNM1/NNM2 numbering series) and the ReportLayoutsService (RDOC/RTYP).
+// OADM company row), the SeriesService (ONNM/NNM1/NNM2 numbering series), the ReportLayoutsService (RDOC/RTYP) and the
+// InternalReconciliationsService (InternalReconciliations.cs).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -24,6 +25,7 @@ namespace SAPbobsCOM
             {
                 case ServiceTypes.SeriesService: return new SeriesService(company);
                 case ServiceTypes.ReportLayoutsService: return new ReportLayoutsService(company);
+                case ServiceTypes.InternalReconciliationsService: return new InternalReconciliationsService(company);
                 default: throw new NotSupportedException("Service " + serviceType + " is not available in the stand-in");
             }
         }

@@ -29,7 +29,7 @@ namespace SAPbobsCOM
         ssdiDocumentSeriesUserParams = 4, ssdiSeriesCollection = 5
     }
     public enum ReportLayoutsServiceDataInterfaces { rlsdiReportLayoutParams = 0, rlsdiReportParams = 1 }
-    public enum ServiceTypes { SeriesService = 4, ReportLayoutsService = 36 }
+    public enum ServiceTypes { SeriesService = 4, ReportLayoutsService = 36, InternalReconciliationsService = 148 /* the stand-in's number */ }
     public enum BoRcptTypes { rCustomer = 0, rAccount = 1, rSupplier = 2 }
     public enum BoRcptInvTypes { it_Invoice = 13, it_CredItnote = 14, it_PurchaseInvoice = 18, it_JournalEntry = 30 }
     public enum BoXmlExportTypes { xet_AllNodes = 0, xet_ValidNodesOnly = 1, xet_NodesAsProperties = 2, xet_ExportImportMode = 3 }

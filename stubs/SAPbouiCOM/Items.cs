@@ -241,10 +241,13 @@ namespace SAPbouiCOM
             return IsDate(b) && DateTime.TryParseExact(v, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? d.ToString(Format(), CultureInfo.InvariantCulture) : v;
         }
 
-        internal static string Read(DataBind b, string text)
+        internal static string Read(DataBind b, string text) { return IsDate(b) ? FromShown(text) : text; }
+
+        /// <summary>A date typed in the company's format as yyyyMMdd (other text as it is).</summary>
+        internal static string FromShown(string text)
         {
             DateTime d;
-            return IsDate(b) && DateTime.TryParseExact(text, Format(), CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? d.ToString("yyyyMMdd", CultureInfo.InvariantCulture) : text;
+            return DateTime.TryParseExact(text, Format(), CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? d.ToString("yyyyMMdd", CultureInfo.InvariantCulture) : text;
         }
     }
 

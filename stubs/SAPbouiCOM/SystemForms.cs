@@ -81,24 +81,55 @@ namespace SAPbouiCOM
             return savers.TryGetValue(formType, out s) ? s : null;
         }
 
-        static Dictionary<string, string> formsByMenu;
+        /// <summary>What SAP fills into a system form before its FORM_LOAD, by form type (the key: the record it shows, or null).</summary>
+        static readonly Dictionary<string, Action<Form, string>> fillers = new Dictionary<string, Action<Form, string>>
+        {
+            { "120060803", Reconciliation.FillSelection }, { "120060805", Reconciliation.FillOpenItems }, { "10000006", Reconciliation.FillReconciliation },
+            { "191", PrintDocuments.FillList },
+        };
+
+        /// <summary>SAP's own action for a button of a system form, by form type: false when it did not succeed (ActionSuccess).</summary>
+        static readonly Dictionary<string, Func<Form, string, bool>> buttons = new Dictionary<string, Func<Form, string, bool>>
+        {
+            { "120060803", Reconciliation.SelectionPressed }, { "120060805", Reconciliation.ReconcilePressed }, { "10000006", Reconciliation.CancelPressed },
+            { "0", Reconciliation.MessagePressed }, { "184", PrintDocuments.SelectionPressed }, { "191", PrintDocuments.PrintPressed },
+        };
+
+        internal static bool Press(Form f, string uid)
+        {
+            Func<Form, string, bool> b;
+            return !buttons.TryGetValue(f.TypeEx, out b) || b(f, uid);
+        }
+
+        /// <summary>A system form whose buttons do what its action says (no standard close on "1" or "2").</summary>
+        internal static bool OwnButtons(string formType) { return buttons.ContainsKey(formType); }
+
+        static Dictionary<string, string> formsByMenu, formsByObject;
 
         /// <summary>The SAP menus that open a system form (the form file's stand-in attribute menu="uid[,uid]").</summary>
-        static Dictionary<string, string> FormsByMenu
+        static Dictionary<string, string> FormsByMenu { get { Scan(); return formsByMenu; } }
+
+        static void Scan()
         {
-            get
+            if (formsByMenu != null) return;
+            formsByMenu = new Dictionary<string, string>(); formsByObject = new Dictionary<string, string>();
+            foreach (string res in typeof(SystemForms).Assembly.GetManifestResourceNames().Where(n => n.StartsWith("SystemForms.") && n.EndsWith(".srf")))
             {
-                if (formsByMenu != null) return formsByMenu;
-                var map = new Dictionary<string, string>();
-                foreach (string res in typeof(SystemForms).Assembly.GetManifestResourceNames().Where(n => n.StartsWith("SystemForms.") && n.EndsWith(".srf")))
-                {
-                    string type = res.Substring(12, res.Length - 16);
-                    var form = System.Xml.Linq.XDocument.Parse(FormXml(type)).Descendants().First(e => e.Name.LocalName == "form");
-                    var menu = form.Attribute("menu");
-                    if (menu != null) foreach (string m in menu.Value.Split(',')) map[m.Trim()] = type;
-                }
-                return formsByMenu = map;
+                string type = res.Substring(12, res.Length - 16);
+                var form = System.Xml.Linq.XDocument.Parse(FormXml(type)).Descendants().First(e => e.Name.LocalName == "form");
+                var menu = form.Attribute("menu");
+                if (menu != null) foreach (string m in menu.Value.Split(',')) formsByMenu[m.Trim()] = type;
+                var obj = form.Attribute("ObjectType");
+                if (obj != null) formsByObject[obj.Value] = type;
             }
+        }
+
+        /// <summary>A link to an object (its type and key) opens the system form that shows that object, if the stand-in has one.</summary>
+        internal static void OpenLinked(Application app, string objectType, string key)
+        {
+            Scan();
+            string type;
+            if (key.Length > 0 && formsByObject.TryGetValue(objectType ?? "", out type)) Open(app, type, key);
         }
 
         static string FormXml(string type)
@@ -111,14 +142,16 @@ namespace SAPbouiCOM
         }
 
         /// <summary>
-        /// Opens a SAP system form from its form file (uid F_n): et_FORM_LOAD, then it is shown and active; a form whose
+        /// Opens a SAP system form from its form file (uid F_n), filled as SAP fills it: et_FORM_LOAD, then it is shown and active; a form whose
         /// header table has user-defined fields opens its user-defined-fields form (type minus the form type) beside it.
         /// </summary>
-        internal static Form Open(Application app, string type)
+        internal static Form Open(Application app, string type, string key = null)
         {
             string xml = FormXml(type);
             if (xml == null) throw new System.Runtime.InteropServices.COMException("Form - Not found: system form " + type);
             var f = Batch.Load(app, xml)[0];
+            Action<Form, string> fill;
+            if (fillers.TryGetValue(type, out fill)) fill(f, key);
             UserActions.Raise(f, BoEventTypes.et_FORM_LOAD, "", "", 0, null);
             f.Visible = true;
             if (f.UDFFormUID.Length > 0) f.Select();

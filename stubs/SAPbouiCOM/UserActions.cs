@@ -68,8 +68,11 @@ namespace SAPbouiCOM
             else ClickItem(item, BoCellClickType.ct_Double);
         }
 
-        /// <summary>Right-clicks an item, or a matrix cell, of the active form (SAP's RightClickEvent, before and after).</summary>
-        public static void RightClick(string itemUid, int row = 0, string colUid = null)
+        /// <summary>
+        /// Right-clicks an item, or a matrix cell, of the active form (SAP's RightClickEvent, before and after); menuUid:
+        /// the entry the user picks from the context menu, between the two.
+        /// </summary>
+        public static void RightClick(string itemUid, int row = 0, string colUid = null, string menuUid = null)
         {
             var f = Active;
             var item = f.Items.Item(itemUid);
@@ -79,7 +82,9 @@ namespace SAPbouiCOM
                 FormUID = f.UniqueID, ItemUID = item.UniqueID, ColUID = colUid ?? "", Row = row,
                 EventType = BoEventTypes.et_RIGHT_CLICK, BeforeAction = before, ActionSuccess = !before
             };
-            if (f.App.FireRightClickEvent(info(true))) f.App.FireRightClickEvent(info(false));
+            if (!f.App.FireRightClickEvent(info(true))) return;
+            if (menuUid != null) f.App.ActivateMenuItem(menuUid);
+            f.App.FireRightClickEvent(info(false));
         }
 
         /// <summary>Presses the link arrow of an item (its linked button), or of a matrix cell (MATRIX_LINK_PRESSED).</summary>
@@ -188,7 +193,7 @@ namespace SAPbouiCOM
                     break;
                 case "rightclick":
                     Need(t, 2, line);
-                    if (t.Count >= 4) RightClick(t[1], Int(t[2]), t[3]); else RightClick(t[1]);
+                    if (t.Count >= 4) RightClick(t[1], Int(t[2]), t[3], arg(4)); else RightClick(t[1], 0, null, arg(2));
                     break;
                 case "link":
                     Need(t, 2, line);
@@ -227,14 +232,14 @@ namespace SAPbouiCOM
         {
             var f = item.Form;
             if (!item.Visible || !item.Enabled) throw new COMException("Item - Can't click a disabled or hidden item: " + item.UniqueID);
-            if (type == BoCellClickType.ct_Double) { Raise(f, BoEventTypes.et_DOUBLE_CLICK, item.UniqueID, "", 0, null); return; }
+            if (type == BoCellClickType.ct_Double) { Raise(f, BoEventTypes.et_DOUBLE_CLICK, item.UniqueID, "", 0, null); if (item.Type != BoFormItemTypes.it_BUTTON && item.Type != BoFormItemTypes.it_LINKED_BUTTON) return; }
             if (!Raise(f, BoEventTypes.et_CLICK, item.UniqueID, "", 0, () => f.ActiveItem = item.UniqueID)) return;
             switch (item.Type)
             {
                 case BoFormItemTypes.it_BUTTON:
                     var mode = f.Mode;
                     bool saved = true;
-                    if (Raise(f, BoEventTypes.et_ITEM_PRESSED, item.UniqueID, "", 0, () => saved = SaveDocument(f, item.UniqueID), false, BoModifiersEnum.mt_None, () => saved) && saved)
+                    if (Raise(f, BoEventTypes.et_ITEM_PRESSED, item.UniqueID, "", 0, () => saved = SaveDocument(f, item.UniqueID) && SystemForms.Press(f, item.UniqueID), false, BoModifiersEnum.mt_None, () => saved) && saved && !SystemForms.OwnButtons(f.TypeEx))
                         StandardButton(f, item.UniqueID, mode);
                     break;
                 case BoFormItemTypes.it_CHECK_BOX:
@@ -316,6 +321,8 @@ namespace SAPbouiCOM
                     m.SelectRow(row, !(multi && m.IsRowSelected(row)), multi);
                 }
             }, false, mod);
+            var lb = c.ExtendedObject as LinkedButton;
+            if (ok && type == BoCellClickType.ct_Linked && lb != null) SystemForms.OpenLinked(f.App, lb.LinkedObjectType, m.GetCell(c, row));
             if (!ok || type != BoCellClickType.ct_Regular) return;
             f.ActiveItem = m.ItemOf.UniqueID;
             // SAP raises ITEM_PRESSED after the click on any cell; a check box the user may edit toggles
@@ -371,6 +378,7 @@ namespace SAPbouiCOM
                     m.SetCell(c, row, value);
                     Changed(m.ItemOf);
                     Leave(f, m.ItemOf.UniqueID, c.UniqueID, row, c.ChooseFromListUID, c.ChooseFromListAlias, value);
+                    if (f.Type > 0 && c.Bind.IsDb) EntryRow(m, c);
                     break;
                 case BoFormItemTypes.it_COMBO_BOX:
                     var vv = Pick(c.ValidValues, value);
@@ -403,6 +411,24 @@ namespace SAPbouiCOM
             Fill(e, f, BoEventTypes.et_CHOOSE_FROM_LIST, item, col, row, before, false, BoModifiersEnum.mt_None);
             e.ActionSuccess = !before;
             return e;
+        }
+
+        /// <summary>
+        /// A value chosen in a SAP form's matrix column bound to a DB data source: the data source holds the records of the
+        /// matrix's values, and the matrix keeps an empty last row for the next entry.
+        /// </summary>
+        static void EntryRow(Matrix m, Column c)
+        {
+            var values = Enumerable.Range(1, m.RowCount).Select(r => m.GetCell(c, r)).Where(v => v.Length > 0).ToList();
+            var cond = new Conditions();
+            foreach (string v in values)
+            {
+                var k = cond.Add();
+                k.Alias = c.Bind.Alias; k.Operation = BoConditionOperation.co_EQUAL; k.CondVal = v; k.Relationship = BoConditionRelationship.cr_OR;
+            }
+            c.Bind.Dbds.Query(cond);
+            if (values.Count == 0) c.Bind.Dbds.Clear();
+            if (m.GetCell(c, m.RowCount).Length > 0) m.AddRow();
         }
 
         /// <summary>Raises an item event before and, if it bubbles, runs SAP's action and raises it after.</summary>

@@ -446,7 +446,7 @@ namespace CALLAZA.Base.Bussiness
                     ((SAPbouiCOM.ComboBox)callaza_l_sboItem.Specific).Select(callaza_a_oValue, SAPbouiCOM.BoSearchKey.psk_ByValue);
                     break;
                 case SAPbouiCOM.BoFormItemTypes.it_CHECK_BOX:
-                    ((SAPbouiCOM.CheckBox)callaza_l_sboItem.Specific).Checked = (bool)callaza_a_oValue;
+                    ((SAPbouiCOM.CheckBox)callaza_l_sboItem.Specific).Checked = callaza_a_oValue is bool ? (bool)callaza_a_oValue : callaza_a_oValue.ToString() == "Y";
                     break;
                 case SAPbouiCOM.BoFormItemTypes.it_OPTION_BUTTON:
                     ((SAPbouiCOM.OptionBtn)callaza_l_sboItem.Specific).Selected = (bool)callaza_a_oValue;

@@ -2039,7 +2039,7 @@ namespace CALLAZA.BANKA
             callaza_i_bF10000006Activated = true;
             callaza_i_bF10000006Selected = false;
             this.CALLAZA_p_CallerForm = this;
-            callaza_i_sboMatrix.Columns.Item("U_ReconNum").Cells.Item(iRow).Click();
+            callaza_i_sboMatrix.Columns.Item("U_ReconNum").Cells.Item(iRow).Click(BoCellClickType.ct_Linked);
           }
           else
           {
