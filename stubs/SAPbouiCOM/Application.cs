@@ -84,7 +84,7 @@ namespace SAPbouiCOM
         /// Clicks a menu entry: MenuEvent before (the handlers may stop it), SAP's own action for a system menu
         /// (257 opens the About form), then MenuEvent after.
         /// </summary>
-        public void ActivateMenuItem(string MenuUID) { UserActions.ActivateMenu(this, MenuUID); }
+        public void ActivateMenuItem(string MenuUID) { lock (Client.Busy) UserActions.ActivateMenu(this, MenuUID); }
 
         /// <summary>Keys typed into the client's focused item or matrix cell.</summary>
         public void SendKeys(string Keys) { UserActions.SendKeys(this, Keys); }

@@ -183,8 +183,8 @@ namespace SAPbouiCOM
         public void Refresh() { }
         public void Resize(int lWidth, int lHeight) { Width += lWidth; Height += lHeight; ClientWidth += lWidth; ClientHeight += lHeight; }
 
-        /// <summary>Closes the form: et_FORM_CLOSE before (the handlers may refuse), then after, then the form is gone.</summary>
-        public void Close() { UserActions.CloseForm(this); }
+        /// <summary>Closes the form: et_FORM_CLOSE before (the handlers may refuse), then after, then the form is gone (once a menu another thread activated is done).</summary>
+        public void Close() { lock (Client.Busy) UserActions.CloseForm(this); }
 
         internal Matrix MatrixOf(Item item)
         {
