@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.InteropServices;
 
@@ -168,6 +169,41 @@ namespace SAPbouiCOM
         }
     }
 
+    /// <summary>An item bound to a DB date field holds yyyyMMdd and shows it (EditText.String) in the company's date template and separator.</summary>
+    internal static class ShownDate
+    {
+        static bool IsDate(Slot s)
+        {
+            return s.Column == null && s.DataBind != null && s.DataBind.IsDb && Db.FieldType(s.DataBind.TableName, s.DataBind.Alias) == BoFieldsType.ft_Date;
+        }
+
+        static string Pattern()
+        {
+            var r = Db.Select("SELECT \"DateFormat\", \"DateSep\" FROM \"OADM\"").FirstOrDefault();
+            string sep = r == null ? "." : r["DateSep"];
+            switch (r == null ? "1" : r["DateFormat"])
+            {
+                case "0": return "dd" + sep + "MM" + sep + "yy";
+                case "2": return "MM" + sep + "dd" + sep + "yy";
+                case "3": return "MM" + sep + "dd" + sep + "yyyy";
+                case "4": return "yyyy" + sep + "MM" + sep + "dd";
+                default: return "dd" + sep + "MM" + sep + "yyyy";
+            }
+        }
+
+        internal static string Show(Slot s, string v)
+        {
+            DateTime d;
+            return IsDate(s) && DateTime.TryParseExact(v, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? d.ToString(Pattern(), CultureInfo.InvariantCulture) : v;
+        }
+
+        internal static string Typed(Slot s, string v)
+        {
+            DateTime d;
+            return IsDate(s) && DateTime.TryParseExact(v ?? "", Pattern(), CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? d.ToString("yyyyMMdd") : v;
+        }
+    }
+
     internal static class Controls
     {
         internal static object Create(BoFormItemTypes type, Slot s, Item item)
@@ -197,7 +233,8 @@ namespace SAPbouiCOM
         internal readonly Slot S;
         internal EditText(Slot s) { S = s; }
         public string Value { get { return S.Get(); } set { S.Set(value); } }
-        public string String { get { return S.Get(); } set { S.Set(value); } }
+        /// <summary>The value as SAP shows it: a DB date field's yyyyMMdd in the company's date format (and typed back).</summary>
+        public string String { get { return ShownDate.Show(S, S.Get()); } set { S.Set(ShownDate.Typed(S, value)); } }
         public DataBind DataBind { get { return S.DataBind; } }
         public string ChooseFromListUID
         {

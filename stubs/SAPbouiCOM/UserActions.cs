@@ -267,7 +267,7 @@ namespace SAPbouiCOM
                 case BoFormItemTypes.it_EXTEDIT:
                     f.ActiveItem = item.UniqueID;
                     RaiseAfter(f, BoEventTypes.et_GOT_FOCUS, item.UniqueID, "", 0);
-                    item.Value = value;
+                    item.Value = ShownDate.Typed(item.ItemSlot(), value);
                     Changed(item);
                     if (item.CflUid.Length > 0) ChooseFromList(f, item.UniqueID, "", 0, item.CflUid, item.CflAlias, value);
                     if (Raise(f, BoEventTypes.et_VALIDATE, item.UniqueID, "", 0, null, true))
@@ -398,7 +398,7 @@ namespace SAPbouiCOM
             switch (i.Type)
             {
                 case BoFormItemTypes.it_EDIT:
-                case BoFormItemTypes.it_EXTEDIT: return i.Value;
+                case BoFormItemTypes.it_EXTEDIT: return ShownDate.Show(i.ItemSlot(), i.Value);
                 case BoFormItemTypes.it_COMBO_BOX:
                 case BoFormItemTypes.it_PANE_COMBO_BOX:
                     var s = i.ValidValues.Find(i.Value);

@@ -259,12 +259,16 @@ namespace CALLAZA.Base.Form
 
             try
             {
-                // Labels, buttons, folders ... keep their captions (forms clear every item in a loop)
+                // Labels, buttons, folders ... keep their captions (forms clear every item in a loop);
+                // items bound to the form's DB data sources hold the record SAP keeps
                 switch (callaza_i_sboBoFormItemTypes)
                 {
                     case BoFormItemTypes.it_EDIT:
                     case BoFormItemTypes.it_EXTEDIT:
-                        CALLAZA_p_SboEditText.Value = callaza_l_sValue;
+                        if (CALLAZA_p_SboEditText.DataBind.TableName == "")
+                        {
+                            CALLAZA_p_SboEditText.Value = callaza_l_sValue;
+                        }
                         break;
                     case BoFormItemTypes.it_COMBO_BOX:
                         if (callaza_l_sValue != "")
