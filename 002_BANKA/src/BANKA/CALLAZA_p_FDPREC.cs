@@ -1148,6 +1148,7 @@ namespace CALLAZA.BANKA
                 {
                     sRetVal = sSeriesCode;
                     CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(CALLAZA_p_SboForm, "CALLAZA_CSER", sSeriesCode);
+                    sRetVal = sSeriesCode;
                 }
             }
             catch (Exception e)
