@@ -172,8 +172,21 @@ namespace SAPbouiCOM
             { "13", new[] { "OINV", "DocEntry" } }, { "14", new[] { "ORIN", "DocEntry" } }, { "18", new[] { "OPCH", "DocEntry" } },
             { "19", new[] { "ORPC", "DocEntry" } }, { "24", new[] { "ORCT", "DocEntry" } }, { "30", new[] { "OJDT", "TransId" } },
             { "37", new[] { "OCRN", "CurrCode" } }, { "46", new[] { "OVPM", "DocEntry" } }, { "64", new[] { "OWHS", "WhsCode" } },
-            { "112", new[] { "ODRF", "DocEntry" } },
+            { "73", new[] { "OSCN", "Substitute" } }, { "112", new[] { "ODRF", "DocEntry" } },
         };
+
+        /// <summary>SAP's list form of a choose-from-list, by object type, where the add-ons hook it (73: catalogue numbers).</summary>
+        static readonly Dictionary<string, string> listForms = new Dictionary<string, string> { { "73", "10072" } };
+
+        /// <summary>Opens the list form of the choose-from-list's object (active while the user picks), or null.</summary>
+        internal static Form ChooseFromListForm(Application app, ChooseFromList cfl)
+        {
+            string type;
+            if (!listForms.TryGetValue(cfl.ObjectType, out type)) return null;
+            var f = app.Forms.Open(null, type, "List of Objects", false);
+            f.Visible = true;
+            return f;
+        }
 
         /// <summary>The objects of the list's type whose key (or alias) equals the value ("abc*": starts with); null if none.</summary>
         internal static DataTable ChooseFromListSelect(ChooseFromList cfl, string alias, string value)

@@ -387,6 +387,7 @@ namespace SAPbouiCOM
         /// <summary>
         /// The user picks from a choose-from-list: et_CHOOSE_FROM_LIST before, then after with the object(s) of the
         /// list's type whose key (the alias) is the typed value ("abc*" = starting with); none found = cancelled.
+        /// Where SAP shows the list in a form the add-on hooks, that form is open for the pick and closes after it.
         /// </summary>
         static void ChooseFromList(Form f, string itemUid, string colUid, int row, string cflUid, string alias, string value)
         {
@@ -394,7 +395,9 @@ namespace SAPbouiCOM
             var before = CflEvent(f, itemUid, colUid, row, cflUid, true, null);
             if (!f.App.FireItemEvent(before)) return;
             var selected = value.Length == 0 ? null : SystemForms.ChooseFromListSelect(cfl, alias, value);
+            var list = value.Length == 0 ? null : SystemForms.ChooseFromListForm(f.App, cfl);
             f.App.FireItemEvent(CflEvent(f, itemUid, colUid, row, cflUid, false, selected));
+            if (list != null) CloseForm(list);
         }
 
         static ChooseFromListEvent CflEvent(Form f, string item, string col, int row, string cfl, bool before, DataTable selected)

@@ -1146,7 +1146,6 @@ namespace CALLAZA.BANKA
                 }
                 if (sSeriesCode != "")
                 {
-                    sRetVal = sSeriesCode;
                     CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(CALLAZA_p_SboForm, "CALLAZA_CSER", sSeriesCode);
                     sRetVal = sSeriesCode;
                 }
