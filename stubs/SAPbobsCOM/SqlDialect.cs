@@ -463,6 +463,7 @@ namespace SAPbobsCOM
         {
             { "ISNULL", (a, l) => "ifnull(" + A(a, 0) + "," + A(a, 1) + ")" },
             { "LEN", (a, l) => "length(rtrim(" + A(a, 0) + "))" },
+            { "CONCAT", (a, l) => "(" + string.Join("||", a.Select(x => "COALESCE(" + x + ",'')")) + ")" },
             { "GETDATE", (a, l) => "datetime('now','localtime')" },
             { "SYSDATETIME", (a, l) => "datetime('now','localtime')" },
             { "GETUTCDATE", (a, l) => "datetime('now')" },

@@ -75,6 +75,23 @@ namespace SAPbouiCOM
         {
         };
 
+        /// <summary>What SAP does on a system form once it is open (fills its lists) and on a double-click on an item or matrix row.</summary>
+        static readonly Dictionary<string, Action<Form>> loads = new Dictionary<string, Action<Form>>
+        {
+            { "155", PriceListsForm.Load }, { "608", SelectionCriteriaForm.Load },
+        };
+
+        static readonly Dictionary<string, Action<Form, string, int>> doubleClicks = new Dictionary<string, Action<Form, string, int>>
+        {
+            { "155", PriceListsForm.DoubleClick },
+        };
+
+        internal static void DoubleClicked(Form f, string item, int row)
+        {
+            Action<Form, string, int> a;
+            if (doubleClicks.TryGetValue(f.TypeEx, out a)) a(f, item, row);
+        }
+
         internal static Func<Form, string> Saver(string formType)
         {
             Func<Form, string> s;
@@ -119,6 +136,8 @@ namespace SAPbouiCOM
             string xml = FormXml(type);
             if (xml == null) throw new System.Runtime.InteropServices.COMException("Form - Not found: system form " + type);
             var f = Batch.Load(app, xml)[0];
+            Action<Form> load;
+            if (loads.TryGetValue(type, out load)) load(f);
             UserActions.Raise(f, BoEventTypes.et_FORM_LOAD, "", "", 0, null);
             f.Visible = true;
             if (f.UDFFormUID.Length > 0) f.Select();

@@ -310,6 +310,7 @@ namespace SAPbouiCOM
             bool ok = Raise(f, et, m.ItemOf.UniqueID, c.UniqueID, row, () =>
             {
                 m.Focus(c, row);
+                if (type == BoCellClickType.ct_Double) SystemForms.DoubleClicked(f, m.ItemOf.UniqueID, row);
                 if (m.SelectionMode != BoMatrixSelect.ms_None)
                 {
                     bool multi = (mod & (BoModifiersEnum.mt_CTRL | BoModifiersEnum.mt_SHIFT)) != 0 && m.SelectionMode == BoMatrixSelect.ms_Auto;
