@@ -30,6 +30,7 @@ namespace SAPbouiCOM
                 if (string.IsNullOrEmpty(connectionString)) throw new System.Runtime.InteropServices.COMException("Connection string is empty");
                 SAPbobsCOM.ComRelease.Install();
                 FileDialogs.Install();
+                AddOnThreads.Install();
                 DbPath = connectionString;
                 var company = Db.Company;            // opens (and initialises) the company database file
                 App = new Application(connectionString);
@@ -151,14 +152,17 @@ namespace SAPbouiCOM
 
     /// <summary>
     /// The work a user's action sets off on threads of the add-on (an upgrade run by a worker thread): the user waits
-    /// for it before the next action, as at SAP's client. Every foreground thread started once the console runs is kept.
+    /// for it before the next action, as at SAP's client. Every foreground thread started once the client runs is kept.
     /// </summary>
     internal static class AddOnThreads
     {
         static readonly List<Thread> started = new List<Thread>();
+        static bool installed;
 
         internal static void Install()
         {
+            if (installed) return;
+            installed = true;
             var harmony = new HarmonyLib.Harmony("SAPbouiCOM.AddOnThreads");
             var postfix = new HarmonyLib.HarmonyMethod(typeof(AddOnThreads).GetMethod(nameof(Started), System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic));
             foreach (var m in typeof(Thread).GetMethods())

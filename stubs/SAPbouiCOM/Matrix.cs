@@ -84,13 +84,14 @@ namespace SAPbouiCOM
             }
         }
 
+        /// <summary>The row from the data sources its columns are bound to; a changed value puts a form in OK mode into UPDATE mode.</summary>
         public void SetLineData(int RowNumber)
         {
-            var r = Row(RowNumber);
+            Row(RowNumber);
             foreach (var c in Columns.All.Where(x => x.Bind.DataBound))
             {
-                if (c.Bind.IsUser) r[c.UniqueID] = c.Bind.Uds.ValueEx;
-                else { var ds = c.Bind.Dbds; if (RowNumber - 1 < ds.Size) r[c.UniqueID] = ds.GetValue(c.Bind.Alias, RowNumber - 1); }
+                if (c.Bind.IsUser) c.CellSlot(RowNumber).Set(c.Bind.Uds.ValueEx);
+                else { var ds = c.Bind.Dbds; if (RowNumber - 1 < ds.Size) c.CellSlot(RowNumber).Set(ds.GetValue(c.Bind.Alias, RowNumber - 1)); }
             }
         }
 

@@ -92,6 +92,9 @@ namespace SAPbouiCOM
             ClickItem(arrow, BoCellClickType.ct_Regular);
         }
 
+        /// <summary>Waits until the work the user's actions set off on the add-on's own threads has finished (as each console line does).</summary>
+        public static void Wait() { AddOnThreads.WaitAll(); }
+
         /// <summary>The answer (button number) the next message box gets.</summary>
         public static void Answer(int button) { lock (Client.Answers) Client.Answers.Enqueue(button); }
 

@@ -130,6 +130,13 @@ namespace Program.Tests
         /// </summary>
         public CALLAZA.AB1A.CALLAZA_MainAddOn StartUpgraded()
         {
+            Upgraded();
+            return Start();
+        }
+
+        /// <summary>The company of this start becomes a copy of the upgraded one (BANKA active); the program is not started.</summary>
+        public void Upgraded()
+        {
             if (upgraded == null)
             {
                 using (var first = new ProgramStart())
@@ -153,7 +160,6 @@ namespace Program.Tests
             Stop();
             File.Copy(upgraded, DbPath, true);
             Connect();
-            return Start();
         }
 
         /// <summary>The user waits until the wizard's upgrade (the work thread its OK started) has finished.</summary>
@@ -170,10 +176,11 @@ namespace Program.Tests
                 .GetField("callaza_i_clsAddOn", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(main);
         }
 
-        /// <summary>Runs SQL on the started program's company (seeding data, reading results back).</summary>
+        /// <summary>Runs SQL on the company (seeding data, reading results back): the program's once started, else the client's.</summary>
         public SAPbobsCOM.Recordset Exec(string sql)
         {
-            var rs = (SAPbobsCOM.Recordset)Main.CALLAZA_p_SboCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
+            var company = Main != null ? Main.CALLAZA_p_SboCompany : (SAPbobsCOM.Company)App.Company.GetDICompany();
+            var rs = (SAPbobsCOM.Recordset)company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
             rs.DoQuery(sql);
             return rs;
         }
