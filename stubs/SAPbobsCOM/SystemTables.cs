@@ -85,6 +85,7 @@ namespace SAPbobsCOM
                 "CardCode nvarchar(15), InvntryUom nvarchar(100), validFor nvarchar(1) DEFAULT 'Y')",
             "ITM1(ItemCode nvarchar(50), PriceList int, Price numeric(19,6), Currency nvarchar(3), Factor numeric(19,6), PRIMARY KEY (ItemCode, PriceList))",
             "OPLN(ListNum int PRIMARY KEY, ListName nvarchar(32), BASE_NUM int, Factor numeric(19,6), RoundSys int, ValidFor nvarchar(1) DEFAULT 'Y')",
+            "OPDT(TextCode nvarchar(20) PRIMARY KEY, Text ntext)",
             "OSCN(ItemCode nvarchar(50), CardCode nvarchar(15), Substitute nvarchar(50), Descr nvarchar(100), PRIMARY KEY (ItemCode, CardCode, Substitute))",
             "OITR(ReconNum int PRIMARY KEY, ReconDate datetime, ReconType int, Total numeric(19,6), ReconCurr nvarchar(3), Canceled nvarchar(1) DEFAULT 'N', " +
                 "IsCard nvarchar(1), CreateDate datetime, UserSign int)",

@@ -169,10 +169,11 @@ namespace SAPbouiCOM
         static readonly Dictionary<string, string[]> objects = new Dictionary<string, string[]>
         {
             { "1", new[] { "OACT", "AcctCode" } }, { "2", new[] { "OCRD", "CardCode" } }, { "4", new[] { "OITM", "ItemCode" } },
-            { "13", new[] { "OINV", "DocEntry" } }, { "14", new[] { "ORIN", "DocEntry" } }, { "18", new[] { "OPCH", "DocEntry" } },
+            { "10", new[] { "OCRG", "GroupCode" } }, { "13", new[] { "OINV", "DocEntry" } }, { "14", new[] { "ORIN", "DocEntry" } }, { "18", new[] { "OPCH", "DocEntry" } },
             { "19", new[] { "ORPC", "DocEntry" } }, { "24", new[] { "ORCT", "DocEntry" } }, { "30", new[] { "OJDT", "TransId" } },
             { "37", new[] { "OCRN", "CurrCode" } }, { "46", new[] { "OVPM", "DocEntry" } }, { "64", new[] { "OWHS", "WhsCode" } },
-            { "112", new[] { "ODRF", "DocEntry" } },
+            { "20", new[] { "OPDN", "DocEntry" } }, { "73", new[] { "OSCN", "ItemCode" } }, { "112", new[] { "ODRF", "DocEntry" } },
+            { "147", new[] { "OPYM", "PayMethCod" } }, { "215", new[] { "OPDT", "TextCode" } },
         };
 
         /// <summary>The objects of the list's type whose key (or alias) equals the value ("abc*": starts with); null if none.</summary>
