@@ -169,6 +169,48 @@ namespace SAPbouiCOM
         }
     }
 
+    /// <summary>An item bound to a DB date field holds yyyyMMdd and shows it (EditText.String) in the company's date template and separator.</summary>
+    internal static class ShownDate
+    {
+        static bool IsDate(Slot s)
+        {
+            return s.Column == null && s.DataBind != null && s.DataBind.IsDb && Db.FieldType(s.DataBind.TableName, s.DataBind.Alias) == BoFieldsType.ft_Date;
+        }
+
+        static string Pattern()
+        {
+            var r = Db.Select("SELECT \"DateFormat\", \"DateSep\" FROM \"OADM\"").FirstOrDefault();
+            string sep = r == null ? "." : r["DateSep"];
+            switch (r == null ? "1" : r["DateFormat"])
+            {
+                case "0": return "dd" + sep + "MM" + sep + "yy";
+                case "2": return "MM" + sep + "dd" + sep + "yy";
+                case "3": return "MM" + sep + "dd" + sep + "yyyy";
+                case "4": return "yyyy" + sep + "MM" + sep + "dd";
+                default: return "dd" + sep + "MM" + sep + "yyyy";
+            }
+        }
+
+        internal static string Show(Slot s, string v)
+        {
+            DateTime d;
+            return IsDate(s) && DateTime.TryParseExact(v, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? d.ToString(Pattern(), CultureInfo.InvariantCulture) : v;
+        }
+
+        /// <summary>A date typed in the company's format as yyyyMMdd (other text as it is).</summary>
+        internal static string FromShown(string v)
+        {
+            DateTime d;
+            return DateTime.TryParseExact(v ?? "", Pattern(), CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? d.ToString("yyyyMMdd") : v;
+        }
+
+        internal static string Typed(Slot s, string v)
+        {
+            DateTime d;
+            return IsDate(s) && DateTime.TryParseExact(v ?? "", Pattern(), CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? d.ToString("yyyyMMdd") : v;
+        }
+    }
+
     internal static class Controls
     {
         internal static object Create(BoFormItemTypes type, Slot s, Item item)
@@ -198,8 +240,8 @@ namespace SAPbouiCOM
         internal readonly Slot S;
         internal EditText(Slot s) { S = s; }
         public string Value { get { return S.Get(); } set { S.Set(value); } }
-        /// <summary>The text shown: a database date field's value (yyyyMMdd) in the company's date format, parsed back when set.</summary>
-        public string String { get { return DbDate.Show(S.DataBind, S.Get()); } set { S.Set(DbDate.Read(S.DataBind, value)); } }
+        /// <summary>The value as SAP shows it: a DB date field's yyyyMMdd in the company's date format (and typed back).</summary>
+        public string String { get { return ShownDate.Show(S, S.Get()); } set { S.Set(ShownDate.Typed(S, value)); } }
         public DataBind DataBind { get { return S.DataBind; } }
         public string ChooseFromListUID
         {
@@ -213,42 +255,6 @@ namespace SAPbouiCOM
         }
         public bool Active { get { return false; } set { if (value && S.Column == null) S.Item.Form.ActiveItem = S.Item.UniqueID; } }
         public Item Item { get { return S.Item; } }
-    }
-
-    /// <summary>A date field of a DB data source: its value is yyyyMMdd, the text shown is in the company's date format (OADM).</summary>
-    internal static class DbDate
-    {
-        static string Format()
-        {
-            var o = Db.Select("SELECT \"DateFormat\", \"DateSep\" FROM \"OADM\"").FirstOrDefault();
-            string sep = o == null ? "." : o["DateSep"];
-            switch (o == null ? "1" : o["DateFormat"])
-            {
-                case "0": return "dd" + sep + "MM" + sep + "yy";
-                case "2": return "MM" + sep + "dd" + sep + "yy";
-                case "3": return "MM" + sep + "dd" + sep + "yyyy";
-                case "4": return "yyyy" + sep + "MM" + sep + "dd";
-                case "6": return "yy" + sep + "MM" + sep + "dd";
-                default: return "dd" + sep + "MM" + sep + "yyyy";
-            }
-        }
-
-        static bool IsDate(DataBind b) { return b != null && b.IsDb && Db.FieldType(b.TableName, b.Alias) == BoFieldsType.ft_Date; }
-
-        internal static string Show(DataBind b, string v)
-        {
-            DateTime d;
-            return IsDate(b) && DateTime.TryParseExact(v, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? d.ToString(Format(), CultureInfo.InvariantCulture) : v;
-        }
-
-        internal static string Read(DataBind b, string text) { return IsDate(b) ? FromShown(text) : text; }
-
-        /// <summary>A date typed in the company's format as yyyyMMdd (other text as it is).</summary>
-        internal static string FromShown(string text)
-        {
-            DateTime d;
-            return DateTime.TryParseExact(text, Format(), CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? d.ToString("yyyyMMdd", CultureInfo.InvariantCulture) : text;
-        }
     }
 
     public class ComboBox

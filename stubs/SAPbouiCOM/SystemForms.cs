@@ -75,18 +75,33 @@ namespace SAPbouiCOM
         {
         };
 
+        /// <summary>
+        /// What SAP fills into a system form when it opens, before its FORM_LOAD (the key: the record it shows, or null),
+        /// and what it does on a double-click on an item or matrix row.
+        /// </summary>
+        static readonly Dictionary<string, Action<Form, string>> loads = new Dictionary<string, Action<Form, string>>
+        {
+            { "155", (f, key) => PriceListsForm.Load(f) }, { "608", (f, key) => SelectionCriteriaForm.Load(f) },
+            { "120060803", Reconciliation.FillSelection }, { "120060805", Reconciliation.FillOpenItems }, { "10000006", Reconciliation.FillReconciliation },
+            { "191", PrintDocuments.FillList },
+        };
+
+        static readonly Dictionary<string, Action<Form, string, int>> doubleClicks = new Dictionary<string, Action<Form, string, int>>
+        {
+            { "155", PriceListsForm.DoubleClick },
+        };
+
+        internal static void DoubleClicked(Form f, string item, int row)
+        {
+            Action<Form, string, int> a;
+            if (doubleClicks.TryGetValue(f.TypeEx, out a)) a(f, item, row);
+        }
+
         internal static Func<Form, string> Saver(string formType)
         {
             Func<Form, string> s;
             return savers.TryGetValue(formType, out s) ? s : null;
         }
-
-        /// <summary>What SAP fills into a system form before its FORM_LOAD, by form type (the key: the record it shows, or null).</summary>
-        static readonly Dictionary<string, Action<Form, string>> fillers = new Dictionary<string, Action<Form, string>>
-        {
-            { "120060803", Reconciliation.FillSelection }, { "120060805", Reconciliation.FillOpenItems }, { "10000006", Reconciliation.FillReconciliation },
-            { "191", PrintDocuments.FillList },
-        };
 
         /// <summary>SAP's own action for a button of a system form, by form type: false when it did not succeed (ActionSuccess).</summary>
         static readonly Dictionary<string, Func<Form, string, bool>> buttons = new Dictionary<string, Func<Form, string, bool>>
@@ -150,8 +165,8 @@ namespace SAPbouiCOM
             string xml = FormXml(type);
             if (xml == null) throw new System.Runtime.InteropServices.COMException("Form - Not found: system form " + type);
             var f = Batch.Load(app, xml)[0];
-            Action<Form, string> fill;
-            if (fillers.TryGetValue(type, out fill)) fill(f, key);
+            Action<Form, string> load;
+            if (loads.TryGetValue(type, out load)) load(f, key);
             UserActions.Raise(f, BoEventTypes.et_FORM_LOAD, "", "", 0, null);
             f.Visible = true;
             if (f.UDFFormUID.Length > 0) f.Select();
@@ -202,11 +217,25 @@ namespace SAPbouiCOM
         static readonly Dictionary<string, string[]> objects = new Dictionary<string, string[]>
         {
             { "1", new[] { "OACT", "AcctCode" } }, { "2", new[] { "OCRD", "CardCode" } }, { "4", new[] { "OITM", "ItemCode" } },
-            { "13", new[] { "OINV", "DocEntry" } }, { "14", new[] { "ORIN", "DocEntry" } }, { "18", new[] { "OPCH", "DocEntry" } },
+            { "10", new[] { "OCRG", "GroupCode" } }, { "13", new[] { "OINV", "DocEntry" } }, { "14", new[] { "ORIN", "DocEntry" } }, { "18", new[] { "OPCH", "DocEntry" } },
             { "19", new[] { "ORPC", "DocEntry" } }, { "24", new[] { "ORCT", "DocEntry" } }, { "30", new[] { "OJDT", "TransId" } },
             { "37", new[] { "OCRN", "CurrCode" } }, { "46", new[] { "OVPM", "DocEntry" } }, { "64", new[] { "OWHS", "WhsCode" } },
-            { "112", new[] { "ODRF", "DocEntry" } },
+            { "20", new[] { "OPDN", "DocEntry" } }, { "73", new[] { "OSCN", "ItemCode" } }, { "112", new[] { "ODRF", "DocEntry" } },
+            { "147", new[] { "OPYM", "PayMethCod" } }, { "215", new[] { "OPDT", "TextCode" } },
         };
+
+        /// <summary>SAP's list form of a choose-from-list, by object type, where the add-ons hook it (73: catalogue numbers).</summary>
+        static readonly Dictionary<string, string> listForms = new Dictionary<string, string> { { "73", "10072" } };
+
+        /// <summary>Opens the list form of the choose-from-list's object (active while the user picks), or null.</summary>
+        internal static Form ChooseFromListForm(Application app, ChooseFromList cfl)
+        {
+            string type;
+            if (!listForms.TryGetValue(cfl.ObjectType, out type)) return null;
+            var f = app.Forms.Open(null, type, "List of Objects", false);
+            f.Visible = true;
+            return f;
+        }
 
         /// <summary>The objects of the list's type whose key (or alias) equals the value ("abc*": starts with); null if none.</summary>
         internal static DataTable ChooseFromListSelect(ChooseFromList cfl, string alias, string value)

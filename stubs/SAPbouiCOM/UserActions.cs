@@ -97,6 +97,9 @@ namespace SAPbouiCOM
             ClickItem(arrow, BoCellClickType.ct_Regular);
         }
 
+        /// <summary>Waits until the work the user's actions set off on the add-on's own threads has finished (as each console line does).</summary>
+        public static void Wait() { AddOnThreads.WaitAll(); }
+
         /// <summary>The answer (button number) the next message box gets.</summary>
         public static void Answer(int button) { lock (Client.Answers) Client.Answers.Enqueue(button); }
 
@@ -315,6 +318,7 @@ namespace SAPbouiCOM
             bool ok = Raise(f, et, m.ItemOf.UniqueID, c.UniqueID, row, () =>
             {
                 m.Focus(c, row);
+                if (type == BoCellClickType.ct_Double) SystemForms.DoubleClicked(f, m.ItemOf.UniqueID, row);
                 if (m.SelectionMode != BoMatrixSelect.ms_None)
                 {
                     bool multi = (mod & (BoModifiersEnum.mt_CTRL | BoModifiersEnum.mt_SHIFT)) != 0 && m.SelectionMode == BoMatrixSelect.ms_Auto;
@@ -341,7 +345,7 @@ namespace SAPbouiCOM
                 case BoFormItemTypes.it_EXTEDIT:
                     f.ActiveItem = item.UniqueID;
                     RaiseAfter(f, BoEventTypes.et_GOT_FOCUS, item.UniqueID, "", 0);
-                    item.Value = DbDate.Read(item.Bind, value);
+                    item.Value = ShownDate.Typed(item.ItemSlot(), value);
                     Changed(item);
                     Leave(f, item.UniqueID, "", 0, item.CflUid, item.CflAlias, value);
                     break;
@@ -395,6 +399,7 @@ namespace SAPbouiCOM
         /// <summary>
         /// The user picks from a choose-from-list: et_CHOOSE_FROM_LIST before, then after with the object(s) of the
         /// list's type whose key (the alias) is the typed value ("abc*" = starting with); none found = cancelled.
+        /// Where SAP shows the list in a form the add-on hooks, that form is open for the pick and closes after it.
         /// </summary>
         static void ChooseFromList(Form f, string itemUid, string colUid, int row, string cflUid, string alias, string value)
         {
@@ -402,7 +407,9 @@ namespace SAPbouiCOM
             var before = CflEvent(f, itemUid, colUid, row, cflUid, true, null);
             if (!f.App.FireItemEvent(before)) return;
             var selected = value.Length == 0 ? null : SystemForms.ChooseFromListSelect(cfl, alias, value);
+            var list = value.Length == 0 ? null : SystemForms.ChooseFromListForm(f.App, cfl);
             f.App.FireItemEvent(CflEvent(f, itemUid, colUid, row, cflUid, false, selected));
+            if (list != null) CloseForm(list);
         }
 
         static ChooseFromListEvent CflEvent(Form f, string item, string col, int row, string cfl, bool before, DataTable selected)
@@ -488,7 +495,7 @@ namespace SAPbouiCOM
             switch (i.Type)
             {
                 case BoFormItemTypes.it_EDIT:
-                case BoFormItemTypes.it_EXTEDIT: return i.Value;
+                case BoFormItemTypes.it_EXTEDIT: return ShownDate.Show(i.ItemSlot(), i.Value);
                 case BoFormItemTypes.it_COMBO_BOX:
                 case BoFormItemTypes.it_PANE_COMBO_BOX:
                     var s = i.ValidValues.Find(i.Value);

@@ -20,7 +20,7 @@ namespace SAPbouiCOM
             if (uid == "2") { UserActions.CloseForm(f); return true; }
             if (uid != "1") return true;
             Func<string, string> v = i => f.Items.Item(i).Value.Replace("'", "''");
-            string criteria = string.Join("|", v("3").Split(' ')[0], v("11"), v("13"), DbDate.FromShown(v("10000080")), DbDate.FromShown(v("10000081")));
+            string criteria = string.Join("|", v("3").Split(' ')[0], v("11"), v("13"), ShownDate.FromShown(v("10000080")), ShownDate.FromShown(v("10000081")));
             SystemForms.Open(f.App, "191", criteria);
             return true;
         }
