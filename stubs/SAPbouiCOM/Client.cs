@@ -59,13 +59,13 @@ namespace SAPbouiCOM
             }
         }
 
-        /// <summary>The user's answer to a message box: the next queued one (a box the start raises waits for the console's first lines).</summary>
         /// <summary>
         /// SAP's client does one thing at a time: a menu an add-on's thread activates runs to its end (its forms and their
         /// events) before the client takes another menu or closes a form.
         /// </summary>
         internal static readonly object Busy = new object();
 
+        /// <summary>The user's answer to a message box: the next queued one (a box the start raises waits for the console's first lines).</summary>
         internal static bool NextAnswer(out int answer)
         {
             LeadingAnswersRead.WaitOne();

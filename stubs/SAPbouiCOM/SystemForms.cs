@@ -237,6 +237,13 @@ namespace SAPbouiCOM
             return f;
         }
 
+        /// <summary>The table of a choose-from-list's objects, or null.</summary>
+        internal static string ObjectTable(ChooseFromList cfl)
+        {
+            string[] obj;
+            return objects.TryGetValue(cfl.ObjectType, out obj) ? obj[0] : null;
+        }
+
         /// <summary>The objects of the list's type whose key (or alias) equals the value ("abc*": starts with); null if none.</summary>
         internal static DataTable ChooseFromListSelect(ChooseFromList cfl, string alias, string value)
         {

@@ -382,7 +382,7 @@ namespace SAPbouiCOM
                     m.SetCell(c, row, value);
                     Changed(m.ItemOf);
                     Leave(f, m.ItemOf.UniqueID, c.UniqueID, row, c.ChooseFromListUID, c.ChooseFromListAlias, value);
-                    if (f.Type > 0 && c.Bind.IsDb) EntryRow(m, c);
+                    if (f.Type > 0 && c.Bind.IsDb && c.ChooseFromListUID.Length > 0 && string.Equals(SystemForms.ObjectTable(f.ChooseFromLists.Item(c.ChooseFromListUID)), c.Bind.TableName, StringComparison.OrdinalIgnoreCase)) EntryRow(m, c);
                     break;
                 case BoFormItemTypes.it_COMBO_BOX:
                     var vv = Pick(c.ValidValues, value);
@@ -421,8 +421,8 @@ namespace SAPbouiCOM
         }
 
         /// <summary>
-        /// A value chosen in a SAP form's matrix column bound to a DB data source: the data source holds the records of the
-        /// matrix's values, and the matrix keeps an empty last row for the next entry.
+        /// A value chosen in a SAP form's list of objects (a matrix column bound to the table its choose-from-list picks from):
+        /// the data source holds the records of the matrix's values, and the matrix keeps an empty last row for the next entry.
         /// </summary>
         static void EntryRow(Matrix m, Column c)
         {

@@ -161,6 +161,7 @@ namespace Program.Tests
             UserActions.Click("CALLAZA_MRIAD", 1, "Col9");
             UserActions.Click("CALLAZA_MRIAD", 2, "Col9");
             UserActions.Click("CALLAZA_BHIV");
+            UserActions.Wait();
 
             Assert.Equal("2", start.Scalar("SELECT COUNT(*) FROM OITR WHERE Canceled='N'"));
             Assert.Equal("1 2", string.Join(" ", new[] { 1, 2 }.Select(l => start.Scalar("SELECT U_WELRILIO_ReconNum FROM [@WELRILIO_BFAKT1] WHERE LineId=" + l))));
@@ -177,11 +178,8 @@ namespace Program.Tests
             int log = UserActions.Log.Count;
 
             UserActions.Click("CALLAZA_BZOZ");
-            // the report is made on the add-on's own thread
-            string record = null;
-            for (int i = 0; i < 100 && record == null; i++, System.Threading.Thread.Sleep(100))
-                record = Directory.Exists(reports) ? Directory.GetFiles(reports, "Faktor_*.txt").Select(File.ReadAllText).FirstOrDefault() : null;
-            Assert.Contains("parameter DocNum: 1", record);
+            UserActions.Wait();
+            Assert.Contains("parameter DocNum: 1", File.ReadAllText(Directory.GetFiles(reports, "Faktor_*.txt").Single()));
 
             UserActions.Click("CALLAZA_BTL");
             UserActions.Click("1");
