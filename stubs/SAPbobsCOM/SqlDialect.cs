@@ -128,7 +128,8 @@ namespace SAPbobsCOM
         {
             st = Normalize(st).Trim();
             Match m;
-            if (st.Length == 0 || Regex.IsMatch(st, @"^(PRINT|USE)\b|^SET\s+(ANSI_\w+|NOCOUNT|QUOTED_IDENTIFIER|DATEFORMAT|ARITHABORT|XACT_ABORT|CONCAT_NULL\w*|LANGUAGE)\b", I))
+            // server logins (ALTER LOGIN): the company file has none, every login connects to it
+            if (st.Length == 0 || Regex.IsMatch(st, @"^(PRINT|USE)\b|^SET\s+(ANSI_\w+|NOCOUNT|QUOTED_IDENTIFIER|DATEFORMAT|ARITHABORT|XACT_ABORT|CONCAT_NULL\w*|LANGUAGE)\b|^ALTER\s+LOGIN\b", I))
                 return Empty;
             if ((m = Regex.Match(st, @"^IF\b", I)).Success) return If(db, st.Substring(m.Length), lits);
             if ((m = Regex.Match(st, @"^BEGIN\b(?!\s+TRAN)(.*)\bEND$", I)).Success) return RunProtected(db, m.Groups[1].Value, lits);

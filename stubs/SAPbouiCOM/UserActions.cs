@@ -168,7 +168,7 @@ namespace SAPbouiCOM
                 case BoFormItemTypes.it_BUTTON:
                     var mode = f.Mode;
                     bool saved = true;
-                    if (Raise(f, BoEventTypes.et_ITEM_PRESSED, item.UniqueID, "", 0, () => saved = SaveDocument(f, item.UniqueID), false, BoModifiersEnum.mt_None, () => saved) && saved)
+                    if (Raise(f, BoEventTypes.et_ITEM_PRESSED, item.UniqueID, "", 0, () => { saved = SaveDocument(f, item.UniqueID); if (saved && item.UniqueID == "1" && f.Mode == BoFormMode.fm_UPDATE_MODE) f.Mode = BoFormMode.fm_OK_MODE; }, false, BoModifiersEnum.mt_None, () => saved) && saved)
                         StandardButton(f, item.UniqueID, mode);
                     break;
                 case BoFormItemTypes.it_CHECK_BOX:

@@ -510,6 +510,7 @@ namespace CALLAZA.AB1A {
 
                     CALLAZA_p_FormDataSupply.CALLAZA_m_RefreshDataSupply();
                     CALLAZA_p_FormDataSupply.CALLAZA_m_RefreshItemsValues(0);
+                    CALLAZA_p_Items["CALLAZA_ERPTP"].CALLAZA_p_ValueConverted = CALLAZA_p_Bussiness.CALLAZA_p_GlobalCrypting.CALLAZA_m_DecryptDataG("G", CALLAZA_p_Items["CALLAZA_ERPTP"].CALLAZA_p_ValueConverted);
 
                     if (callaza_l_clsRecordResult.CALLAZA_p_IsError)
                     {
