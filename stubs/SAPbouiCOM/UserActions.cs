@@ -250,11 +250,14 @@ namespace SAPbouiCOM
                     m.SelectRow(row, !(multi && m.IsRowSelected(row)), multi);
                 }
             }, false, mod);
-            if (ok && type == BoCellClickType.ct_Regular && c.Type == BoFormItemTypes.it_CHECK_BOX && Editable(c, row))
+            if (!ok || type != BoCellClickType.ct_Regular) return;
+            // a pressed cell: an editable check box toggles
+            if (c.Type == BoFormItemTypes.it_CHECK_BOX && Editable(c, row))
             {
                 var cb = (CheckBox)c.Cells.Item(row).Specific;
                 Raise(f, BoEventTypes.et_ITEM_PRESSED, m.ItemOf.UniqueID, c.UniqueID, row, () => { cb.Checked = !cb.Checked; Changed(m.ItemOf); }, true, mod);
             }
+            else Raise(f, BoEventTypes.et_ITEM_PRESSED, m.ItemOf.UniqueID, c.UniqueID, row, null, false, mod);
         }
 
         static void SetItem(Item item, string value)

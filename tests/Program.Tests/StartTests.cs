@@ -82,7 +82,7 @@ namespace Program.Tests
     /// </summary>
     public sealed class ProgramStart : IDisposable
     {
-        private static readonly string[] DataFolders = { "MainForms", "MainMenu", "MainMessages", "MainSchema", "MainSqlSource", "INTRASTAT", "LEGVYKAZY", "MAJETOK", "BANKA" };
+        private static readonly string[] DataFolders = { "MainForms", "MainMenu", "MainMessages", "MainSchema", "MainSqlSource", "MainTemplates", "INTRASTAT", "LEGVYKAZY", "MAJETOK", "BANKA" };
         public readonly string Folder;
         public SAPbouiCOM.Application App { get; private set; }
         public CALLAZA.AB1A.CALLAZA_MainAddOn Main { get; private set; }

@@ -166,7 +166,8 @@ namespace CALLAZA.AB1A
                     callaza_l_clsSmtp.Port = callaza_i_iPort;
                 }
 
-                callaza_l_clsSmtp.UseDefaultCredentials = callaza_i_bUseDefaultCredentials;
+                // Mono has no default (Windows logon) credentials and refuses to be asked for them
+                if (Type.GetType("Mono.Runtime") == null) callaza_l_clsSmtp.UseDefaultCredentials = callaza_i_bUseDefaultCredentials;
 
                 if (!callaza_i_bUseDefaultCredentials)
                 {

@@ -209,8 +209,8 @@ namespace CALLAZA.AB1A
 				string s			= "";
 				switch (pVal.ItemUID)
 				{
-					case "CALLAZA_HSMYN":
-						bYN = (bool) CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(base.CALLAZA_p_SboForm,"CALLAZA_HSMYN");
+					case "CALLAZA_HSMYN": // a pressed check box changes after this event: its new value is the other one
+						bYN = !(bool) CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(base.CALLAZA_p_SboForm,"CALLAZA_HSMYN");
 						if (bYN)
 						{
 							alEnableItems.Clear();
@@ -240,7 +240,7 @@ namespace CALLAZA.AB1A
 						}
 					break;
 					case "CALLAZA_HSMDC":
-						bDC = (bool) CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(base.CALLAZA_p_SboForm,"CALLAZA_HSMDC");
+						bDC = !(bool) CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(base.CALLAZA_p_SboForm,"CALLAZA_HSMDC");
 						alEnableItems.Clear();
 						alEnableItems.Add("CALLAZA_ESMUS");
 						alEnableItems.Add("CALLAZA_ESMPA");
@@ -255,7 +255,7 @@ namespace CALLAZA.AB1A
 					case "CALLAZA_BS5M":
 					case "CALLAZA_BS6M":
 						CALLAZA_m_HighlightItems(ref this.callaza_i_alHighLight,"normal");
-						sSGWORKDesc = pVal.ItemUID.Substring(6,1);
+						sSGWORKDesc = pVal.ItemUID.Substring(10,1);
 						foreach (Hashtable htSegment in this.callaza_i_alWork)
 						{
 							if (htSegment["INDEX"].ToString() == sSGWORKDesc)
@@ -325,7 +325,7 @@ namespace CALLAZA.AB1A
 					break;
 
 					case "CALLAZA_HYES": //Acceptation of terms
-						this.callaza_i_bAccept = (bool) CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(base.CALLAZA_p_SboForm,"CALLAZA_HYES");
+						this.callaza_i_bAccept = !(bool) CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(base.CALLAZA_p_SboForm,"CALLAZA_HYES");
 						base.CALLAZA_p_Items["CALLAZA_BDFLR"].CALLAZA_p_SboItem.Enabled = this.callaza_i_bAccept;
 					break;
 
