@@ -183,6 +183,13 @@ namespace CALLAZA.AB1A
                     callaza_l_clsSegment.CALLAZA_p_Class = callaza_i_clsAddOn_KB;
                     callaza_i_clsMainAddOn.CALLAZA_p_Segments[callaza_l_sAddOnCode].Add(callaza_l_clsSegment);
 
+                    // the segments' versions count as the upgrade wizard counts them
+                    foreach (List<CALLAZA.Base.MainAddOn.CALLAZA_Segment> callaza_l_alSegment in callaza_i_clsMainAddOn.CALLAZA_p_Segments.Values)
+                    {
+                        callaza_i_clsMainAddOn.CALLAZA_p_AllSegmentsUpgraded &= callaza_l_alSegment[0].CALLAZA_p_Class.CALLAZA_p_AddOnAllOK;
+                        callaza_i_clsMainAddOn.CALLAZA_p_UpgradeNotCompleted |= callaza_l_alSegment[0].CALLAZA_p_Class.CALLAZA_p_AddOnWasActive && !callaza_l_alSegment[0].CALLAZA_p_Class.CALLAZA_p_AddOnAllOK;
+                    }
+
                     if (callaza_i_clsMainAddOn.CALLAZA_p_AllSegmentsUpgraded)
                     {
                         callaza_i_clsAddOn.CALLAZA_p_Bussiness.CALLAZA_m_DeleteMenuItem(
