@@ -141,6 +141,9 @@ namespace CALLAZA.BANKA
                 base.CALLAZA_p_AddOnDataset = callaza_l_dstResource;
                 base.CALLAZA_p_AddOnVersion = callaza_l_dstResource.Tables["Addon"].Rows[0]["addonversion"].ToString();
             }
+            //Installed under its own name in its folder of the main add-on (the upgrade's data actions look there for licence files)
+            base.CALLAZA_p_AddOnOldName = base.CALLAZA_p_AddOnName;
+            base.CALLAZA_p_AddOnOldPath = "";
         }
 
         /// <summary>

@@ -1915,7 +1915,12 @@ namespace CALLAZA.AB1A
 					if (bReturn == true)
 					{
 						string sLog;
-						CALLAZA_DBEXEC.CALLAZA_m_ExecBatch(CALLAZA_p_AddOn, this, callaza_a_htTemp, out sLog);
+						if (!CALLAZA_DBEXEC.CALLAZA_m_ExecBatch(CALLAZA_p_AddOn, this, callaza_a_htTemp, out sLog))
+						{
+							bReturn = false;
+							CALLAZA_UpgradeLog.CALLAZA_m_ErrorWriteLog(callaza_i_swLog, (CALLAZA_AddOn)callaza_i_clsAddOn, sLog);
+							CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(sLog, 1, "", "", "");
+						}
 					}
 				}
 			}
