@@ -61,6 +61,10 @@ namespace CALLAZA.AB1A
 			{
 				Application.Run( new CALLAZA_StartForm());
 			}
+			catch(ObjectDisposedException)
+			{
+				// a refused start: Application.Exit() closed the start form while it was loading (Mono then runs a disposed form)
+			}
 			catch(Exception ex)
 			{
 				MessageBox.Show(ex.Message);	
