@@ -1,5 +1,6 @@
 using System;
 using System.Configuration;
+using System.Runtime.Serialization;
 using System.ServiceModel;
 using System.Xml.Serialization;
 
@@ -13,12 +14,14 @@ namespace CALLAZA.Base.VatService
         internal const string DefaultUrl = "http://127.0.0.1:8080/taxation_customs/vies/services/checkVatService";
     }
 
+    // Mono's WCF reads the answer with the DataContractSerializer: the codes' names are given for it too
     [XmlType(Namespace = callaza_VatNs.Types)]
+    [DataContract(Namespace = callaza_VatNs.Types)]
     public enum matchCode
     {
-        [XmlEnum("1")] Item1,
-        [XmlEnum("2")] Item2,
-        [XmlEnum("3")] Item3
+        [XmlEnum("1")] [EnumMember(Value = "1")] Item1,
+        [XmlEnum("2")] [EnumMember(Value = "2")] Item2,
+        [XmlEnum("3")] [EnumMember(Value = "3")] Item3
     }
 
     [ServiceContract(Namespace = "urn:ec.europa.eu:taxud:vies:services:checkVat")]
