@@ -1,5 +1,6 @@
 // Stand-in for SAP Business One's client / UI API (SAPbouiCOM): the client's own menus and system forms (main
-// menu 169, About 999999 opened by menu 257), what its system menus do, and its choose-from-list lookup.
+// menu 169, About 999999 opened by menu 257, and each form file under SystemForms/ opened by its SAP menu), what its
+// system menus do (find, add, record navigation, remove), and its choose-from-list lookup.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -51,12 +52,145 @@ namespace SAPbouiCOM
         internal static void MenuAction(Application app, string uid)
         {
             Form active = app.Forms.Active;
+            var udo = active == null ? null : ObjectForms.Udo(active);
+            string type;
             switch (uid)
             {
                 case "257": About(app); break;
-                case "1281": if (active != null && active.TypeEx != "169") active.Mode = BoFormMode.fm_FIND_MODE; break;
-                case "1282": if (active != null && active.TypeEx != "169") active.Mode = BoFormMode.fm_ADD_MODE; break;
+                case "1281":
+                case "1282":
+                    if (active == null || active.TypeEx == "169") break;
+                    if (udo != null) ObjectForms.Clear(active);
+                    active.Mode = uid == "1281" ? BoFormMode.fm_FIND_MODE : BoFormMode.fm_ADD_MODE;
+                    break;
+                case "1288": case "1289": case "1290": case "1291": if (udo != null) ObjectForms.Navigate(active, udo, uid); break;
+                case "1283": if (udo != null) ObjectForms.Remove(active, udo); break;
+                default: if (FormsByMenu.TryGetValue(uid, out type)) Open(app, type); break;
             }
+        }
+
+        // ---- SAP's system forms: one form file each (SystemForms/<FormType>.srf, an embedded resource) ----------
+        /// <summary>What "1" in add or update mode writes on a system form, by form type: the saver returns the new key.</summary>
+        static readonly Dictionary<string, Func<Form, string>> savers = new Dictionary<string, Func<Form, string>>
+        {
+        };
+
+        /// <summary>
+        /// What SAP fills into a system form when it opens, before its FORM_LOAD (the key: the record it shows, or null),
+        /// and what it does on a double-click on an item or matrix row.
+        /// </summary>
+        static readonly Dictionary<string, Action<Form, string>> loads = new Dictionary<string, Action<Form, string>>
+        {
+            { "155", (f, key) => PriceListsForm.Load(f) }, { "608", (f, key) => SelectionCriteriaForm.Load(f) },
+            { "120060803", Reconciliation.FillSelection }, { "120060805", Reconciliation.FillOpenItems }, { "10000006", Reconciliation.FillReconciliation },
+            { "191", PrintDocuments.FillList },
+        };
+
+        static readonly Dictionary<string, Action<Form, string, int>> doubleClicks = new Dictionary<string, Action<Form, string, int>>
+        {
+            { "155", PriceListsForm.DoubleClick },
+        };
+
+        internal static void DoubleClicked(Form f, string item, int row)
+        {
+            Action<Form, string, int> a;
+            if (doubleClicks.TryGetValue(f.TypeEx, out a)) a(f, item, row);
+        }
+
+        internal static Func<Form, string> Saver(string formType)
+        {
+            Func<Form, string> s;
+            return savers.TryGetValue(formType, out s) ? s : null;
+        }
+
+        /// <summary>SAP's own action for a button of a system form, by form type: false when it did not succeed (ActionSuccess).</summary>
+        static readonly Dictionary<string, Func<Form, string, bool>> buttons = new Dictionary<string, Func<Form, string, bool>>
+        {
+            { "120060803", Reconciliation.SelectionPressed }, { "120060805", Reconciliation.ReconcilePressed }, { "10000006", Reconciliation.CancelPressed },
+            { "0", Reconciliation.MessagePressed }, { "184", PrintDocuments.SelectionPressed }, { "191", PrintDocuments.PrintPressed },
+        };
+
+        internal static bool Press(Form f, string uid)
+        {
+            Func<Form, string, bool> b;
+            return !buttons.TryGetValue(f.TypeEx, out b) || b(f, uid);
+        }
+
+        /// <summary>A system form whose buttons do what its action says (no standard close on "1" or "2").</summary>
+        internal static bool OwnButtons(string formType) { return buttons.ContainsKey(formType); }
+
+        static Dictionary<string, string> formsByMenu, formsByObject;
+
+        /// <summary>The SAP menus that open a system form (the form file's stand-in attribute menu="uid[,uid]").</summary>
+        static Dictionary<string, string> FormsByMenu { get { Scan(); return formsByMenu; } }
+
+        static void Scan()
+        {
+            if (formsByMenu != null) return;
+            formsByMenu = new Dictionary<string, string>(); formsByObject = new Dictionary<string, string>();
+            foreach (string res in typeof(SystemForms).Assembly.GetManifestResourceNames().Where(n => n.StartsWith("SystemForms.") && n.EndsWith(".srf")))
+            {
+                string type = res.Substring(12, res.Length - 16);
+                var form = System.Xml.Linq.XDocument.Parse(FormXml(type)).Descendants().First(e => e.Name.LocalName == "form");
+                var menu = form.Attribute("menu");
+                if (menu != null) foreach (string m in menu.Value.Split(',')) formsByMenu[m.Trim()] = type;
+                var obj = form.Attribute("ObjectType");
+                if (obj != null) formsByObject[obj.Value] = type;
+            }
+        }
+
+        /// <summary>A link to an object (its type and key) opens the system form that shows that object, if the stand-in has one.</summary>
+        internal static void OpenLinked(Application app, string objectType, string key)
+        {
+            Scan();
+            string type;
+            if (key.Length > 0 && formsByObject.TryGetValue(objectType ?? "", out type)) Open(app, type, key);
+        }
+
+        static string FormXml(string type)
+        {
+            using (var s = typeof(SystemForms).Assembly.GetManifestResourceStream("SystemForms." + type + ".srf"))
+            {
+                if (s == null) return null;
+                using (var r = new System.IO.StreamReader(s)) return r.ReadToEnd();
+            }
+        }
+
+        /// <summary>
+        /// Opens a SAP system form from its form file (uid F_n), filled as SAP fills it: et_FORM_LOAD, then it is shown and active; a form whose
+        /// header table has user-defined fields opens its user-defined-fields form (type minus the form type) beside it.
+        /// </summary>
+        internal static Form Open(Application app, string type, string key = null)
+        {
+            string xml = FormXml(type);
+            if (xml == null) throw new System.Runtime.InteropServices.COMException("Form - Not found: system form " + type);
+            var f = Batch.Load(app, xml)[0];
+            Action<Form, string> load;
+            if (loads.TryGetValue(type, out load)) load(f, key);
+            UserActions.Raise(f, BoEventTypes.et_FORM_LOAD, "", "", 0, null);
+            f.Visible = true;
+            if (f.UDFFormUID.Length > 0) f.Select();
+            return f;
+        }
+
+        /// <summary>The user-defined-fields form of a system form: an edit item per U_ field of the header table, on the same data source.</summary>
+        internal static Form UdfForm(Form main)
+        {
+            var head = (DBDataSource)main.DataSources.DBDataSources.Item(0);
+            var fields = Db.Select("SELECT \"AliasID\" FROM \"CUFD\" WHERE \"TableID\" = '" + head.TableName.Replace("'", "''") + "' ORDER BY \"FieldID\"");
+            if (fields.Count == 0) return null;
+            var f = main.App.Forms.Open(null, "-" + main.TypeEx, main.Title + " - User-Defined Fields", false);
+            f.DataSources.DBDataSources.Attach(head);
+            int top = 5;
+            foreach (var field in fields)
+            {
+                var i = f.Items.Add("U_" + field["AliasID"], BoFormItemTypes.it_EDIT);
+                i.Left = 120; i.Top = top; top += 15;
+                i.Bind.SetBound(true, head.TableName, "U_" + field["AliasID"]);
+            }
+            UserActions.Raise(f, BoEventTypes.et_FORM_LOAD, "", "", 0, null);
+            f.Visible = true;
+            return f;
         }
 
         /// <summary>The About form: installation number (69), system number (77) and hardware key (79).</summary>
@@ -83,11 +217,25 @@ namespace SAPbouiCOM
         static readonly Dictionary<string, string[]> objects = new Dictionary<string, string[]>
         {
             { "1", new[] { "OACT", "AcctCode" } }, { "2", new[] { "OCRD", "CardCode" } }, { "4", new[] { "OITM", "ItemCode" } },
-            { "13", new[] { "OINV", "DocEntry" } }, { "14", new[] { "ORIN", "DocEntry" } }, { "18", new[] { "OPCH", "DocEntry" } },
+            { "10", new[] { "OCRG", "GroupCode" } }, { "13", new[] { "OINV", "DocEntry" } }, { "14", new[] { "ORIN", "DocEntry" } }, { "18", new[] { "OPCH", "DocEntry" } },
             { "19", new[] { "ORPC", "DocEntry" } }, { "24", new[] { "ORCT", "DocEntry" } }, { "30", new[] { "OJDT", "TransId" } },
             { "37", new[] { "OCRN", "CurrCode" } }, { "46", new[] { "OVPM", "DocEntry" } }, { "64", new[] { "OWHS", "WhsCode" } },
-            { "112", new[] { "ODRF", "DocEntry" } },
+            { "20", new[] { "OPDN", "DocEntry" } }, { "73", new[] { "OSCN", "ItemCode" } }, { "112", new[] { "ODRF", "DocEntry" } },
+            { "147", new[] { "OPYM", "PayMethCod" } }, { "215", new[] { "OPDT", "TextCode" } },
         };
+
+        /// <summary>SAP's list form of a choose-from-list, by object type, where the add-ons hook it (73: catalogue numbers).</summary>
+        static readonly Dictionary<string, string> listForms = new Dictionary<string, string> { { "73", "10072" } };
+
+        /// <summary>Opens the list form of the choose-from-list's object (active while the user picks), or null.</summary>
+        internal static Form ChooseFromListForm(Application app, ChooseFromList cfl)
+        {
+            string type;
+            if (!listForms.TryGetValue(cfl.ObjectType, out type)) return null;
+            var f = app.Forms.Open(null, type, "List of Objects", false);
+            f.Visible = true;
+            return f;
+        }
 
         /// <summary>The objects of the list's type whose key (or alias) equals the value ("abc*": starts with); null if none.</summary>
         internal static DataTable ChooseFromListSelect(ChooseFromList cfl, string alias, string value)

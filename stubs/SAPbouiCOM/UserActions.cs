@@ -12,7 +12,7 @@ namespace SAPbouiCOM
 {
     /// <summary>
     /// Stand-in only: the user's actions on the client, as the console takes them (menu, form, set, cell, click,
-    /// show, answer). Each raises the events SAP raises, to the handlers the add-on registered: BeforeAction true,
+    /// dblclick, rightclick, link, show, answer, dialog, language, company). Each raises the events SAP raises, to the handlers the add-on registered: BeforeAction true,
     /// then, if no handler cleared BubbleEvent, SAP's own action and BeforeAction false with ActionSuccess true.
     /// </summary>
     public static class UserActions
@@ -68,8 +68,11 @@ namespace SAPbouiCOM
             else ClickItem(item, BoCellClickType.ct_Double);
         }
 
-        /// <summary>Right-clicks an item, or a matrix cell, of the active form (SAP's RightClickEvent, before and after).</summary>
-        public static void RightClick(string itemUid, int row = 0, string colUid = null)
+        /// <summary>
+        /// Right-clicks an item, or a matrix cell, of the active form (SAP's RightClickEvent, before and after); menuUid:
+        /// the entry the user picks from the context menu, between the two.
+        /// </summary>
+        public static void RightClick(string itemUid, int row = 0, string colUid = null, string menuUid = null)
         {
             var f = Active;
             var item = f.Items.Item(itemUid);
@@ -79,11 +82,74 @@ namespace SAPbouiCOM
                 FormUID = f.UniqueID, ItemUID = item.UniqueID, ColUID = colUid ?? "", Row = row,
                 EventType = BoEventTypes.et_RIGHT_CLICK, BeforeAction = before, ActionSuccess = !before
             };
-            if (f.App.FireRightClickEvent(info(true))) f.App.FireRightClickEvent(info(false));
+            if (!f.App.FireRightClickEvent(info(true))) return;
+            if (menuUid != null) f.App.ActivateMenuItem(menuUid);
+            f.App.FireRightClickEvent(info(false));
         }
 
+        /// <summary>Presses the link arrow of an item (its linked button), or of a matrix cell (MATRIX_LINK_PRESSED).</summary>
+        public static void Link(string itemUid, int row = 0, string colUid = null)
+        {
+            var item = Active.Items.Item(itemUid);
+            if (row > 0 && colUid != null) { ClickCell(((Matrix)item.Specific).Columns.Item(colUid), row, BoCellClickType.ct_Linked, BoModifiersEnum.mt_None); return; }
+            var arrow = item.Type == BoFormItemTypes.it_LINKED_BUTTON ? item : Active.Items.All.FirstOrDefault(i => i.Type == BoFormItemTypes.it_LINKED_BUTTON && i.LinkTo == itemUid);
+            if (arrow == null) throw new COMException("Item - No link arrow: " + itemUid);
+            ClickItem(arrow, BoCellClickType.ct_Regular);
+        }
+
+        /// <summary>Waits until the work the user's actions set off on the add-on's own threads has finished (as each console line does).</summary>
+        public static void Wait() { AddOnThreads.WaitAll(); }
+
         /// <summary>The answer (button number) the next message box gets.</summary>
-        public static void Answer(int button) { Client.Answers.Enqueue(button); }
+        public static void Answer(int button) { lock (Client.Answers) Client.Answers.Enqueue(button); }
+
+        /// <summary>The path the next file, folder or printer dialog of the add-on is answered with (OK).</summary>
+        public static void Dialog(string path) { lock (Client.Dialogs) Client.Dialogs.Enqueue(path); }
+
+        /// <summary>The user switches the client's language: the application's language-changed event.</summary>
+        public static void Language(int language)
+        {
+            App.Language = (BoLanguages)language;
+            App.FireAppEvent(BoAppEventTypes.aet_LanguageChanged);
+        }
+
+        /// <summary>The user changes the company: the application's company-changed event.</summary>
+        public static void Company() { App.FireAppEvent(BoAppEventTypes.aet_CompanyChanged); }
+
+        /// <summary>
+        /// Keys the add-on sends to the client (Application.SendKeys): characters type into the focused item or matrix
+        /// cell; {TAB} (also ^{TAB}) leaves it, as a user's Tab (choose-from-list, VALIDATE, LOST_FOCUS); other keys do nothing.
+        /// </summary>
+        internal static void SendKeys(Application app, string keys)
+        {
+            var f = app.Forms.Active;
+            var item = f == null ? null : f.Items.Find(f.ActiveItem);
+            if (item == null) return;
+            string text = System.Text.RegularExpressions.Regex.Replace(keys, @"[\^%+]*(\{[^}]*\}|[\^%+].)", "");
+            bool tab = keys.IndexOf("{TAB}", StringComparison.OrdinalIgnoreCase) >= 0;
+            if (item.Type == BoFormItemTypes.it_MATRIX)
+            {
+                var m = (Matrix)item.Specific;
+                var at = m.GetCellFocus();
+                if (at == null) return;
+                var c = m.Columns.All[at.ColumnIndex];
+                if (text.Length > 0) { m.SetCell(c, at.rowIndex, text); Changed(item); }
+                if (tab) Leave(f, item.UniqueID, c.UniqueID, at.rowIndex, c.ChooseFromListUID, c.ChooseFromListAlias, m.GetCell(c, at.rowIndex));
+            }
+            else
+            {
+                if (text.Length > 0) { item.Value = text; Changed(item); }
+                if (tab) Leave(f, item.UniqueID, "", 0, item.CflUid, item.CflAlias, item.Value);
+            }
+        }
+
+        /// <summary>The user leaves an edited field: its choose-from-list for the typed value, VALIDATE, then LOST_FOCUS.</summary>
+        static void Leave(Form f, string item, string col, int row, string cfl, string alias, string value)
+        {
+            if (cfl.Length > 0) ChooseFromList(f, item, col, row, cfl, alias, value);
+            if (Raise(f, BoEventTypes.et_VALIDATE, item, col, row, null, true))
+                RaiseAfter(f, BoEventTypes.et_LOST_FOCUS, item, col, row);
+        }
 
         /// <summary>The active form: its uid, type, title and mode, then each item's uid, type and value (matrices: their rows).</summary>
         public static string Show()
@@ -106,7 +172,7 @@ namespace SAPbouiCOM
             return string.Join(Environment.NewLine, lines);
         }
 
-        /// <summary>Runs one console line: menu, form, set, cell, click, dblclick, rightclick, show, answer.</summary>
+        /// <summary>Runs one console line: menu, form, set, cell, click, dblclick, rightclick, link, show, answer, dialog, language, company.</summary>
         public static void Run(string line)
         {
             var t = Split(line);
@@ -130,10 +196,17 @@ namespace SAPbouiCOM
                     break;
                 case "rightclick":
                     Need(t, 2, line);
-                    if (t.Count >= 4) RightClick(t[1], Int(t[2]), t[3]); else RightClick(t[1]);
+                    if (t.Count >= 4) RightClick(t[1], Int(t[2]), t[3], arg(4)); else RightClick(t[1], 0, null, arg(2));
+                    break;
+                case "link":
+                    Need(t, 2, line);
+                    if (t.Count >= 4) Link(t[1], Int(t[2]), t[3]); else Link(t[1]);
                     break;
                 case "show": Show(); break;
                 case "answer": Need(t, 2, line); Answer(Int(t[1])); break;
+                case "dialog": Need(t, 2, line); Dialog(rest(1)); break;
+                case "language": Need(t, 2, line); Language(Int(t[1])); break;
+                case "company": Company(); break;
                 default: throw new ArgumentException("unknown command: " + line);
             }
         }
@@ -155,20 +228,26 @@ namespace SAPbouiCOM
             if (!app.Forms.All.Contains(f)) throw new COMException("Form - Invalid Form: " + f.UniqueID);
             if (!Raise(f, BoEventTypes.et_FORM_CLOSE, "", "", 0, null)) return;
             if (app.Forms.All.Contains(f)) app.Forms.Remove(f);
+            if (f.Udf != null && app.Forms.All.Contains(f.Udf)) CloseForm(f.Udf);
         }
 
         internal static void ClickItem(Item item, BoCellClickType type)
         {
             var f = item.Form;
             if (!item.Visible || !item.Enabled) throw new COMException("Item - Can't click a disabled or hidden item: " + item.UniqueID);
-            if (type == BoCellClickType.ct_Double) { Raise(f, BoEventTypes.et_DOUBLE_CLICK, item.UniqueID, "", 0, null); return; }
+            if (type == BoCellClickType.ct_Double) { Raise(f, BoEventTypes.et_DOUBLE_CLICK, item.UniqueID, "", 0, null); if (item.Type != BoFormItemTypes.it_BUTTON && item.Type != BoFormItemTypes.it_LINKED_BUTTON) return; }
             if (!Raise(f, BoEventTypes.et_CLICK, item.UniqueID, "", 0, () => f.ActiveItem = item.UniqueID)) return;
             switch (item.Type)
             {
                 case BoFormItemTypes.it_BUTTON:
                     var mode = f.Mode;
                     bool saved = true;
-                    if (Raise(f, BoEventTypes.et_ITEM_PRESSED, item.UniqueID, "", 0, () => { saved = SaveDocument(f, item.UniqueID); if (saved && item.UniqueID == "1" && f.Mode == BoFormMode.fm_UPDATE_MODE) f.Mode = BoFormMode.fm_OK_MODE; }, false, BoModifiersEnum.mt_None, () => saved) && saved)
+                    // "1" in update mode: the form is in OK mode again when the after-event comes
+                    if (Raise(f, BoEventTypes.et_ITEM_PRESSED, item.UniqueID, "", 0, () =>
+                        {
+                            saved = SaveDocument(f, item.UniqueID) && SystemForms.Press(f, item.UniqueID);
+                            if (saved && item.UniqueID == "1" && f.Mode == BoFormMode.fm_UPDATE_MODE && !SystemForms.OwnButtons(f.TypeEx)) f.Mode = BoFormMode.fm_OK_MODE;
+                        }, false, BoModifiersEnum.mt_None, () => saved) && saved && !SystemForms.OwnButtons(f.TypeEx))
                         StandardButton(f, item.UniqueID, mode);
                     break;
                 case BoFormItemTypes.it_CHECK_BOX:
@@ -197,40 +276,40 @@ namespace SAPbouiCOM
         }
 
         /// <summary>
-        /// "1" on the form of a user-defined document (its ObjectType) in add or update mode: et_FORM_DATA_ADD/UPDATE
-        /// before, the bound matrices flushed and the DB data sources written to the UDO's tables, after with the key;
-        /// an added document leaves a fresh one in add mode. False: not saved.
+        /// "1" on the form of a user-defined object (its ObjectType) or of a SAP system form with a saver: in find mode
+        /// it loads the record typed; in add or update mode et_FORM_DATA_ADD/UPDATE before, the bound matrices flushed
+        /// and the records written, after with the key; an added record leaves a fresh form in add mode. False: not saved.
         /// </summary>
         static bool SaveDocument(Form f, string uid)
         {
             bool add = f.Mode == BoFormMode.fm_ADD_MODE;
-            var udo = uid == "1" && (add || f.Mode == BoFormMode.fm_UPDATE_MODE) ? UdoDocument.Find(f.BusinessObject.Type) : null;
-            if (udo == null) return true;
+            if (uid != "1" || !(add || f.Mode == BoFormMode.fm_UPDATE_MODE || f.Mode == BoFormMode.fm_FIND_MODE)) return true;
+            var saver = SystemForms.Saver(f.TypeEx);
+            var udo = saver == null ? ObjectForms.Udo(f) : null;
+            if (saver == null && udo == null) return true;
+            if (f.Mode == BoFormMode.fm_FIND_MODE) { if (udo != null) ObjectForms.Find(f, udo); return true; }
             var type = add ? BoEventTypes.et_FORM_DATA_ADD : BoEventTypes.et_FORM_DATA_UPDATE;
-            Func<bool, bool, string, BusinessObjectInfo> info = (before, success, key) => new BusinessObjectInfo
-            {
-                FormUID = f.UniqueID, FormTypeEx = f.TypeEx, Type = f.BusinessObject.Type, EventType = type,
-                BeforeAction = before, ActionSuccess = success, ObjectKey = key
-            };
-            if (!f.App.FireFormDataEvent(info(true, false, ""))) return false;
+            if (!f.App.FireFormDataEvent(ObjectForms.Info(f, type, true, ""))) return false;
             var matrices = f.Items.All.Where(i => i.Type == BoFormItemTypes.it_MATRIX).Select(i => (Matrix)i.Specific).ToList();
-            string entry;
+            string key;
             try
             {
                 matrices.ForEach(m => m.FlushToDataSource());
-                entry = UdoDocument.Save(f, udo, add);
+                key = saver != null ? saver(f) : ObjectForms.Save(f, udo, add);
             }
             catch (Exception e)
             {
                 f.App.StatusBar.SetText(e.Message);
-                f.App.FireFormDataEvent(info(false, false, ""));
+                var failed = ObjectForms.Info(f, type, false, "");
+                failed.ActionSuccess = false;
+                f.App.FireFormDataEvent(failed);
                 return false;
             }
-            f.BusinessObject.Key = "<DocumentParams><DocEntry>" + entry + "</DocEntry></DocumentParams>";
-            f.App.FireFormDataEvent(info(false, true, f.BusinessObject.Key));
+            var info = ObjectForms.Info(f, type, false, key);
+            f.BusinessObject.Key = info.ObjectKey;
+            f.App.FireFormDataEvent(info);
             if (!add) { f.Mode = BoFormMode.fm_OK_MODE; return true; }
-            foreach (DBDataSource ds in f.DataSources.DBDataSources) { ds.Clear(); ds.InsertRecord(0); }
-            matrices.ForEach(m => m.Clear());
+            ObjectForms.Clear(f);
             f.Mode = BoFormMode.fm_ADD_MODE;
             return true;
         }
@@ -244,20 +323,21 @@ namespace SAPbouiCOM
             bool ok = Raise(f, et, m.ItemOf.UniqueID, c.UniqueID, row, () =>
             {
                 m.Focus(c, row);
+                if (type == BoCellClickType.ct_Double) SystemForms.DoubleClicked(f, m.ItemOf.UniqueID, row);
                 if (m.SelectionMode != BoMatrixSelect.ms_None)
                 {
                     bool multi = (mod & (BoModifiersEnum.mt_CTRL | BoModifiersEnum.mt_SHIFT)) != 0 && m.SelectionMode == BoMatrixSelect.ms_Auto;
                     m.SelectRow(row, !(multi && m.IsRowSelected(row)), multi);
                 }
             }, false, mod);
+            var lb = c.ExtendedObject as LinkedButton;
+            if (ok && type == BoCellClickType.ct_Linked && lb != null) SystemForms.OpenLinked(f.App, lb.LinkedObjectType, m.GetCell(c, row));
             if (!ok || type != BoCellClickType.ct_Regular) return;
-            // a pressed cell: an editable check box toggles
-            if (c.Type == BoFormItemTypes.it_CHECK_BOX && Editable(c, row))
-            {
-                var cb = (CheckBox)c.Cells.Item(row).Specific;
-                Raise(f, BoEventTypes.et_ITEM_PRESSED, m.ItemOf.UniqueID, c.UniqueID, row, () => { cb.Checked = !cb.Checked; Changed(m.ItemOf); }, true, mod);
-            }
-            else Raise(f, BoEventTypes.et_ITEM_PRESSED, m.ItemOf.UniqueID, c.UniqueID, row, null, false, mod);
+            f.ActiveItem = m.ItemOf.UniqueID;
+            // SAP raises ITEM_PRESSED after the click on any cell; a check box the user may edit toggles
+            bool toggle = c.Type == BoFormItemTypes.it_CHECK_BOX && Editable(c, row);
+            var cb = toggle ? (CheckBox)c.Cells.Item(row).Specific : null;
+            Raise(f, BoEventTypes.et_ITEM_PRESSED, m.ItemOf.UniqueID, c.UniqueID, row, toggle ? () => { cb.Checked = !cb.Checked; Changed(m.ItemOf); } : (Action)null, toggle, mod);
         }
 
         static void SetItem(Item item, string value)
@@ -270,11 +350,9 @@ namespace SAPbouiCOM
                 case BoFormItemTypes.it_EXTEDIT:
                     f.ActiveItem = item.UniqueID;
                     RaiseAfter(f, BoEventTypes.et_GOT_FOCUS, item.UniqueID, "", 0);
-                    item.Value = value;
+                    item.Value = ShownDate.Typed(item.ItemSlot(), value);
                     Changed(item);
-                    if (item.CflUid.Length > 0) ChooseFromList(f, item.UniqueID, "", 0, item.CflUid, item.CflAlias, value);
-                    if (Raise(f, BoEventTypes.et_VALIDATE, item.UniqueID, "", 0, null, true))
-                        RaiseAfter(f, BoEventTypes.et_LOST_FOCUS, item.UniqueID, "", 0);
+                    Leave(f, item.UniqueID, "", 0, item.CflUid, item.CflAlias, value);
                     break;
                 case BoFormItemTypes.it_COMBO_BOX:
                 case BoFormItemTypes.it_PANE_COMBO_BOX:
@@ -304,12 +382,12 @@ namespace SAPbouiCOM
                 case BoFormItemTypes.it_EDIT:
                 case BoFormItemTypes.it_EXTEDIT:
                 case BoFormItemTypes.it_LINKED_BUTTON:
+                    f.ActiveItem = m.ItemOf.UniqueID;
                     RaiseAfter(f, BoEventTypes.et_GOT_FOCUS, m.ItemOf.UniqueID, c.UniqueID, row);
                     m.SetCell(c, row, value);
                     Changed(m.ItemOf);
-                    if (c.ChooseFromListUID.Length > 0) ChooseFromList(f, m.ItemOf.UniqueID, c.UniqueID, row, c.ChooseFromListUID, c.ChooseFromListAlias, value);
-                    if (Raise(f, BoEventTypes.et_VALIDATE, m.ItemOf.UniqueID, c.UniqueID, row, null, true))
-                        RaiseAfter(f, BoEventTypes.et_LOST_FOCUS, m.ItemOf.UniqueID, c.UniqueID, row);
+                    Leave(f, m.ItemOf.UniqueID, c.UniqueID, row, c.ChooseFromListUID, c.ChooseFromListAlias, value);
+                    if (f.Type > 0 && c.Bind.IsDb) EntryRow(m, c);
                     break;
                 case BoFormItemTypes.it_COMBO_BOX:
                     var vv = Pick(c.ValidValues, value);
@@ -326,6 +404,7 @@ namespace SAPbouiCOM
         /// <summary>
         /// The user picks from a choose-from-list: et_CHOOSE_FROM_LIST before, then after with the object(s) of the
         /// list's type whose key (the alias) is the typed value ("abc*" = starting with); none found = cancelled.
+        /// Where SAP shows the list in a form the add-on hooks, that form is open for the pick and closes after it.
         /// </summary>
         static void ChooseFromList(Form f, string itemUid, string colUid, int row, string cflUid, string alias, string value)
         {
@@ -333,7 +412,9 @@ namespace SAPbouiCOM
             var before = CflEvent(f, itemUid, colUid, row, cflUid, true, null);
             if (!f.App.FireItemEvent(before)) return;
             var selected = value.Length == 0 ? null : SystemForms.ChooseFromListSelect(cfl, alias, value);
+            var list = value.Length == 0 ? null : SystemForms.ChooseFromListForm(f.App, cfl);
             f.App.FireItemEvent(CflEvent(f, itemUid, colUid, row, cflUid, false, selected));
+            if (list != null) CloseForm(list);
         }
 
         static ChooseFromListEvent CflEvent(Form f, string item, string col, int row, string cfl, bool before, DataTable selected)
@@ -342,6 +423,24 @@ namespace SAPbouiCOM
             Fill(e, f, BoEventTypes.et_CHOOSE_FROM_LIST, item, col, row, before, false, BoModifiersEnum.mt_None);
             e.ActionSuccess = !before;
             return e;
+        }
+
+        /// <summary>
+        /// A value chosen in a SAP form's matrix column bound to a DB data source: the data source holds the records of the
+        /// matrix's values, and the matrix keeps an empty last row for the next entry.
+        /// </summary>
+        static void EntryRow(Matrix m, Column c)
+        {
+            var values = Enumerable.Range(1, m.RowCount).Select(r => m.GetCell(c, r)).Where(v => v.Length > 0).ToList();
+            var cond = new Conditions();
+            foreach (string v in values)
+            {
+                var k = cond.Add();
+                k.Alias = c.Bind.Alias; k.Operation = BoConditionOperation.co_EQUAL; k.CondVal = v; k.Relationship = BoConditionRelationship.cr_OR;
+            }
+            c.Bind.Dbds.Query(cond);
+            if (values.Count == 0) c.Bind.Dbds.Clear();
+            if (m.GetCell(c, m.RowCount).Length > 0) m.AddRow();
         }
 
         /// <summary>Raises an item event before and, if it bubbles, runs SAP's action and raises it after.</summary>
@@ -401,7 +500,7 @@ namespace SAPbouiCOM
             switch (i.Type)
             {
                 case BoFormItemTypes.it_EDIT:
-                case BoFormItemTypes.it_EXTEDIT: return i.Value;
+                case BoFormItemTypes.it_EXTEDIT: return ShownDate.Show(i.ItemSlot(), i.Value);
                 case BoFormItemTypes.it_COMBO_BOX:
                 case BoFormItemTypes.it_PANE_COMBO_BOX:
                     var s = i.ValidValues.Find(i.Value);
