@@ -242,7 +242,12 @@ namespace SAPbouiCOM
                 case BoFormItemTypes.it_BUTTON:
                     var mode = f.Mode;
                     bool saved = true;
-                    if (Raise(f, BoEventTypes.et_ITEM_PRESSED, item.UniqueID, "", 0, () => saved = SaveDocument(f, item.UniqueID) && SystemForms.Press(f, item.UniqueID), false, BoModifiersEnum.mt_None, () => saved) && saved && !SystemForms.OwnButtons(f.TypeEx))
+                    // "1" in update mode: the form is in OK mode again when the after-event comes
+                    if (Raise(f, BoEventTypes.et_ITEM_PRESSED, item.UniqueID, "", 0, () =>
+                        {
+                            saved = SaveDocument(f, item.UniqueID) && SystemForms.Press(f, item.UniqueID);
+                            if (saved && item.UniqueID == "1" && f.Mode == BoFormMode.fm_UPDATE_MODE && !SystemForms.OwnButtons(f.TypeEx)) f.Mode = BoFormMode.fm_OK_MODE;
+                        }, false, BoModifiersEnum.mt_None, () => saved) && saved && !SystemForms.OwnButtons(f.TypeEx))
                         StandardButton(f, item.UniqueID, mode);
                     break;
                 case BoFormItemTypes.it_CHECK_BOX:
