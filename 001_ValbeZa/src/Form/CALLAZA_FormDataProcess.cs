@@ -8,7 +8,8 @@ namespace CALLAZA.Base.Form
     /// Saves the data of a form into a user table (through CALLAZA_Record): the values of the items mapped to
     /// the table (CALLAZA_p_Mapping, from the form's _ds.xml) and the additive values; and tests the mandatory
     /// items and columns before the form saves.
-    /// The primary key of a record is its Code; a new record gets the next free number as its Code and Name.
+    /// The primary key of a record is its Code; a new record gets the next free number as its Code and Name, unless
+    /// the form maps an item holding a value to Code or Name.
     /// </summary>
     public class CALLAZA_FormDataProcess
     {
@@ -83,8 +84,8 @@ namespace CALLAZA.Base.Form
         {
             return CALLAZA_m_RecordWrite("RecordUpdate", callaza_a_sTableName, false, callaza_l_clsRecord =>
             {
-                callaza_l_clsRecord.CALLAZA_p_Code = callaza_a_sPrimaryKey;
                 CALLAZA_m_SetValues(callaza_l_clsRecord, callaza_a_sTableName, callaza_a_clsItems, callaza_a_clsAdditiveValues);
+                callaza_l_clsRecord.CALLAZA_p_Code = callaza_a_sPrimaryKey;
                 return callaza_l_clsRecord.CALLAZA_m_Update();
             });
         }
@@ -191,6 +192,7 @@ namespace CALLAZA.Base.Form
                 callaza_l_clsRecord.CALLAZA_p_Code = callaza_l_sNewKey;
                 callaza_l_clsRecord.CALLAZA_p_Name = callaza_l_sNewKey;
                 CALLAZA_m_SetValues(callaza_l_clsRecord, callaza_a_sTableName, callaza_a_clsItems, callaza_a_clsAdditiveValues);
+                callaza_l_sNewKey = callaza_l_clsRecord.CALLAZA_p_Code;
                 CALLAZA_RecordResult callaza_l_clsAdded = callaza_l_clsRecord.CALLAZA_m_Add();
                 if (!callaza_l_clsAdded.CALLAZA_p_IsError)
                 {
@@ -229,8 +231,8 @@ namespace CALLAZA.Base.Form
         }
 
         /// <summary>
-        /// Puts into the record the values of the items mapped to the table (Code and Name excepted: they are
-        /// the key of the record) and the additive values of the table.
+        /// Puts into the record the values of the items mapped to the table and the additive values of the table;
+        /// an item mapped to Code or Name that holds a value gives the record its key (Code, when added) or its Name.
         /// </summary>
         private void CALLAZA_m_SetValues(CALLAZA_Record callaza_a_clsRecord, string callaza_a_sTableName,
             CALLAZA_Items callaza_a_clsItems, CALLAZA_AdditiveValues callaza_a_clsAdditiveValues)
@@ -241,10 +243,20 @@ namespace CALLAZA.Base.Form
                 {
                     foreach (CALLAZA_MappingTable callaza_l_clsMapping in callaza_l_clsItem.CALLAZA_p_Mapping)
                     {
-                        if (CALLAZA_m_SameTable(callaza_l_clsMapping.CALLAZA_p_TableName, callaza_a_sTableName)
-                            && callaza_l_clsMapping.CALLAZA_p_FieldName != "Code" && callaza_l_clsMapping.CALLAZA_p_FieldName != "Name")
+                        if (!CALLAZA_m_SameTable(callaza_l_clsMapping.CALLAZA_p_TableName, callaza_a_sTableName))
                         {
-                            callaza_a_clsRecord.CALLAZA_m_SetUserFieldAndValue(callaza_l_clsMapping.CALLAZA_p_FieldName, callaza_l_clsItem.CALLAZA_p_ValueConverted);
+                            continue;
+                        }
+                        string callaza_l_sValue = callaza_l_clsItem.CALLAZA_p_ValueConverted;
+                        if (callaza_l_clsMapping.CALLAZA_p_FieldName == "Code" || callaza_l_clsMapping.CALLAZA_p_FieldName == "Name")
+                        {
+                            if (callaza_l_sValue == "") continue;
+                            if (callaza_l_clsMapping.CALLAZA_p_FieldName == "Code") callaza_a_clsRecord.CALLAZA_p_Code = callaza_l_sValue;
+                            else callaza_a_clsRecord.CALLAZA_p_Name = callaza_l_sValue;
+                        }
+                        else
+                        {
+                            callaza_a_clsRecord.CALLAZA_m_SetUserFieldAndValue(callaza_l_clsMapping.CALLAZA_p_FieldName, callaza_l_sValue);
                         }
                     }
                 }

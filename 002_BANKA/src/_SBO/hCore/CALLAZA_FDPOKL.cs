@@ -1423,7 +1423,7 @@ namespace CALLAZA.BANKA
                             b_Save = false;
                             sHighLight = poli.CALLAZA_p_ItemUID;
                             // jmeno polozky je CALLAZA_E... zatimco label je CALLAZA_L.., proto se meni 5. pismeno
-                            sHighLight = sHighLight.Substring(0, 4) + "L" + sHighLight.Substring(5);
+                            sHighLight = sHighLight.Substring(0, 8) + "L" + sHighLight.Substring(9);
                             callaza_a_alHighLight.Add(sHighLight);
                         }
                     }
