@@ -1,7 +1,8 @@
 // Stand-in for SAP Business One's DI API (SAPbobsCOM): the business objects the project uses — journal entries,
 // payments, marketing documents, items, user queries and their categories, formatted searches and the DI
-// choose-from-list layout — each kept as header and line rows in its SAP table (OJDT/JDT1, ORCT/RCT1-3,
-// OVPM/VPM1-3, OINV/INV1…, OITM/ITM1, OUQR, OQCN, CSHS, OCFL/CFL1).
+// choose-from-list layout — each kept as header and line rows in its SAP table (OJDT/JDT1, ORCT/RCT1-4,
+// OVPM/VPM1-4, OINV/INV1…, OITM/ITM1, OUQR, OQCN, CSHS, OCFL/CFL1). A payment is numbered by its series and posts
+// its journal entry.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -153,6 +154,7 @@ namespace SAPbobsCOM
         {
             company = c; this.table = table; this.objType = objType; prefix = table.Substring(1);
             Checks = new Payments_Checks(); CreditCards = new Payments_CreditCards(); Invoices = new Payments_Invoices();
+            AccountPayments = new Payments_AccountPayments(c, prefix + "4"); UserFields = Doc.Udf(c, table, () => h);
         }
 
         public int DocEntry => h.I("DocEntry");
@@ -181,11 +183,13 @@ namespace SAPbobsCOM
         public Payments_Checks Checks { get; private set; }
         public Payments_CreditCards CreditCards { get; private set; }
         public Payments_Invoices Invoices { get; private set; }
+        public Payments_AccountPayments AccountPayments { get; private set; }
+        public UserFields UserFields { get; }
 
         Tuple<string, string, string, Lines>[] Parts() => new[]
         {
             Tuple.Create(prefix + "1", "DocNum", "LineID", Checks.L), Tuple.Create(prefix + "2", "DocNum", "InvoiceId", Invoices.L),
-            Tuple.Create(prefix + "3", "DocNum", "LineID", CreditCards.L)
+            Tuple.Create(prefix + "3", "DocNum", "LineID", CreditCards.L), Tuple.Create(prefix + "4", "DocNum", "LineId", AccountPayments.L)
         };
 
         public bool GetByKey(int DocEntry)
@@ -195,6 +199,7 @@ namespace SAPbobsCOM
             if (b == null) return false;
             h = b;
             Checks = new Payments_Checks(); CreditCards = new Payments_CreditCards(); Invoices = new Payments_Invoices();
+            AccountPayments = new Payments_AccountPayments(company, prefix + "4");
             foreach (var p in Parts()) Doc.LoadLines(db, p.Item1, p.Item2, p.Item3, DocEntry, p.Item4);
             return true;
         }
@@ -205,11 +210,65 @@ namespace SAPbobsCOM
             if (!h.ContainsKey("DocDate")) h["DocDate"] = DateTime.Today;
             h["ObjType"] = objType.ToString();
             h["DocTotal"] = CashSum + TransferSum + Checks.L.Filled.Sum(l => l.D("CheckSum")) + CreditCards.L.Filled.Sum(l => l.D("CreditSum"));
-            int key = Doc.Add(company, table, "DocEntry", h, Parts());
-            h["DocNum"] = key;
-            Store.Update(company.Database, table, h, "DocEntry");
+            var db = company.Database;
+            if (Series == 0) Series = Convert.ToInt32(db.Scalar("SELECT COALESCE(DfltSeries, 0) FROM ONNM WHERE ObjectCode=@p0", objType.ToString()) ?? 0);
+            var next = db.Scalar("SELECT NextNumber FROM NNM1 WHERE Series=@p0", Series);
+            int key = Doc.Add(company, table, "DocEntry", UserFields.ForDb(h), Parts());
+            h["DocEntry"] = key;
+            h["DocNum"] = next == null ? key : Convert.ToInt32(next);
+            if (next != null) db.Exec("UPDATE NNM1 SET NextNumber=NextNumber+1 WHERE Series=@p0", Series);
+            h["TransId"] = Post();
+            Store.Update(db, table, UserFields.ForDb(h), "DocEntry");
+            company.NewObjectCode = key.ToString(CultureInfo.InvariantCulture);
             return 0;
         });
+
+        /// <summary>
+        /// The payment's journal entry: its means (cash, transfer, checks, cards) against the accounts paid, or the business
+        /// partner's control account; an incoming payment debits the means, an outgoing one credits them. 0: nothing posted.
+        /// </summary>
+        int Post()
+        {
+            var lines = new List<Bag>();
+            int sign = objType == 24 ? 1 : -1;
+            Action<string, string, double> line = (account, shortName, amount) =>
+            {
+                if (account == "" || amount == 0) return;
+                double d = amount * sign;
+                lines.Add(new Bag { ["Account"] = account, ["ShortName"] = shortName == "" ? account : shortName, ["Debit"] = d > 0 ? d : 0.0,
+                    ["Credit"] = d < 0 ? -d : 0.0, ["RefDate"] = DocDate, ["TransType"] = objType.ToString(), ["BaseRef"] = h.S("DocNum") });
+            };
+            line(CashAccount, "", CashSum);
+            line(TransferAccount, "", TransferSum);
+            line(CheckAccount, "", Checks.L.Filled.Sum(l => l.D("CheckSum")));
+            foreach (var c in CreditCards.L.Filled) line(c.S("CreditAcct"), "", c.D("CreditSum"));
+            if (DocType == BoRcptTypes.rAccount) foreach (var a in AccountPayments.L.Filled) line(a.S("AcctCode"), "", -a.D("SumApplied"));
+            else line(Convert.ToString(company.Database.Scalar("SELECT DebPayAcct FROM OCRD WHERE CardCode=@p0", CardCode)) ?? "", CardCode, -h.D("DocTotal"));
+            if (lines.Count == 0) return 0;
+            if (Math.Abs(lines.Sum(b => b.D("Debit") - b.D("Credit"))) > 0.005) throw new SboError(-5011, "Unbalanced transaction");
+            var je = new Bag { ["TransType"] = objType.ToString(), ["BaseRef"] = h.S("DocNum"), ["RefDate"] = DocDate, ["Memo"] = JournalRemarks };
+            var posted = new Lines();
+            posted.Load(lines);
+            int id = Doc.Add(company, "OJDT", "TransId", je, Tuple.Create("JDT1", "TransId", "Line_ID", posted));
+            company.Database.Exec("UPDATE OJDT SET Number=TransId WHERE TransId=@p0", id);
+            return id;
+        }
+    }
+
+    public class Payments_AccountPayments
+    {
+        internal readonly Lines L = new Lines();
+        internal Payments_AccountPayments(Company c, string table) { UserFields = Doc.Udf(c, table, () => L.Row); }
+        public int Count => L.Count;
+        public void Add() => L.Add();
+        public void SetCurrentLine(int LineNum) => L.SetCurrentLine(LineNum);
+        public string AccountCode { get => L.Row.S("AcctCode"); set => L.Row["AcctCode"] = value; }
+        public double SumPaid { get => L.Row.D("SumApplied"); set => L.Row["SumApplied"] = value; }
+        public string Decription { get => L.Row.S("Descrip"); set => L.Row["Descrip"] = value; }
+        public string VatGroup { get => L.Row.S("VatGroup"); set => L.Row["VatGroup"] = value; }
+        public string ProfitCenter { get => L.Row.S("OcrCode"); set => L.Row["OcrCode"] = value; }
+        public string ProjectCode { get => L.Row.S("Project"); set => L.Row["Project"] = value; }
+        public UserFields UserFields { get; }
     }
 
     public class Payments_Checks

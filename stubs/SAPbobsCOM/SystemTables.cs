@@ -36,6 +36,8 @@ namespace SAPbobsCOM
             "DocTransId int, InstId int, ObjType nvarchar(20), PRIMARY KEY (DocNum, InvoiceId)";
         const string PayCards = "DocNum int, LineID int, CreditCard int, CrCardNum nvarchar(64), CardValid datetime, CreditSum numeric(19,6), " +
             "CreditAcct nvarchar(15), NumOfPmnts int, VoucherNum nvarchar(20), PRIMARY KEY (DocNum, LineID)";
+        const string PayAccounts = "DocNum int, LineId int, AcctCode nvarchar(15), SumApplied numeric(19,6), AppliedFC numeric(19,6), " +
+            "Descrip nvarchar(254), VatGroup nvarchar(8), OcrCode nvarchar(8), Project nvarchar(20), PRIMARY KEY (DocNum, LineId)";
 
         static readonly string[] Docs = { "INV", "RIN", "PCH", "RPC", "DPI", "DPO", "CSI", "CPI", "DRF", "DLN", "RDN", "RDR", "POR", "QUT", "PDN", "RPD" };
 
@@ -79,7 +81,8 @@ namespace SAPbobsCOM
             "OVTG(Code nvarchar(8) PRIMARY KEY, Name nvarchar(100), Rate numeric(19,6), Category nvarchar(1), Account nvarchar(15), Inactive nvarchar(1) DEFAULT 'N')",
             "OBPL(BPLId int PRIMARY KEY, BPLName nvarchar(100), Disabled nvarchar(1) DEFAULT 'N')",
             "USR6(UserCode nvarchar(25), BPLId int)",
-            "OFPR(AbsEntry int PRIMARY KEY, Code nvarchar(20), Name nvarchar(20), F_RefDate datetime, T_RefDate datetime, PeriodStat nvarchar(1) DEFAULT 'N')",
+            "OFPR(AbsEntry int PRIMARY KEY, Code nvarchar(20), Name nvarchar(20), F_RefDate datetime, T_RefDate datetime, PeriodStat nvarchar(1) DEFAULT 'N', " +
+                "Indicator nvarchar(10) DEFAULT 'Default')",
             "OITM(ItemCode nvarchar(50) PRIMARY KEY, ItemName nvarchar(200), FrgnName nvarchar(200), ItmsGrpCod int, InvntItem nvarchar(1) DEFAULT 'Y', " +
                 "SellItem nvarchar(1) DEFAULT 'Y', PrchseItem nvarchar(1) DEFAULT 'Y', OnHand numeric(19,6), CodeBars nvarchar(254), SuppCatNum nvarchar(50), " +
                 "CardCode nvarchar(15), InvntryUom nvarchar(100), validFor nvarchar(1) DEFAULT 'Y')",
@@ -100,8 +103,8 @@ namespace SAPbobsCOM
                 "OcrCode2 nvarchar(8), OcrCode3 nvarchar(8), OcrCode4 nvarchar(8), OcrCode5 nvarchar(8), BalDueDeb numeric(19,6), BalDueCred numeric(19,6), " +
                 "BalFcDeb numeric(19,6), BalFcCred numeric(19,6), TransType nvarchar(20), BaseRef nvarchar(11), CreatedBy int, IntrnMatch int, ExtrMatch int, " +
                 "VatGroup nvarchar(8), PRIMARY KEY (TransId, Line_ID))",
-            "ORCT(" + PayHead + ")", "RCT1(" + PayChecks + ")", "RCT2(" + PayInvoices + ")", "RCT3(" + PayCards + ")",
-            "OVPM(" + PayHead + ")", "VPM1(" + PayChecks + ")", "VPM2(" + PayInvoices + ")", "VPM3(" + PayCards + ")",
+            "ORCT(" + PayHead + ")", "RCT1(" + PayChecks + ")", "RCT2(" + PayInvoices + ")", "RCT3(" + PayCards + ")", "RCT4(" + PayAccounts + ")",
+            "OVPM(" + PayHead + ")", "VPM1(" + PayChecks + ")", "VPM2(" + PayInvoices + ")", "VPM3(" + PayCards + ")", "VPM4(" + PayAccounts + ")",
             "OUTB(TblNum int, TableName nvarchar(20) PRIMARY KEY, Descr nvarchar(30), ObjectType int, Archivable nvarchar(1) DEFAULT 'N')",
             "CUFD(TableID nvarchar(20), FieldID int, AliasID nvarchar(18), Descr nvarchar(30), TypeID nvarchar(1), EditType nvarchar(1), SizeID int, " +
                 "EditSize int, Dflt nvarchar(254), \"NotNull\" nvarchar(1) DEFAULT 'N', RTable nvarchar(20), PRIMARY KEY (TableID, FieldID))",

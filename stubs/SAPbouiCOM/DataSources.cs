@@ -80,8 +80,8 @@ namespace SAPbouiCOM
         internal DBDataSource Find(string table) { return list.FirstOrDefault(d => string.Equals(d.TableName, table, StringComparison.OrdinalIgnoreCase)); }
         public IEnumerator GetEnumerator() { return list.ToList().GetEnumerator(); }
 
-        /// <summary>Shares another form's data source (a user-defined-fields form shows its main form's header).</summary>
-        internal void Attach(DBDataSource ds) { list.Add(ds); }
+        /// <summary>Shares another form's data source, in place of its own of that table (a user-defined-fields form shows its main form's header).</summary>
+        internal void Attach(DBDataSource ds) { list.RemoveAll(d => string.Equals(d.TableName, ds.TableName, StringComparison.OrdinalIgnoreCase)); list.Add(ds); }
     }
 
     /// <summary>A database data source: the records of one table of the company database, read by Query.</summary>

@@ -13,6 +13,10 @@ namespace SAPbouiCOM
         readonly Application app;
         internal readonly List<Form> All = new List<Form>();
         internal Form Active;
+        readonly List<Form> activated = new List<Form>();
+
+        /// <summary>The form that was active last before, of those still open and shown (as SAP returns to the form below).</summary>
+        internal Form Previous { get { return activated.LastOrDefault(x => x != Active && x.Visible) ?? All.LastOrDefault(x => x != Active && x.Visible); } }
 
         internal Forms(Application app) { this.app = app; }
         public int Count { get { return All.Count; } }
@@ -73,8 +77,9 @@ namespace SAPbouiCOM
         internal void Remove(Form f)
         {
             All.Remove(f);
+            activated.Remove(f);
             Client.Print("[form] closed " + f.UniqueID);
-            if (Active == f) { Active = null; Activate(All.LastOrDefault(x => x.Visible)); }
+            if (Active == f) { Active = null; Activate(Previous); }
         }
 
         /// <summary>Makes a form the active one; a change of the active form raises et_FORM_ACTIVATE for it.</summary>
@@ -82,7 +87,10 @@ namespace SAPbouiCOM
         {
             if (f == Active) return;
             Active = f;
-            if (f != null) UserActions.RaiseAfter(f, BoEventTypes.et_FORM_ACTIVATE, "", "", 0);
+            if (f == null) return;
+            activated.Remove(f);
+            activated.Add(f);
+            UserActions.RaiseAfter(f, BoEventTypes.et_FORM_ACTIVATE, "", "", 0);
         }
 
         public IEnumerator GetEnumerator() { return All.ToList().GetEnumerator(); }
@@ -169,7 +177,7 @@ namespace SAPbouiCOM
                 visible = value;
                 if (!app.Forms.All.Contains(this)) return;
                 if (value) app.Forms.Activate(this);
-                else if (app.Forms.Active == this) app.Forms.Activate(app.Forms.All.LastOrDefault(f => f.Visible));
+                else if (app.Forms.Active == this) app.Forms.Activate(app.Forms.Previous);
             }
         }
 

@@ -73,7 +73,28 @@ namespace SAPbouiCOM
         /// <summary>What "1" in add or update mode writes on a system form, by form type: the saver returns the new key.</summary>
         static readonly Dictionary<string, Func<Form, string>> savers = new Dictionary<string, Func<Form, string>>
         {
+            { "170", PaymentForm.Save }, { "426", PaymentForm.Save }, { "138", GeneralSettingsForm.Save },
         };
+
+        /// <summary>What a system form shows when it opens and after an add (a new document's defaults), by form type.</summary>
+        static readonly Dictionary<string, Action<Form>> fresh = new Dictionary<string, Action<Form>>
+        {
+            { "170", PaymentForm.New }, { "426", PaymentForm.New }, { "146", PaymentForm.Due }, { "196", PaymentForm.Due }, { "138", GeneralSettingsForm.Load },
+        };
+
+        internal static void Fresh(Form f)
+        {
+            Action<Form> a;
+            if (fresh.TryGetValue(f.TypeEx, out a)) a(f);
+        }
+
+        /// <summary>SAP's keyboard shortcuts on its system forms (Application.SendKeys): Ctrl+Y on a payment opens its payment means.</summary>
+        internal static bool Shortcut(Form f, string keys)
+        {
+            if (keys != "^Y" || (f.TypeEx != "170" && f.TypeEx != "426")) return false;
+            PaymentForm.Means(f);
+            return true;
+        }
 
         internal static Func<Form, string> Saver(string formType)
         {
@@ -111,17 +132,20 @@ namespace SAPbouiCOM
         }
 
         /// <summary>
-        /// Opens a SAP system form from its form file (uid F_n): et_FORM_LOAD, then it is shown and active; a form whose
-        /// header table has user-defined fields opens its user-defined-fields form (type minus the form type) beside it.
+        /// Opens a SAP system form from its form file (uid F_n), on the data sources of the form that opens it (parent)
+        /// where it shares them: et_FORM_LOAD, then it is shown and active; a form of its own whose header table has
+        /// user-defined fields opens its user-defined-fields form (type minus the form type) beside it.
         /// </summary>
-        internal static Form Open(Application app, string type)
+        internal static Form Open(Application app, string type, Form parent = null)
         {
             string xml = FormXml(type);
             if (xml == null) throw new System.Runtime.InteropServices.COMException("Form - Not found: system form " + type);
             var f = Batch.Load(app, xml)[0];
+            if (parent != null) foreach (DBDataSource ds in parent.DataSources.DBDataSources) f.DataSources.DBDataSources.Attach(ds);
+            Fresh(f);
             UserActions.Raise(f, BoEventTypes.et_FORM_LOAD, "", "", 0, null);
             f.Visible = true;
-            if (f.UDFFormUID.Length > 0) f.Select();
+            if (parent == null && f.UDFFormUID.Length > 0) f.Select();
             return f;
         }
 

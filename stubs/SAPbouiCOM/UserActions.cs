@@ -110,11 +110,13 @@ namespace SAPbouiCOM
 
         /// <summary>
         /// Keys the add-on sends to the client (Application.SendKeys): characters type into the focused item or matrix
-        /// cell; {TAB} (also ^{TAB}) leaves it, as a user's Tab (choose-from-list, VALIDATE, LOST_FOCUS); other keys do nothing.
+        /// cell; {TAB} (also ^{TAB}) leaves it, as a user's Tab (choose-from-list, VALIDATE, LOST_FOCUS); a shortcut of SAP's system
+        /// forms (SystemForms.Shortcut) does what SAP does; other keys do nothing.
         /// </summary>
         internal static void SendKeys(Application app, string keys)
         {
             var f = app.Forms.Active;
+            if (f != null && SystemForms.Shortcut(f, keys)) return;
             var item = f == null ? null : f.Items.Find(f.ActiveItem);
             if (item == null) return;
             string text = System.Text.RegularExpressions.Regex.Replace(keys, @"[\^%+]*(\{[^}]*\}|[\^%+].)", "");
@@ -297,6 +299,7 @@ namespace SAPbouiCOM
             f.App.FireFormDataEvent(info);
             if (!add) { f.Mode = BoFormMode.fm_OK_MODE; return true; }
             ObjectForms.Clear(f);
+            SystemForms.Fresh(f);
             f.Mode = BoFormMode.fm_ADD_MODE;
             return true;
         }

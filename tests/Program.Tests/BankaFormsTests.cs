@@ -58,6 +58,7 @@ namespace Program.Tests
                 settings.DoQuery("INSERT INTO \"@WELRILIO_BNAS\" (\"Code\", \"Name\") VALUES ('1', '1')");
                 main.CreateUserTable("WELRILIO_BPYM", "WELRILIO_DIR", "WELRILIO_CT", "WELRILIO_BC", "WELRILIO_FD", "WELRILIO_CALLAZA");
                 main.CreateUserTable("WELRILIO_BVV", "CALLAZA_FORM", "CALLAZA_ITEM", "CALLAZA_COL", "CALLAZA_VAL", "CALLAZA_DSC");
+                main.CreateUserTable("WELRILIO_BCISPOKL", "WELRILIO_UCT");
                 var banka = StartBanka(main);
                 var menus = ((SAPbouiCOM.Application)banka.CALLAZA_p_SboApplication).Menus;
 
