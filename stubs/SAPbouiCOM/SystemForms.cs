@@ -76,16 +76,31 @@ namespace SAPbouiCOM
             { "170", PaymentForm.Save }, { "426", PaymentForm.Save }, { "138", GeneralSettingsForm.Save },
         };
 
-        /// <summary>What a system form shows when it opens and after an add (a new document's defaults), by form type.</summary>
-        static readonly Dictionary<string, Action<Form>> fresh = new Dictionary<string, Action<Form>>
+        /// <summary>
+        /// What SAP does on a system form once it is open (fills its lists; a new document's defaults, again after an add)
+        /// and on a double-click on an item or matrix row.
+        /// </summary>
+        static readonly Dictionary<string, Action<Form>> loads = new Dictionary<string, Action<Form>>
         {
+            { "155", PriceListsForm.Load }, { "608", SelectionCriteriaForm.Load },
             { "170", PaymentForm.New }, { "426", PaymentForm.New }, { "146", PaymentForm.Due }, { "196", PaymentForm.Due }, { "138", GeneralSettingsForm.Load },
         };
 
-        internal static void Fresh(Form f)
+        internal static void Loaded(Form f)
         {
-            Action<Form> a;
-            if (fresh.TryGetValue(f.TypeEx, out a)) a(f);
+            Action<Form> load;
+            if (loads.TryGetValue(f.TypeEx, out load)) load(f);
+        }
+
+        static readonly Dictionary<string, Action<Form, string, int>> doubleClicks = new Dictionary<string, Action<Form, string, int>>
+        {
+            { "155", PriceListsForm.DoubleClick },
+        };
+
+        internal static void DoubleClicked(Form f, string item, int row)
+        {
+            Action<Form, string, int> a;
+            if (doubleClicks.TryGetValue(f.TypeEx, out a)) a(f, item, row);
         }
 
         /// <summary>SAP's keyboard shortcuts on its system forms (Application.SendKeys): Ctrl+Y on a payment opens its payment means.</summary>
@@ -142,7 +157,7 @@ namespace SAPbouiCOM
             if (xml == null) throw new System.Runtime.InteropServices.COMException("Form - Not found: system form " + type);
             var f = Batch.Load(app, xml)[0];
             if (parent != null) foreach (DBDataSource ds in parent.DataSources.DBDataSources) f.DataSources.DBDataSources.Attach(ds);
-            Fresh(f);
+            Loaded(f);
             UserActions.Raise(f, BoEventTypes.et_FORM_LOAD, "", "", 0, null);
             f.Visible = true;
             if (parent == null && f.UDFFormUID.Length > 0) f.Select();
@@ -193,11 +208,25 @@ namespace SAPbouiCOM
         static readonly Dictionary<string, string[]> objects = new Dictionary<string, string[]>
         {
             { "1", new[] { "OACT", "AcctCode" } }, { "2", new[] { "OCRD", "CardCode" } }, { "4", new[] { "OITM", "ItemCode" } },
-            { "13", new[] { "OINV", "DocEntry" } }, { "14", new[] { "ORIN", "DocEntry" } }, { "18", new[] { "OPCH", "DocEntry" } },
+            { "10", new[] { "OCRG", "GroupCode" } }, { "13", new[] { "OINV", "DocEntry" } }, { "14", new[] { "ORIN", "DocEntry" } }, { "18", new[] { "OPCH", "DocEntry" } },
             { "19", new[] { "ORPC", "DocEntry" } }, { "24", new[] { "ORCT", "DocEntry" } }, { "30", new[] { "OJDT", "TransId" } },
             { "37", new[] { "OCRN", "CurrCode" } }, { "46", new[] { "OVPM", "DocEntry" } }, { "64", new[] { "OWHS", "WhsCode" } },
-            { "112", new[] { "ODRF", "DocEntry" } },
+            { "20", new[] { "OPDN", "DocEntry" } }, { "73", new[] { "OSCN", "ItemCode" } }, { "112", new[] { "ODRF", "DocEntry" } },
+            { "147", new[] { "OPYM", "PayMethCod" } }, { "215", new[] { "OPDT", "TextCode" } },
         };
+
+        /// <summary>SAP's list form of a choose-from-list, by object type, where the add-ons hook it (73: catalogue numbers).</summary>
+        static readonly Dictionary<string, string> listForms = new Dictionary<string, string> { { "73", "10072" } };
+
+        /// <summary>Opens the list form of the choose-from-list's object (active while the user picks), or null.</summary>
+        internal static Form ChooseFromListForm(Application app, ChooseFromList cfl)
+        {
+            string type;
+            if (!listForms.TryGetValue(cfl.ObjectType, out type)) return null;
+            var f = app.Forms.Open(null, type, "List of Objects", false);
+            f.Visible = true;
+            return f;
+        }
 
         /// <summary>The objects of the list's type whose key (or alias) equals the value ("abc*": starts with); null if none.</summary>
         internal static DataTable ChooseFromListSelect(ChooseFromList cfl, string alias, string value)
