@@ -87,6 +87,7 @@ namespace SAPbobsCOM
             {
                 if (l.S("ShortName") == "") l["ShortName"] = l.S("Account");
                 if (l.S("Account") == "") l["Account"] = l.S("ShortName");
+                l["BalDueDeb"] = l.D("Debit"); l["BalDueCred"] = l.D("Credit");
             }
             if (!h.ContainsKey("RefDate")) h["RefDate"] = DateTime.Today;
             h["TransType"] = 30;
@@ -115,6 +116,7 @@ namespace SAPbobsCOM
                 var r = l.Copy();
                 r.Remove("TransId"); r.Remove("Line_ID");
                 r["Debit"] = l.D("Credit"); r["Credit"] = l.D("Debit"); r["FCDebit"] = l.D("FCCredit"); r["FCCredit"] = l.D("FCDebit");
+                r["BalDueDeb"] = l.D("Credit"); r["BalDueCred"] = l.D("Debit");
                 return r;
             }).ToList());
             int key = Doc.Add(company, "OJDT", "TransId", rev, Tuple.Create("JDT1", "TransId", "Line_ID", lines));
@@ -235,8 +237,9 @@ namespace SAPbobsCOM
             {
                 if (account == "" || amount == 0) return;
                 double d = amount * sign;
-                lines.Add(new Bag { ["Account"] = account, ["ShortName"] = shortName == "" ? account : shortName, ["Debit"] = d > 0 ? d : 0.0,
-                    ["Credit"] = d < 0 ? -d : 0.0, ["RefDate"] = DocDate, ["TransType"] = objType.ToString(), ["BaseRef"] = h.S("DocNum") });
+                double debit = d > 0 ? d : 0.0, credit = d < 0 ? -d : 0.0;
+                lines.Add(new Bag { ["Account"] = account, ["ShortName"] = shortName == "" ? account : shortName, ["Debit"] = debit, ["Credit"] = credit,
+                    ["BalDueDeb"] = debit, ["BalDueCred"] = credit, ["RefDate"] = DocDate, ["TransType"] = objType.ToString(), ["BaseRef"] = h.S("DocNum") });
             };
             line(CashAccount, "", CashSum);
             line(TransferAccount, "", TransferSum);

@@ -197,6 +197,13 @@ namespace SAPbouiCOM
             return IsDate(s) && DateTime.TryParseExact(v, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? d.ToString(Pattern(), CultureInfo.InvariantCulture) : v;
         }
 
+        /// <summary>A date typed in the company's format as yyyyMMdd (other text as it is).</summary>
+        internal static string FromShown(string v)
+        {
+            DateTime d;
+            return DateTime.TryParseExact(v ?? "", Pattern(), CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? d.ToString("yyyyMMdd") : v;
+        }
+
         internal static string Typed(Slot s, string v)
         {
             DateTime d;

@@ -44,7 +44,7 @@ namespace SAPbouiCOM
         internal static void Means(Form payment)
         {
             ((Matrix)payment.Items.Item("71").Specific).FlushToDataSource();
-            SystemForms.Open(payment.App, Incoming(payment) ? "146" : "196", payment);
+            SystemForms.Open(payment.App, Incoming(payment) ? "146" : "196", parent: payment);
         }
 
         /// <summary>The balance due (12) of the payment means: the total of the payment's account lines.</summary>
