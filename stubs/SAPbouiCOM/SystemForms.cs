@@ -73,18 +73,27 @@ namespace SAPbouiCOM
         /// <summary>What "1" in add or update mode writes on a system form, by form type: the saver returns the new key.</summary>
         static readonly Dictionary<string, Func<Form, string>> savers = new Dictionary<string, Func<Form, string>>
         {
+            { "170", PaymentForm.Save }, { "426", PaymentForm.Save }, { "138", GeneralSettingsForm.Save },
         };
 
         /// <summary>
-        /// What SAP fills into a system form when it opens, before its FORM_LOAD (the key: the record it shows, or null),
-        /// and what it does on a double-click on an item or matrix row.
+        /// What SAP fills into a system form when it opens, before its FORM_LOAD (the key: the record it shows, or null; a
+        /// new document's defaults, again after an add), and what it does on a double-click on an item or matrix row.
         /// </summary>
         static readonly Dictionary<string, Action<Form, string>> loads = new Dictionary<string, Action<Form, string>>
         {
             { "155", (f, key) => PriceListsForm.Load(f) }, { "608", (f, key) => SelectionCriteriaForm.Load(f) },
             { "120060803", Reconciliation.FillSelection }, { "120060805", Reconciliation.FillOpenItems }, { "10000006", Reconciliation.FillReconciliation },
             { "191", PrintDocuments.FillList },
+            { "170", (f, key) => PaymentForm.New(f) }, { "426", (f, key) => PaymentForm.New(f) }, { "146", (f, key) => PaymentForm.Due(f) },
+            { "196", (f, key) => PaymentForm.Due(f) }, { "138", (f, key) => GeneralSettingsForm.Load(f) },
         };
+
+        internal static void Loaded(Form f, string key = null)
+        {
+            Action<Form, string> load;
+            if (loads.TryGetValue(f.TypeEx, out load)) load(f, key);
+        }
 
         static readonly Dictionary<string, Action<Form, string, int>> doubleClicks = new Dictionary<string, Action<Form, string, int>>
         {
@@ -95,6 +104,14 @@ namespace SAPbouiCOM
         {
             Action<Form, string, int> a;
             if (doubleClicks.TryGetValue(f.TypeEx, out a)) a(f, item, row);
+        }
+
+        /// <summary>SAP's keyboard shortcuts on its system forms (Application.SendKeys): Ctrl+Y on a payment opens its payment means.</summary>
+        internal static bool Shortcut(Form f, string keys)
+        {
+            if (keys != "^Y" || (f.TypeEx != "170" && f.TypeEx != "426")) return false;
+            PaymentForm.Means(f);
+            return true;
         }
 
         internal static Func<Form, string> Saver(string formType)
@@ -157,19 +174,20 @@ namespace SAPbouiCOM
         }
 
         /// <summary>
-        /// Opens a SAP system form from its form file (uid F_n), filled as SAP fills it: et_FORM_LOAD, then it is shown and active; a form whose
+        /// Opens a SAP system form from its form file (uid F_n), filled as SAP fills it, on the data sources of the form
+        /// that opens it (parent) where it shares them: et_FORM_LOAD, then it is shown and active; a form of its own whose
         /// header table has user-defined fields opens its user-defined-fields form (type minus the form type) beside it.
         /// </summary>
-        internal static Form Open(Application app, string type, string key = null)
+        internal static Form Open(Application app, string type, string key = null, Form parent = null)
         {
             string xml = FormXml(type);
             if (xml == null) throw new System.Runtime.InteropServices.COMException("Form - Not found: system form " + type);
             var f = Batch.Load(app, xml)[0];
-            Action<Form, string> load;
-            if (loads.TryGetValue(type, out load)) load(f, key);
+            if (parent != null) foreach (DBDataSource ds in parent.DataSources.DBDataSources) f.DataSources.DBDataSources.Attach(ds);
+            Loaded(f, key);
             UserActions.Raise(f, BoEventTypes.et_FORM_LOAD, "", "", 0, null);
             f.Visible = true;
-            if (f.UDFFormUID.Length > 0) f.Select();
+            if (parent == null && f.UDFFormUID.Length > 0) f.Select();
             return f;
         }
 
