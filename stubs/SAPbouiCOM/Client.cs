@@ -46,6 +46,7 @@ namespace SAPbouiCOM
 
         internal static void Reset()
         {
+            AddOnThreads.WaitAll();
             lock (gate)
             {
                 if (App != null) App.DropHandlers();

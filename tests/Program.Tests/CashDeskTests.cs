@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using SAPbouiCOM;
 using Xunit;
 
@@ -124,9 +123,9 @@ namespace Program.Tests
             UserActions.Set("CALLAZA_EDDO1", "20260131");
             UserActions.Set("CALLAZA_CUC1", "211000");
             UserActions.Click("3");
+            UserActions.Wait();
 
             string reports = Path.Combine(start.Folder, "BANKA", "Reports");
-            for (int i = 0; i < 100 && !(Directory.Exists(reports) && Directory.GetFiles(reports, "PokladniKniha88_*.txt").Length > 0); i++) Thread.Sleep(100);
             string record = File.ReadAllText(Directory.GetFiles(reports, "PokladniKniha88_*.txt").Single());
             Assert.Contains("PokladniKniha88.rpt", record);
             Assert.Contains("parameter DatumOd: 20260101", record);

@@ -221,7 +221,7 @@ namespace Program.Tests
         /// <summary>The request is sent by a thread of the form: the user waits for its message.</summary>
         private static void WaitFor(string message)
         {
-            for (int i = 0; i < 300 && !UserActions.Log.ToArray().Contains(message); i++) Thread.Sleep(100);
+            UserActions.Wait();
             Assert.Contains(message, UserActions.Log.ToArray());
         }
 
