@@ -139,6 +139,8 @@ namespace SAPbobsCOM
         public string Reference1 { get => L.Row.S("Ref1"); set => L.Row["Ref1"] = value; }
         public string Reference2 { get => L.Row.S("Ref2"); set => L.Row["Ref2"] = value; }
         public string LineMemo { get => L.Row.S("LineMemo"); set => L.Row["LineMemo"] = value; }
+        public string CostingCode { get => L.Row.S("ProfitCode"); set => L.Row["ProfitCode"] = value; }
+        public string ProjectCode { get => L.Row.S("Project"); set => L.Row["Project"] = value; }
     }
 
     // ---------------------------------------------------------------- Payments (ORCT / OVPM and lines 1-3)
@@ -301,7 +303,11 @@ namespace SAPbobsCOM
             return 0;
         });
 
-        static readonly HashSet<string> ReadOnly = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "DocEntry", "DocNum", "CreateDate", "UserSign" };
+        /// <summary>What the export-import mode leaves out: the fields SAP sets itself (keys, status, posting, payment).</summary>
+        static readonly HashSet<string> ReadOnly = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        {
+            "DocEntry", "DocNum", "CreateDate", "UserSign", "CANCELED", "DocStatus", "TransId", "PaidToDate", "PaidFC", "ReceiptNum", "LastPmnTyp"
+        };
 
         /// <summary>Writes the document as SAP's XML (BOM/BO/AdmInfo, Documents/row, Document_Lines/row; dates yyyyMMdd).</summary>
         public void SaveXML(ref string FileName)

@@ -19,7 +19,8 @@ namespace SAPbouiCOM
     /// disp_desc, backcolor and <c>specific</c>: caption, ChooseFromListUID/Alias, val_on, val_off, pane,
     /// SelectionMode, LinkedObject; <c>databind</c>; <c>ValidValues/action/ValidValue</c>;
     /// <c>columns/action/column</c> with the same parts), <c>ChooseFromListCollection/action/ChooseFromList</c>
-    /// (UniqueID, ObjectType, MultiSelection), <c>DataBrowser</c> (BrowseBy) and <c>Settings</c> (MatrixUID, Enabled).
+    /// (UniqueID, ObjectType, MultiSelection), <c>DataBrowser</c> (BrowseBy) and <c>Settings</c> (MatrixUID, Enabled);
+    /// the stand-in's own entryrow on a system form's line matrix (Matrix.EntryRow).
     /// Anything else (Menus, AutoManagedAttribute, fonts …) is accepted and ignored.
     /// </summary>
     internal static class Batch
@@ -146,6 +147,7 @@ namespace SAPbouiCOM
                     case "disp_desc": item.DisplayDesc = Bool(v, false); break;
                     case "backcolor": item.BackColor = Int(v, -1); break;
                     case "forecolor": item.ForeColor = Int(v, -1); break;
+                    case "entryrow": if (item.Type == BoFormItemTypes.it_MATRIX) ((Matrix)item.Specific).EntryRow = Bool(v, false); break;
                 }
             }
 

@@ -13,6 +13,8 @@ namespace SAPbouiCOM
         readonly Application app;
         internal readonly List<Form> All = new List<Form>();
         internal Form Active;
+        /// <summary>The forms in the order they were last active (the active one last): a closed form hands the focus back.</summary>
+        readonly List<Form> activated = new List<Form>();
 
         internal Forms(Application app) { this.app = app; }
         public int Count { get { return All.Count; } }
@@ -73,8 +75,9 @@ namespace SAPbouiCOM
         internal void Remove(Form f)
         {
             All.Remove(f);
+            activated.Remove(f);
             Client.Print("[form] closed " + f.UniqueID);
-            if (Active == f) { Active = null; Activate(All.LastOrDefault(x => x.Visible)); }
+            if (Active == f) { Active = null; Activate(activated.LastOrDefault(x => x.Visible) ?? All.LastOrDefault(x => x.Visible)); }
         }
 
         /// <summary>Makes a form the active one; a change of the active form raises et_FORM_ACTIVATE for it.</summary>
@@ -82,7 +85,9 @@ namespace SAPbouiCOM
         {
             if (f == Active) return;
             Active = f;
-            if (f != null) UserActions.RaiseAfter(f, BoEventTypes.et_FORM_ACTIVATE, "", "", 0);
+            if (f == null) return;
+            activated.Remove(f); activated.Add(f);
+            UserActions.RaiseAfter(f, BoEventTypes.et_FORM_ACTIVATE, "", "", 0);
         }
 
         public IEnumerator GetEnumerator() { return All.ToList().GetEnumerator(); }

@@ -19,6 +19,7 @@ namespace SAPbouiCOM
         internal readonly List<Dictionary<string, string>> Rows = new List<Dictionary<string, string>>();
         readonly List<int> selected = new List<int>();
         CellPosition focus;
+        bool entryRow;
 
         internal Matrix(Item item)
         {
@@ -34,6 +35,16 @@ namespace SAPbouiCOM
         public int RowCount { get { return Rows.Count; } }
         public Item Item { get { return ItemOf; } }
 
+        /// <summary>
+        /// SAP's line matrix of a system form (the journal entry's lines, the form file's entryrow="1"): an empty row
+        /// always stands at its end, and a value typed into that row adds the next.
+        /// </summary>
+        internal bool EntryRow
+        {
+            get { return entryRow; }
+            set { entryRow = value; if (value && Rows.Count == 0) Rows.Add(NewRowFromSources()); }
+        }
+
         internal Dictionary<string, string> Row(int row)
         {
             if (row < 1 || row > Rows.Count) throw new COMException("Row - Invalid row: " + row + " (matrix " + ItemOf.UniqueID + ")");
@@ -41,7 +52,11 @@ namespace SAPbouiCOM
         }
 
         internal string GetCell(Column c, int row) { string v; return Row(row).TryGetValue(c.UniqueID, out v) ? v : ""; }
-        internal void SetCell(Column c, int row, string v) { Row(row)[c.UniqueID] = v ?? ""; }
+        internal void SetCell(Column c, int row, string v)
+        {
+            Row(row)[c.UniqueID] = v ?? "";
+            if (entryRow && row == Rows.Count && !string.IsNullOrEmpty(v)) Rows.Add(NewRowFromSources());
+        }
 
         Dictionary<string, string> NewRowFromSources()
         {
@@ -71,7 +86,11 @@ namespace SAPbouiCOM
             for (int i = 0; i < selected.Count; i++) if (selected[i] >= fromRow) selected[i] += by;
         }
 
-        public void Clear() { Rows.Clear(); selected.Clear(); focus = null; }
+        public void Clear()
+        {
+            Rows.Clear(); selected.Clear(); focus = null;
+            if (entryRow) Rows.Add(NewRowFromSources());
+        }
 
         public void GetLineData(int RowNumber)
         {

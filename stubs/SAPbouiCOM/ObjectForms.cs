@@ -1,6 +1,7 @@
 // Stand-in for SAP Business One's client / UI API (SAPbouiCOM): what SAP does on the form of a user-defined object
 // (OUDO: a document, TYPE 3, keyed by DocEntry, or master data, TYPE 1, keyed by Code): Add and Update save the
-// form's records, Find loads the record whose bound values were typed, the record navigation and Remove.
+// form's records, Find loads the record whose bound values were typed, the record navigation and Remove. Find and the
+// record navigation also serve the object a SAP system form shows (a document, a journal entry).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -18,13 +19,29 @@ namespace SAPbouiCOM
             return Db.Select("SELECT \"Code\", \"TableName\", \"TYPE\" FROM \"OUDO\" WHERE \"Code\" = " + Q(f.BusinessObject.Type)).FirstOrDefault();
         }
 
-        static string KeyColumn(Dictionary<string, string> udo) { return udo["TYPE"] == "1" ? "Code" : "DocEntry"; }
+        /// <summary>
+        /// What Find and the record navigation act on: the form's UDO, or the SAP object a system form shows (Code: its
+        /// object type, TableName: its header data source, Key: SAP's key of the object; its other data sources are its lines).
+        /// </summary>
+        internal static Dictionary<string, string> Record(Form f)
+        {
+            var udo = Udo(f);
+            string key = udo == null ? SystemForms.ObjectKey(f) : null;
+            if (key == null) return udo;
+            return new Dictionary<string, string> { { "Code", f.BusinessObject.Type }, { "TableName", f.DataSources.DBDataSources.Item(0).TableName }, { "TYPE", "3" }, { "Key", key } };
+        }
 
-        static DBDataSource Head(Form f, Dictionary<string, string> udo) { return f.DataSources.DBDataSources.Item("@" + udo["TableName"].TrimStart('@')); }
+        static string KeyColumn(Dictionary<string, string> udo) { string k; return udo.TryGetValue("Key", out k) ? k : udo["TYPE"] == "1" ? "Code" : "DocEntry"; }
 
-        /// <summary>The form's child data sources of the UDO (UDO1), in their order.</summary>
+        static DBDataSource Head(Form f, Dictionary<string, string> udo)
+        {
+            return f.DataSources.DBDataSources.Item(udo.ContainsKey("Key") ? udo["TableName"] : "@" + udo["TableName"].TrimStart('@'));
+        }
+
+        /// <summary>The form's child data sources of the UDO (UDO1), in their order (a system form: its line data sources).</summary>
         static IEnumerable<DBDataSource> Children(Form f, Dictionary<string, string> udo)
         {
+            if (udo.ContainsKey("Key")) return f.DataSources.DBDataSources.Cast<DBDataSource>().Skip(1).Where(ds => ds.Columns.Contains(udo["Key"], StringComparer.OrdinalIgnoreCase));
             return Db.Select("SELECT \"TableName\" FROM \"UDO1\" WHERE \"Code\" = " + Q(udo["Code"]) + " ORDER BY \"SonNum\"")
                 .Select(c => f.DataSources.DBDataSources.Find("@" + c["TableName"].TrimStart('@'))).Where(ds => ds != null);
         }

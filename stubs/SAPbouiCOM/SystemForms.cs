@@ -1,6 +1,7 @@
 // Stand-in for SAP Business One's client / UI API (SAPbouiCOM): the client's own menus and system forms (main
-// menu 169, About 999999 opened by menu 257, and each form file under SystemForms/ opened by its SAP menu), what its
-// system menus do (find, add, record navigation, remove), and its choose-from-list lookup.
+// menu 169, About 999999 opened by menu 257, each form file under SystemForms/ opened by its SAP menu, the default
+// forms of user-defined objects under Tools > Default Forms), what its system menus do (find, add, record navigation,
+// remove), and its choose-from-list lookup.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,6 +23,7 @@ namespace SAPbouiCOM
             new[] { "1295", "Copy from Cell Above", "1280", "" }, new[] { "1296", "Copy from Cell Below", "1280", "" },
             new[] { "1299", "Close Row", "1280", "" },
             new[] { "4864", "Tools", "", "P" }, new[] { "4869", "Sort Table", "4864", "" }, new[] { "4870", "Restore Table", "4864", "" },
+            new[] { "47616", "Default Forms", "4864", "P" },
             new[] { "43520", "Modules", "", "P" }, new[] { "3328", "Administration", "43520", "P" }, new[] { "43523", "Add-Ons", "3328", "P" },
             new[] { "1536", "Financials", "43520", "P" }, new[] { "2048", "Sales - A/R", "43520", "P" },
             new[] { "2304", "Purchasing - A/P", "43520", "P" }, new[] { "43537", "Banking", "43520", "P" },
@@ -35,6 +37,9 @@ namespace SAPbouiCOM
                 var parent = m[2].Length == 0 ? app.Menus : app.MenuIndex(m[2]).SubMenus;
                 parent.Add(m[0], m[1], m[3] == "P" ? BoMenuType.mt_POPUP : BoMenuType.mt_STRING, -1);
             }
+            // an entry per user-defined object with a default form, its uid the object's code
+            foreach (var udo in Db.Select("SELECT \"Code\", \"Name\" FROM \"OUDO\" WHERE \"CanDefForm\" = 'Y' ORDER BY \"Code\""))
+                app.MenuIndex("47616").SubMenus.Add(udo["Code"], udo["Name"], BoMenuType.mt_STRING, -1);
             app.MenusReady = true;
             var main = app.Forms.Open(null, "169", "Main Menu", false);
             main.Left = 0; main.Top = 0; main.Width = 320; main.Height = 640;
@@ -53,6 +58,7 @@ namespace SAPbouiCOM
         {
             Form active = app.Forms.Active;
             var udo = active == null ? null : ObjectForms.Udo(active);
+            var record = active == null ? null : ObjectForms.Record(active);
             string type;
             switch (uid)
             {
@@ -60,12 +66,15 @@ namespace SAPbouiCOM
                 case "1281":
                 case "1282":
                     if (active == null || active.TypeEx == "169") break;
-                    if (udo != null) ObjectForms.Clear(active);
+                    if (record != null) ObjectForms.Clear(active);
                     active.Mode = uid == "1281" ? BoFormMode.fm_FIND_MODE : BoFormMode.fm_ADD_MODE;
                     break;
-                case "1288": case "1289": case "1290": case "1291": if (udo != null) ObjectForms.Navigate(active, udo, uid); break;
+                case "1288": case "1289": case "1290": case "1291": if (record != null) ObjectForms.Navigate(active, record, uid); break;
                 case "1283": if (udo != null) ObjectForms.Remove(active, udo); break;
-                default: if (FormsByMenu.TryGetValue(uid, out type)) Open(app, type); break;
+                default:
+                    if (FormsByMenu.TryGetValue(uid, out type)) Open(app, type);
+                    else if (app.MenuIndex(uid) != null && app.MenuIndex("47616").SubMenus.Exists(uid)) DefaultForm(app, uid);
+                    break;
             }
         }
 
@@ -73,6 +82,7 @@ namespace SAPbouiCOM
         /// <summary>What "1" in add or update mode writes on a system form, by form type: the saver returns the new key.</summary>
         static readonly Dictionary<string, Func<Form, string>> savers = new Dictionary<string, Func<Form, string>>
         {
+            { "392", JournalEntryForm.Save },
         };
 
         /// <summary>What SAP does on a system form once it is open (fills its lists) and on a double-click on an item or matrix row.</summary>
@@ -162,6 +172,45 @@ namespace SAPbouiCOM
             UserActions.Raise(f, BoEventTypes.et_FORM_LOAD, "", "", 0, null);
             f.Visible = true;
             return f;
+        }
+
+        /// <summary>
+        /// SAP's default form of a user-defined object (Tools > Default Forms, matrix style): OK "1", Cancel "2" and matrix
+        /// "3" listing the object's records in its form columns (UDO3) under sortable titles, in OK mode; its type is the
+        /// object's code, as the object's unique form type (UseUniqueFormType) makes it.
+        /// </summary>
+        static void DefaultForm(Application app, string code)
+        {
+            var udo = Db.Select("SELECT \"Name\", \"TableName\" FROM \"OUDO\" WHERE \"Code\" = '" + code.Replace("'", "''") + "'")[0];
+            string table = "@" + udo["TableName"].TrimStart('@');
+            var f = app.Forms.Open(null, code, udo["Name"], false);
+            f.Width = 640; f.Height = 400;
+            var ds = f.DataSources.DBDataSources.Add(table);
+            var mi = f.Items.Add("3", BoFormItemTypes.it_MATRIX);
+            mi.Left = 5; mi.Top = 5; mi.Width = 620; mi.Height = 320;
+            var m = (Matrix)mi.Specific;
+            foreach (var c in Db.Select("SELECT \"ColAlias\", \"ColumnDesc\", \"Editable\" FROM \"UDO3\" WHERE \"Code\" = '" + code.Replace("'", "''") + "' AND \"SonNum\" = 0 ORDER BY \"ColumnNum\""))
+            {
+                var col = m.Columns.Add(c["ColAlias"], BoFormItemTypes.it_EDIT);
+                col.TitleObject.Caption = c["ColumnDesc"]; col.TitleObject.Sortable = true; col.Editable = c["Editable"] == "Y";
+                col.DataBind.SetBound(true, table, c["ColAlias"]);
+            }
+            Add(f, "1", BoFormItemTypes.it_BUTTON, "OK", 340);
+            Add(f, "2", BoFormItemTypes.it_BUTTON, "Cancel", 340);
+            f.Items.Item("1").Left = 5; f.Items.Item("2").Left = 75;
+            ds.Query();
+            m.LoadFromDataSource();
+            f.Mode = BoFormMode.fm_OK_MODE;
+            UserActions.Raise(f, BoEventTypes.et_FORM_LOAD, "", "", 0, null);
+            f.Visible = true;
+        }
+
+        /// <summary>SAP's key column of the object a system form shows (its ObjectType and header table), or null for another form.</summary>
+        internal static string ObjectKey(Form f)
+        {
+            string[] obj;
+            if (!objects.TryGetValue(f.BusinessObject.Type ?? "", out obj) || f.DataSources.DBDataSources.Count == 0) return null;
+            return string.Equals(f.DataSources.DBDataSources.Item(0).TableName, obj[0], StringComparison.OrdinalIgnoreCase) ? obj[1] : null;
         }
 
         /// <summary>The About form: installation number (69), system number (77) and hardware key (79).</summary>

@@ -146,7 +146,7 @@ namespace SAPbouiCOM
                 RaiseAfter(f, BoEventTypes.et_LOST_FOCUS, item, col, row);
         }
 
-        /// <summary>The active form: its uid, type, title and mode, then each item's uid, type and value (matrices: their rows).</summary>
+        /// <summary>The active form: its uid, type, title and mode, then each item's uid, type and value (matrices: their rows and focused cell).</summary>
         public static string Show()
         {
             var f = Active;
@@ -161,6 +161,8 @@ namespace SAPbouiCOM
                     lines.Add("  columns " + string.Join(" | ", m.Columns.All.Select(c => c.UniqueID + (c.TitleObject.Caption.Length > 0 ? " (" + c.TitleObject.Caption + ")" : ""))));
                     for (int r = 1; r <= m.RowCount; r++)
                         lines.Add("  row " + r + (m.IsRowSelected(r) ? "*" : "") + ": " + string.Join(" | ", m.Columns.All.Select(c => m.GetCell(c, r))));
+                    var at = m.GetCellFocus();
+                    if (at != null && at.ColumnIndex < m.Columns.Count) lines.Add("  focus row " + at.rowIndex + " column " + m.Columns.All[at.ColumnIndex].UniqueID);
                 }
             }
             foreach (var l in lines) Client.Print("[show] " + l);
@@ -266,18 +268,19 @@ namespace SAPbouiCOM
         }
 
         /// <summary>
-        /// "1" on the form of a user-defined object (its ObjectType) or of a SAP system form with a saver: in find mode
-        /// it loads the record typed; in add or update mode et_FORM_DATA_ADD/UPDATE before, the bound matrices flushed
-        /// and the records written, after with the key; an added record leaves a fresh form in add mode. False: not saved.
+        /// "1" on the form of a user-defined object (its ObjectType) or of a SAP system form: in find mode it loads the
+        /// record typed; on a UDO's form or a system form with a saver, in add or update mode et_FORM_DATA_ADD/UPDATE
+        /// before, the bound matrices flushed and the records written, after with the key; an added record leaves a
+        /// fresh form in add mode. False: not saved.
         /// </summary>
         static bool SaveDocument(Form f, string uid)
         {
             bool add = f.Mode == BoFormMode.fm_ADD_MODE;
             if (uid != "1" || !(add || f.Mode == BoFormMode.fm_UPDATE_MODE || f.Mode == BoFormMode.fm_FIND_MODE)) return true;
+            if (f.Mode == BoFormMode.fm_FIND_MODE) { var record = ObjectForms.Record(f); if (record != null) ObjectForms.Find(f, record); return true; }
             var saver = SystemForms.Saver(f.TypeEx);
             var udo = saver == null ? ObjectForms.Udo(f) : null;
             if (saver == null && udo == null) return true;
-            if (f.Mode == BoFormMode.fm_FIND_MODE) { if (udo != null) ObjectForms.Find(f, udo); return true; }
             var type = add ? BoEventTypes.et_FORM_DATA_ADD : BoEventTypes.et_FORM_DATA_UPDATE;
             if (!f.App.FireFormDataEvent(ObjectForms.Info(f, type, true, ""))) return false;
             var matrices = f.Items.All.Where(i => i.Type == BoFormItemTypes.it_MATRIX).Select(i => (Matrix)i.Specific).ToList();
