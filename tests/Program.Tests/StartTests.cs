@@ -101,8 +101,9 @@ namespace Program.Tests
                     File.Copy(file, to);
                 }
             }
-            // the reports folder of the runtime layout (AB1A's build makes it next to AB1A.exe)
+            // the reports folders of the runtime layout (AB1A's build makes them next to AB1A.exe)
             Directory.CreateDirectory(Path.Combine(Folder, "MainReports"));
+            Directory.CreateDirectory(Path.Combine(Folder, "BANKA", "Reports"));
             StartupFolder.Set(Folder);
             Connect();
         }
