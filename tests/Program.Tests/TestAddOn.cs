@@ -24,8 +24,9 @@ namespace Program.Tests
             SAPbouiCOM.SboGuiApi.Reset();
             new SAPbouiCOM.SboGuiApiClass().Connect(Path.Combine(Folder, "company.db"));
 
-            Write("MainSchema/CALLAZA_Messages.xsd", MessagesXsd);
-            Write("MainMessages/CALLAZA_Messages.xml", "<messages/>");
+            // the main add-on's messages of the build: the Base keeps the first messages of an add-on code for the process
+            foreach (string file in new[] { "MainSchema/CALLAZA_Messages.xsd", "MainMessages/CALLAZA_Messages.xml" })
+                Write(file, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file)));
 
             var main = new CALLAZA.Base.MainAddOn.CALLAZA_MainAddOn { CALLAZA_p_AddOnCode = "AB", CALLAZA_p_AddOnName = "AB1A" };
             AddOn = new CALLAZA_AddOn("M", main, "AB1A", "", "A", Folder, "MainForms", "MainMenu", "MainCodeList", "", "MainMessages",
@@ -66,24 +67,5 @@ namespace Program.Tests
             SAPbouiCOM.SboGuiApi.Reset();
             try { Directory.Delete(Folder, true); } catch (IOException) { }
         }
-
-        // The plainest schema of an add-on's messages file (form / menu / business groups).
-        const string MessagesXsd =
-@"<?xml version=""1.0"" encoding=""utf-8""?>
-<xs:schema id=""messages"" xmlns:xs=""http://www.w3.org/2001/XMLSchema"" xmlns:msdata=""urn:schemas-microsoft-com:xml-msdata"">
-  <xs:complexType name=""msg""><xs:attribute name=""msguid"" type=""xs:string""/><xs:attribute name=""formuid"" type=""xs:string""/>
-    <xs:attribute name=""lng"" type=""xs:string""/><xs:attribute name=""txt"" type=""xs:string""/></xs:complexType>
-  <xs:element name=""messages"" msdata:IsDataSet=""true""><xs:complexType><xs:choice minOccurs=""0"" maxOccurs=""unbounded"">
-    <xs:element name=""form""><xs:complexType><xs:sequence><xs:element name=""fmessages"" minOccurs=""0"" maxOccurs=""unbounded""><xs:complexType><xs:sequence>
-      <xs:element name=""fmsg"" type=""msg"" minOccurs=""0"" maxOccurs=""unbounded""/></xs:sequence></xs:complexType></xs:element></xs:sequence>
-      <xs:attribute name=""uid"" type=""xs:string""/></xs:complexType></xs:element>
-    <xs:element name=""menu""><xs:complexType><xs:sequence><xs:element name=""mmessages"" minOccurs=""0"" maxOccurs=""unbounded""><xs:complexType><xs:sequence>
-      <xs:element name=""mmsg"" type=""msg"" minOccurs=""0"" maxOccurs=""unbounded""/></xs:sequence></xs:complexType></xs:element></xs:sequence>
-      <xs:attribute name=""uid"" type=""xs:string""/></xs:complexType></xs:element>
-    <xs:element name=""business""><xs:complexType><xs:sequence><xs:element name=""bmessages"" minOccurs=""0"" maxOccurs=""unbounded""><xs:complexType><xs:sequence>
-      <xs:element name=""bmsg"" type=""msg"" minOccurs=""0"" maxOccurs=""unbounded""/></xs:sequence></xs:complexType></xs:element></xs:sequence>
-      <xs:attribute name=""uid"" type=""xs:string""/></xs:complexType></xs:element>
-  </xs:choice></xs:complexType></xs:element>
-</xs:schema>";
     }
 }
