@@ -68,8 +68,11 @@ namespace SAPbouiCOM
             else ClickItem(item, BoCellClickType.ct_Double);
         }
 
-        /// <summary>Right-clicks an item, or a matrix cell, of the active form (SAP's RightClickEvent, before and after).</summary>
-        public static void RightClick(string itemUid, int row = 0, string colUid = null)
+        /// <summary>
+        /// Right-clicks an item, or a matrix cell, of the active form (SAP's RightClickEvent, before and after); menuUid:
+        /// the entry the user picks from the context menu, between the two.
+        /// </summary>
+        public static void RightClick(string itemUid, int row = 0, string colUid = null, string menuUid = null)
         {
             var f = Active;
             var item = f.Items.Item(itemUid);
@@ -79,7 +82,9 @@ namespace SAPbouiCOM
                 FormUID = f.UniqueID, ItemUID = item.UniqueID, ColUID = colUid ?? "", Row = row,
                 EventType = BoEventTypes.et_RIGHT_CLICK, BeforeAction = before, ActionSuccess = !before
             };
-            if (f.App.FireRightClickEvent(info(true))) f.App.FireRightClickEvent(info(false));
+            if (!f.App.FireRightClickEvent(info(true))) return;
+            if (menuUid != null) f.App.ActivateMenuItem(menuUid);
+            f.App.FireRightClickEvent(info(false));
         }
 
         /// <summary>Presses the link arrow of an item (its linked button), or of a matrix cell (MATRIX_LINK_PRESSED).</summary>
@@ -91,6 +96,9 @@ namespace SAPbouiCOM
             if (arrow == null) throw new COMException("Item - No link arrow: " + itemUid);
             ClickItem(arrow, BoCellClickType.ct_Regular);
         }
+
+        /// <summary>Waits until the work the user's actions set off on the add-on's own threads has finished (as each console line does).</summary>
+        public static void Wait() { AddOnThreads.WaitAll(); }
 
         /// <summary>The answer (button number) the next message box gets.</summary>
         public static void Answer(int button) { lock (Client.Answers) Client.Answers.Enqueue(button); }
@@ -110,11 +118,13 @@ namespace SAPbouiCOM
 
         /// <summary>
         /// Keys the add-on sends to the client (Application.SendKeys): characters type into the focused item or matrix
-        /// cell; {TAB} (also ^{TAB}) leaves it, as a user's Tab (choose-from-list, VALIDATE, LOST_FOCUS); other keys do nothing.
+        /// cell; {TAB} (also ^{TAB}) leaves it, as a user's Tab (choose-from-list, VALIDATE, LOST_FOCUS); a shortcut of SAP's system
+        /// forms (SystemForms.Shortcut) does what SAP does; other keys do nothing.
         /// </summary>
         internal static void SendKeys(Application app, string keys)
         {
             var f = app.Forms.Active;
+            if (f != null && SystemForms.Shortcut(f, keys)) return;
             var item = f == null ? null : f.Items.Find(f.ActiveItem);
             if (item == null) return;
             string text = System.Text.RegularExpressions.Regex.Replace(keys, @"[\^%+]*(\{[^}]*\}|[\^%+].)", "");
@@ -143,7 +153,7 @@ namespace SAPbouiCOM
                 RaiseAfter(f, BoEventTypes.et_LOST_FOCUS, item, col, row);
         }
 
-        /// <summary>The active form: its uid, type, title and mode, then each item's uid, type and value (matrices: their rows).</summary>
+        /// <summary>The active form: its uid, type, title and mode, then each item's uid, type and value (matrices: their rows and focused cell).</summary>
         public static string Show()
         {
             var f = Active;
@@ -158,6 +168,8 @@ namespace SAPbouiCOM
                     lines.Add("  columns " + string.Join(" | ", m.Columns.All.Select(c => c.UniqueID + (c.TitleObject.Caption.Length > 0 ? " (" + c.TitleObject.Caption + ")" : ""))));
                     for (int r = 1; r <= m.RowCount; r++)
                         lines.Add("  row " + r + (m.IsRowSelected(r) ? "*" : "") + ": " + string.Join(" | ", m.Columns.All.Select(c => m.GetCell(c, r))));
+                    var at = m.GetCellFocus();
+                    if (at != null && at.ColumnIndex < m.Columns.Count) lines.Add("  focus row " + at.rowIndex + " column " + m.Columns.All[at.ColumnIndex].UniqueID);
                 }
             }
             foreach (var l in lines) Client.Print("[show] " + l);
@@ -188,7 +200,7 @@ namespace SAPbouiCOM
                     break;
                 case "rightclick":
                     Need(t, 2, line);
-                    if (t.Count >= 4) RightClick(t[1], Int(t[2]), t[3]); else RightClick(t[1]);
+                    if (t.Count >= 4) RightClick(t[1], Int(t[2]), t[3], arg(4)); else RightClick(t[1], 0, null, arg(2));
                     break;
                 case "link":
                     Need(t, 2, line);
@@ -227,14 +239,19 @@ namespace SAPbouiCOM
         {
             var f = item.Form;
             if (!item.Visible || !item.Enabled) throw new COMException("Item - Can't click a disabled or hidden item: " + item.UniqueID);
-            if (type == BoCellClickType.ct_Double) { Raise(f, BoEventTypes.et_DOUBLE_CLICK, item.UniqueID, "", 0, null); return; }
+            if (type == BoCellClickType.ct_Double) { Raise(f, BoEventTypes.et_DOUBLE_CLICK, item.UniqueID, "", 0, null); if (item.Type != BoFormItemTypes.it_BUTTON && item.Type != BoFormItemTypes.it_LINKED_BUTTON) return; }
             if (!Raise(f, BoEventTypes.et_CLICK, item.UniqueID, "", 0, () => f.ActiveItem = item.UniqueID)) return;
             switch (item.Type)
             {
                 case BoFormItemTypes.it_BUTTON:
                     var mode = f.Mode;
                     bool saved = true;
-                    if (Raise(f, BoEventTypes.et_ITEM_PRESSED, item.UniqueID, "", 0, () => saved = SaveDocument(f, item.UniqueID), false, BoModifiersEnum.mt_None, () => saved) && saved)
+                    // "1" in update mode: the form is in OK mode again when the after-event comes
+                    if (Raise(f, BoEventTypes.et_ITEM_PRESSED, item.UniqueID, "", 0, () =>
+                        {
+                            saved = SaveDocument(f, item.UniqueID) && SystemForms.Press(f, item.UniqueID);
+                            if (saved && item.UniqueID == "1" && f.Mode == BoFormMode.fm_UPDATE_MODE && !SystemForms.OwnButtons(f.TypeEx)) f.Mode = BoFormMode.fm_OK_MODE;
+                        }, false, BoModifiersEnum.mt_None, () => saved) && saved && !SystemForms.OwnButtons(f.TypeEx))
                         StandardButton(f, item.UniqueID, mode);
                     break;
                 case BoFormItemTypes.it_CHECK_BOX:
@@ -263,18 +280,19 @@ namespace SAPbouiCOM
         }
 
         /// <summary>
-        /// "1" on the form of a user-defined object (its ObjectType) or of a SAP system form with a saver: in find mode
-        /// it loads the record typed; in add or update mode et_FORM_DATA_ADD/UPDATE before, the bound matrices flushed
-        /// and the records written, after with the key; an added record leaves a fresh form in add mode. False: not saved.
+        /// "1" on the form of a user-defined object (its ObjectType) or of a SAP system form: in find mode it loads the
+        /// record typed; on a UDO's form or a system form with a saver, in add or update mode et_FORM_DATA_ADD/UPDATE
+        /// before, the bound matrices flushed and the records written, after with the key; an added record leaves a
+        /// fresh form in add mode. False: not saved.
         /// </summary>
         static bool SaveDocument(Form f, string uid)
         {
             bool add = f.Mode == BoFormMode.fm_ADD_MODE;
             if (uid != "1" || !(add || f.Mode == BoFormMode.fm_UPDATE_MODE || f.Mode == BoFormMode.fm_FIND_MODE)) return true;
+            if (f.Mode == BoFormMode.fm_FIND_MODE) { var record = ObjectForms.Record(f); if (record != null) ObjectForms.Find(f, record); return true; }
             var saver = SystemForms.Saver(f.TypeEx);
             var udo = saver == null ? ObjectForms.Udo(f) : null;
             if (saver == null && udo == null) return true;
-            if (f.Mode == BoFormMode.fm_FIND_MODE) { if (udo != null) ObjectForms.Find(f, udo); return true; }
             var type = add ? BoEventTypes.et_FORM_DATA_ADD : BoEventTypes.et_FORM_DATA_UPDATE;
             if (!f.App.FireFormDataEvent(ObjectForms.Info(f, type, true, ""))) return false;
             var matrices = f.Items.All.Where(i => i.Type == BoFormItemTypes.it_MATRIX).Select(i => (Matrix)i.Specific).ToList();
@@ -297,6 +315,7 @@ namespace SAPbouiCOM
             f.App.FireFormDataEvent(info);
             if (!add) { f.Mode = BoFormMode.fm_OK_MODE; return true; }
             ObjectForms.Clear(f);
+            SystemForms.Loaded(f);
             f.Mode = BoFormMode.fm_ADD_MODE;
             return true;
         }
@@ -310,12 +329,15 @@ namespace SAPbouiCOM
             bool ok = Raise(f, et, m.ItemOf.UniqueID, c.UniqueID, row, () =>
             {
                 m.Focus(c, row);
+                if (type == BoCellClickType.ct_Double) SystemForms.DoubleClicked(f, m.ItemOf.UniqueID, row);
                 if (m.SelectionMode != BoMatrixSelect.ms_None)
                 {
                     bool multi = (mod & (BoModifiersEnum.mt_CTRL | BoModifiersEnum.mt_SHIFT)) != 0 && m.SelectionMode == BoMatrixSelect.ms_Auto;
                     m.SelectRow(row, !(multi && m.IsRowSelected(row)), multi);
                 }
             }, false, mod);
+            var lb = c.ExtendedObject as LinkedButton;
+            if (ok && type == BoCellClickType.ct_Linked && lb != null) SystemForms.OpenLinked(f.App, lb.LinkedObjectType, m.GetCell(c, row));
             if (!ok || type != BoCellClickType.ct_Regular) return;
             f.ActiveItem = m.ItemOf.UniqueID;
             // SAP raises ITEM_PRESSED after the click on any cell; a check box the user may edit toggles
@@ -334,7 +356,7 @@ namespace SAPbouiCOM
                 case BoFormItemTypes.it_EXTEDIT:
                     f.ActiveItem = item.UniqueID;
                     RaiseAfter(f, BoEventTypes.et_GOT_FOCUS, item.UniqueID, "", 0);
-                    item.Value = value;
+                    item.Value = ShownDate.Typed(item.ItemSlot(), value);
                     Changed(item);
                     Leave(f, item.UniqueID, "", 0, item.CflUid, item.CflAlias, value);
                     break;
@@ -371,6 +393,7 @@ namespace SAPbouiCOM
                     m.SetCell(c, row, value);
                     Changed(m.ItemOf);
                     Leave(f, m.ItemOf.UniqueID, c.UniqueID, row, c.ChooseFromListUID, c.ChooseFromListAlias, value);
+                    if (f.Type > 0 && c.Bind.IsDb && c.ChooseFromListUID.Length > 0 && string.Equals(SystemForms.ObjectTable(f.ChooseFromLists.Item(c.ChooseFromListUID)), c.Bind.TableName, StringComparison.OrdinalIgnoreCase)) EntryRow(m, c);
                     break;
                 case BoFormItemTypes.it_COMBO_BOX:
                     var vv = Pick(c.ValidValues, value);
@@ -387,6 +410,7 @@ namespace SAPbouiCOM
         /// <summary>
         /// The user picks from a choose-from-list: et_CHOOSE_FROM_LIST before, then after with the object(s) of the
         /// list's type whose key (the alias) is the typed value ("abc*" = starting with); none found = cancelled.
+        /// Where SAP shows the list in a form the add-on hooks, that form is open for the pick and closes after it.
         /// </summary>
         static void ChooseFromList(Form f, string itemUid, string colUid, int row, string cflUid, string alias, string value)
         {
@@ -394,7 +418,9 @@ namespace SAPbouiCOM
             var before = CflEvent(f, itemUid, colUid, row, cflUid, true, null);
             if (!f.App.FireItemEvent(before)) return;
             var selected = value.Length == 0 ? null : SystemForms.ChooseFromListSelect(cfl, alias, value);
+            var list = value.Length == 0 ? null : SystemForms.ChooseFromListForm(f.App, cfl);
             f.App.FireItemEvent(CflEvent(f, itemUid, colUid, row, cflUid, false, selected));
+            if (list != null) CloseForm(list);
         }
 
         static ChooseFromListEvent CflEvent(Form f, string item, string col, int row, string cfl, bool before, DataTable selected)
@@ -403,6 +429,24 @@ namespace SAPbouiCOM
             Fill(e, f, BoEventTypes.et_CHOOSE_FROM_LIST, item, col, row, before, false, BoModifiersEnum.mt_None);
             e.ActionSuccess = !before;
             return e;
+        }
+
+        /// <summary>
+        /// A value chosen in a SAP form's list of objects (a matrix column bound to the table its choose-from-list picks from):
+        /// the data source holds the records of the matrix's values, and the matrix keeps an empty last row for the next entry.
+        /// </summary>
+        static void EntryRow(Matrix m, Column c)
+        {
+            var values = Enumerable.Range(1, m.RowCount).Select(r => m.GetCell(c, r)).Where(v => v.Length > 0).ToList();
+            var cond = new Conditions();
+            foreach (string v in values)
+            {
+                var k = cond.Add();
+                k.Alias = c.Bind.Alias; k.Operation = BoConditionOperation.co_EQUAL; k.CondVal = v; k.Relationship = BoConditionRelationship.cr_OR;
+            }
+            c.Bind.Dbds.Query(cond);
+            if (values.Count == 0) c.Bind.Dbds.Clear();
+            if (m.GetCell(c, m.RowCount).Length > 0) m.AddRow();
         }
 
         /// <summary>Raises an item event before and, if it bubbles, runs SAP's action and raises it after.</summary>
@@ -462,7 +506,7 @@ namespace SAPbouiCOM
             switch (i.Type)
             {
                 case BoFormItemTypes.it_EDIT:
-                case BoFormItemTypes.it_EXTEDIT: return i.Value;
+                case BoFormItemTypes.it_EXTEDIT: return ShownDate.Show(i.ItemSlot(), i.Value);
                 case BoFormItemTypes.it_COMBO_BOX:
                 case BoFormItemTypes.it_PANE_COMBO_BOX:
                     var s = i.ValidValues.Find(i.Value);

@@ -82,7 +82,7 @@ namespace Program.Tests
     /// </summary>
     public sealed class ProgramStart : IDisposable
     {
-        private static readonly string[] DataFolders = { "MainForms", "MainMenu", "MainMessages", "MainSchema", "MainSqlSource", "INTRASTAT", "LEGVYKAZY", "MAJETOK", "BANKA" };
+        private static readonly string[] DataFolders = { "MainForms", "MainMenu", "MainMessages", "MainSchema", "MainSqlSource", "MainTemplates", "INTRASTAT", "LEGVYKAZY", "MAJETOK", "BANKA" };
         public readonly string Folder;
         public SAPbouiCOM.Application App { get; private set; }
         public CALLAZA.AB1A.CALLAZA_MainAddOn Main { get; private set; }
@@ -101,8 +101,9 @@ namespace Program.Tests
                     File.Copy(file, to);
                 }
             }
-            // the reports folder of the runtime layout (AB1A's build makes it next to AB1A.exe)
+            // the reports folders of the runtime layout (AB1A's build makes them next to AB1A.exe)
             Directory.CreateDirectory(Path.Combine(Folder, "MainReports"));
+            Directory.CreateDirectory(Path.Combine(Folder, "BANKA", "Reports"));
             StartupFolder.Set(Folder);
             Connect();
         }
@@ -130,6 +131,13 @@ namespace Program.Tests
         /// </summary>
         public CALLAZA.AB1A.CALLAZA_MainAddOn StartUpgraded()
         {
+            Upgraded();
+            return Start();
+        }
+
+        /// <summary>The company of this start becomes a copy of the upgraded one (BANKA active); the program is not started.</summary>
+        public void Upgraded()
+        {
             if (upgraded == null)
             {
                 using (var first = new ProgramStart())
@@ -153,7 +161,6 @@ namespace Program.Tests
             Stop();
             File.Copy(upgraded, DbPath, true);
             Connect();
-            return Start();
         }
 
         /// <summary>The user waits until the wizard's upgrade (the work thread its OK started) has finished.</summary>
@@ -170,10 +177,11 @@ namespace Program.Tests
                 .GetField("callaza_i_clsAddOn", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(main);
         }
 
-        /// <summary>Runs SQL on the started program's company (seeding data, reading results back).</summary>
+        /// <summary>Runs SQL on the company (seeding data, reading results back): the program's once started, else the client's.</summary>
         public SAPbobsCOM.Recordset Exec(string sql)
         {
-            var rs = (SAPbobsCOM.Recordset)Main.CALLAZA_p_SboCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
+            var company = Main != null ? Main.CALLAZA_p_SboCompany : (SAPbobsCOM.Company)App.Company.GetDICompany();
+            var rs = (SAPbobsCOM.Recordset)company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
             rs.DoQuery(sql);
             return rs;
         }

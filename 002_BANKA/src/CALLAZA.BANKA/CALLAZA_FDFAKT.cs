@@ -1702,7 +1702,7 @@ namespace CALLAZA.BANKA
             callaza_i_alStatus.Add("");
           }
           CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_CSTAT", "");
-          callaza_i_sboComboBoxStatus.ValidValues.Remove("", BoSearchKey.psk_Index);
+          callaza_i_sboComboBoxStatus.ValidValues.Remove("", BoSearchKey.psk_ByValue);
           callaza_i_alStatus.Remove("");
 
           CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_ESERN", "");
@@ -2039,7 +2039,7 @@ namespace CALLAZA.BANKA
             callaza_i_bF10000006Activated = true;
             callaza_i_bF10000006Selected = false;
             this.CALLAZA_p_CallerForm = this;
-            callaza_i_sboMatrix.Columns.Item("U_ReconNum").Cells.Item(iRow).Click();
+            callaza_i_sboMatrix.Columns.Item("U_ReconNum").Cells.Item(iRow).Click(BoCellClickType.ct_Linked);
           }
           else
           {
