@@ -166,8 +166,8 @@ namespace CALLAZA.BANKA
                 callaza_i_htFormParams.Add("CALLAZA_EDAT", CALLAZA_p_Items["CALLAZA_EDAT"].CALLAZA_p_ValueConverted);
                 callaza_i_htFormParams.Add("CALLAZA_CMET", CALLAZA_p_Items["CALLAZA_CMET"].CALLAZA_p_ValueConverted);
                 callaza_i_htFormParams.Add("CALLAZA_O", (CALLAZA_p_Items["CALLAZA_O"].CALLAZA_p_ValueConverted == "N" ? "N" : "Y"));
-                callaza_i_htFormParams.Add("CALLAZA_OS", (CALLAZA_p_Items["CALLAZA_OS"].CALLAZA_p_ValueConverted == "N" ? "N" : "Y"));
-                callaza_i_htFormParams.Add("CALLAZA_OP", (CALLAZA_p_Items["CALLAZA_OP"].CALLAZA_p_ValueConverted == "N" ? "N" : "Y"));
+                callaza_i_htFormParams.Add("CALLAZA_OS", (CALLAZA_p_Items["CALLAZA_OS"].CALLAZA_p_ValueConverted == "Y" ? "Y" : "N"));
+                callaza_i_htFormParams.Add("CALLAZA_OP", (CALLAZA_p_Items["CALLAZA_OP"].CALLAZA_p_ValueConverted == "Y" ? "Y" : "N"));
             }
             catch (Exception callaza_a_eErr)
             {
