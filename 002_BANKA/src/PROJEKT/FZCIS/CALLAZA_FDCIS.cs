@@ -385,7 +385,7 @@ namespace CALLAZA.BANKA
                                 if (iReturnValue == 0)
                                 {
                                     string sPrimaryKey = "";
-                                    CALLAZA_RecordResult cleanTable = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordInsert(callaza_i_sUserTableName, out sPrimaryKey, CALLAZA_p_ItemsChanged);
+                                    CALLAZA_RecordResult cleanTable = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordInsert(callaza_i_sUserTableName, out sPrimaryKey, CALLAZA_p_Items);
 
                                     if (cleanTable.CALLAZA_p_IsError)
                                     {
