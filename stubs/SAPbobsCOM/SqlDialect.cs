@@ -436,7 +436,9 @@ namespace SAPbobsCOM
             }
             if (tn.EndsWith("CHAR") || tn == "TEXT" || tn == "NTEXT")
             {
-                if (style != null && StyleFormats.TryGetValue(style, out var f)) return "strftime('" + f + "'," + e + ")";
+                // a 'yyyyMMdd' written into a date column (SQL Server converts it) is kept by SQLite as that number
+                if (style != null && StyleFormats.TryGetValue(style, out var f))
+                    return "strftime('" + f + "',CASE WHEN typeof(" + e + ")=" + NewLit("integer", lits) + " THEN printf(" + NewLit("%d-%02d-%02d", lits) + "," + e + "/10000," + e + "/100%100," + e + "%100) ELSE " + e + " END)";
                 return int.TryParse(len, out var n) ? "substr(CAST(" + e + " AS TEXT),1," + n + ")" : "CAST(" + e + " AS TEXT)";
             }
             if (tn.Contains("INT") || tn == "BIT") return "CAST(" + e + " AS INTEGER)";
