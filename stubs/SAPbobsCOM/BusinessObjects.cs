@@ -1,7 +1,7 @@
 // Stand-in for SAP Business One's DI API (SAPbobsCOM): the business objects the project uses — journal entries,
-// payments, marketing documents, items, user queries and their categories, formatted searches and the DI
+// payments, marketing documents, items, payment methods, user queries and their categories, formatted searches and the DI
 // choose-from-list layout — each kept as header and line rows in its SAP table (OJDT/JDT1, ORCT/RCT1-3,
-// OVPM/VPM1-3, OINV/INV1…, OITM/ITM1, OUQR, OQCN, CSHS, OCFL/CFL1).
+// OVPM/VPM1-3, OINV/INV1…, OITM/ITM1, OPYM, OUQR, OQCN, CSHS, OCFL/CFL1).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -380,6 +380,32 @@ namespace SAPbobsCOM
                 p["ItemCode"] = ItemCode;
                 if (Store.Update(db, "ITM1", p, "ItemCode", "PriceList") == 0) Store.Insert(db, "ITM1", p);
             }
+            return 0;
+        });
+    }
+
+    // ---------------------------------------------------------------- Payment methods of the payment wizard (OPYM)
+    public class WizardPaymentMethods
+    {
+        readonly Company company;
+        Bag h = new Bag();
+        internal WizardPaymentMethods(Company c) { company = c; }
+
+        public string PaymentMethodCode { get => h.S("PayMethCod"); set => h["PayMethCod"] = value; }
+        public string DefaultBank { get => h.S("BnkDflt"); set => h["BnkDflt"] = value; }
+        public string DefaultAccount { get => h.S("DflAccount"); set => h["DflAccount"] = value; }
+
+        public bool GetByKey(string PaymentMethodCode)
+        {
+            var b = Store.Load(company.Database, "SELECT * FROM OPYM WHERE PayMethCod=@p0", PaymentMethodCode);
+            if (b == null) return false;
+            h = b;
+            return true;
+        }
+
+        public int Update() => Store.Run(company, () =>
+        {
+            if (Store.Update(company.Database, "OPYM", h, "PayMethCod") == 0) throw Md.NotFound();
             return 0;
         });
     }

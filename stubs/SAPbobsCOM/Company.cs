@@ -116,6 +116,7 @@ namespace SAPbobsCOM
                 case BoObjectTypes.oIncomingPayments: return new Payments(this, "ORCT", 24);
                 case BoObjectTypes.oVendorPayments: return new Payments(this, "OVPM", 46);
                 case BoObjectTypes.oInvoices: return new Documents(this, 13);
+                case BoObjectTypes.oWizardPaymentMethods: return new WizardPaymentMethods(this);
                 default: throw new NotSupportedException("Business object " + Object + " is not available in the stand-in");
             }
         }

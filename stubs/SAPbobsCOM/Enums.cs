@@ -6,7 +6,7 @@ namespace SAPbobsCOM
     public enum BoObjectTypes
     {
         oChartOfAccounts = 1, oBusinessPartners = 2, oItems = 4, oInvoices = 13, oIncomingPayments = 24,
-        oJournalEntries = 30, oVendorPayments = 46, oUserFields = 152, oUserTables = 153, oUserQueries = 160,
+        oJournalEntries = 30, oVendorPayments = 46, oWizardPaymentMethods = 147, oUserFields = 152, oUserTables = 153, oUserQueries = 160,
         oQueryCategories = 164, oFormattedSearches = 170, oUserObjectsMD = 206, oChooseFromList = 260,
         BoRecordset = 300
     }

@@ -15,12 +15,13 @@ namespace SAPbouiCOM
         internal static Dictionary<string, string> Udo(Form f)
         {
             if (string.IsNullOrEmpty(f.BusinessObject.Type)) return null;
-            return Db.Select("SELECT \"Code\", \"TableName\", \"TYPE\" FROM \"OUDO\" WHERE \"Code\" = " + Q(f.BusinessObject.Type)).FirstOrDefault();
+            return Db.Select("SELECT \"Code\", \"TableName\", \"TYPE\" FROM \"OUDO\" WHERE \"Code\" = " + Q(f.BusinessObject.Type)).FirstOrDefault()
+                ?? SystemForms.Object(f.BusinessObject.Type);
         }
 
-        static string KeyColumn(Dictionary<string, string> udo) { return udo["TYPE"] == "1" ? "Code" : "DocEntry"; }
+        static string KeyColumn(Dictionary<string, string> udo) { return udo.ContainsKey("Key") ? udo["Key"] : udo["TYPE"] == "1" ? "Code" : "DocEntry"; }
 
-        static DBDataSource Head(Form f, Dictionary<string, string> udo) { return f.DataSources.DBDataSources.Item("@" + udo["TableName"].TrimStart('@')); }
+        static DBDataSource Head(Form f, Dictionary<string, string> udo) { return f.DataSources.DBDataSources.Item((udo.ContainsKey("Key") ? "" : "@") + udo["TableName"].TrimStart('@')); }
 
         /// <summary>The form's child data sources of the UDO (UDO1), in their order.</summary>
         static IEnumerable<DBDataSource> Children(Form f, Dictionary<string, string> udo)

@@ -73,6 +73,7 @@ namespace SAPbouiCOM
         /// <summary>What "1" in add or update mode writes on a system form, by form type: the saver returns the new key.</summary>
         static readonly Dictionary<string, Func<Form, string>> savers = new Dictionary<string, Func<Form, string>>
         {
+            { "505", PaymentMethodsForm.Save },
         };
 
         internal static Func<Form, string> Saver(string formType)
@@ -119,6 +120,9 @@ namespace SAPbouiCOM
             string xml = FormXml(type);
             if (xml == null) throw new System.Runtime.InteropServices.COMException("Form - Not found: system form " + type);
             var f = Batch.Load(app, xml)[0];
+            // a combo's values from the company (the form file's stand-in attribute validvalues: value, description)
+            foreach (var ix in System.Xml.Linq.XDocument.Parse(xml).Descendants().Where(e => e.Name.LocalName == "item" && e.Attribute("validvalues") != null))
+                foreach (var r in Db.Select(ix.Attribute("validvalues").Value)) f.Items.Item(ix.Attribute("uid").Value).ValidValues.Add(r.Values.First(), r.Values.Last());
             UserActions.Raise(f, BoEventTypes.et_FORM_LOAD, "", "", 0, null);
             f.Visible = true;
             if (f.UDFFormUID.Length > 0) f.Select();
@@ -172,8 +176,16 @@ namespace SAPbouiCOM
             { "13", new[] { "OINV", "DocEntry" } }, { "14", new[] { "ORIN", "DocEntry" } }, { "18", new[] { "OPCH", "DocEntry" } },
             { "19", new[] { "ORPC", "DocEntry" } }, { "24", new[] { "ORCT", "DocEntry" } }, { "30", new[] { "OJDT", "TransId" } },
             { "37", new[] { "OCRN", "CurrCode" } }, { "46", new[] { "OVPM", "DocEntry" } }, { "64", new[] { "OWHS", "WhsCode" } },
-            { "112", new[] { "ODRF", "DocEntry" } },
+            { "112", new[] { "ODRF", "DocEntry" } }, { "147", new[] { "OPYM", "PayMethCod" } },
         };
+
+        /// <summary>A SAP object a system form shows (its form file's ObjectType), as ObjectForms finds and loads it: table and key.</summary>
+        internal static Dictionary<string, string> Object(string type)
+        {
+            string[] obj;
+            if (!objects.TryGetValue(type, out obj)) return null;
+            return new Dictionary<string, string> { { "Code", type }, { "TableName", obj[0] }, { "TYPE", "1" }, { "Key", obj[1] } };
+        }
 
         /// <summary>The objects of the list's type whose key (or alias) equals the value ("abc*": starts with); null if none.</summary>
         internal static DataTable ChooseFromListSelect(ChooseFromList cfl, string alias, string value)

@@ -272,7 +272,7 @@ namespace SAPbouiCOM
             bool add = f.Mode == BoFormMode.fm_ADD_MODE;
             if (uid != "1" || !(add || f.Mode == BoFormMode.fm_UPDATE_MODE || f.Mode == BoFormMode.fm_FIND_MODE)) return true;
             var saver = SystemForms.Saver(f.TypeEx);
-            var udo = saver == null ? ObjectForms.Udo(f) : null;
+            var udo = ObjectForms.Udo(f);
             if (saver == null && udo == null) return true;
             if (f.Mode == BoFormMode.fm_FIND_MODE) { if (udo != null) ObjectForms.Find(f, udo); return true; }
             var type = add ? BoEventTypes.et_FORM_DATA_ADD : BoEventTypes.et_FORM_DATA_UPDATE;
