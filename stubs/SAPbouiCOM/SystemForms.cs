@@ -82,7 +82,7 @@ namespace SAPbouiCOM
             return savers.TryGetValue(formType, out s) ? s : null;
         }
 
-        static Dictionary<string, string> formsByMenu;
+        static Dictionary<string, string> formsByMenu, formsByObject;
 
         /// <summary>The SAP menus that open a system form (the form file's stand-in attribute menu="uid[,uid]").</summary>
         static Dictionary<string, string> FormsByMenu
@@ -91,15 +91,30 @@ namespace SAPbouiCOM
             {
                 if (formsByMenu != null) return formsByMenu;
                 var map = new Dictionary<string, string>();
+                formsByObject = new Dictionary<string, string>();
                 foreach (string res in typeof(SystemForms).Assembly.GetManifestResourceNames().Where(n => n.StartsWith("SystemForms.") && n.EndsWith(".srf")))
                 {
                     string type = res.Substring(12, res.Length - 16);
                     var form = System.Xml.Linq.XDocument.Parse(FormXml(type)).Descendants().First(e => e.Name.LocalName == "form");
                     var menu = form.Attribute("menu");
                     if (menu != null) foreach (string m in menu.Value.Split(',')) map[m.Trim()] = type;
+                    if (form.Attribute("ObjectType") != null) formsByObject[form.Attribute("ObjectType").Value] = type;
                 }
                 return formsByMenu = map;
             }
+        }
+
+        /// <summary>
+        /// A linked button pressed: SAP opens the form of its object (the form file of that ObjectType) on the key in the
+        /// item the button is linked to.
+        /// </summary>
+        internal static void OpenLinked(Item arrow)
+        {
+            var lb = (LinkedButton)arrow.Specific;
+            string type, key = arrow.LinkTo.Length > 0 ? arrow.Form.Items.Item(arrow.LinkTo).Value : "";
+            if (FormsByMenu == null || key.Length == 0 || !formsByObject.TryGetValue(lb.LinkedObjectType, out type)) return;
+            var f = Open(arrow.Form.App, type);
+            ObjectForms.Load(f, ObjectForms.Udo(f), key);
         }
 
         static string FormXml(string type)

@@ -248,7 +248,7 @@ namespace SAPbouiCOM
                     Raise(f, BoEventTypes.et_ITEM_PRESSED, item.UniqueID, "", 0, () => ((Folder)item.Specific).Select());
                     break;
                 case BoFormItemTypes.it_LINKED_BUTTON:
-                    Raise(f, BoEventTypes.et_ITEM_PRESSED, item.UniqueID, "", 0, null);
+                    if (Raise(f, BoEventTypes.et_ITEM_PRESSED, item.UniqueID, "", 0, null)) SystemForms.OpenLinked(item);
                     break;
             }
         }
