@@ -287,8 +287,8 @@ namespace SAPbouiCOM
         internal readonly int RowNumber;
         internal Cell(Column column, int row) { Column = column; RowNumber = row; }
 
-        /// <summary>A control of the column's type over this cell's value.</summary>
-        public object Specific { get { return Controls.Create(Column.Type, Column.CellSlot(RowNumber), null); } }
+        /// <summary>A control of the column's type over this cell's value (an edit text in a linked-button column, as in SAP).</summary>
+        public object Specific { get { return Controls.Create(Column.Type == BoFormItemTypes.it_LINKED_BUTTON ? BoFormItemTypes.it_EDIT : Column.Type, Column.CellSlot(RowNumber), null); } }
 
         public void Click(BoCellClickType ClickType = BoCellClickType.ct_Regular, int Modifiers = 0)
         {
