@@ -84,13 +84,14 @@ namespace SAPbouiCOM
             }
         }
 
+        /// <summary>The row from the data sources its columns are bound to; a changed value puts a form in OK mode into UPDATE mode.</summary>
         public void SetLineData(int RowNumber)
         {
-            var r = Row(RowNumber);
+            Row(RowNumber);
             foreach (var c in Columns.All.Where(x => x.Bind.DataBound))
             {
-                if (c.Bind.IsUser) r[c.UniqueID] = c.Bind.Uds.ValueEx;
-                else { var ds = c.Bind.Dbds; if (RowNumber - 1 < ds.Size) r[c.UniqueID] = ds.GetValue(c.Bind.Alias, RowNumber - 1); }
+                if (c.Bind.IsUser) c.CellSlot(RowNumber).Set(c.Bind.Uds.ValueEx);
+                else { var ds = c.Bind.Dbds; if (RowNumber - 1 < ds.Size) c.CellSlot(RowNumber).Set(ds.GetValue(c.Bind.Alias, RowNumber - 1)); }
             }
         }
 
@@ -287,7 +288,7 @@ namespace SAPbouiCOM
         internal readonly int RowNumber;
         internal Cell(Column column, int row) { Column = column; RowNumber = row; }
 
-        /// <summary>A control of the column's type over this cell's value (an edit text in a linked-button column, as in SAP).</summary>
+        /// <summary>A control of the column's type over this cell's value (a linked-button column's cells are edit texts).</summary>
         public object Specific { get { return Controls.Create(Column.Type == BoFormItemTypes.it_LINKED_BUTTON ? BoFormItemTypes.it_EDIT : Column.Type, Column.CellSlot(RowNumber), null); } }
 
         public void Click(BoCellClickType ClickType = BoCellClickType.ct_Regular, int Modifiers = 0)

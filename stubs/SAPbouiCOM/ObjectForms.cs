@@ -11,12 +11,12 @@ namespace SAPbouiCOM
 {
     internal static class ObjectForms
     {
-        /// <summary>The UDO (Code, TableName, TYPE) of the form's object type, or null.</summary>
+        /// <summary>The UDO (Code, TableName, TYPE) of the form's object type, or the SAP object of a system form whose Update the stand-in writes; null if none.</summary>
         internal static Dictionary<string, string> Udo(Form f)
         {
             if (string.IsNullOrEmpty(f.BusinessObject.Type)) return null;
             return Db.Select("SELECT \"Code\", \"TableName\", \"TYPE\" FROM \"OUDO\" WHERE \"Code\" = " + Q(f.BusinessObject.Type)).FirstOrDefault()
-                ?? SystemForms.Object(f.BusinessObject.Type);
+                ?? (SystemForms.Saver(f.TypeEx) != null ? SystemForms.Object(f.BusinessObject.Type) : null);
         }
 
         static string KeyColumn(Dictionary<string, string> udo) { return udo.ContainsKey("Key") ? udo["Key"] : udo["TYPE"] == "1" ? "Code" : "DocEntry"; }

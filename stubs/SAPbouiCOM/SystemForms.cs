@@ -76,45 +76,76 @@ namespace SAPbouiCOM
             { "505", PaymentMethodsForm.Save },
         };
 
+        /// <summary>
+        /// What SAP fills into a system form when it opens, before its FORM_LOAD (the key: the record it shows, or null),
+        /// and what it does on a double-click on an item or matrix row.
+        /// </summary>
+        static readonly Dictionary<string, Action<Form, string>> loads = new Dictionary<string, Action<Form, string>>
+        {
+            { "155", (f, key) => PriceListsForm.Load(f) }, { "608", (f, key) => SelectionCriteriaForm.Load(f) },
+            { "120060803", Reconciliation.FillSelection }, { "120060805", Reconciliation.FillOpenItems }, { "10000006", Reconciliation.FillReconciliation },
+            { "191", PrintDocuments.FillList },
+        };
+
+        static readonly Dictionary<string, Action<Form, string, int>> doubleClicks = new Dictionary<string, Action<Form, string, int>>
+        {
+            { "155", PriceListsForm.DoubleClick },
+        };
+
+        internal static void DoubleClicked(Form f, string item, int row)
+        {
+            Action<Form, string, int> a;
+            if (doubleClicks.TryGetValue(f.TypeEx, out a)) a(f, item, row);
+        }
+
         internal static Func<Form, string> Saver(string formType)
         {
             Func<Form, string> s;
             return savers.TryGetValue(formType, out s) ? s : null;
         }
 
+        /// <summary>SAP's own action for a button of a system form, by form type: false when it did not succeed (ActionSuccess).</summary>
+        static readonly Dictionary<string, Func<Form, string, bool>> buttons = new Dictionary<string, Func<Form, string, bool>>
+        {
+            { "120060803", Reconciliation.SelectionPressed }, { "120060805", Reconciliation.ReconcilePressed }, { "10000006", Reconciliation.CancelPressed },
+            { "0", Reconciliation.MessagePressed }, { "184", PrintDocuments.SelectionPressed }, { "191", PrintDocuments.PrintPressed },
+        };
+
+        internal static bool Press(Form f, string uid)
+        {
+            Func<Form, string, bool> b;
+            return !buttons.TryGetValue(f.TypeEx, out b) || b(f, uid);
+        }
+
+        /// <summary>A system form whose buttons do what its action says (no standard close on "1" or "2").</summary>
+        internal static bool OwnButtons(string formType) { return buttons.ContainsKey(formType); }
+
         static Dictionary<string, string> formsByMenu, formsByObject;
 
         /// <summary>The SAP menus that open a system form (the form file's stand-in attribute menu="uid[,uid]").</summary>
-        static Dictionary<string, string> FormsByMenu
+        static Dictionary<string, string> FormsByMenu { get { Scan(); return formsByMenu; } }
+
+        static void Scan()
         {
-            get
+            if (formsByMenu != null) return;
+            formsByMenu = new Dictionary<string, string>(); formsByObject = new Dictionary<string, string>();
+            foreach (string res in typeof(SystemForms).Assembly.GetManifestResourceNames().Where(n => n.StartsWith("SystemForms.") && n.EndsWith(".srf")))
             {
-                if (formsByMenu != null) return formsByMenu;
-                var map = new Dictionary<string, string>();
-                formsByObject = new Dictionary<string, string>();
-                foreach (string res in typeof(SystemForms).Assembly.GetManifestResourceNames().Where(n => n.StartsWith("SystemForms.") && n.EndsWith(".srf")))
-                {
-                    string type = res.Substring(12, res.Length - 16);
-                    var form = System.Xml.Linq.XDocument.Parse(FormXml(type)).Descendants().First(e => e.Name.LocalName == "form");
-                    var menu = form.Attribute("menu");
-                    if (menu != null) foreach (string m in menu.Value.Split(',')) map[m.Trim()] = type;
-                    if (form.Attribute("ObjectType") != null) formsByObject[form.Attribute("ObjectType").Value] = type;
-                }
-                return formsByMenu = map;
+                string type = res.Substring(12, res.Length - 16);
+                var form = System.Xml.Linq.XDocument.Parse(FormXml(type)).Descendants().First(e => e.Name.LocalName == "form");
+                var menu = form.Attribute("menu");
+                if (menu != null) foreach (string m in menu.Value.Split(',')) formsByMenu[m.Trim()] = type;
+                var obj = form.Attribute("ObjectType");
+                if (obj != null) formsByObject[obj.Value] = type;
             }
         }
 
-        /// <summary>
-        /// A linked button pressed: SAP opens the form of its object (the form file of that ObjectType) on the key in the
-        /// item the button is linked to.
-        /// </summary>
-        internal static void OpenLinked(Item arrow)
+        /// <summary>A link to an object (its type and key) opens the system form that shows that object, if the stand-in has one.</summary>
+        internal static void OpenLinked(Application app, string objectType, string key)
         {
-            var lb = (LinkedButton)arrow.Specific;
-            string type, key = arrow.LinkTo.Length > 0 ? arrow.Form.Items.Item(arrow.LinkTo).Value : "";
-            if (FormsByMenu == null || key.Length == 0 || !formsByObject.TryGetValue(lb.LinkedObjectType, out type)) return;
-            var f = Open(arrow.Form.App, type);
-            ObjectForms.Load(f, ObjectForms.Udo(f), key);
+            Scan();
+            string type;
+            if (key.Length > 0 && formsByObject.TryGetValue(objectType ?? "", out type)) Open(app, type, key);
         }
 
         static string FormXml(string type)
@@ -127,10 +158,10 @@ namespace SAPbouiCOM
         }
 
         /// <summary>
-        /// Opens a SAP system form from its form file (uid F_n): et_FORM_LOAD, then it is shown and active; a form whose
+        /// Opens a SAP system form from its form file (uid F_n), filled as SAP fills it: et_FORM_LOAD, then it is shown and active; a form whose
         /// header table has user-defined fields opens its user-defined-fields form (type minus the form type) beside it.
         /// </summary>
-        internal static Form Open(Application app, string type)
+        internal static Form Open(Application app, string type, string key = null)
         {
             string xml = FormXml(type);
             if (xml == null) throw new System.Runtime.InteropServices.COMException("Form - Not found: system form " + type);
@@ -138,9 +169,13 @@ namespace SAPbouiCOM
             // a combo's values from the company (the form file's stand-in attribute validvalues: value, description)
             foreach (var ix in System.Xml.Linq.XDocument.Parse(xml).Descendants().Where(e => e.Name.LocalName == "item" && e.Attribute("validvalues") != null))
                 foreach (var r in Db.Select(ix.Attribute("validvalues").Value)) f.Items.Item(ix.Attribute("uid").Value).ValidValues.Add(r.Values.First(), r.Values.Last());
+            Action<Form, string> load;
+            if (loads.TryGetValue(type, out load)) load(f, key);
             UserActions.Raise(f, BoEventTypes.et_FORM_LOAD, "", "", 0, null);
             f.Visible = true;
             if (f.UDFFormUID.Length > 0) f.Select();
+            // the record of a form's object that a link opens it on
+            if (key != null && load == null && Object(f.BusinessObject.Type) != null) ObjectForms.Load(f, Object(f.BusinessObject.Type), key);
             return f;
         }
 
@@ -188,10 +223,11 @@ namespace SAPbouiCOM
         static readonly Dictionary<string, string[]> objects = new Dictionary<string, string[]>
         {
             { "1", new[] { "OACT", "AcctCode" } }, { "2", new[] { "OCRD", "CardCode" } }, { "4", new[] { "OITM", "ItemCode" } },
-            { "13", new[] { "OINV", "DocEntry" } }, { "14", new[] { "ORIN", "DocEntry" } }, { "18", new[] { "OPCH", "DocEntry" } },
+            { "10", new[] { "OCRG", "GroupCode" } }, { "13", new[] { "OINV", "DocEntry" } }, { "14", new[] { "ORIN", "DocEntry" } }, { "18", new[] { "OPCH", "DocEntry" } },
             { "19", new[] { "ORPC", "DocEntry" } }, { "24", new[] { "ORCT", "DocEntry" } }, { "30", new[] { "OJDT", "TransId" } },
             { "37", new[] { "OCRN", "CurrCode" } }, { "46", new[] { "OVPM", "DocEntry" } }, { "64", new[] { "OWHS", "WhsCode" } },
-            { "112", new[] { "ODRF", "DocEntry" } }, { "147", new[] { "OPYM", "PayMethCod" } },
+            { "20", new[] { "OPDN", "DocEntry" } }, { "73", new[] { "OSCN", "ItemCode" } }, { "112", new[] { "ODRF", "DocEntry" } },
+            { "147", new[] { "OPYM", "PayMethCod" } }, { "215", new[] { "OPDT", "TextCode" } },
         };
 
         /// <summary>A SAP object a system form shows (its form file's ObjectType), as ObjectForms finds and loads it: table and key.</summary>
@@ -200,6 +236,19 @@ namespace SAPbouiCOM
             string[] obj;
             if (!objects.TryGetValue(type, out obj)) return null;
             return new Dictionary<string, string> { { "Code", type }, { "TableName", obj[0] }, { "TYPE", "1" }, { "Key", obj[1] } };
+        }
+
+        /// <summary>SAP's list form of a choose-from-list, by object type, where the add-ons hook it (73: catalogue numbers).</summary>
+        static readonly Dictionary<string, string> listForms = new Dictionary<string, string> { { "73", "10072" } };
+
+        /// <summary>Opens the list form of the choose-from-list's object (active while the user picks), or null.</summary>
+        internal static Form ChooseFromListForm(Application app, ChooseFromList cfl)
+        {
+            string type;
+            if (!listForms.TryGetValue(cfl.ObjectType, out type)) return null;
+            var f = app.Forms.Open(null, type, "List of Objects", false);
+            f.Visible = true;
+            return f;
         }
 
         /// <summary>The objects of the list's type whose key (or alias) equals the value ("abc*": starts with); null if none.</summary>

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using SAPbouiCOM;
 using Xunit;
 
@@ -167,7 +166,7 @@ namespace Program.Tests
             UserActions.Menu("1281");
             UserActions.Set("5", "PP");
             UserActions.Click("1");
-            WaitForTheMenus();
+            UserActions.Wait();     // a record found on a SAP form takes the segments' menus away for a while (AB1A's SAPFORM)
             UserActions.Set("34", "1234567899");
             UserActions.Click("1");
             Assert.Equal("1100 1234567899", start.Row("SELECT BnkDflt, DflAccount FROM OPYM WHERE PayMethCod='PP'"));
@@ -251,28 +250,11 @@ namespace Program.Tests
             return string.Join(" ", cols.Select(c => m.Columns.Item(c).Cells.Item(row).Specific).Select(x => x is ComboBox ? ((ComboBox)x).Value : ((EditText)x).Value));
         }
 
-        /// <summary>
-        /// A record moved on a SAP form takes the segments' menus away for a while (AB1A's CALLAZA_SAPFORM gives them back
-        /// on a thread of its own): the user waits for them, as the console does for the add-on's threads.
-        /// </summary>
-        void WaitForTheMenus()
-        {
-            object sapForm = typeof(CALLAZA.Base.AddOn.CALLAZA_AddOn).GetField("callaza_i_clsCurrentFormSAP", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ProgramStart.MainAddOn(main));
-            var thread = (Thread)sapForm.GetType().GetField("callaza_i_tWaitingThread", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(sapForm);
-            Assert.True(thread == null || thread.Join(TimeSpan.FromSeconds(30)));
-        }
-
-        /// <summary>The record of the report the add-on exported (the Crystal stand-in's text next to it), once its print thread wrote it.</summary>
+        /// <summary>The record of the report the add-on exported on its print thread (the Crystal stand-in's text next to it).</summary>
         string Report(string name)
         {
-            string dir = Path.Combine(start.Folder, "BANKA", "Reports");
-            for (int i = 0; i < 100; i++)
-            {
-                var file = Directory.Exists(dir) ? Directory.GetFiles(dir, name + "_*.txt").FirstOrDefault() : null;
-                if (file != null) { Thread.Sleep(100); return File.ReadAllText(file); }
-                Thread.Sleep(100);
-            }
-            throw new Xunit.Sdk.XunitException("no report " + name + " in " + dir);
+            UserActions.Wait();
+            return File.ReadAllText(Directory.GetFiles(Path.Combine(start.Folder, "BANKA", "Reports"), name + "_*.txt").Single());
         }
 
         public void Dispose()
