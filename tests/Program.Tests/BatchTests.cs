@@ -107,7 +107,7 @@ namespace Program.Tests
         [Fact]
         public void ManualPaymentOrderExportsThePayeesTypedByHandAndRecordsTheBatch()
         {
-            ManualPaymentOrder(new[] { "Beta a.s.", "0900|SK", "0123456788", "2024000201", "150.25" }, new[] { "Delta s.r.o.", "1100|SK", "1234567899", "2024000202", "99.75" });
+            ManualPaymentOrder(true, new[] { "Beta a.s.", "0900|SK", "0123456788", "2024000201", "150.25" }, new[] { "Delta s.r.o.", "1100|SK", "1234567899", "2024000202", "99.75" });
 
             string file = Directory.GetFiles(bank).Single();
             Assert.EndsWith(".txt", file);
@@ -122,7 +122,7 @@ namespace Program.Tests
         {
             int log = UserActions.Log.Count;
 
-            ManualPaymentOrder(new[] { "Delta s.r.o.", "1100|SK", "0123456789", "2024000202", "99.75" });
+            ManualPaymentOrder(false, new[] { "Delta s.r.o.", "1100|SK", "0123456789", "2024000202", "99.75" });
 
             Assert.Contains(UserActions.Log.Skip(log), l => l.Contains("#1: the bank account fails the modulo 11 check."));
             Assert.Empty(Directory.GetFiles(bank));
@@ -180,7 +180,7 @@ namespace Program.Tests
             UserActions.Click("2");
             Assert.Equal(folder + " kpc A01O", start.Row("SELECT U_WELRILIO_BOut, U_WELRILIO_BExt, U_WELRILIO_BStr FROM OPYM WHERE PayMethCod='PP'"));
 
-            ManualPaymentOrder(new[] { "Beta a.s.", "0900|SK", "0123456788", "2024000201", "150.25" });
+            ManualPaymentOrder(true, new[] { "Beta a.s.", "0900|SK", "0123456788", "2024000201", "150.25" });
 
             string file = Directory.GetFiles(folder).Single();
             Assert.EndsWith(".kpc", file);
@@ -221,8 +221,8 @@ namespace Program.Tests
             Assert.Equal("2 1 YY", start.Row("SELECT COUNT(*), MAX(U_WELRILIO_Status), MAX(U_WELRILIO_DocType) FROM [@WELRILIO_BABO1] WHERE U_WELRILIO_Series=3"));
         }
 
-        /// <summary>FVPZP with the method PP, then FDPZP: one row per payee (name, bank, account, VS, amount), Continue, Yes.</summary>
-        void ManualPaymentOrder(params string[][] payees)
+        /// <summary>FVPZP with the method PP, then FDPZP: one row per payee (name, bank, account, VS, amount), Continue (and Yes to the export).</summary>
+        void ManualPaymentOrder(bool export, params string[][] payees)
         {
             UserActions.Menu("CALLAZA_KB_FVPZP");
             UserActions.Set("CALLAZA_CMET", "PP");
@@ -233,7 +233,7 @@ namespace Program.Tests
                 foreach (var cell in new[] { "Col3", "Col10", "Col4", "Col5", "Col8" }.Select((c, k) => new { c, v = payees[i][k] }))
                     UserActions.Cell("CALLAZA_MFAKT", cell.c, row, cell.v);
             }
-            UserActions.Answer(1);
+            if (export) UserActions.Answer(1);
             UserActions.Click("3");
         }
 
@@ -259,6 +259,7 @@ namespace Program.Tests
 
         public void Dispose()
         {
+            UserActions.Wait();     // the print threads the jobs started end before the program does
             start.Dispose();
         }
     }
