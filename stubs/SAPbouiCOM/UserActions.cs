@@ -118,11 +118,13 @@ namespace SAPbouiCOM
 
         /// <summary>
         /// Keys the add-on sends to the client (Application.SendKeys): characters type into the focused item or matrix
-        /// cell; {TAB} (also ^{TAB}) leaves it, as a user's Tab (choose-from-list, VALIDATE, LOST_FOCUS); other keys do nothing.
+        /// cell; {TAB} (also ^{TAB}) leaves it, as a user's Tab (choose-from-list, VALIDATE, LOST_FOCUS); a shortcut of SAP's system
+        /// forms (SystemForms.Shortcut) does what SAP does; other keys do nothing.
         /// </summary>
         internal static void SendKeys(Application app, string keys)
         {
             var f = app.Forms.Active;
+            if (f != null && SystemForms.Shortcut(f, keys)) return;
             var item = f == null ? null : f.Items.Find(f.ActiveItem);
             if (item == null) return;
             string text = System.Text.RegularExpressions.Regex.Replace(keys, @"[\^%+]*(\{[^}]*\}|[\^%+].)", "");
@@ -151,7 +153,7 @@ namespace SAPbouiCOM
                 RaiseAfter(f, BoEventTypes.et_LOST_FOCUS, item, col, row);
         }
 
-        /// <summary>The active form: its uid, type, title and mode, then each item's uid, type and value (matrices: their rows).</summary>
+        /// <summary>The active form: its uid, type, title and mode, then each item's uid, type and value (matrices: their rows and focused cell).</summary>
         public static string Show()
         {
             var f = Active;
@@ -166,6 +168,8 @@ namespace SAPbouiCOM
                     lines.Add("  columns " + string.Join(" | ", m.Columns.All.Select(c => c.UniqueID + (c.TitleObject.Caption.Length > 0 ? " (" + c.TitleObject.Caption + ")" : ""))));
                     for (int r = 1; r <= m.RowCount; r++)
                         lines.Add("  row " + r + (m.IsRowSelected(r) ? "*" : "") + ": " + string.Join(" | ", m.Columns.All.Select(c => m.GetCell(c, r))));
+                    var at = m.GetCellFocus();
+                    if (at != null && at.ColumnIndex < m.Columns.Count) lines.Add("  focus row " + at.rowIndex + " column " + m.Columns.All[at.ColumnIndex].UniqueID);
                 }
             }
             foreach (var l in lines) Client.Print("[show] " + l);
@@ -242,7 +246,12 @@ namespace SAPbouiCOM
                 case BoFormItemTypes.it_BUTTON:
                     var mode = f.Mode;
                     bool saved = true;
-                    if (Raise(f, BoEventTypes.et_ITEM_PRESSED, item.UniqueID, "", 0, () => saved = SaveDocument(f, item.UniqueID) && SystemForms.Press(f, item.UniqueID), false, BoModifiersEnum.mt_None, () => saved) && saved && !SystemForms.OwnButtons(f.TypeEx))
+                    // "1" in update mode: the form is in OK mode again when the after-event comes
+                    if (Raise(f, BoEventTypes.et_ITEM_PRESSED, item.UniqueID, "", 0, () =>
+                        {
+                            saved = SaveDocument(f, item.UniqueID) && SystemForms.Press(f, item.UniqueID);
+                            if (saved && item.UniqueID == "1" && f.Mode == BoFormMode.fm_UPDATE_MODE && !SystemForms.OwnButtons(f.TypeEx)) f.Mode = BoFormMode.fm_OK_MODE;
+                        }, false, BoModifiersEnum.mt_None, () => saved) && saved && !SystemForms.OwnButtons(f.TypeEx))
                         StandardButton(f, item.UniqueID, mode);
                     break;
                 case BoFormItemTypes.it_CHECK_BOX:
@@ -272,18 +281,19 @@ namespace SAPbouiCOM
         }
 
         /// <summary>
-        /// "1" on the form of a user-defined object (its ObjectType) or of a SAP system form with a saver: in find mode
-        /// it loads the record typed; in add or update mode et_FORM_DATA_ADD/UPDATE before, the bound matrices flushed
-        /// and the records written, after with the key; an added record leaves a fresh form in add mode. False: not saved.
+        /// "1" on the form of a user-defined object (its ObjectType) or of a SAP system form: in find mode it loads the
+        /// record typed; on a UDO's form or a system form with a saver, in add or update mode et_FORM_DATA_ADD/UPDATE
+        /// before, the bound matrices flushed and the records written, after with the key; an added record leaves a
+        /// fresh form in add mode. False: not saved.
         /// </summary>
         static bool SaveDocument(Form f, string uid)
         {
             bool add = f.Mode == BoFormMode.fm_ADD_MODE;
             if (uid != "1" || !(add || f.Mode == BoFormMode.fm_UPDATE_MODE || f.Mode == BoFormMode.fm_FIND_MODE)) return true;
+            if (f.Mode == BoFormMode.fm_FIND_MODE) { var record = ObjectForms.Record(f); if (record != null) ObjectForms.Find(f, record); return true; }
             var saver = SystemForms.Saver(f.TypeEx);
-            var udo = ObjectForms.Udo(f);
+            var udo = saver == null ? ObjectForms.Udo(f) : null;
             if (saver == null && udo == null) return true;
-            if (f.Mode == BoFormMode.fm_FIND_MODE) { if (udo != null) ObjectForms.Find(f, udo); return true; }
             var type = add ? BoEventTypes.et_FORM_DATA_ADD : BoEventTypes.et_FORM_DATA_UPDATE;
             if (!f.App.FireFormDataEvent(ObjectForms.Info(f, type, true, ""))) return false;
             var matrices = f.Items.All.Where(i => i.Type == BoFormItemTypes.it_MATRIX).Select(i => (Matrix)i.Specific).ToList();
@@ -306,6 +316,7 @@ namespace SAPbouiCOM
             f.App.FireFormDataEvent(info);
             if (!add) { f.Mode = BoFormMode.fm_OK_MODE; return true; }
             ObjectForms.Clear(f);
+            SystemForms.Loaded(f);
             f.Mode = BoFormMode.fm_ADD_MODE;
             return true;
         }
@@ -383,7 +394,7 @@ namespace SAPbouiCOM
                     m.SetCell(c, row, value);
                     Changed(m.ItemOf);
                     Leave(f, m.ItemOf.UniqueID, c.UniqueID, row, c.ChooseFromListUID, c.ChooseFromListAlias, value);
-                    if (f.Type > 0 && c.Bind.IsDb) EntryRow(m, c);
+                    if (f.Type > 0 && c.Bind.IsDb && c.ChooseFromListUID.Length > 0 && string.Equals(SystemForms.ObjectTable(f.ChooseFromLists.Item(c.ChooseFromListUID)), c.Bind.TableName, StringComparison.OrdinalIgnoreCase)) EntryRow(m, c);
                     break;
                 case BoFormItemTypes.it_COMBO_BOX:
                     var vv = Pick(c.ValidValues, value);
@@ -422,8 +433,8 @@ namespace SAPbouiCOM
         }
 
         /// <summary>
-        /// A value chosen in a SAP form's matrix column bound to a DB data source: the data source holds the records of the
-        /// matrix's values, and the matrix keeps an empty last row for the next entry.
+        /// A value chosen in a SAP form's list of objects (a matrix column bound to the table its choose-from-list picks from):
+        /// the data source holds the records of the matrix's values, and the matrix keeps an empty last row for the next entry.
         /// </summary>
         static void EntryRow(Matrix m, Column c)
         {

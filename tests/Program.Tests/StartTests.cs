@@ -82,7 +82,7 @@ namespace Program.Tests
     /// </summary>
     public sealed class ProgramStart : IDisposable
     {
-        private static readonly string[] DataFolders = { "MainForms", "MainMenu", "MainMessages", "MainSchema", "MainSqlSource", "INTRASTAT", "LEGVYKAZY", "MAJETOK", "BANKA" };
+        private static readonly string[] DataFolders = { "MainForms", "MainMenu", "MainMessages", "MainSchema", "MainSqlSource", "MainTemplates", "INTRASTAT", "LEGVYKAZY", "MAJETOK", "BANKA" };
         public readonly string Folder;
         public SAPbouiCOM.Application App { get; private set; }
         public CALLAZA.AB1A.CALLAZA_MainAddOn Main { get; private set; }
@@ -101,8 +101,9 @@ namespace Program.Tests
                     File.Copy(file, to);
                 }
             }
-            // the reports folder of the runtime layout (AB1A's build makes it next to AB1A.exe)
+            // the reports folders of the runtime layout (AB1A's build makes them next to AB1A.exe)
             Directory.CreateDirectory(Path.Combine(Folder, "MainReports"));
+            Directory.CreateDirectory(Path.Combine(Folder, "BANKA", "Reports"));
             StartupFolder.Set(Folder);
             Connect();
         }
