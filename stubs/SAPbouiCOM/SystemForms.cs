@@ -84,6 +84,7 @@ namespace SAPbouiCOM
         static readonly Dictionary<string, Func<Form, string>> savers = new Dictionary<string, Func<Form, string>>
         {
             { "170", PaymentForm.Save }, { "426", PaymentForm.Save }, { "138", GeneralSettingsForm.Save }, { "392", JournalEntryForm.Save },
+            { "505", PaymentMethodsForm.Save },
         };
 
         /// <summary>
@@ -193,11 +194,17 @@ namespace SAPbouiCOM
             string xml = FormXml(type);
             if (xml == null) throw new System.Runtime.InteropServices.COMException("Form - Not found: system form " + type);
             var f = Batch.Load(app, xml)[0];
+            // a combo's values from the company (the form file's stand-in attribute validvalues: value, description)
+            foreach (var ix in System.Xml.Linq.XDocument.Parse(xml).Descendants().Where(e => e.Name.LocalName == "item" && e.Attribute("validvalues") != null))
+                foreach (var r in Db.Select(ix.Attribute("validvalues").Value)) f.Items.Item(ix.Attribute("uid").Value).ValidValues.Add(r.Values.First(), r.Values.Last());
             if (parent != null) foreach (DBDataSource ds in parent.DataSources.DBDataSources) f.DataSources.DBDataSources.Attach(ds);
             Loaded(f, key);
             UserActions.Raise(f, BoEventTypes.et_FORM_LOAD, "", "", 0, null);
             f.Visible = true;
             if (parent == null && f.UDFFormUID.Length > 0) f.Select();
+            // the record a link opens the form of its object on, where the form fills nothing itself
+            var record = key != null && !loads.ContainsKey(type) ? ObjectForms.Record(f) : null;
+            if (record != null) ObjectForms.Load(f, record, key);
             return f;
         }
 
