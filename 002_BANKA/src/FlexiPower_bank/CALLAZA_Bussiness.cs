@@ -324,6 +324,7 @@ namespace CALLAZA.BANKA
                         callaza_i_tFHIVThread = new System.Threading.Thread(new System.Threading.ThreadStart(CALLAZA_m_Thread_BulkInternalReconciliations));
                         callaza_i_tFHIVThread.Start();
                     }
+                    if (callaza_i_tFHIVThread != null) callaza_i_tFHIVThread.Join();
                     callaza_i_clsFDBGND.CALLAZA_p_SboForm.Close();
                     CALLAZA_m_BlokujFaktor(callaza_a_sboForm, callaza_a_sDocEntry, false);
                     if (callaza_i_bFHIVCanceled)
