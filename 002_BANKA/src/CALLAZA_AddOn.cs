@@ -57,6 +57,7 @@ namespace CALLAZA.BANKA
                 //Load SAP forms
                 base.CALLAZA_m_CreateForm("CALLAZA_SAPFORM", this);
                 base.CALLAZA_m_RegistryEvents(true, true, true, true, true);
+                base.CALLAZA_p_RegisteredToolBarEventForSAPFORM = true; // the record toolbar of SAP's payment forms is the cash desk's (SAPFORM)
             }
         }
 

@@ -28,7 +28,7 @@ namespace SAPbouiCOM
             var udo = Udo(f);
             string key = udo == null ? SystemForms.ObjectKey(f) : null;
             if (key == null) return udo;
-            return new Dictionary<string, string> { { "Code", f.BusinessObject.Type }, { "TableName", f.DataSources.DBDataSources.Item(0).TableName }, { "TYPE", "3" }, { "Key", key } };
+            return new Dictionary<string, string> { { "Code", f.BusinessObject.Type }, { "TableName", f.DataSources.DBDataSources.Item(0).TableName }, { "TYPE", "3" }, { "Key", key }, { "LineKey", SystemForms.LineKey(f) } };
         }
 
         static string KeyColumn(Dictionary<string, string> udo) { string k; return udo.TryGetValue("Key", out k) ? k : udo["TYPE"] == "1" ? "Code" : "DocEntry"; }
@@ -41,7 +41,7 @@ namespace SAPbouiCOM
         /// <summary>The form's child data sources of the UDO (UDO1), in their order (a system form: its line data sources).</summary>
         static IEnumerable<DBDataSource> Children(Form f, Dictionary<string, string> udo)
         {
-            if (udo.ContainsKey("Key")) return f.DataSources.DBDataSources.Cast<DBDataSource>().Skip(1).Where(ds => ds.Columns.Contains(udo["Key"], StringComparer.OrdinalIgnoreCase));
+            if (udo.ContainsKey("Key")) return f.DataSources.DBDataSources.Cast<DBDataSource>().Skip(1).Where(ds => ds.Columns.Contains(udo["LineKey"], StringComparer.OrdinalIgnoreCase));
             return Db.Select("SELECT \"TableName\" FROM \"UDO1\" WHERE \"Code\" = " + Q(udo["Code"]) + " ORDER BY \"SonNum\"")
                 .Select(c => f.DataSources.DBDataSources.Find("@" + c["TableName"].TrimStart('@'))).Where(ds => ds != null);
         }
@@ -144,7 +144,7 @@ namespace SAPbouiCOM
             head.Query(KeyCondition(udo, key));
             foreach (var ds in Children(f, udo))
             {
-                ds.Query(KeyCondition(udo, key));
+                ds.Query(KeyCondition(udo, key, true));
             }
             foreach (var m in Matrices(f)) m.LoadFromDataSource();
             f.Mode = BoFormMode.fm_OK_MODE;
@@ -181,11 +181,11 @@ namespace SAPbouiCOM
             };
         }
 
-        static Conditions KeyCondition(Dictionary<string, string> udo, string key)
+        static Conditions KeyCondition(Dictionary<string, string> udo, string key, bool lines = false)
         {
             var c = new Conditions();
             var k = c.Add();
-            k.Alias = KeyColumn(udo); k.Operation = BoConditionOperation.co_EQUAL; k.CondVal = key;
+            k.Alias = lines && udo.ContainsKey("LineKey") ? udo["LineKey"] : KeyColumn(udo); k.Operation = BoConditionOperation.co_EQUAL; k.CondVal = key;
             return c;
         }
 

@@ -268,6 +268,13 @@ namespace SAPbouiCOM
             return string.Equals(f.DataSources.DBDataSources.Item(0).TableName, obj[0], StringComparison.OrdinalIgnoreCase) ? obj[1] : null;
         }
 
+        /// <summary>The column of the object's line tables that holds its key (a payment's lines: DocNum), else its key column.</summary>
+        internal static string LineKey(Form f)
+        {
+            string[] obj;
+            return objects.TryGetValue(f.BusinessObject.Type ?? "", out obj) && obj.Length > 2 ? obj[2] : ObjectKey(f);
+        }
+
         /// <summary>The About form: installation number (69), system number (77) and hardware key (79).</summary>
         static void About(Application app)
         {
@@ -288,13 +295,13 @@ namespace SAPbouiCOM
             if (type == BoFormItemTypes.it_BUTTON) i.Caption = value; else i.Value = value;
         }
 
-        /// <summary>The table and key column behind a choose-from-list's object type (a UDO's from OUDO).</summary>
+        /// <summary>The table and key column behind a choose-from-list's object type (a UDO's from OUDO); a payment's also its lines' key column.</summary>
         static readonly Dictionary<string, string[]> objects = new Dictionary<string, string[]>
         {
             { "1", new[] { "OACT", "AcctCode" } }, { "2", new[] { "OCRD", "CardCode" } }, { "4", new[] { "OITM", "ItemCode" } },
             { "10", new[] { "OCRG", "GroupCode" } }, { "13", new[] { "OINV", "DocEntry" } }, { "14", new[] { "ORIN", "DocEntry" } }, { "18", new[] { "OPCH", "DocEntry" } },
-            { "19", new[] { "ORPC", "DocEntry" } }, { "24", new[] { "ORCT", "DocEntry" } }, { "30", new[] { "OJDT", "TransId" } },
-            { "37", new[] { "OCRN", "CurrCode" } }, { "46", new[] { "OVPM", "DocEntry" } }, { "64", new[] { "OWHS", "WhsCode" } },
+            { "19", new[] { "ORPC", "DocEntry" } }, { "24", new[] { "ORCT", "DocEntry", "DocNum" } }, { "30", new[] { "OJDT", "TransId" } },
+            { "37", new[] { "OCRN", "CurrCode" } }, { "46", new[] { "OVPM", "DocEntry", "DocNum" } }, { "64", new[] { "OWHS", "WhsCode" } },
             { "20", new[] { "OPDN", "DocEntry" } }, { "73", new[] { "OSCN", "ItemCode" } }, { "112", new[] { "ODRF", "DocEntry" } },
             { "147", new[] { "OPYM", "PayMethCod" } }, { "215", new[] { "OPDT", "TextCode" } },
         };

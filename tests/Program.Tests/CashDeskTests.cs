@@ -113,6 +113,32 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void RecordNavigationStepsThroughTheDesksCashDocuments()
+        {
+            SeedDesk();
+            start.Exec("INSERT INTO OFPR (AbsEntry, Code, Name, F_RefDate, T_RefDate) VALUES (1, 'Y', 'Year', '" + DateTime.Today.Year + "-01-01 00:00:00', '" + DateTime.Today.Year + "-12-31 00:00:00')");
+            start.Exec("INSERT INTO NNM1 (Series, ObjectCode, SeriesName, InitialNum, NextNumber, BeginStr) VALUES (102, '46', 'VD1', 5000, 5000, 'V1')");
+            UserActions.Menu("CALLAZA_KB_FVPOKL");
+            UserActions.Click("CALLAZA_MPOKL", 1, "Col0");
+            UserActions.Click("CALLAZA_BOP");
+            foreach (string amount in new[] { "100", "200", "300" }) Pay(amount);
+            start.Exec("INSERT INTO OVPM (DocEntry, DocNum, U_WELRILIO_Pokl) VALUES (4, 4999, 'HP2')"); // another desk's
+            Func<string, string> move = menu =>
+            {
+                UserActions.Menu(menu);
+                return Value("3") + " " + ((EditText)((Matrix)start.App.Forms.ActiveForm.Items.Item("71").Specific).Columns.Item("5").Cells.Item(1).Specific).Value;
+            };
+
+            Assert.Equal("5000 100", move("1290"));
+            Assert.Equal("5001 200", move("1288"));
+            Assert.Equal("5002 300", move("1291"));
+            Assert.Equal("5001 200", move("1289"));
+            Assert.Equal("5002 300", move("1288"));
+            Assert.Equal("5002 300", move("1288"));
+            Assert.Equal("[status] End of records.", UserActions.Log.Last());
+        }
+
+        [Fact]
         public void TheCashBookListsTheDesksAccountsAndIsPrintedForTheRange()
         {
             SeedDesk();
