@@ -56,6 +56,7 @@ namespace SAPbouiCOM
         {
             Row(row)[c.UniqueID] = v ?? "";
             if (entryRow && row == Rows.Count && !string.IsNullOrEmpty(v)) Rows.Add(NewRowFromSources());
+            SystemForms.LineEdited(ItemOf.Form);
         }
 
         Dictionary<string, string> NewRowFromSources()

@@ -118,6 +118,15 @@ namespace SAPbouiCOM
             if (doubleClicks.TryGetValue(f.TypeEx, out a)) a(f, item, row);
         }
 
+        /// <summary>What SAP recomputes when a value of a system form's line matrix changes: a payment's totals.</summary>
+        static readonly Dictionary<string, Action<Form>> lineEdits = new Dictionary<string, Action<Form>> { { "170", PaymentForm.Totals }, { "426", PaymentForm.Totals } };
+
+        internal static void LineEdited(Form f)
+        {
+            Action<Form> a;
+            if (lineEdits.TryGetValue(f.TypeEx, out a)) a(f);
+        }
+
         /// <summary>SAP's keyboard shortcuts on its system forms (Application.SendKeys): Ctrl+Y on a payment opens its payment means.</summary>
         internal static bool Shortcut(Form f, string keys)
         {

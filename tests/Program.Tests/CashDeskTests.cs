@@ -139,6 +139,28 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void RoundAmountAddsTheDifferenceToTheNextHalfOnTheDesksRoundingAccount()
+        {
+            SeedDesk();
+            start.Exec("UPDATE [@WELRILIO_BCISPOKL] SET U_WELRILIO_ZAO = 'UP', U_WELRILIO_ZAN = '50'");
+            start.Exec("UPDATE OACT SET ActCurr = '##'");
+            UserActions.Menu("CALLAZA_KB_FVPOKL");
+            UserActions.Click("CALLAZA_MPOKL", 1, "Col0");
+            UserActions.Click("CALLAZA_BOP");
+            UserActions.Click("58");
+            UserActions.Set("74", "EUR");
+            UserActions.Click("71", 1, "8");
+            UserActions.Cell("71", "5", 1, "100.3");
+
+            UserActions.Click("btZaokr");
+            Assert.Equal("100.5", Value("77"));
+            UserActions.Click("1");
+
+            Assert.Equal("100.5", start.Scalar("SELECT CashSum FROM OVPM"));
+            Assert.Equal(new[] { "518000 100.3 Postage", "548000 0.2 Rounding" }, Enumerable.Range(0, 2).Select(i => start.Row("SELECT AcctCode, SumApplied, Descrip FROM VPM4 ORDER BY LineId LIMIT 1 OFFSET " + i)).ToArray());
+        }
+
+        [Fact]
         public void TheCashBookListsTheDesksAccountsAndIsPrintedForTheRange()
         {
             SeedDesk();

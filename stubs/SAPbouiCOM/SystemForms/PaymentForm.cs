@@ -56,10 +56,20 @@ namespace SAPbouiCOM
             means.Items.Item("12").Value = due.ToString(CultureInfo.InvariantCulture);
         }
 
+        /// <summary>The payment's totals: 77 of its account lines' amounts, 82 of their amounts in the payment's currency.</summary>
+        internal static void Totals(Form f)
+        {
+            var m = (Matrix)f.Items.Item("71").Specific;
+            Func<string, string> sum = c => Enumerable.Range(1, m.RowCount).Sum(r => Number(m.GetCell(m.Columns.Item(c), r))).ToString(CultureInfo.InvariantCulture);
+            Head(f).SetValue("DocTotal", Head(f).Offset, sum("5"));
+            Head(f).SetValue("DocTotalFC", Head(f).Offset, sum("10000024"));
+        }
+
+        /// <summary>An amount as the client reads it: the company's decimal comma too (the add-ons write amounts in SAP's format).</summary>
         static double Number(string v)
         {
             double d;
-            return double.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? d : 0;
+            return double.TryParse(v.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? d : 0;
         }
 
         /// <summary>Add: the payment with its cash means and account lines (and their user-defined fields) through the DI API; returns its DocEntry.</summary>
