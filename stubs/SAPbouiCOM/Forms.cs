@@ -141,7 +141,13 @@ namespace SAPbouiCOM
         public int Height { get; set; }
         public int ClientWidth { get; set; }
         public int ClientHeight { get; set; }
-        public BoFormMode Mode { get; set; }
+        /// <summary>The form's mode: going into find mode clears the form of a record (a user-defined object's, a system form's object).</summary>
+        public BoFormMode Mode
+        {
+            get { return mode; }
+            set { if (value == BoFormMode.fm_FIND_MODE && mode != value && ObjectForms.Record(this) != null) ObjectForms.Clear(this); mode = value; }
+        }
+        BoFormMode mode;
         public int SupportedModes { get; set; }
         public bool AutoManaged { get; set; }
         public bool Modal { get; internal set; }

@@ -66,9 +66,8 @@ namespace SAPbouiCOM
                 case "1281":
                 case "1282":
                     if (active == null || active.TypeEx == "169") break;
-                    var mode = uid == "1281" ? BoFormMode.fm_FIND_MODE : BoFormMode.fm_ADD_MODE;
-                    if (record != null && active.Mode != mode) ObjectForms.Clear(active); // a form already in the mode keeps what it shows
-                    active.Mode = mode;
+                    if (record != null && uid == "1282") ObjectForms.Clear(active);
+                    active.Mode = uid == "1281" ? BoFormMode.fm_FIND_MODE : BoFormMode.fm_ADD_MODE;
                     break;
                 case "1288": case "1289": case "1290": case "1291": if (record != null) ObjectForms.Navigate(active, record, uid); break;
                 case "1283": if (udo != null) ObjectForms.Remove(active, udo); break;
