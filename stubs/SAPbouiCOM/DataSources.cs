@@ -51,7 +51,12 @@ namespace SAPbouiCOM
         public BoDataType DataType { get; private set; }
         public int Length { get; private set; }
         public string ValueEx { get { return value; } set { this.value = Number(value ?? ""); } }
-        public string Value { get { return value; } set { this.value = Number(value ?? ""); } }
+        /// <summary>The value as the user sees it: a date in the company's format (ValueEx: yyyyMMdd).</summary>
+        public string Value
+        {
+            get { return DataType == BoDataType.dt_DATE ? ShownDate.Show(value) : value; }
+            set { string v = value ?? ""; this.value = Number(DataType == BoDataType.dt_DATE ? ShownDate.FromShown(v) : v); }
+        }
 
         string Number(string v)
         {

@@ -169,12 +169,16 @@ namespace SAPbouiCOM
         }
     }
 
-    /// <summary>An item bound to a DB date field holds yyyyMMdd and shows it (EditText.String) in the company's date template and separator.</summary>
+    /// <summary>
+    /// An item or a cell bound to a date (a DB date field or a dt_DATE user data source) holds yyyyMMdd and shows it
+    /// (EditText.String, UserDataSource.Value) in the company's date template and separator.
+    /// </summary>
     internal static class ShownDate
     {
         static bool IsDate(Slot s)
         {
-            return s.Column == null && s.DataBind != null && s.DataBind.IsDb && Db.FieldType(s.DataBind.TableName, s.DataBind.Alias) == BoFieldsType.ft_Date;
+            var b = s.DataBind;
+            return b != null && (b.IsDb ? Db.FieldType(b.TableName, b.Alias) == BoFieldsType.ft_Date : b.IsUser && b.Uds.DataType == BoDataType.dt_DATE);
         }
 
         static string Pattern()
@@ -191,10 +195,13 @@ namespace SAPbouiCOM
             }
         }
 
-        internal static string Show(Slot s, string v)
+        internal static string Show(Slot s, string v) { return IsDate(s) ? Show(v) : v; }
+
+        /// <summary>A yyyyMMdd date in the company's format (other text as it is).</summary>
+        internal static string Show(string v)
         {
             DateTime d;
-            return IsDate(s) && DateTime.TryParseExact(v, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? d.ToString(Pattern(), CultureInfo.InvariantCulture) : v;
+            return DateTime.TryParseExact(v ?? "", "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? d.ToString(Pattern(), CultureInfo.InvariantCulture) : v;
         }
 
         /// <summary>A date typed in the company's format as yyyyMMdd (other text as it is).</summary>
@@ -204,11 +211,7 @@ namespace SAPbouiCOM
             return DateTime.TryParseExact(v ?? "", Pattern(), CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? d.ToString("yyyyMMdd") : v;
         }
 
-        internal static string Typed(Slot s, string v)
-        {
-            DateTime d;
-            return IsDate(s) && DateTime.TryParseExact(v ?? "", Pattern(), CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? d.ToString("yyyyMMdd") : v;
-        }
+        internal static string Typed(Slot s, string v) { return IsDate(s) ? FromShown(v) : v; }
     }
 
     internal static class Controls
@@ -240,7 +243,7 @@ namespace SAPbouiCOM
         internal readonly Slot S;
         internal EditText(Slot s) { S = s; }
         public string Value { get { return S.Get(); } set { S.Set(value); } }
-        /// <summary>The value as SAP shows it: a DB date field's yyyyMMdd in the company's date format (and typed back).</summary>
+        /// <summary>The value as SAP shows it: a date's yyyyMMdd in the company's date format (and typed back).</summary>
         public string String { get { return ShownDate.Show(S, S.Get()); } set { S.Set(ShownDate.Typed(S, value)); } }
         public DataBind DataBind { get { return S.DataBind; } }
         public string ChooseFromListUID

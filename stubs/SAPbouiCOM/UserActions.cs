@@ -391,7 +391,7 @@ namespace SAPbouiCOM
                 case BoFormItemTypes.it_LINKED_BUTTON:
                     f.ActiveItem = m.ItemOf.UniqueID;
                     RaiseAfter(f, BoEventTypes.et_GOT_FOCUS, m.ItemOf.UniqueID, c.UniqueID, row);
-                    m.SetCell(c, row, value);
+                    m.SetCell(c, row, ShownDate.Typed(c.CellSlot(row), value));
                     Changed(m.ItemOf);
                     Leave(f, m.ItemOf.UniqueID, c.UniqueID, row, c.ChooseFromListUID, c.ChooseFromListAlias, value);
                     if (f.Type > 0 && c.Bind.IsDb && c.ChooseFromListUID.Length > 0 && string.Equals(SystemForms.ObjectTable(f.ChooseFromLists.Item(c.ChooseFromListUID)), c.Bind.TableName, StringComparison.OrdinalIgnoreCase)) EntryRow(m, c);

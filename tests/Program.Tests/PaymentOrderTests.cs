@@ -146,6 +146,27 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ByDueDateTheOrderPaysEachInvoiceAndInstalmentOnItsOwnDueDate()
+        {
+            start.StartUpgraded();
+            string method = Company("K01O");
+            UserActions.Menu("CALLAZA_KB_FVPLN");
+            UserActions.Set("CALLAZA_CMet", method);
+            UserActions.Click("CALLAZA_HDle");
+            UserActions.Click("3");
+            UserActions.Click("5");
+            UserActions.Answer(1);
+            UserActions.Click("3");
+
+            DateTime due = PayDate.AddDays(10);
+            string text = File.ReadAllText(Directory.GetFiles(Out("K01O")).Single());
+            Assert.Contains(" " + due.ToString("ddMMyy"), text);
+            Assert.Contains(" " + due.AddDays(30).ToString("ddMMyy"), text);
+            Assert.Equal("3 " + due.ToString("yyyyMMdd") + " " + due.AddDays(30).ToString("yyyyMMdd"), start.Row("SELECT COUNT(*), "
+                + "MIN(CONVERT(VARCHAR(8), U_WELRILIO_DueDate, 112)), MAX(CONVERT(VARCHAR(8), U_WELRILIO_DueDate, 112)) FROM [@WELRILIO_BABO1] WHERE U_WELRILIO_Status='1'"));
+        }
+
+        [Fact]
         public void EveryFormatOfTheCodeListWritesItsBankFileWithEachPayeesAmountAccountAndTheDate()
         {
             var failed = new System.Collections.Generic.List<string>();
