@@ -57,6 +57,7 @@ namespace Program.Tests
             Assert.Equal(2, list.RowCount);
             Assert.Equal("PP 1 KM0001.txt EUR 1200 2 1 Y", Cells(list, 2, "Col1", "Col3", "Col4", "Col5", "Col6", "Col7", "Col8", "Col9"));
             Assert.Equal("2 KM0002.txt 300 N", Cells(list, 1, "Col3", "Col4", "Col6", "Col9"));
+            Assert.Equal("10.03.2024", ((EditText)list.Columns.Item("Col2").Cells.Item(1).Specific).String);
 
             UserActions.Click("CALLAZA_MPLN", 2, "Col0");
             UserActions.Click("CALLAZA_BT");
