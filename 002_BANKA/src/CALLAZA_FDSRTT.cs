@@ -174,7 +174,7 @@ namespace CALLAZA.BANKA
                             bool bRes = CALLAZA_p_Bussiness.m_SortTableTestName(_sSrcFormType, sCode, "rename", ref sCodeLastTest, ref sErrMsg);
                             if (bRes)
                             {
-                                string sName = "\"" + CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(_sboMatrix, "Col3", iRow) + "\"";
+                                string sName = CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(_sboMatrix, "Col3", iRow);
                                 string sNameNat = CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(_sboMatrix, "Col4", iRow);
                                 string sCheck = CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(_sboMatrix, "Col5", iRow).ToLower();
                                 bRes = CALLAZA_p_Bussiness.m_SortTableUpSert(_sSrcFormType, sCode, sName, sNameNat, sCheck == "true", true, sCodeOld, out _sErrMsg);

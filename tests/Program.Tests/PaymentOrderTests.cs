@@ -288,6 +288,9 @@ namespace Program.Tests
             UserActions.Click("CALLAZA_BSrt");
             Assert.Equal("BP Code|By name", Cell("CALLAZA_FDSRTT", "CALLAZA_MSort", "Col2", 1) + "|" + Cell("CALLAZA_FDSRTT", "CALLAZA_MSort", "Col2", 2));
             UserActions.Click("CALLAZA_MSort", 2, "Col0");
+            UserActions.Click("CALLAZA_BRen");
+            UserActions.Cell("CALLAZA_MSort", "Col2", 2, "Names");
+            UserActions.Click("CALLAZA_MSort", 2, "Col0");
             UserActions.Click("CALLAZA_BDflt");
             UserActions.Click("CALLAZA_MSort", 1, "Col0");
             UserActions.Answer(1);
@@ -295,9 +298,14 @@ namespace Program.Tests
             Assert.Equal(1, Rows("CALLAZA_FDSRTT", "CALLAZA_MSort"));
             UserActions.Menu("1286");
 
-            Assert.Equal("By name Y", start.Row("SELECT U_CALLAZA_SNAM, U_CALLAZA_DFLT FROM [@CALLAZA_XXSORT]"));
-            Assert.Equal("By name", ((ComboBox)start.App.Forms.Item("CALLAZA_FDPLN").Items.Item("CALLAZA_CSrt").Specific).Value);
+            Assert.Equal("Names \"S_Nazov\" DESC Y", start.Row("SELECT U_CALLAZA_SNAM, U_CALLAZA_COLC, U_CALLAZA_DFLT FROM [@CALLAZA_XXSORT]"));
+            Assert.Equal("Names", ((ComboBox)start.App.Forms.Item("CALLAZA_FDPLN").Items.Item("CALLAZA_CSrt").Specific).Value);
             Assert.Equal(new[] { "FA-5002|2", "FA-5002|1", "FA-5001|1" }, Documents());
+
+            // the order opened again is sorted by the default template
+            UserActions.Menu("1286");
+            UserActions.Click("3");
+            Assert.Equal("Delta s.r.o.|Delta s.r.o.|Beta a.s.", string.Join("|", Enumerable.Range(1, 3).Select(r => Cell("CALLAZA_FDPLN", "CALLAZA_MFakt", "Col3", r))));
         }
 
         [Fact]
