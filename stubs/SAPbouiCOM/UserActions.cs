@@ -167,7 +167,7 @@ namespace SAPbouiCOM
                     var m = (Matrix)i.Specific;
                     lines.Add("  columns " + string.Join(" | ", m.Columns.All.Select(c => c.UniqueID + (c.TitleObject.Caption.Length > 0 ? " (" + c.TitleObject.Caption + ")" : ""))));
                     for (int r = 1; r <= m.RowCount; r++)
-                        lines.Add("  row " + r + (m.IsRowSelected(r) ? "*" : "") + ": " + string.Join(" | ", m.Columns.All.Select(c => m.GetCell(c, r))));
+                        lines.Add("  row " + r + (m.IsRowSelected(r) ? "*" : "") + ": " + string.Join(" | ", m.Columns.All.Select(c => ShownDate.Show(c.CellSlot(r), m.GetCell(c, r)))));
                     var at = m.GetCellFocus();
                     if (at != null && at.ColumnIndex < m.Columns.Count) lines.Add("  focus row " + at.rowIndex + " column " + m.Columns.All[at.ColumnIndex].UniqueID);
                 }
