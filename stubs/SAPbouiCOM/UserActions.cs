@@ -167,7 +167,7 @@ namespace SAPbouiCOM
                     var m = (Matrix)i.Specific;
                     lines.Add("  columns " + string.Join(" | ", m.Columns.All.Select(c => c.UniqueID + (c.TitleObject.Caption.Length > 0 ? " (" + c.TitleObject.Caption + ")" : ""))));
                     for (int r = 1; r <= m.RowCount; r++)
-                        lines.Add("  row " + r + (m.IsRowSelected(r) ? "*" : "") + ": " + string.Join(" | ", m.Columns.All.Select(c => m.GetCell(c, r))));
+                        lines.Add("  row " + r + (m.IsRowSelected(r) ? "*" : "") + ": " + string.Join(" | ", m.Columns.All.Select(c => ShownDate.Show(c.CellSlot(r), m.GetCell(c, r)))));
                     var at = m.GetCellFocus();
                     if (at != null && at.ColumnIndex < m.Columns.Count) lines.Add("  focus row " + at.rowIndex + " column " + m.Columns.All[at.ColumnIndex].UniqueID);
                 }
@@ -391,7 +391,7 @@ namespace SAPbouiCOM
                 case BoFormItemTypes.it_LINKED_BUTTON:
                     f.ActiveItem = m.ItemOf.UniqueID;
                     RaiseAfter(f, BoEventTypes.et_GOT_FOCUS, m.ItemOf.UniqueID, c.UniqueID, row);
-                    m.SetCell(c, row, value);
+                    m.SetCell(c, row, ShownDate.Typed(c.CellSlot(row), value));
                     Changed(m.ItemOf);
                     Leave(f, m.ItemOf.UniqueID, c.UniqueID, row, c.ChooseFromListUID, c.ChooseFromListAlias, value);
                     if (f.Type > 0 && c.Bind.IsDb && c.ChooseFromListUID.Length > 0 && string.Equals(SystemForms.ObjectTable(f.ChooseFromLists.Item(c.ChooseFromListUID)), c.Bind.TableName, StringComparison.OrdinalIgnoreCase)) EntryRow(m, c);
