@@ -242,9 +242,18 @@ namespace SAPbouiCOM
     {
         internal readonly Slot S;
         internal EditText(Slot s) { S = s; }
-        public string Value { get { return S.Get(); } set { S.Set(value); } }
+        public string Value { get { return S.Get(); } set { Put(value); } }
         /// <summary>The value as SAP shows it: a date's yyyyMMdd in the company's date format (and typed back).</summary>
-        public string String { get { return ShownDate.Show(S, S.Get()); } set { S.Set(ShownDate.Typed(S, value)); } }
+        public string String { get { return ShownDate.Show(S, S.Get()); } set { Put(ShownDate.Typed(S, value)); } }
+
+        /// <summary>A value set from code raises VALIDATE (changed), as the user's does, when it changes the value.</summary>
+        void Put(string v)
+        {
+            bool changed = (v ?? "") != S.Get();
+            S.Set(v);
+            var f = S.Item == null ? null : S.Item.Form;
+            if (changed && f != null && f.App.Forms.All.Contains(f)) UserActions.Raise(f, BoEventTypes.et_VALIDATE, S.Item.UniqueID, S.Column == null ? "" : S.Column.UniqueID, S.Row, null, true);
+        }
         public DataBind DataBind { get { return S.DataBind; } }
         public string ChooseFromListUID
         {

@@ -35,20 +35,29 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void TheOutputFolderIsPickedInTheFolderDialogAndADialogNobodyAnswersIsCancelled()
+        public void TheFoldersPickedInTheFolderDialogsAreSavedAndADialogNobodyAnswersIsCancelled()
         {
             start.StartUpgraded();
-            string folder = Path.Combine(start.Folder, "Out");
+            string folder = Path.Combine(start.Folder, "Out"), imports = Path.Combine(start.Folder, "Statements");
 
             UserActions.Menu("CALLAZA_KB_FDNAS");
             UserActions.Dialog(folder);
             UserActions.Click("CALLAZA_BOUT");
             UserActions.Wait();
-            Assert.Equal(folder, ((EditText)start.App.Forms.ActiveForm.Items.Item("CALLAZA_EOUT").Specific).Value);
-
-            UserActions.Click("CALLAZA_BOUT");
+            UserActions.Click("CALLAZA_FIMPD");
+            UserActions.Dialog(imports);
+            UserActions.Click("CALLAZA_BIMPDP");
+            UserActions.Wait();
+            UserActions.Click("CALLAZA_BIMPDP");
             UserActions.Wait();
             Assert.Equal("[dialog] FolderBrowserDialog cancelled", UserActions.Log.Last());
+            UserActions.Click("1");
+
+            Assert.Equal(folder + " " + imports, start.Row("SELECT U_CALLAZA_OUT, U_WELRILIO_IMPDP FROM [@WELRILIO_BNAS]"));
+            UserActions.Menu("1286");
+            UserActions.Menu("CALLAZA_KB_FDNAS");
+            var form = start.App.Forms.ActiveForm;
+            Assert.Equal(folder + " " + imports, ((EditText)form.Items.Item("CALLAZA_EOUT").Specific).Value + " " + ((EditText)form.Items.Item("CALLAZA_EIMPDP").Specific).Value);
         }
 
         [Fact]
