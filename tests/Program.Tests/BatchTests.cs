@@ -108,13 +108,16 @@ namespace Program.Tests
         [Fact]
         public void ManualPaymentOrderExportsThePayeesTypedByHandAndRecordsTheBatch()
         {
-            ManualPaymentOrder(true, new[] { "Beta a.s.", "0900|SK", "0123456788", "2024000201", "150.25" }, new[] { "Delta s.r.o.", "1100|SK", "1234567899", "2024000202", "99.75" });
+            // the first payee is deleted with Delete Row before Continue
+            ManualPaymentOrder(true, 1, new[] { "Gamma a.s.", "0900|SK", "19", "2024000200", "40" },
+                new[] { "Beta a.s.", "0900|SK", "0123456788", "2024000201", "150.25" }, new[] { "Delta s.r.o.", "1100|SK", "1234567899", "2024000202", "99.75" });
 
             string file = Directory.GetFiles(bank).Single();
             Assert.EndsWith(".txt", file);
             string text = File.ReadAllText(file);
             Assert.Contains("2000145399 0123456788 15025 2024000201 0009000000", text);
             Assert.Contains("2000145399 1234567899 9975 2024000202 0011000000", text);
+            Assert.DoesNotContain("2024000200", text);
             Assert.Equal("2 1 " + Path.GetFileName(file) + " 250", start.Row("SELECT COUNT(*), MAX(U_WELRILIO_Status), MAX(U_WELRILIO_OutFile), SUM(U_WELRILIO_Amount) FROM [@WELRILIO_BABO1] WHERE U_WELRILIO_Series=3"));
         }
 
@@ -123,7 +126,7 @@ namespace Program.Tests
         {
             int log = UserActions.Log.Count;
 
-            ManualPaymentOrder(false, new[] { "Delta s.r.o.", "1100|SK", "0123456789", "2024000202", "99.75" });
+            ManualPaymentOrder(false, 0, new[] { "Delta s.r.o.", "1100|SK", "0123456789", "2024000202", "99.75" });
 
             Assert.Contains(UserActions.Log.Skip(log), l => l.Contains("#1: the bank account fails the modulo 11 check."));
             Assert.Empty(Directory.GetFiles(bank));
@@ -181,7 +184,7 @@ namespace Program.Tests
             UserActions.Click("2");
             Assert.Equal(folder + " kpc A01O", start.Row("SELECT U_WELRILIO_BOut, U_WELRILIO_BExt, U_WELRILIO_BStr FROM OPYM WHERE PayMethCod='PP'"));
 
-            ManualPaymentOrder(true, new[] { "Beta a.s.", "0900|SK", "0123456788", "2024000201", "150.25" });
+            ManualPaymentOrder(true, 0, new[] { "Beta a.s.", "0900|SK", "0123456788", "2024000201", "150.25" });
 
             string file = Directory.GetFiles(folder).Single();
             Assert.EndsWith(".kpc", file);
@@ -222,8 +225,8 @@ namespace Program.Tests
             Assert.Equal("2 1 YY", start.Row("SELECT COUNT(*), MAX(U_WELRILIO_Status), MAX(U_WELRILIO_DocType) FROM [@WELRILIO_BABO1] WHERE U_WELRILIO_Series=3"));
         }
 
-        /// <summary>FVPZP with the method PP, then FDPZP: one row per payee (name, bank, account, VS, amount), Continue (and Yes to the export).</summary>
-        void ManualPaymentOrder(bool export, params string[][] payees)
+        /// <summary>FVPZP with the method PP, then FDPZP: one row per payee (name, bank, account, VS, amount), Delete Row on the row deleted (0: none), Continue (and Yes to the export).</summary>
+        void ManualPaymentOrder(bool export, int deleted, params string[][] payees)
         {
             UserActions.Menu("CALLAZA_KB_FVPZP");
             UserActions.Set("CALLAZA_CMET", "PP");
@@ -233,6 +236,12 @@ namespace Program.Tests
                 int row = i + 1;
                 foreach (var cell in new[] { "Col3", "Col10", "Col4", "Col5", "Col8" }.Select((c, k) => new { c, v = payees[i][k] }))
                     UserActions.Cell("CALLAZA_MFAKT", cell.c, row, cell.v);
+            }
+            if (deleted > 0)
+            {
+                UserActions.Click("CALLAZA_MFAKT", deleted, "Col0");
+                UserActions.Answer(1);
+                UserActions.RightClick("CALLAZA_MFAKT", deleted, "Col0", "CALLAZA_1293");
             }
             if (export) UserActions.Answer(1);
             UserActions.Click("3");

@@ -52,7 +52,11 @@ namespace Program.Tests
                 Enumerable.Range(0, 2).Select(i => start.Row("SELECT U_KodPokl, U_TypPokl, U_KodPoklOper, U_NazPoklO, U_UcetPO, U_KodDPH FROM [@WELRILIO_BOPERPOKL] ORDER BY Code LIMIT 1 OFFSET " + i)).ToArray());
             UserActions.Link("CALLAZA_MPOKL", 1, "CALLAZA_KOD");
             Assert.Equal(new[] { "PRI P 602000", "VYD V 518000", "  " }, Rows("CALLAZA_MOPER", "CALLAZA_KPO", "CALLAZA_TPO", "CALLAZA_UPO"));
-            UserActions.Click("2");
+            UserActions.Click("CALLAZA_MOPER", 1, "Col0");
+            UserActions.Answer(1);
+            UserActions.RightClick("CALLAZA_MOPER", 1, "Col0", "CALLAZA_1293");
+            UserActions.Click("1");
+            Assert.Equal("VYD", start.Scalar("SELECT GROUP_CONCAT(U_KodPoklOper) FROM [@WELRILIO_BOPERPOKL]"));
 
             UserActions.Click("CALLAZA_MPOKL", 2, "Col0");
             UserActions.Answer(1);
@@ -95,21 +99,21 @@ namespace Program.Tests
             UserActions.Click("CALLAZA_BOP");
 
             Assert.Equal("426", start.App.Forms.ActiveForm.TypeEx);
-            Pay("100");
+            Pay("80.20");
 
-            Assert.Equal("5000 102 A HP1 211000 100", start.Row("SELECT DocNum, Series, DocType, U_WELRILIO_Pokl, CashAcct, CashSum FROM OVPM"));
-            Assert.Equal("518000 100 Postage PRJ1 VYD", start.Row("SELECT AcctCode, SumApplied, Descrip, Project, U_WELRILIO_PoklOp FROM VPM4"));
-            Assert.Equal("211000 0 100 518000 100 0", Journal("OVPM"));
-            Assert.Equal("-100", Value("edZusvPokl"));
+            Assert.Equal("5000 102 A HP1 211000 80.2", start.Row("SELECT DocNum, Series, DocType, U_WELRILIO_Pokl, CashAcct, CashSum FROM OVPM"));
+            Assert.Equal("518000 80.2 Postage PRJ1 VYD", start.Row("SELECT AcctCode, SumApplied, Descrip, Project, U_WELRILIO_PoklOp FROM VPM4"));
+            Assert.Equal("211000 0 80.2 518000 80.2 0", Journal("OVPM"));
+            Assert.Equal("-80.2", Value("edZusvPokl"));
 
             UserActions.Click("KL_Prijem");
             Assert.Equal("170", start.App.Forms.ActiveForm.TypeEx);
-            Pay("250");
+            Pay("120");
 
-            Assert.Equal("1000 101 A HP1 211000 250", start.Row("SELECT DocNum, Series, DocType, U_WELRILIO_Pokl, CashAcct, CashSum FROM ORCT"));
-            Assert.Equal("602000 250 Cash sales V20 PRI", start.Row("SELECT AcctCode, SumApplied, Descrip, VatGroup, U_WELRILIO_PoklOp FROM RCT4"));
-            Assert.Equal("211000 250 0 602000 0 250", Journal("ORCT"));
-            Assert.Equal("150", Value("edZusvPokl"));
+            Assert.Equal("1000 101 A HP1 211000 120", start.Row("SELECT DocNum, Series, DocType, U_WELRILIO_Pokl, CashAcct, CashSum FROM ORCT"));
+            Assert.Equal("602000 120 Cash sales V20 PRI", start.Row("SELECT AcctCode, SumApplied, Descrip, VatGroup, U_WELRILIO_PoklOp FROM RCT4"));
+            Assert.Equal("211000 120 0 602000 0 120", Journal("ORCT"));
+            Assert.Equal("39.8", Value("edZusvPokl"));
         }
 
         [Fact]

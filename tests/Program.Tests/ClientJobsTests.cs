@@ -35,7 +35,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void TheFoldersPickedInTheFolderDialogsAreSavedAndADialogNobodyAnswersIsCancelled()
+        public void TheFoldersPickedInTheFolderDialogsAreSavedAndTheDemoShowsTheTabsOfItsModules()
         {
             start.StartUpgraded();
             string folder = Path.Combine(start.Folder, "Out"), imports = Path.Combine(start.Folder, "Statements");
@@ -58,6 +58,9 @@ namespace Program.Tests
             UserActions.Menu("CALLAZA_KB_FDNAS");
             var form = start.App.Forms.ActiveForm;
             Assert.Equal(folder + " " + imports, ((EditText)form.Items.Item("CALLAZA_EOUT").Specific).Value + " " + ((EditText)form.Items.Item("CALLAZA_EIMPDP").Specific).Value);
+            // the demo shows the tabs of its modules, not Cash Sale (HOTP)
+            var tabs = new[] { "CALLAZA_FPLPR", "CALLAZA_FIMPD", "CALLAZA_FHOTP", "CALLAZA_FZAP", "CALLAZA_FPREC", "CALLAZA_FFAKT" };
+            Assert.Equal("CALLAZA_FPLPR CALLAZA_FIMPD CALLAZA_FZAP CALLAZA_FPREC CALLAZA_FFAKT", string.Join(" ", tabs.Where(t => form.Items.Item(t).Visible)));
         }
 
         [Fact]

@@ -164,9 +164,24 @@ namespace Program.Tests
             UserActions.Wait();
 
             Assert.Equal("2", start.Scalar("SELECT COUNT(*) FROM OITR WHERE Canceled='N'"));
-            Assert.Equal("1 2", string.Join(" ", new[] { 1, 2 }.Select(l => start.Scalar("SELECT U_WELRILIO_ReconNum FROM [@WELRILIO_BFAKT1] WHERE LineId=" + l))));
+            Assert.Equal("1 2", string.Join(" ", new[] { 1, 2 }.Select(l => start.Scalar("SELECT U_ReconNum FROM [@WELRILIO_BFAKT1] WHERE LineId=" + l))));
             Assert.Equal("N", start.Scalar("SELECT U_Blk FROM [@WELRILIO_BFAKT]"));
             Assert.Contains(UserActions.Log, l => l.StartsWith("[msgbox] The lines of the factoring were reconciled."));
+
+            // the factoring opened again shows the reconciliations; Cancel Reconciliation asks for its date, then cancels the line's
+            UserActions.Menu("1286");
+            UserActions.Menu("CALLAZA_KB_FDFAKT");
+            UserActions.Menu("1290");
+            Assert.Equal("2", Cell("CALLAZA_MRIAD", "U_ReconNum", 2));
+            UserActions.Click("CALLAZA_MRIAD", 2, "Col0");
+            UserActions.RightClick("CALLAZA_MRIAD", 2, "Col0", "CALLAZA_1293");
+            UserActions.Click("CALLAZA_BDO");
+            Assert.Equal("[msgbox] Enter the date of the cancellation.", UserActions.Log.Last(l => l.StartsWith("[msgbox]")));
+            UserActions.Click("CALLAZA_MRIAD", 2, "Col0");
+            UserActions.RightClick("CALLAZA_MRIAD", 2, "Col0", "CALLAZA_1293");
+            UserActions.Set("CALLAZA_EDVYR", "20261215");
+            UserActions.Click("CALLAZA_BDO");
+            Assert.Equal("N Y", string.Join(" ", new[] { 1, 2 }.Select(r => start.Scalar("SELECT Canceled FROM OITR WHERE ReconNum=" + r))));
         }
 
         [Fact]

@@ -332,6 +332,12 @@ namespace Program.Tests
             UserActions.Click("3");
             Assert.Contains(UserActions.Log.Skip(log), l => l == "[msgbox] " + Msg("CALLAZA_FDPLN", "CALLAZA_m_PrepareDataToBank_01"));
 
+            // Check Row names why a row cannot be paid, and says nothing of a payable one
+            log = UserActions.Log.Count;
+            UserActions.RightClick("CALLAZA_MFakt", Array.IndexOf(Documents(), "FA-5004|1") + 1, "Col0", "CALLAZA_1292");
+            UserActions.RightClick("CALLAZA_MFakt", Array.IndexOf(Documents(), "FA-5001|1") + 1, "Col0", "CALLAZA_1292");
+            Assert.Equal(new[] { "[msgbox] \n" + Msg("CALLAZA_FDPLN", "CALLAZA_m_MarkEnabled_03") }, UserActions.Log.Skip(log).Where(l => l.StartsWith("[msgbox]")));
+
             UserActions.Click("5");
             UserActions.Answer(2);
             UserActions.Click("3");
