@@ -767,7 +767,9 @@ namespace CALLAZA.Base.CodeListSql
 
             if (callaza_a_clsDataSupply.CALLAZA_p_Rows.Count > 0)
             {
-                String callaza_l_sKeyCode = CALLAZA_m_GetValidColumnName(callaza_a_dtCodeList.TableName);
+                string callaza_l_sValidTableName = callaza_a_dtCodeList.TableName;
+                CALLAZA_m_GetValidTableName(ref callaza_l_sValidTableName);
+                String callaza_l_sKeyCode = CALLAZA_m_GetValidColumnName(callaza_l_sValidTableName);
 
                 foreach (CALLAZA_Row callaza_l_row in callaza_a_clsDataSupply.CALLAZA_p_Rows)
                 {
