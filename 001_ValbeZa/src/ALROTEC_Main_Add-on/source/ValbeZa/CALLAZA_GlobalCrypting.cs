@@ -273,8 +273,8 @@ namespace CALLAZA.Base.GlobalCrypting
                         // 스트림을 읽어들인다
                         StreamWriter callaza_l_swOut = new StreamWriter(callaza_l_csOut);
 
-                        // 입력 문자열을 암호화 스트림으로 내보낸다
-                        callaza_l_swOut.Write(callaza_l_stData);
+                        // 입력 스트림을 암호화 스트림으로 내보낸다
+                        callaza_l_stData.CopyTo(callaza_l_csOut);
                         callaza_l_swOut.Flush();
 
                         // 나머지 데이터를 기록하기위해 FlushFinalBlock을 호출
@@ -288,8 +288,8 @@ namespace CALLAZA.Base.GlobalCrypting
 
                         // 스트림 읽어들임
                         StreamReader callaza_l_srOut = new StreamReader(callaza_l_msOut);
-                        // 스트림을 읽어들인다
-                        callaza_l_OutputData = callaza_l_srOut.ReadToEnd();
+                        // Base64 로 인코딩하여 반환한다
+                        callaza_l_OutputData = Convert.ToBase64String(callaza_l_msOut.GetBuffer(), 0, (int)callaza_l_msOut.Length);
 
 
                         callaza_l_srOut.Close();
