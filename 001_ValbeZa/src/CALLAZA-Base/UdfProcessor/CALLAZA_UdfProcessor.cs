@@ -395,7 +395,9 @@ namespace CALLAZA.Base.UdfProcessor
                                                                       this.callaza_i_sDistance);
             CALLAZA_UpgradeLog.CALLAZA_m_ErrorWriteLog(callaza_i_swLog, callaza_i_clsAddOn, "ProcessCodeListUdf");
           }
+          if (vsb_ValidValuesMD != null) Marshal.ReleaseComObject(vsb_ValidValuesMD);
           vsb_ValidValuesMD = null;
+          if (vsb_UserFieldsMD != null) Marshal.ReleaseComObject(vsb_UserFieldsMD);
           vsb_UserFieldsMD = null;
         }
         bub_Status = true;
