@@ -551,7 +551,7 @@ namespace CALLAZA.Base
 			#endregion
 
 			//is loaded dataset
-			if(!callaza_i_bIsLoaded)
+			if(callaza_i_dsBaseDataset==null)
 			{
 				return callaza_a_sMsg;
 			}
