@@ -1997,7 +1997,17 @@ namespace CALLAZA.Base.AddOn
             callaza_i_sSaveFileName = callaza_a_sFileName;
             callaza_i_sSaveFileDialogFilter = callaza_a_sFilterDescription + "|*." + callaza_a_sFilterExtension;
             callaza_i_sStringToSave = callaza_a_sStringToSave;
-            Thread callaza_l_thFileDialog = new Thread(new ThreadStart(CALLAZA_m_SaveDialog));
+            Thread callaza_l_thFileDialog = new Thread(new ThreadStart(delegate()
+            {
+                try
+                {
+                    CALLAZA_m_SaveDialog();
+                }
+                catch (System.Exception clsErr)
+                {
+                    System.Windows.Forms.MessageBox.Show(clsErr.Message);
+                }
+            }));
             callaza_l_thFileDialog.SetApartmentState(ApartmentState.STA);
             callaza_l_thFileDialog.Start();
             callaza_l_thFileDialog.Join();
@@ -3668,10 +3678,7 @@ namespace CALLAZA.Base.AddOn
 
                 if (callaza_l_clsBaseForm.CALLAZA_p_SaveFileDialog.ShowDialog() == DialogResult.OK)
                 {
-                    if ((callaza_l_clsStream = callaza_l_clsBaseForm.CALLAZA_p_SaveFileDialog.OpenFile()) != null)
-                    {
-                        callaza_i_sSaveFileName = ((FileStream)callaza_l_clsStream).Name;
-                    }
+                    callaza_i_sSaveFileName = callaza_l_clsBaseForm.CALLAZA_p_SaveFileDialog.FileName;
                 }
                 else
                 {
