@@ -75,6 +75,11 @@ namespace CALLAZA.Base.Menu
 
                 if (callaza_l_bExtended != callaza_a_bExtended || !callaza_l_htParents.ContainsKey(callaza_l_iLevel) || !CALLAZA_m_EntryPermitted(callaza_l_dtr, callaza_l_cInfo))
                 {
+                    //the entries under a skipped entry are skipped too
+                    for (int i = callaza_l_iLevel + 1; callaza_l_htParents.ContainsKey(i); i++)
+                    {
+                        callaza_l_htParents.Remove(i);
+                    }
                     continue;
                 }
 
