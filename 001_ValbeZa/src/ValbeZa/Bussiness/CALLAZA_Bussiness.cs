@@ -341,8 +341,24 @@ namespace CALLAZA.Base.Bussiness
                         case "dt_DDMonthYYYY":
                         case "5":
                             //dd-mon-yyyy
+                            string neutralName;
+                            switch (CALLAZA_p_AddOn.CALLAZA_p_SboApplication.Language)
+                            {
+                                case SAPbouiCOM.BoLanguages.ln_Czech_Cz:
+                                    neutralName = "cs-CZ";
+                                    break;
+                                case SAPbouiCOM.BoLanguages.ln_English:
+                                case SAPbouiCOM.BoLanguages.ln_English_Sg:
+                                case SAPbouiCOM.BoLanguages.ln_English_Gb:
+                                case SAPbouiCOM.BoLanguages.ln_English_Cy:
+                                    neutralName = "en-US";
+                                    break;
+                                default:
+                                    neutralName = "sk-SK";
+                                    break;
+                            }
                             day = day;
-                            month = month;
+                            month = new CultureInfo(neutralName, false).DateTimeFormat.MonthNames[int.Parse(month) - 1];
                             year = year;
                             break;
 
@@ -1488,8 +1504,16 @@ namespace CALLAZA.Base.Bussiness
                     //DataSource objektu formaru na základe Alias v objekte stĺpca matice*** 
                     string lv_sColumnDataSrcBindAlias = lv_sboMatrixCols.Item(oneColumn.UniqueID).DataBind.Alias;
 
-                    //Vytiahni Value z DataSource objektu
-                    string lv_sRowData = lv_sboFormUserDataSources.Item(lv_sColumnDataSrcBindAlias).ValueEx;
+                    //Vytiahni Value z DataSource objektu, pri Bind na DB si poslž matricu
+                    string lv_sRowData;
+                    if (lv_sboMatrixCols.Item(oneColumn.UniqueID).DataBind.TableName != null)
+                    {
+                        lv_sRowData = CALLAZA_m_GetMatrixCellValue(callaza_a_sboForm, callaza_a_sboMatrix, oneColumn.UniqueID, callaza_a_iRow);
+                    }
+                    else
+                    {
+                        lv_sRowData = lv_sboFormUserDataSources.Item(lv_sColumnDataSrcBindAlias).ValueEx;
+                    }
 
 
                     //Odlož daný stlpec na danný index
