@@ -191,7 +191,7 @@ namespace CALLAZA.Base.Form
                     }
                     else
                     {
-                        iLength = callaza_a_sValue.Length;
+                        iLength = clsColumn.CALLAZA_p_Value.Length;
                     }
 
                     if (clsColumn.CALLAZA_p_Value.ToUpper().IndexOf(callaza_a_sValue.ToUpper(), 0, iLength) != -1)
