@@ -391,7 +391,7 @@ namespace CALLAZA.Base.Bussiness
 
 					case SAPbouiCOM.BoFormItemTypes.it_CHECK_BOX:
 						SAPbouiCOM.CheckBox callaza_l_sboCheckBox = (SAPbouiCOM.CheckBox)callaza_l_sboCells.Item(callaza_a_iRow).Specific;
-						callaza_l_sboCheckBox.Checked = (bool)callaza_a_oValue;
+						callaza_l_sboCheckBox.Checked = callaza_a_oValue is bool ? (bool)callaza_a_oValue : (callaza_a_oValue.ToString() == callaza_l_sboCheckBox.ValOn || callaza_a_oValue.ToString() == bool.TrueString);
 					
 						break;
 
@@ -417,7 +417,7 @@ namespace CALLAZA.Base.Bussiness
 					case SAPbouiCOM.BoFormItemTypes.it_OPTION_BUTTON:
 						SAPbouiCOM.OptionBtn callaza_l_sboOptionButton = (SAPbouiCOM.OptionBtn)callaza_l_sboCells.Item(callaza_a_iRow).Specific;
 					
-						callaza_l_sboOptionButton.Selected = (bool)callaza_a_oValue;
+						callaza_l_sboOptionButton.Selected = callaza_a_oValue is bool ? (bool)callaza_a_oValue : (callaza_a_oValue.ToString() == callaza_l_sboOptionButton.ValOn || callaza_a_oValue.ToString() == bool.TrueString);
 						break;
 
 					case SAPbouiCOM.BoFormItemTypes.it_STATIC:					
