@@ -559,7 +559,11 @@ namespace CALLAZA.BANKA
 			}
 			catch (Exception ex)
 			{
-				throw ex;
+				try
+				{
+					base.CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadTlac: " + ex.Message);
+				}
+				catch { }
 			}
 		}
 		#endregion [ METHODS AND FUNCTIONS ]
