@@ -725,6 +725,11 @@ namespace CALLAZA.BANKA
                         {
                             CALLAZA_m_FindReset(2);
                         }
+                        else if (pVal.FormMode == (int)BoFormMode.fm_UPDATE_MODE && callaza_i_bUpdated)
+                        {
+                            CALLAZA_p_SboForm.Freeze(false);
+                            CALLAZA_p_SboForm.Update();
+                        }
                         else if (pVal.FormMode == (int)BoFormMode.fm_FIND_MODE && callaza_i_bFindActivated && !pVal.Action_Success)
                         {
                             CALLAZA_p_SboForm.Freeze(false);
@@ -2283,6 +2288,7 @@ namespace CALLAZA.BANKA
         private void CALLAZA_m_FillMatrixRowM(ref ItemEvent pVal)
         {
             #region CALLAZA_m_FillMatrixRowM
+            bool bFrozen = false;
             try
             {
                 bool bContinue = false;
@@ -2309,6 +2315,7 @@ namespace CALLAZA.BANKA
                     if (bContinue)
                     {
                         CALLAZA_p_SboForm.Freeze(true);
+                        bFrozen = true;
                         string sSelect = callaza_i_sSelectLinesAddFromM_EA.Replace("callaza_parameter3",
                             callaza_i_htHeadItems["CALLAZA_CCEN"].ToString());
                         sSelect = sSelect.Replace("callaza_parameter7", callaza_i_sPriceDec);
@@ -2347,6 +2354,7 @@ namespace CALLAZA.BANKA
                         CALLAZA_m_SwitchItemEnable("6", true);
                         CALLAZA_p_SboForm.DefButton = "6";
                         CALLAZA_p_SboForm.Freeze(false);
+                        bFrozen = false;
                         CALLAZA_p_SboForm.Update();
                     }
                     else
@@ -2358,6 +2366,12 @@ namespace CALLAZA.BANKA
             }
             catch (Exception e)
             {
+                if (bFrozen)
+                {
+                    CALLAZA_p_SboForm.Freeze(false);
+                    CALLAZA_p_SboForm.Update();
+                }
+                CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(e.Message, 1, "", "", "");
                 throw e;
             }
             #endregion
@@ -2543,6 +2557,9 @@ namespace CALLAZA.BANKA
                             bFind = true;
                             if (callaza_a_sboCFL != null)
                             {
+                                oEdit = (EditText)callaza_a_sboForm.Items.Item(callaza_a_sItemUID).Specific;
+                                oEdit.ChooseFromListUID = callaza_a_sCFLUID;
+                                oEdit.ChooseFromListAlias = callaza_a_sAlias;
                                 return oCFLX;
                             }
                             else
