@@ -761,7 +761,7 @@ namespace CALLAZA.BANKA
                     callaza_l_sStreamWriter.WriteLine(callaza_l_sLine);
 
                     // počet transakcií v platbe
-                    callaza_l_sLine = callaza_l_iCount.ToString();
+                    callaza_l_sLine = "1";
                     callaza_l_sStreamWriter.WriteLine(callaza_l_sLine);
 
                     callaza_l_sLine = "4";
