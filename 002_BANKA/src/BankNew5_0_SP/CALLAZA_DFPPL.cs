@@ -499,7 +499,10 @@ namespace CALLAZA.BANKA
 
                 }
             }
-            catch { }
+            catch (Exception err)
+            {
+                CALLAZA_p_SboApplication.MessageBox(err.Message);
+            }
 
             base.CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE(ref pVal, out BubbleEvent);
         }
@@ -1343,7 +1346,7 @@ namespace CALLAZA.BANKA
             }
             catch (Exception err)
             {
-                throw err;
+                CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadTlac: " + err.Message);
             }
         }
 
