@@ -547,13 +547,13 @@ namespace CALLAZA.BANKA
                         lsTmp = lsTmp + "<Nm>" + callaza_lsFileNumber + "</Nm>";
                         lsTmp = lsTmp + "<PstlAdr>";
                         callaza_lsFileNumber = callaza_lBPSEPARow["countrycode"].ToString();
-                        lsTmp = lsTmp + "<Ctry>" + Krajina + "</Ctry>";
-                        callaza_lsFileNumber = callaza_lBPSEPARow["street"].ToString();
+                        lsTmp = lsTmp + "<Ctry>" + callaza_lsFileNumber + "</Ctry>";
+                        callaza_lsFileNumber = CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(callaza_lBPSEPARow["street"].ToString()), "", false);
                         if (callaza_lsFileNumber != "")
                         {
                             lsTmp = lsTmp + "<AdrLine>" + callaza_lsFileNumber + "</AdrLine>";
                         }
-                        callaza_lsFileNumber = callaza_lBPSEPARow["city"].ToString();
+                        callaza_lsFileNumber = CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(callaza_lBPSEPARow["city"].ToString()), "", false);
                         if (callaza_lsFileNumber != "")
                         {
                             lsTmp = lsTmp + "<AdrLine>" + callaza_lsFileNumber + "</AdrLine>";
