@@ -443,7 +443,10 @@ namespace CALLAZA.BANKA
         BubbleEvent = true;
       }
 
-      base.CALLAZA_m_Close_BeforeActionTRUE(ref callaza_a_sboForm, ref pVal, out BubbleEvent);
+      if (BubbleEvent)
+      {
+        base.CALLAZA_m_Close_BeforeActionTRUE(ref callaza_a_sboForm, ref pVal, out BubbleEvent);
+      }
     }
 
     protected override void CALLAZA_m_Close_BeforeActionFALSE(ref SAPbouiCOM.Form callaza_a_sboForm, ref MenuEvent pVal, out bool BubbleEvent)
@@ -921,6 +924,11 @@ namespace CALLAZA.BANKA
             else if ((pVal.FormMode == (int) BoFormMode.fm_OK_MODE) && !callaza_i_bUpdated)
             {
               this.CALLAZA_m_FindReset(2);
+            }
+            else if ((pVal.FormMode == (int) BoFormMode.fm_UPDATE_MODE) && callaza_i_bUpdated)
+            {
+              this.CALLAZA_p_SboForm.Freeze(false);
+              this.CALLAZA_p_SboForm.Update();
             }
             else if (pVal.FormMode == (int) BoFormMode.fm_FIND_MODE)
             {
@@ -1629,6 +1637,8 @@ namespace CALLAZA.BANKA
           }
           else
           {
+            this.CALLAZA_p_SboForm.Freeze(false);
+            this.CALLAZA_p_SboForm.Update();
             this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg);
           }
         }
@@ -2125,7 +2135,11 @@ namespace CALLAZA.BANKA
       }
       catch (Exception ex)
       {
-        throw ex;
+        try
+        {
+          this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadTlac: " + ex.Message);
+        }
+        catch { }
       }
     }
 
