@@ -938,7 +938,7 @@ namespace CALLAZA.BANKA
             }
             catch (Exception ex)
             {
-                throw ex;
+                CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadTlac: " + ex.Message, 1, "", "", "");
             }
         }
         
