@@ -181,12 +181,15 @@ namespace CALLAZA.BANKA
                             }
                             else
                             {
-                                CALLAZA_p_Bussiness.CALLAZA_m_SetMatrixCellValue(_sboMatrix, "Col3", iRow, _sNameOld);
+                                //the old name put back is no rename
+                                _iRow = -1;
+                                CALLAZA_p_Bussiness.CALLAZA_m_SetMatrixCellValue(_sboMatrix, "Col2", iRow, _sNameOld);
+                                _iRow = iRow;
                             }
-                            _sCodeOld = "";
-                            _sNameOld = "";
                             if (bRes)
                             {
+                                _sCodeOld = "";
+                                _sNameOld = "";
                                 _iOper++;
                                 m_RefreshMatrix(true);
                             }
