@@ -524,7 +524,7 @@ namespace CALLAZA.BANKA
 						callaza_t_oXMLtext += "<MmbId>" + callaza_t_s0 + "</MmbId>";
 						callaza_t_oXMLtext += "</ClrSysMmbId>";
 
-						callaza_t_s0 = callaza_t_htBPBankInfo["name"].ToString();
+						callaza_t_s0 = base.CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(callaza_t_htBPBankInfo["name"].ToString()), "", false);
 						if (callaza_t_s0 != "")
 						{
 							callaza_t_oXMLtext += "<Nm>" + callaza_t_s0 + "</Nm>";
@@ -546,15 +546,15 @@ namespace CALLAZA.BANKA
 
 						callaza_t_oXMLtext += "<PstlAdr>";
 						callaza_t_s0 = callaza_t_htBPInfo["countrycode"].ToString();
-						callaza_t_oXMLtext += "<Ctry>" + callaza_t_Country + "</Ctry>";
+						callaza_t_oXMLtext += "<Ctry>" + callaza_t_s0 + "</Ctry>";
 
-						callaza_t_s0 = callaza_t_htBPInfo["street"].ToString();
+						callaza_t_s0 = base.CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(callaza_t_htBPInfo["street"].ToString()), "", false);
 							if (callaza_t_s0 != "")
 							{
 							callaza_t_oXMLtext += "<AdrLine>" + callaza_t_s0 + "</AdrLine>";
 							}
 
-					callaza_t_s0 = callaza_t_htBPInfo["city"].ToString();
+					callaza_t_s0 = base.CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(callaza_t_htBPInfo["city"].ToString()), "", false);
 					if (callaza_t_s0 != "")
 					{
 						callaza_t_oXMLtext += "<AdrLine>" + callaza_t_s0 + "</AdrLine>";
