@@ -445,7 +445,10 @@ namespace CALLAZA.BANKA
                         break;
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(ex.Message, 1, "", "", "");
+            }
             base.CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE(ref pVal, out BubbleEvent);
         }
         #endregion
@@ -1120,7 +1123,7 @@ namespace CALLAZA.BANKA
             }
             catch (Exception e)
             {
-                throw e;
+                CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(base.CALLAZA_p_FormName + ".CALLAZA_m_ThreadTlac: " + e.Message, 1, "", "", "");
             }
         }
         #endregion
