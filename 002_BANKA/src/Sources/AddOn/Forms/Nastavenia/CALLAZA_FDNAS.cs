@@ -779,6 +779,17 @@ namespace CALLAZA.BANKA
                         CALLAZA_p_FormDataSupply.CALLAZA_m_RefreshDataSupply();
                         CALLAZA_p_FormDataSupply.CALLAZA_m_RefreshItemsValues(0);
 
+                        if (CALLAZA_p_Bussiness.CALLAZA_m_IsPermittedModul("HOTP", CALLAZA_DEMO.CALLAZA_p_UseDemo))
+                        {
+                            string callaza_l_sPassword = CALLAZA_p_Bussiness.CALLAZA_p_GlobalCrypting.CALLAZA_m_DecryptDataG("A", CALLAZA_p_Items["CALLAZA_ESQLP"].CALLAZA_p_ValueConverted);
+                            CALLAZA_p_Items["CALLAZA_ESQLP"].CALLAZA_p_ValueConverted = callaza_l_sPassword;
+                            CALLAZA_p_Items["CALLAZA_ESQLP1"].CALLAZA_p_ValueConverted = callaza_l_sPassword;
+
+                            callaza_l_sPassword = CALLAZA_p_Bussiness.CALLAZA_p_GlobalCrypting.CALLAZA_m_DecryptDataG("A", CALLAZA_p_Items["CALLAZA_ESAPP"].CALLAZA_p_ValueConverted);
+                            CALLAZA_p_Items["CALLAZA_ESAPP"].CALLAZA_p_ValueConverted = callaza_l_sPassword;
+                            CALLAZA_p_Items["CALLAZA_ESAPP1"].CALLAZA_p_ValueConverted = callaza_l_sPassword;
+                        }
+
                         CALLAZA_p_Bussiness.m_GetAddOnSettings();
                     }
                 }
