@@ -687,7 +687,10 @@ namespace CALLAZA.BANKA
 						break;
 				}
 			}
-			catch { }
+			catch (Exception err)
+			{
+				CALLAZA_p_SboApplication.MessageBox(err.Message);
+			}
 
 			base.CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE(ref pVal, out BubbleEvent);
 		}
@@ -728,12 +731,12 @@ namespace CALLAZA.BANKA
 				string callaza_l_sDatOd = callaza_i_clsFVPLN.CALLAZA_p_FormParams["CALLAZA_EDatOd"].ToString();
 				string callaza_l_sDatDo = callaza_i_clsFVPLN.CALLAZA_p_FormParams["CALLAZA_EDatDo"].ToString();
 				string callaza_l_sDod = callaza_i_clsFVPLN.CALLAZA_p_FormParams["CALLAZA_HDod"].ToString();
-				string callaza_l_sOdbOd = callaza_i_clsFVPLN.CALLAZA_p_FormParams["CALLAZA_EDodOd"].ToString();
-				string callaza_l_sOdbDo = callaza_i_clsFVPLN.CALLAZA_p_FormParams["CALLAZA_EDodDo"].ToString();
+				string callaza_l_sOdbOd = callaza_i_clsFVPLN.CALLAZA_p_FormParams["CALLAZA_EDodOd"].ToString().Replace("'", "''");
+				string callaza_l_sOdbDo = callaza_i_clsFVPLN.CALLAZA_p_FormParams["CALLAZA_EDodDo"].ToString().Replace("'", "''");
 				string callaza_l_sSkupOd = callaza_i_clsFVPLN.CALLAZA_p_FormParams["CALLAZA_CSkup"].ToString();
 				string callaza_l_sOdb = callaza_i_clsFVPLN.CALLAZA_p_FormParams["CALLAZA_HOdb"].ToString();
-				string callaza_l_sCardCodeOd = callaza_i_clsFVPLN.CALLAZA_p_FormParams["CALLAZA_EOdbOd"].ToString();
-				string callaza_l_sCardCodeDo = callaza_i_clsFVPLN.CALLAZA_p_FormParams["CALLAZA_EOdbDo"].ToString();
+				string callaza_l_sCardCodeOd = callaza_i_clsFVPLN.CALLAZA_p_FormParams["CALLAZA_EOdbOd"].ToString().Replace("'", "''");
+				string callaza_l_sCardCodeDo = callaza_i_clsFVPLN.CALLAZA_p_FormParams["CALLAZA_EOdbDo"].ToString().Replace("'", "''");
 				string callaza_l_sSkupOdOdb = callaza_i_clsFVPLN.CALLAZA_p_FormParams["CALLAZA_CSkupO"].ToString();
 				bool callaza_l_bPob = (callaza_i_clsFVPLN.CALLAZA_p_FormParams["CALLAZA_HPob"].ToString() == "Y");
 				string callaza_l_sPob = callaza_i_clsFVPLN.CALLAZA_p_FormParams["CALLAZA_EPob"].ToString();
@@ -2108,11 +2111,11 @@ namespace CALLAZA.BANKA
 						
 						callaza_l_sInsert = callaza_l_sInsert.Replace("callaza_parameter(CardCode)", CALLAZA_p_Bussiness.CALLAZA_m_OcistiRetazecPreSQL(callaza_l_sCardCode));
 						callaza_l_sInsert = callaza_l_sInsert.Replace("callaza_parameter(CardName)", CALLAZA_p_Bussiness.CALLAZA_m_OcistiRetazecPreSQL(callaza_l_sCardName));
-						callaza_l_sInsert = callaza_l_sInsert.Replace("callaza_parameter(VarSym)", callaza_l_sVarSymb);
+						callaza_l_sInsert = callaza_l_sInsert.Replace("callaza_parameter(VarSym)", callaza_l_sVarSymb.Replace("'", "''"));
 						callaza_l_sInsert = callaza_l_sInsert.Replace("callaza_parameter(ConsSym)", callaza_l_sConstSymb);
 						callaza_l_sInsert = callaza_l_sInsert.Replace("callaza_parameter(SpecSym)", callaza_l_sSpecSym);
-						callaza_l_sInsert = callaza_l_sInsert.Replace("callaza_parameter(BankCode)", Col5);
-						callaza_l_sInsert = callaza_l_sInsert.Replace("callaza_parameter(Account)", callaza_l_sBankAccount);
+						callaza_l_sInsert = callaza_l_sInsert.Replace("callaza_parameter(BankCode)", Col5.Replace("'", "''"));
+						callaza_l_sInsert = callaza_l_sInsert.Replace("callaza_parameter(Account)", callaza_l_sBankAccount.Replace("'", "''"));
 						callaza_l_sInsert = callaza_l_sInsert.Replace("callaza_parameter(DocCur)", callaza_l_sCurr);
 						callaza_l_sInsert = callaza_l_sInsert.Replace("callaza_parameter(DocNum)", callaza_l_sDocCom);
 						callaza_l_sInsert = callaza_l_sInsert.Replace("callaza_parameter(Amount)", CALLAZA_p_Bussiness.CALLAZA_m_ConvertNumberSapToSql(callaza_l_sAmount));
@@ -2127,11 +2130,11 @@ namespace CALLAZA.BANKA
 						callaza_l_sInsert = callaza_l_sInsert.Replace("callaza_parameter(UserSign)", callaza_l_iUserSignature.ToString());																						
 						callaza_l_sInsert = callaza_l_sInsert.Replace("callaza_parameter(Date)", callaza_l_sDateAct);																						
 						callaza_l_sInsert = callaza_l_sInsert.Replace("callaza_parameter(PayMethCod)", callaza_i_sMet);
-						callaza_l_sInsert = callaza_l_sInsert.Replace("callaza_parameter(IBAN)", callaza_l_sIBAN);
+						callaza_l_sInsert = callaza_l_sInsert.Replace("callaza_parameter(IBAN)", callaza_l_sIBAN.Replace("'", "''"));
 						callaza_l_sInsert = callaza_l_sInsert.Replace("callaza_parameter(DateReq)", callaza_l_sDateReq);
 						callaza_l_sInsert = callaza_l_sInsert.Replace("callaza_parameter(IntCis)", callaza_l_sICPD);
 						callaza_l_sInsert = callaza_l_sInsert.Replace("callaza_parameter(Pozn)", CALLAZA_p_Bussiness.CALLAZA_m_OcistiRetazecPreSQL(callaza_l_sPozn));
-						callaza_l_sInsert = callaza_l_sInsert.Replace("callaza_parameter(ABO1)", callaza_l_sABO1);
+						callaza_l_sInsert = callaza_l_sInsert.Replace("callaza_parameter(ABO1)", callaza_l_sABO1.Replace("'", "''"));
 
 						callaza_l_alInsertSql.Add(callaza_l_sInsert);
 					}
@@ -2343,7 +2346,11 @@ namespace CALLAZA.BANKA
 			}
 			catch (Exception e)
 			{
-				throw e;
+				try
+				{
+					CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadTlac: " + e.Message, 1, "", "", "");
+				}
+				catch { }
 			}
 		}
 		#endregion
