@@ -1047,6 +1047,12 @@ namespace CALLAZA.BANKA
                                                         base.CALLAZA_p_AdditiveValues.Clear();
                                                         // zpracovani dat - vytvoreni noveho zaznamu 'detailu'
                                                         oResult = base.CALLAZA_p_FormDataProcess.CALLAZA_m_RecordEstablish(callaza_i_sUserTableNameLines, out s_Out, null, null);
+                                                        if (oResult.CALLAZA_p_IsError)
+                                                        {
+                                                            b_Save_ = false;
+                                                            callaza_i_clsAddOn.CALLAZA_p_SboApplication.MessageBox(oResult.CALLAZA_p_ErrorDescription, 1, "", "", "");
+                                                            break;
+                                                        }
                                                         if (!oResult.CALLAZA_p_IsError)
                                                         {
                                                             base.CALLAZA_p_AdditiveValues.CALLAZA_m_Add("U_CALLAZA_KP", callaza_i_sUserTableNameLines, "U_KodPokl", oRowMtx["CALLAZA_KP"].ToString());
@@ -1302,14 +1308,15 @@ namespace CALLAZA.BANKA
                 // nastaveni podminky pro CFL
                 if (callaza_a_alConditions != null)
                 {
-                    for (int i = 0; i < callaza_a_alConditions.Count / 3; i += 3)
+                    for (int i = 0; i < callaza_a_alConditions.Count; i += 3)
                     {
                         SAPbouiCOM.Condition oCondition = oConditions.Add();
                         oCondition.Alias = callaza_a_alConditions[i].ToString();
                         oCondition.Operation = (BoConditionOperation)callaza_a_alConditions[i + 1];
                         oCondition.CondVal = callaza_a_alConditions[i + 2].ToString();
-                        oCFL.SetConditions(oConditions); // nastaveni podminek CFL na polozky uvedene v poli pro query parametry CFL
+                        if (i + 3 < callaza_a_alConditions.Count) oCondition.Relationship = BoConditionRelationship.cr_AND;
                     }
+                    oCFL.SetConditions(oConditions); // nastaveni podminek CFL na polozky uvedene v poli pro query parametry CFL
                 }
                 else
                 {
@@ -1372,14 +1379,15 @@ namespace CALLAZA.BANKA
                 // nastaveni podminky pro CFL
                 if (callaza_a_alConditions != null)
                 {
-                    for (int i = 0; i < callaza_a_alConditions.Count / 3; i += 3)
+                    for (int i = 0; i < callaza_a_alConditions.Count; i += 3)
                     {
                         SAPbouiCOM.Condition oCondition = oConditions.Add();
                         oCondition.Alias = callaza_a_alConditions[i].ToString();
                         oCondition.Operation = (BoConditionOperation)callaza_a_alConditions[i + 1];
                         oCondition.CondVal = callaza_a_alConditions[i + 2].ToString();
-                        oCFL.SetConditions(oConditions); // nastaveni podminek CFL na polozky uvedene v poli pro query parametry CFL
+                        if (i + 3 < callaza_a_alConditions.Count) oCondition.Relationship = BoConditionRelationship.cr_AND;
                     }
+                    oCFL.SetConditions(oConditions); // nastaveni podminek CFL na polozky uvedene v poli pro query parametry CFL
                 }
                 else
                 {
