@@ -510,7 +510,7 @@ namespace CALLAZA.BANKA
                         oRCT2.TransferSum = oRCT1.TransferSum;
                         oRCT2.CheckAccount = oRCT1.CheckAccount;
 
-                        if (oRCT1.Checks != null && oRCT1.Checks.Count > 1)
+                        if (oRCT1.Checks != null && oRCT1.Checks.Count > 0 && (oRCT1.Checks.Count > 1 || oRCT1.Checks.CheckSum != 0))
                         {
                             for (xValue = 0; xValue < oRCT1.Checks.Count; xValue++)
                             {
@@ -527,7 +527,7 @@ namespace CALLAZA.BANKA
                             }
                         }
 
-                        if (oRCT1.CreditCards != null && oRCT1.CreditCards.Count > 1)
+                        if (oRCT1.CreditCards != null && oRCT1.CreditCards.Count > 0 && (oRCT1.CreditCards.Count > 1 || oRCT1.CreditCards.CreditSum != 0))
                         {
                             for (xValue = 0; xValue < oRCT1.CreditCards.Count; xValue++)
                             {
