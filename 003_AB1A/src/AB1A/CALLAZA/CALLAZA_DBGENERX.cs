@@ -1205,6 +1205,8 @@ namespace CALLAZA.AB1A
 			{
 				CALLAZA_m_InitItems();
 
+				callaza_i_bStorno = false;
+
 				callaza_i_WorkThread = new Thread(new ThreadStart(CALLAZA_m_AktualizaciaFirmy));
 				callaza_i_WorkThread.Start();
 
@@ -1549,6 +1551,7 @@ namespace CALLAZA.AB1A
 
 							if (callaza_i_bStorno)
 							{
+								bEL = false;
 								break;
 							}
 						}
