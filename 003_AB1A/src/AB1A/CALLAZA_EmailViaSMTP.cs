@@ -184,6 +184,7 @@ namespace CALLAZA.AB1A
                 }
 
                 callaza_l_clsSmtp.DeliveryMethod = SmtpDeliveryMethod.Network;
+                callaza_l_clsSmtp.EnableSsl = callaza_i_bEnableSsl;
 
                 callaza_l_clsSmtp.Send(callaza_l_oMessage);
             }
