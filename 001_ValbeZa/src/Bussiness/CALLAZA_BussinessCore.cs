@@ -449,7 +449,7 @@ namespace CALLAZA.Base.Bussiness
                     ((SAPbouiCOM.CheckBox)callaza_l_sboItem.Specific).Checked = callaza_a_oValue is bool ? (bool)callaza_a_oValue : callaza_a_oValue.ToString() == "Y";
                     break;
                 case SAPbouiCOM.BoFormItemTypes.it_OPTION_BUTTON:
-                    ((SAPbouiCOM.OptionBtn)callaza_l_sboItem.Specific).Selected = (bool)callaza_a_oValue;
+                    ((SAPbouiCOM.OptionBtn)callaza_l_sboItem.Specific).Selected = callaza_a_oValue is bool ? (bool)callaza_a_oValue : callaza_a_oValue.ToString() == ((SAPbouiCOM.OptionBtn)callaza_l_sboItem.Specific).ValOn;
                     break;
                 case SAPbouiCOM.BoFormItemTypes.it_STATIC:
                     ((SAPbouiCOM.StaticText)callaza_l_sboItem.Specific).Caption = callaza_a_oValue.ToString();
