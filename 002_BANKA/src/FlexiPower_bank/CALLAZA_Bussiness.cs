@@ -382,7 +382,7 @@ namespace CALLAZA.BANKA
             }
             catch (Exception callaza_ex)
             {
-                throw callaza_ex;
+                CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_ex.Message, 1, "", "", "");
             }
         }
 
