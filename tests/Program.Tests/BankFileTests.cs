@@ -331,11 +331,13 @@ namespace Program.Tests
         [Fact]
         public void CitiDirect_T_WritesNumberedFieldsOfEachPayment()
         {
-            Assert.Equal(new[]
+            // each payment is one transaction (field 3), the second as well
+            string[] payment = new[]
             {
                 "0", "EUR", "1", "1234.50", "2", "15/03/24", "3", "1", "4", "2000145399", "6", "", "7", "", "10", "0900", "11", "0123456789",
                 "12", "19", "13", "77", "14", "2024000123", "15", "Beta a.s.", "16", "11", "17", "0308", "20", "Faktura 123", "", "", "", "-1",
-            }, Export("C01O", Domestic));
+            };
+            Assert.Equal(payment.Concat(payment), Export("C01O", Domestic, Domestic));
         }
 
         [Fact]
@@ -441,6 +443,8 @@ namespace Program.Tests
             Assert.Equal("19-0123456789", X(x, "Othr"));
             Assert.Equal("Faktura 123|/EMCV/2024000123|/EMCS/0000000077", X(x, "Ustrd"));
             Assert.Equal("SHA", X(x, "ChrgBr"));
+            // a foreign creditor's address is in its own country
+            Assert.Equal("SK|DE|DE", X(ExportXml("C06O", "CBDOM", Foreign), "Ctry"));
         }
 
         [Fact]
@@ -492,6 +496,7 @@ namespace Program.Tests
         {
             XmlDocument x = ExportXml("S03O", "PAIN001", Foreign);
             Assert.Equal("SEPA", X(x, "Cd"));
+            Assert.Equal("SK|DE", X(x, "Ctry"));
             Assert.Equal("EUR", X(x, "Ccy"));
             Assert.Equal("OUR", X(x, "ChrgBr"));
             Assert.Equal("Hlavna 1|Bratislava|Hauptstr. 7|Berlin", X(x, "AdrLine"));

@@ -155,6 +155,8 @@ namespace Program.Tests
             UserActions.Click("CALLAZA_HDle");
             UserActions.Click("3");
             UserActions.Click("5");
+            // a payment advice with a quote goes into the order and the file as typed
+            UserActions.Cell("CALLAZA_MFakt", "Col1", 3, "O'Neil");
             UserActions.Answer(1);
             UserActions.Click("3");
 
@@ -162,6 +164,8 @@ namespace Program.Tests
             string text = File.ReadAllText(Directory.GetFiles(Out("K01O")).Single());
             Assert.Contains(" " + due.ToString("ddMMyy"), text);
             Assert.Contains(" " + due.AddDays(30).ToString("ddMMyy"), text);
+            Assert.Contains(" 0000O'Neil ", text);
+            Assert.Equal("O'Neil", start.Scalar("SELECT MAX(U_WELRILIO_ABO1) FROM [@WELRILIO_BABO1]"));
             Assert.Equal("3 " + due.ToString("yyyyMMdd") + " " + due.AddDays(30).ToString("yyyyMMdd"), start.Row("SELECT COUNT(*), "
                 + "MIN(CONVERT(VARCHAR(8), U_WELRILIO_DueDate, 112)), MAX(CONVERT(VARCHAR(8), U_WELRILIO_DueDate, 112)) FROM [@WELRILIO_BABO1] WHERE U_WELRILIO_Status='1'"));
         }
@@ -289,6 +293,9 @@ namespace Program.Tests
             Assert.Equal("BP Code|By name", Cell("CALLAZA_FDSRTT", "CALLAZA_MSort", "Col2", 1) + "|" + Cell("CALLAZA_FDSRTT", "CALLAZA_MSort", "Col2", 2));
             UserActions.Click("CALLAZA_MSort", 2, "Col0");
             UserActions.Click("CALLAZA_BRen");
+            // a name that is taken is refused and put back, the template's columns stay
+            UserActions.Cell("CALLAZA_MSort", "Col2", 2, "BP Code");
+            Assert.Equal("By name|\"S_Nazov\" DESC", Cell("CALLAZA_FDSRTT", "CALLAZA_MSort", "Col2", 2) + "|" + Cell("CALLAZA_FDSRTT", "CALLAZA_MSort", "Col3", 2));
             UserActions.Cell("CALLAZA_MSort", "Col2", 2, "Names");
             UserActions.Click("CALLAZA_MSort", 2, "Col0");
             UserActions.Click("CALLAZA_BDflt");
