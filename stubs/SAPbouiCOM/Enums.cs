@@ -27,7 +27,7 @@ namespace SAPbouiCOM
     {
         dt_LONG_NUMBER = 0, dt_SHORT_NUMBER = 1, dt_QUANTITY = 2, dt_PRICE = 3, dt_RATE = 4, dt_MEASURE = 5,
         dt_SUM = 6, dt_PERCENT = 7, dt_LONG_TEXT = 8, dt_SHORT_TEXT = 9, dt_DATE = 10,
-        /// <summary>Not an SDK member; the project names it (open point in notes/sap-surface.md).</summary>
+        /// <summary>Not an SDK member; the project names it.</summary>
         dt_AMOUNT = 11
     }
 

@@ -125,7 +125,7 @@ namespace Program.Tests
     }
 
     /// <summary>
-    /// Bank files (banka.md §2.B): payment rows of a series in the company database, CALLAZA_m_CreateFileToBank run for the
+    /// Bank files: payment rows of a series in the company database, CALLAZA_m_CreateFileToBank run for the
     /// payment method of the format (a manual payment order "PZP", whose rows are only flagged as sent), the written file
     /// checked field by field against the layout the writer lays down. One test per writer method.
     /// </summary>

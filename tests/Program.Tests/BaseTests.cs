@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-    /// <summary>The jobs the Base offers (notes/base.md §6), each through the project's own code on a started Base add-on.</summary>
+    /// <summary>The jobs the Base offers, each through the project's own code on a started Base add-on.</summary>
     public class BaseTests : IClassFixture<TestAddOn>
     {
         readonly TestAddOn t;

@@ -8,7 +8,7 @@ using Xunit;
 namespace Program.Tests
 {
     /// <summary>
-    /// Payment orders as a user makes them (banka.md §2.A jobs 1-6): the selection CALLAZA_FVPLN, the order CALLAZA_FDPLN and its
+    /// Payment orders as a user makes them: the selection CALLAZA_FVPLN, the order CALLAZA_FDPLN and its
     /// bank file, preliminary batches (FZPP), the BP-group and branch pickers (FZCB, FZPOB), the sort dialog FD996 and the sort
     /// templates FDSRTT, on an upgraded company with the house bank, vendors, a payment method per format of @WELRILIO_BPYM and
     /// open A/P invoices with instalments.
