@@ -32,7 +32,7 @@ namespace CALLAZA.BANKA
             DataTable callaza_loPaymentDataTable = null;
             DataTable callaza_i_oQueryReturnDataTable = null;
             int callaza_lCCounter;
-            string callaza_lsFileNumber, callaza_sReturnValue;
+            string callaza_lsField, callaza_sReturnValue;
             decimal callaza_lcCtrlSum;
             string TempRetString;
             bool lbTmpBool;
@@ -46,7 +46,7 @@ namespace CALLAZA.BANKA
             XmlDocument lxmlXmlDoc;
             XmlElement lXmlNode;
             XmlDocumentFragment lXmlDocFrgPain, lXmlDocFrgGrpHdr, lXmlDocFrgPmtInfTemp;
-            string lsTmp, PmtInfElem, UlozkyElem;
+            string lsXml, PmtInfElem, UlozkyElem;
             string callaza_ldDueDate;
             int callaza_lCurrPayment;
             DataRow[] CALLAZA_lDR;
@@ -80,7 +80,7 @@ namespace CALLAZA.BANKA
                     return lbFuncRetVal;
                 }
 
-                callaza_lsFileNumber = callaza_a_sFileName.Substring(callaza_a_sFileName.Length - callaza_a_iLength);
+                callaza_lsField = callaza_a_sFileName.Substring(callaza_a_sFileName.Length - callaza_a_iLength);
                 callaza_a_sOutputFile = callaza_a_sPathOut + callaza_a_sFileName + callaza_a_sExt;
                 lbTmpBool = (!callaza_a_bGroupPayments) && (m_ExistsUserColumns("JDT1",
                     (
@@ -103,29 +103,29 @@ namespace CALLAZA.BANKA
                 CALLAZA_m_GetAdminInfo("Country", ref callaza_sReturnValue);
                 Krajina = callaza_sReturnValue;
                 DatumTvorby = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss");
-                MsgID = DateTime.Now.ToString("yyyyMMdd-HHmmss") + "-" + callaza_lsFileNumber;
+                MsgID = DateTime.Now.ToString("yyyyMMdd-HHmmss") + "-" + callaza_lsField;
                 // MSG header
                 lxmlXmlDoc = new XmlDocument();
-                lsTmp = "<?xml version='1.0' encoding='UTF-8'?>" +
+                lsXml = "<?xml version='1.0' encoding='UTF-8'?>" +
                     "<Document xmlns='urn:iso:std:iso:20022:tech:xsd:pain.001.001.03' xmlns:xsi='urn:iso:std:iso:20022:tech:xsd:pain.001.001.03'>"
                     + "</Document>";
-                lxmlXmlDoc.LoadXml(lsTmp);
+                lxmlXmlDoc.LoadXml(lsXml);
                 lXmlNode = lxmlXmlDoc.DocumentElement;
                 lXmlDocFrgPain = lxmlXmlDoc.CreateDocumentFragment();
                 lXmlDocFrgGrpHdr = lxmlXmlDoc.CreateDocumentFragment();
-                lsTmp = "<GrpHdr>";
-                callaza_lsFileNumber = "MS-" + MsgID;
-                lsTmp = lsTmp + "<MsgId>" + callaza_lsFileNumber + "-" + _sAddonVersionNum + "N</MsgId>";
-                lsTmp = lsTmp + "<CreDtTm>" + DatumTvorby + "</CreDtTm>";
-                callaza_lsFileNumber = (callaza_i_oQueryReturnDataTable.Rows.Count).ToString();
-                lsTmp = lsTmp + "<NbOfTxs>" + callaza_lsFileNumber + "</NbOfTxs>";
-                callaza_lsFileNumber = CALLAZA_m_TransformNumberToString(callaza_lcCtrlSum, 2);
-                lsTmp = lsTmp + "<CtrlSum>" + callaza_lsFileNumber + "</CtrlSum>";
-                lsTmp = lsTmp + "<InitgPty>";
-                lsTmp = lsTmp + "<Nm>" + NazovFirmy + "</Nm>";
-                lsTmp = lsTmp + "</InitgPty>";
-                lsTmp = lsTmp + "</GrpHdr>";
-                lXmlDocFrgGrpHdr.InnerXml = lsTmp;
+                lsXml = "<GrpHdr>";
+                callaza_lsField = "MS-" + MsgID;
+                lsXml = lsXml + "<MsgId>" + callaza_lsField + "-" + _sAddonVersionNum + "N</MsgId>";
+                lsXml = lsXml + "<CreDtTm>" + DatumTvorby + "</CreDtTm>";
+                callaza_lsField = (callaza_i_oQueryReturnDataTable.Rows.Count).ToString();
+                lsXml = lsXml + "<NbOfTxs>" + callaza_lsField + "</NbOfTxs>";
+                callaza_lsField = CALLAZA_m_TransformNumberToString(callaza_lcCtrlSum, 2);
+                lsXml = lsXml + "<CtrlSum>" + callaza_lsField + "</CtrlSum>";
+                lsXml = lsXml + "<InitgPty>";
+                lsXml = lsXml + "<Nm>" + NazovFirmy + "</Nm>";
+                lsXml = lsXml + "</InitgPty>";
+                lsXml = lsXml + "</GrpHdr>";
+                lXmlDocFrgGrpHdr.InnerXml = lsXml;
                 // MSG data
                 lXmlDocFrgPmtInfTemp = lxmlXmlDoc.CreateDocumentFragment();
                 PmtInfElem = "";
@@ -142,68 +142,68 @@ namespace CALLAZA.BANKA
                         CALLAZA_m_GetBPInfo(callaza_loTemprec["CardCode"].ToString());
                         callaza_lBPRow = CALLAZA_m_GetBPBankInfo(callaza_loTemprec);
                         // naplnim "CdtTrfTxInf" pre jednotlive dokumenty
-                        lsTmp = "<CdtTrfTxInf>";
-                        lsTmp = lsTmp + "<PmtId>";
-                        callaza_lsFileNumber = "IN-" + MsgID + "-" + callaza_lCCounter.ToString() + "-" + callaza_lCurrPayment.ToString();
-                        lsTmp = lsTmp + "<InstrId>" + callaza_lsFileNumber + "</InstrId>";
-                        callaza_lsFileNumber = "";
+                        lsXml = "<CdtTrfTxInf>";
+                        lsXml = lsXml + "<PmtId>";
+                        callaza_lsField = "IN-" + MsgID + "-" + callaza_lCCounter.ToString() + "-" + callaza_lCurrPayment.ToString();
+                        lsXml = lsXml + "<InstrId>" + callaza_lsField + "</InstrId>";
+                        callaza_lsField = "";
                         if (callaza_loTemprec["Avizo"].ToString() != "")
                         {
-                            callaza_lsFileNumber = callaza_lsFileNumber + "/VS" + callaza_loTemprec["Avizo"].ToString().PadLeft(10, '0').Substring(0, 10);
+                            callaza_lsField = callaza_lsField + "/VS" + callaza_loTemprec["Avizo"].ToString().PadLeft(10, '0').Substring(0, 10);
                         }
                         else
                         {
-                            callaza_lsFileNumber = callaza_lsFileNumber + "/VS" + callaza_loTemprec["VarSym"].ToString().PadLeft(10, '0').Substring(0, 10);
+                            callaza_lsField = callaza_lsField + "/VS" + callaza_loTemprec["VarSym"].ToString().PadLeft(10, '0').Substring(0, 10);
                         }
                         if (callaza_loTemprec["SpecSym"].ToString().Trim() != "")
                         {
-                            callaza_lsFileNumber = callaza_lsFileNumber + "/SS" + callaza_loTemprec["SpecSym"].ToString().PadLeft(10, '0').Substring(0, 10);
+                            callaza_lsField = callaza_lsField + "/SS" + callaza_loTemprec["SpecSym"].ToString().PadLeft(10, '0').Substring(0, 10);
                         }
                         else
                         {
-                            callaza_lsFileNumber = callaza_lsFileNumber + "/SS";
+                            callaza_lsField = callaza_lsField + "/SS";
                         }
                         if (callaza_loTemprec["ConsSym"].ToString().Trim() != "")
                         {
-                            callaza_lsFileNumber = callaza_lsFileNumber + "/KS" + callaza_loTemprec["ConsSym"].ToString().PadLeft(4, '0').Substring(0, 4);
+                            callaza_lsField = callaza_lsField + "/KS" + callaza_loTemprec["ConsSym"].ToString().PadLeft(4, '0').Substring(0, 4);
                         }
                         else
                         {
-                            callaza_lsFileNumber = callaza_lsFileNumber + "/KS";
+                            callaza_lsField = callaza_lsField + "/KS";
                         }
-                        lsTmp = lsTmp + "<EndToEndId>" + callaza_lsFileNumber + "</EndToEndId>";
-                        lsTmp = lsTmp + "</PmtId>";
-                        lsTmp = lsTmp + "<Amt>";
-                        callaza_lsFileNumber = callaza_loTemprec["DocCur"].ToString();
-                        lsTmp = lsTmp + "<InstdAmt Ccy=" + callaza_lsCur + callaza_lsFileNumber + callaza_lsCur + ">";
-                        callaza_lsFileNumber = CALLAZA_m_TransformNumberToString(
+                        lsXml = lsXml + "<EndToEndId>" + callaza_lsField + "</EndToEndId>";
+                        lsXml = lsXml + "</PmtId>";
+                        lsXml = lsXml + "<Amt>";
+                        callaza_lsField = callaza_loTemprec["DocCur"].ToString();
+                        lsXml = lsXml + "<InstdAmt Ccy=" + callaza_lsCur + callaza_lsField + callaza_lsCur + ">";
+                        callaza_lsField = CALLAZA_m_TransformNumberToString(
                             CALLAZA_m_ParseDecimal(callaza_loTemprec["Amount"].ToString()), 2);
-                        lsTmp = lsTmp + callaza_lsFileNumber + "</InstdAmt>";
-                        lsTmp = lsTmp + "</Amt>";
-                        callaza_lsFileNumber = callaza_loTemprec["Charges"].ToString();    // "DEBT" alebo "SHAR"
-                        lsTmp = lsTmp + "<ChrgBr>" + callaza_lsFileNumber + "</ChrgBr>";
+                        lsXml = lsXml + callaza_lsField + "</InstdAmt>";
+                        lsXml = lsXml + "</Amt>";
+                        callaza_lsField = callaza_loTemprec["Charges"].ToString();    // "DEBT" alebo "SHAR"
+                        lsXml = lsXml + "<ChrgBr>" + callaza_lsField + "</ChrgBr>";
                         // banka prijemcu
-                        lsTmp = lsTmp + "<CdtrAgt>";
-                        lsTmp = lsTmp + "<FinInstnId>";
-                        callaza_lsFileNumber = callaza_lBPRow["swift"].ToString();
-                        lsTmp = lsTmp + "<BIC>" + callaza_lsFileNumber + "</BIC>";
-                        lsTmp = lsTmp + "</FinInstnId>";
-                        lsTmp = lsTmp + "</CdtrAgt>";
+                        lsXml = lsXml + "<CdtrAgt>";
+                        lsXml = lsXml + "<FinInstnId>";
+                        callaza_lsField = callaza_lBPRow["swift"].ToString();
+                        lsXml = lsXml + "<BIC>" + callaza_lsField + "</BIC>";
+                        lsXml = lsXml + "</FinInstnId>";
+                        lsXml = lsXml + "</CdtrAgt>";
                         // prijemca
-                        lsTmp = lsTmp + "<Cdtr>";
-                        callaza_lsFileNumber = CALLAZA_m_PrekodujRetazec(
+                        lsXml = lsXml + "<Cdtr>";
+                        callaza_lsField = CALLAZA_m_PrekodujRetazec(
                             CALLAZA_m_OcistiRetazecPreXML(callaza_loTemprec["CardName"].ToString()).PadRight(callaza_lm70, ' ').Substring(0, callaza_lm70).Trim(), "", false);
-                        lsTmp = lsTmp + "<Nm>" + callaza_lsFileNumber + "</Nm>";
-                        lsTmp = lsTmp + "</Cdtr>";
+                        lsXml = lsXml + "<Nm>" + callaza_lsField + "</Nm>";
+                        lsXml = lsXml + "</Cdtr>";
                         // id prijemcu
-                        lsTmp = lsTmp + "<CdtrAcct>";
-                        lsTmp = lsTmp + "<Id>";
-                        lsTmp = lsTmp + "<Othr>";
-                        callaza_lsFileNumber = callaza_loTemprec["IBAN"].ToString();
-                        lsTmp = lsTmp + "<Id>" + callaza_lsFileNumber + "</Id>";
-                        lsTmp = lsTmp + "</Othr>";
-                        lsTmp = lsTmp + "</Id>";
-                        lsTmp = lsTmp + "</CdtrAcct>";
+                        lsXml = lsXml + "<CdtrAcct>";
+                        lsXml = lsXml + "<Id>";
+                        lsXml = lsXml + "<Othr>";
+                        callaza_lsField = callaza_loTemprec["IBAN"].ToString();
+                        lsXml = lsXml + "<Id>" + callaza_lsField + "</Id>";
+                        lsXml = lsXml + "</Othr>";
+                        lsXml = lsXml + "</Id>";
+                        lsXml = lsXml + "</CdtrAcct>";
                         callaza_lbZlozenky = false;
                         if (lbTmpBool)
                         {
@@ -220,102 +220,102 @@ namespace CALLAZA.BANKA
                         if (callaza_lbZlozenky)
                         {
                             // uzemky
-                            lsTmp = lsTmp + "<RmtInf>";
+                            lsXml = lsXml + "<RmtInf>";
                             for (ii = 0; ii < 4; ii++)
                             {
                                 if (callaza_lArrTmpList[ii].ToString() != "")
                                 {
-                                    callaza_lsFileNumber = CALLAZA_m_PrekodujRetazec(
+                                    callaza_lsField = CALLAZA_m_PrekodujRetazec(
                                     CALLAZA_m_OcistiRetazecPreXML(callaza_lArrTmpList[ii].ToString()), "", false);
-                                    lsTmp = lsTmp + "<Ustrd>" + callaza_lsFileNumber + "</Ustrd>";
+                                    lsXml = lsXml + "<Ustrd>" + callaza_lsField + "</Ustrd>";
                                 }
                             }
-                            lsTmp = lsTmp + "</RmtInf>";
+                            lsXml = lsXml + "</RmtInf>";
                         }
                         else
                         {
                             // standardny zapis
-                            lsTmp = lsTmp + "<RmtInf>";
-                            callaza_lsFileNumber = CALLAZA_m_PrekodujRetazec(
+                            lsXml = lsXml + "<RmtInf>";
+                            callaza_lsField = CALLAZA_m_PrekodujRetazec(
                                 CALLAZA_m_OcistiRetazecPreXML(callaza_loTemprec["Pozn"].ToString()), "", false);
-                            if (callaza_lsFileNumber != "")
+                            if (callaza_lsField != "")
                             {
-                                lsTmp = lsTmp + "<Ustrd>" + callaza_lsFileNumber + "</Ustrd>";
+                                lsXml = lsXml + "<Ustrd>" + callaza_lsField + "</Ustrd>";
                             }
                             if (callaza_loTemprec["Avizo"].ToString() != "")
                             {
-                                callaza_lsFileNumber = "/EMCV/" + callaza_loTemprec["Avizo"].ToString().PadLeft(10, '0').Substring(0, 10);
+                                callaza_lsField = "/EMCV/" + callaza_loTemprec["Avizo"].ToString().PadLeft(10, '0').Substring(0, 10);
                             }
                             else
                             {
-                                callaza_lsFileNumber = "/EMCV/" + callaza_loTemprec["VarSym"].ToString().PadLeft(10, '0').Substring(0, 10);
+                                callaza_lsField = "/EMCV/" + callaza_loTemprec["VarSym"].ToString().PadLeft(10, '0').Substring(0, 10);
                             }
-                            lsTmp = lsTmp + "<Ustrd>" + callaza_lsFileNumber + "</Ustrd>";
+                            lsXml = lsXml + "<Ustrd>" + callaza_lsField + "</Ustrd>";
                             if (callaza_loTemprec["SpecSym"].ToString().Trim() != "")
                             {
-                                callaza_lsFileNumber = "/EMCS/" + callaza_loTemprec["SpecSym"].ToString().PadLeft(10, '0').Substring(0, 10);
+                                callaza_lsField = "/EMCS/" + callaza_loTemprec["SpecSym"].ToString().PadLeft(10, '0').Substring(0, 10);
                             }
                             else
                             {
-                                callaza_lsFileNumber = "/EMCS/";
+                                callaza_lsField = "/EMCS/";
                             }
-                            lsTmp = lsTmp + "<Ustrd>" + callaza_lsFileNumber + "</Ustrd>";
-                            lsTmp = lsTmp + "</RmtInf>";
+                            lsXml = lsXml + "<Ustrd>" + callaza_lsField + "</Ustrd>";
+                            lsXml = lsXml + "</RmtInf>";
                         }
-                        lsTmp = lsTmp + "</CdtTrfTxInf>";
-                        UlozkyElem = UlozkyElem + lsTmp;
+                        lsXml = lsXml + "</CdtTrfTxInf>";
+                        UlozkyElem = UlozkyElem + lsXml;
                     } // DataRow
-                    lsTmp = "<PmtInf>";
-                    callaza_lsFileNumber = "PM-" + MsgID + "-" + callaza_lCCounter.ToString();
-                    lsTmp = lsTmp + "<PmtInfId>" + callaza_lsFileNumber + "</PmtInfId>";
-                    lsTmp = lsTmp + "<PmtMtd>TRF</PmtMtd>";
-                    lsTmp = lsTmp + "<PmtTpInf>";
-                    lsTmp = lsTmp + "<LclInstrm>";
-                    lsTmp = lsTmp + "<Prtry>CITI574</Prtry>";
-                    lsTmp = lsTmp + "</LclInstrm>";
-                    lsTmp = lsTmp + "</PmtTpInf>";
-                    callaza_lsFileNumber = CALLAZA_m_DateToSep(callaza_ldDueDate, "-");
-                    lsTmp = lsTmp + "<ReqdExctnDt>" + callaza_lsFileNumber + "</ReqdExctnDt>";
-                    lsTmp = lsTmp + "<Dbtr>";
-                    lsTmp = lsTmp + "<Nm>" + NazovFirmy + "</Nm>";
+                    lsXml = "<PmtInf>";
+                    callaza_lsField = "PM-" + MsgID + "-" + callaza_lCCounter.ToString();
+                    lsXml = lsXml + "<PmtInfId>" + callaza_lsField + "</PmtInfId>";
+                    lsXml = lsXml + "<PmtMtd>TRF</PmtMtd>";
+                    lsXml = lsXml + "<PmtTpInf>";
+                    lsXml = lsXml + "<LclInstrm>";
+                    lsXml = lsXml + "<Prtry>CITI574</Prtry>";
+                    lsXml = lsXml + "</LclInstrm>";
+                    lsXml = lsXml + "</PmtTpInf>";
+                    callaza_lsField = CALLAZA_m_DateToSep(callaza_ldDueDate, "-");
+                    lsXml = lsXml + "<ReqdExctnDt>" + callaza_lsField + "</ReqdExctnDt>";
+                    lsXml = lsXml + "<Dbtr>";
+                    lsXml = lsXml + "<Nm>" + NazovFirmy + "</Nm>";
                     if ((UlicaFirmy + MestoFSFirmy + TempRetString) != "")
                     {
-                        lsTmp = lsTmp + "<PstlAdr>";
-                        lsTmp = lsTmp + "<Ctry>" + Krajina + "</Ctry>";
+                        lsXml = lsXml + "<PstlAdr>";
+                        lsXml = lsXml + "<Ctry>" + Krajina + "</Ctry>";
                         if (UlicaFirmy != "")
                         {
-                            lsTmp = lsTmp + "<AdrLine>" + UlicaFirmy + "</AdrLine>";
+                            lsXml = lsXml + "<AdrLine>" + UlicaFirmy + "</AdrLine>";
                         }
                         if (MestoFSFirmy != "")
                         {
-                            lsTmp = lsTmp + "<AdrLine>" + MestoFSFirmy + "</AdrLine>";
+                            lsXml = lsXml + "<AdrLine>" + MestoFSFirmy + "</AdrLine>";
                         }
-                        lsTmp = lsTmp + "</PstlAdr>";
+                        lsXml = lsXml + "</PstlAdr>";
                     }
-                    lsTmp = lsTmp + "</Dbtr>";
-                    lsTmp = lsTmp + "<DbtrAcct>";
-                    lsTmp = lsTmp + "<Id>";
-                    callaza_lsFileNumber = (callaza_lMyBankInfo["iban"].ToString()).Replace(" ", "");
-                    lsTmp = lsTmp + "<Othr>";
-                    lsTmp = lsTmp + "<Id>" + callaza_lsFileNumber + "</Id>";
-                    lsTmp = lsTmp + "</Othr>";
-                    lsTmp = lsTmp + "</Id>";
-                    lsTmp = lsTmp + "</DbtrAcct>";
-                    lsTmp = lsTmp + "<DbtrAgt>";		// banka platitela
-                    lsTmp = lsTmp + "<FinInstnId>";
-                    callaza_lsFileNumber = callaza_lMyBankInfo["swift"].ToString();
-                    lsTmp = lsTmp + "<BIC>" + callaza_lsFileNumber + "</BIC>";
-                    lsTmp = lsTmp + "</FinInstnId>";
-                    lsTmp = lsTmp + "</DbtrAgt>";
-                    lsTmp = lsTmp + UlozkyElem;
-                    lsTmp = lsTmp + "</PmtInf>";
-                    PmtInfElem = PmtInfElem + lsTmp;
+                    lsXml = lsXml + "</Dbtr>";
+                    lsXml = lsXml + "<DbtrAcct>";
+                    lsXml = lsXml + "<Id>";
+                    callaza_lsField = (callaza_lMyBankInfo["iban"].ToString()).Replace(" ", "");
+                    lsXml = lsXml + "<Othr>";
+                    lsXml = lsXml + "<Id>" + callaza_lsField + "</Id>";
+                    lsXml = lsXml + "</Othr>";
+                    lsXml = lsXml + "</Id>";
+                    lsXml = lsXml + "</DbtrAcct>";
+                    lsXml = lsXml + "<DbtrAgt>";		// banka platitela
+                    lsXml = lsXml + "<FinInstnId>";
+                    callaza_lsField = callaza_lMyBankInfo["swift"].ToString();
+                    lsXml = lsXml + "<BIC>" + callaza_lsField + "</BIC>";
+                    lsXml = lsXml + "</FinInstnId>";
+                    lsXml = lsXml + "</DbtrAgt>";
+                    lsXml = lsXml + UlozkyElem;
+                    lsXml = lsXml + "</PmtInf>";
+                    PmtInfElem = PmtInfElem + lsXml;
                 } // DueDate
                 lXmlDocFrgPmtInfTemp.InnerXml = PmtInfElem;
-                lsTmp = "<CstmrCdtTrfInitn>";
-                lsTmp = lsTmp + lXmlDocFrgGrpHdr.InnerXml + lXmlDocFrgPmtInfTemp.InnerXml;
-                lsTmp = lsTmp + "</CstmrCdtTrfInitn>";
-                lXmlDocFrgPain.InnerXml = lsTmp;
+                lsXml = "<CstmrCdtTrfInitn>";
+                lsXml = lsXml + lXmlDocFrgGrpHdr.InnerXml + lXmlDocFrgPmtInfTemp.InnerXml;
+                lsXml = lsXml + "</CstmrCdtTrfInitn>";
+                lXmlDocFrgPain.InnerXml = lsXml;
                 lXmlNode.InnerXml = lXmlDocFrgPain.InnerXml;
                 // save the output to a file
                 callaza_lXmlOutFile = new XmlTextWriter(callaza_a_sOutputFile, System.Text.Encoding.UTF8);
@@ -374,7 +374,7 @@ namespace CALLAZA.BANKA
             DataTable callaza_loPaymentDataTable = null;
             DataTable callaza_i_oQueryReturnDataTable = null;
             int callaza_lCCounter;
-            string callaza_lsFileNumber, callaza_sReturnValue;
+            string callaza_lsField, callaza_sReturnValue;
             decimal callaza_lcCtrlSum;
             string TempRetString;
             bool lbTmpBool;
@@ -390,7 +390,7 @@ namespace CALLAZA.BANKA
             XmlDocument lxmlXmlDoc;
             XmlElement lXmlNode;
             XmlDocumentFragment lXmlDocFrgPain, lXmlDocFrgGrpHdr, lXmlDocFrgPmtInfTemp;
-            string lsTmp, PmtInfElem, UlozkyElem;
+            string lsXml, PmtInfElem, UlozkyElem;
             string callaza_ldDueDate;
             int callaza_lCurrPayment;
             decimal callaza_lcAmountInPayment;
@@ -424,7 +424,7 @@ namespace CALLAZA.BANKA
                 {
                     return lbFuncRetVal;
                 }
-                callaza_lsFileNumber = callaza_a_sFileName.Substring(callaza_a_sFileName.Length - callaza_a_iLength);
+                callaza_lsField = callaza_a_sFileName.Substring(callaza_a_sFileName.Length - callaza_a_iLength);
                 callaza_a_sOutputFile = callaza_a_sPathOut + callaza_a_sFileName + callaza_a_sExt;
                 lbTmpBool = (!callaza_a_bGroupPayments) && (m_ExistsUserColumns("JDT1",
                     (
@@ -450,29 +450,29 @@ namespace CALLAZA.BANKA
                 CurValue = "EUR";
                 ChargesValue = "SHAR";
                 DatumTvorby = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss");
-                MsgID = DateTime.Now.ToString("yyyyMMdd-HHmmss") + "-" + callaza_lsFileNumber;
+                MsgID = DateTime.Now.ToString("yyyyMMdd-HHmmss") + "-" + callaza_lsField;
                 // MSG header
                 lxmlXmlDoc = new XmlDocument();
-                lsTmp = "<?xml version='1.0' encoding='UTF-8'?>" +
+                lsXml = "<?xml version='1.0' encoding='UTF-8'?>" +
                     "<Document xmlns='urn:iso:std:iso:20022:tech:xsd:pain.001.001.03' xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance'>"
                     + "</Document>";
-                lxmlXmlDoc.LoadXml(lsTmp);
+                lxmlXmlDoc.LoadXml(lsXml);
                 lXmlNode = lxmlXmlDoc.DocumentElement;
                 lXmlDocFrgPain = lxmlXmlDoc.CreateDocumentFragment();
                 lXmlDocFrgGrpHdr = lxmlXmlDoc.CreateDocumentFragment();
-                lsTmp = "<GrpHdr>";
-                callaza_lsFileNumber = "MS-" + MsgID;
-                lsTmp = lsTmp + "<MsgId>" + callaza_lsFileNumber + "-" + _sAddonVersionNum + "N</MsgId>";
-                lsTmp = lsTmp + "<CreDtTm>" + DatumTvorby + "</CreDtTm>";
-                callaza_lsFileNumber = (callaza_i_oQueryReturnDataTable.Rows.Count).ToString();
-                lsTmp = lsTmp + "<NbOfTxs>" + callaza_lsFileNumber + "</NbOfTxs>";
-                callaza_lsFileNumber = CALLAZA_m_TransformNumberToString(callaza_lcCtrlSum, 2);
-                lsTmp = lsTmp + "<CtrlSum>" + callaza_lsFileNumber + "</CtrlSum>";
-                lsTmp = lsTmp + "<InitgPty>";
-                lsTmp = lsTmp + "<Nm>" + NazovFirmy + "</Nm>";
-                lsTmp = lsTmp + "</InitgPty>";
-                lsTmp = lsTmp + "</GrpHdr>";
-                lXmlDocFrgGrpHdr.InnerXml = lsTmp;
+                lsXml = "<GrpHdr>";
+                callaza_lsField = "MS-" + MsgID;
+                lsXml = lsXml + "<MsgId>" + callaza_lsField + "-" + _sAddonVersionNum + "N</MsgId>";
+                lsXml = lsXml + "<CreDtTm>" + DatumTvorby + "</CreDtTm>";
+                callaza_lsField = (callaza_i_oQueryReturnDataTable.Rows.Count).ToString();
+                lsXml = lsXml + "<NbOfTxs>" + callaza_lsField + "</NbOfTxs>";
+                callaza_lsField = CALLAZA_m_TransformNumberToString(callaza_lcCtrlSum, 2);
+                lsXml = lsXml + "<CtrlSum>" + callaza_lsField + "</CtrlSum>";
+                lsXml = lsXml + "<InitgPty>";
+                lsXml = lsXml + "<Nm>" + NazovFirmy + "</Nm>";
+                lsXml = lsXml + "</InitgPty>";
+                lsXml = lsXml + "</GrpHdr>";
+                lXmlDocFrgGrpHdr.InnerXml = lsXml;
                 // MSG data
                 lXmlDocFrgPmtInfTemp = lxmlXmlDoc.CreateDocumentFragment();
                 PmtInfElem = "";
@@ -490,84 +490,84 @@ namespace CALLAZA.BANKA
                         callaza_lBPSEPARow = CALLAZA_m_GetBPInfo(callaza_loTemprec["CardCode"].ToString());
                         callaza_lBPRow = CALLAZA_m_GetBPBankInfo(callaza_loTemprec);
                         // naplnim "CdtTrfTxInf" pre jednotlive dokumenty
-                        lsTmp = "<CdtTrfTxInf>";
-                        lsTmp = lsTmp + "<PmtId>";
-                        callaza_lsFileNumber = "IN-" + MsgID + "-" + callaza_lCCounter.ToString() + "-" + callaza_lCurrPayment.ToString();
-                        lsTmp = lsTmp + "<InstrId>" + callaza_lsFileNumber + "</InstrId>";
-                        callaza_lsFileNumber = "";
+                        lsXml = "<CdtTrfTxInf>";
+                        lsXml = lsXml + "<PmtId>";
+                        callaza_lsField = "IN-" + MsgID + "-" + callaza_lCCounter.ToString() + "-" + callaza_lCurrPayment.ToString();
+                        lsXml = lsXml + "<InstrId>" + callaza_lsField + "</InstrId>";
+                        callaza_lsField = "";
                         if (callaza_loTemprec["Avizo"].ToString() != "")
                         {
-                            callaza_lsFileNumber = callaza_lsFileNumber + "/VS" + callaza_loTemprec["Avizo"].ToString().PadLeft(10, '0').Substring(0, 10);
+                            callaza_lsField = callaza_lsField + "/VS" + callaza_loTemprec["Avizo"].ToString().PadLeft(10, '0').Substring(0, 10);
                         }
                         else
                         {
-                            callaza_lsFileNumber = callaza_lsFileNumber + "/VS" + callaza_loTemprec["VarSym"].ToString().PadLeft(10, '0').Substring(0, 10);
+                            callaza_lsField = callaza_lsField + "/VS" + callaza_loTemprec["VarSym"].ToString().PadLeft(10, '0').Substring(0, 10);
                         }
                         if (callaza_loTemprec["SpecSym"].ToString().Trim() != "")
                         {
-                            callaza_lsFileNumber = callaza_lsFileNumber + "/SS" + callaza_loTemprec["SpecSym"].ToString().PadLeft(10, '0').Substring(0, 10);
+                            callaza_lsField = callaza_lsField + "/SS" + callaza_loTemprec["SpecSym"].ToString().PadLeft(10, '0').Substring(0, 10);
                         }
                         else
                         {
-                            callaza_lsFileNumber = callaza_lsFileNumber + "/SS";
+                            callaza_lsField = callaza_lsField + "/SS";
                         }
                         if (callaza_loTemprec["ConsSym"].ToString().Trim() != "")
                         {
-                            callaza_lsFileNumber = callaza_lsFileNumber + "/KS" + callaza_loTemprec["ConsSym"].ToString().PadLeft(4, '0').Substring(0, 4);
+                            callaza_lsField = callaza_lsField + "/KS" + callaza_loTemprec["ConsSym"].ToString().PadLeft(4, '0').Substring(0, 4);
                         }
                         else
                         {
-                            callaza_lsFileNumber = callaza_lsFileNumber + "/KS";
+                            callaza_lsField = callaza_lsField + "/KS";
                         }
-                        lsTmp = lsTmp + "<EndToEndId>" + callaza_lsFileNumber + "</EndToEndId>";
-                        lsTmp = lsTmp + "</PmtId>";
-                        lsTmp = lsTmp + "<Amt>";
+                        lsXml = lsXml + "<EndToEndId>" + callaza_lsField + "</EndToEndId>";
+                        lsXml = lsXml + "</PmtId>";
+                        lsXml = lsXml + "<Amt>";
                         if (lbCurRead)
                         {
                             ChargesValue = callaza_loTemprec["Charges"].ToString();
                             lbCurRead = false;
                         }
-                        callaza_lsFileNumber = CurValue;
-                        lsTmp = lsTmp + "<InstdAmt Ccy=" + callaza_lsCur + callaza_lsFileNumber + callaza_lsCur + ">";
-                        callaza_lsFileNumber = CALLAZA_m_TransformNumberToString(
+                        callaza_lsField = CurValue;
+                        lsXml = lsXml + "<InstdAmt Ccy=" + callaza_lsCur + callaza_lsField + callaza_lsCur + ">";
+                        callaza_lsField = CALLAZA_m_TransformNumberToString(
                             CALLAZA_m_ParseDecimal(callaza_loTemprec["Amount"].ToString()), 2);
-                        lsTmp = lsTmp + callaza_lsFileNumber + "</InstdAmt>";
-                        lsTmp = lsTmp + "</Amt>";
+                        lsXml = lsXml + callaza_lsField + "</InstdAmt>";
+                        lsXml = lsXml + "</Amt>";
                         // banka prijemcu
-                        lsTmp = lsTmp + "<CdtrAgt>";
-                        lsTmp = lsTmp + "<FinInstnId>";
-                        callaza_lsFileNumber = callaza_lBPRow["swift"].ToString();
-                        lsTmp = lsTmp + "<BIC>" + callaza_lsFileNumber + "</BIC>";
-                        lsTmp = lsTmp + "</FinInstnId>";
-                        lsTmp = lsTmp + "</CdtrAgt>";
+                        lsXml = lsXml + "<CdtrAgt>";
+                        lsXml = lsXml + "<FinInstnId>";
+                        callaza_lsField = callaza_lBPRow["swift"].ToString();
+                        lsXml = lsXml + "<BIC>" + callaza_lsField + "</BIC>";
+                        lsXml = lsXml + "</FinInstnId>";
+                        lsXml = lsXml + "</CdtrAgt>";
                         // prijemca
-                        lsTmp = lsTmp + "<Cdtr>";
-                        callaza_lsFileNumber = CALLAZA_m_PrekodujRetazec(
+                        lsXml = lsXml + "<Cdtr>";
+                        callaza_lsField = CALLAZA_m_PrekodujRetazec(
                             CALLAZA_m_OcistiRetazecPreXML(callaza_loTemprec["CardName"].ToString()).PadRight(callaza_lm70, ' ').Substring(0, callaza_lm70).Trim(), "", false);
-                        lsTmp = lsTmp + "<Nm>" + callaza_lsFileNumber + "</Nm>";
-                        lsTmp = lsTmp + "<PstlAdr>";
-                        callaza_lsFileNumber = callaza_lBPSEPARow["countrycode"].ToString();
-                        lsTmp = lsTmp + "<Ctry>" + callaza_lsFileNumber + "</Ctry>";
-                        callaza_lsFileNumber = CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(callaza_lBPSEPARow["street"].ToString()), "", false);
-                        if (callaza_lsFileNumber != "")
+                        lsXml = lsXml + "<Nm>" + callaza_lsField + "</Nm>";
+                        lsXml = lsXml + "<PstlAdr>";
+                        callaza_lsField = callaza_lBPSEPARow["countrycode"].ToString();
+                        lsXml = lsXml + "<Ctry>" + callaza_lsField + "</Ctry>";
+                        callaza_lsField = CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(callaza_lBPSEPARow["street"].ToString()), "", false);
+                        if (callaza_lsField != "")
                         {
-                            lsTmp = lsTmp + "<AdrLine>" + callaza_lsFileNumber + "</AdrLine>";
+                            lsXml = lsXml + "<AdrLine>" + callaza_lsField + "</AdrLine>";
                         }
-                        callaza_lsFileNumber = CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(callaza_lBPSEPARow["city"].ToString()), "", false);
-                        if (callaza_lsFileNumber != "")
+                        callaza_lsField = CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(callaza_lBPSEPARow["city"].ToString()), "", false);
+                        if (callaza_lsField != "")
                         {
-                            lsTmp = lsTmp + "<AdrLine>" + callaza_lsFileNumber + "</AdrLine>";
+                            lsXml = lsXml + "<AdrLine>" + callaza_lsField + "</AdrLine>";
                         }
-                        lsTmp = lsTmp + "</PstlAdr>";
-                        lsTmp = lsTmp + "</Cdtr>";
+                        lsXml = lsXml + "</PstlAdr>";
+                        lsXml = lsXml + "</Cdtr>";
                         // id prijemcu
-                        lsTmp = lsTmp + "<CdtrAcct>";
-                        lsTmp = lsTmp + "<Id>";
-                        callaza_lsFileNumber = (callaza_loTemprec["IBAN"].ToString()).Replace(" ", "");
-                        lsTmp = lsTmp + "<IBAN>" + callaza_lsFileNumber + "</IBAN>";
+                        lsXml = lsXml + "<CdtrAcct>";
+                        lsXml = lsXml + "<Id>";
+                        callaza_lsField = (callaza_loTemprec["IBAN"].ToString()).Replace(" ", "");
+                        lsXml = lsXml + "<IBAN>" + callaza_lsField + "</IBAN>";
 
-                        lsTmp = lsTmp + "</Id>";
-                        lsTmp = lsTmp + "</CdtrAcct>";
+                        lsXml = lsXml + "</Id>";
+                        lsXml = lsXml + "</CdtrAcct>";
                         callaza_lbZlozenky = false;
                         if (lbTmpBool)
                         {
@@ -585,109 +585,109 @@ namespace CALLAZA.BANKA
                         if (callaza_lbZlozenky)
                         {
                             // uzemky
-                            lsTmp = lsTmp + "<RmtInf>";
+                            lsXml = lsXml + "<RmtInf>";
                             for (ii = 0; ii < 4; ii++)
                             {
                                 if (callaza_lArrTmpList[ii].ToString() != "")
                                 {
-                                    callaza_lsFileNumber = CALLAZA_m_PrekodujRetazec(
+                                    callaza_lsField = CALLAZA_m_PrekodujRetazec(
                                     CALLAZA_m_OcistiRetazecPreXML(callaza_lArrTmpList[ii].ToString()), "", false);
-                                    lsTmp = lsTmp + "<Ustrd>" + callaza_lsFileNumber + "</Ustrd>";
+                                    lsXml = lsXml + "<Ustrd>" + callaza_lsField + "</Ustrd>";
                                 }
                             }
-                            lsTmp = lsTmp + "</RmtInf>";
+                            lsXml = lsXml + "</RmtInf>";
                         }
                         else
                         {
                             // standardny zapis
-                            lsTmp = lsTmp + "<RmtInf>";
-                            callaza_lsFileNumber = CALLAZA_m_PrekodujRetazec(
+                            lsXml = lsXml + "<RmtInf>";
+                            callaza_lsField = CALLAZA_m_PrekodujRetazec(
                                 CALLAZA_m_OcistiRetazecPreXML(callaza_loTemprec["Pozn"].ToString()), "", false);
-                            if (callaza_lsFileNumber != "")
+                            if (callaza_lsField != "")
                             {
-                                lsTmp = lsTmp + "<Ustrd>" + callaza_lsFileNumber + "</Ustrd>";
+                                lsXml = lsXml + "<Ustrd>" + callaza_lsField + "</Ustrd>";
                             }
                             if (callaza_loTemprec["Avizo"].ToString() != "")
                             {
-                                callaza_lsFileNumber = "/EMCV/" + callaza_loTemprec["Avizo"].ToString().PadLeft(10, '0').Substring(0, 10);
+                                callaza_lsField = "/EMCV/" + callaza_loTemprec["Avizo"].ToString().PadLeft(10, '0').Substring(0, 10);
                             }
                             else
                             {
-                                callaza_lsFileNumber = "/EMCV/" + callaza_loTemprec["VarSym"].ToString().PadLeft(10, '0').Substring(0, 10);
+                                callaza_lsField = "/EMCV/" + callaza_loTemprec["VarSym"].ToString().PadLeft(10, '0').Substring(0, 10);
                             }
-                            lsTmp = lsTmp + "<Ustrd>" + callaza_lsFileNumber + "</Ustrd>";
+                            lsXml = lsXml + "<Ustrd>" + callaza_lsField + "</Ustrd>";
                             if (callaza_loTemprec["SpecSym"].ToString().Trim() != "")
                             {
-                                callaza_lsFileNumber = "/EMCS/" + callaza_loTemprec["SpecSym"].ToString().PadLeft(10, '0').Substring(0, 10);
+                                callaza_lsField = "/EMCS/" + callaza_loTemprec["SpecSym"].ToString().PadLeft(10, '0').Substring(0, 10);
                             }
                             else
                             {
-                                callaza_lsFileNumber = "/EMCS/";
+                                callaza_lsField = "/EMCS/";
                             }
-                            lsTmp = lsTmp + "<Ustrd>" + callaza_lsFileNumber + "</Ustrd>";
-                            lsTmp = lsTmp + "</RmtInf>";
+                            lsXml = lsXml + "<Ustrd>" + callaza_lsField + "</Ustrd>";
+                            lsXml = lsXml + "</RmtInf>";
                         }
 
-                        lsTmp = lsTmp + "</CdtTrfTxInf>";
-                        UlozkyElem = UlozkyElem + lsTmp;
+                        lsXml = lsXml + "</CdtTrfTxInf>";
+                        UlozkyElem = UlozkyElem + lsXml;
                     } // DataRow
-                    lsTmp = "<PmtInf>";
-                    callaza_lsFileNumber = "PM-" + MsgID + "-" + callaza_lCCounter.ToString();
-                    lsTmp = lsTmp + "<PmtInfId>" + callaza_lsFileNumber + "</PmtInfId>";
-                    lsTmp = lsTmp + "<PmtMtd>TRF</PmtMtd>";
+                    lsXml = "<PmtInf>";
+                    callaza_lsField = "PM-" + MsgID + "-" + callaza_lCCounter.ToString();
+                    lsXml = lsXml + "<PmtInfId>" + callaza_lsField + "</PmtInfId>";
+                    lsXml = lsXml + "<PmtMtd>TRF</PmtMtd>";
 
-                    callaza_lsFileNumber = CALLAZA_lDR.Length.ToString();
-                    lsTmp = lsTmp + "<NbOfTxs>" + callaza_lsFileNumber + "</NbOfTxs>";
-                    callaza_lsFileNumber = CALLAZA_m_TransformNumberToString(callaza_lcAmountInPayment, 2);
-                    lsTmp = lsTmp + "<CtrlSum>" + callaza_lsFileNumber + "</CtrlSum>";
+                    callaza_lsField = CALLAZA_lDR.Length.ToString();
+                    lsXml = lsXml + "<NbOfTxs>" + callaza_lsField + "</NbOfTxs>";
+                    callaza_lsField = CALLAZA_m_TransformNumberToString(callaza_lcAmountInPayment, 2);
+                    lsXml = lsXml + "<CtrlSum>" + callaza_lsField + "</CtrlSum>";
 
-                    lsTmp = lsTmp + "<PmtTpInf>";
-                    lsTmp = lsTmp + "<SvcLvl>";
-                    lsTmp = lsTmp + "<Cd>SEPA</Cd>";
-                    lsTmp = lsTmp + "</SvcLvl>";
-                    lsTmp = lsTmp + "</PmtTpInf>";
-                    callaza_lsFileNumber = CALLAZA_m_DateToSep(callaza_ldDueDate, "-");
-                    lsTmp = lsTmp + "<ReqdExctnDt>" + callaza_lsFileNumber + "</ReqdExctnDt>";
-                    lsTmp = lsTmp + "<Dbtr>";
-                    lsTmp = lsTmp + "<Nm>" + NazovFirmy + "</Nm>";
+                    lsXml = lsXml + "<PmtTpInf>";
+                    lsXml = lsXml + "<SvcLvl>";
+                    lsXml = lsXml + "<Cd>SEPA</Cd>";
+                    lsXml = lsXml + "</SvcLvl>";
+                    lsXml = lsXml + "</PmtTpInf>";
+                    callaza_lsField = CALLAZA_m_DateToSep(callaza_ldDueDate, "-");
+                    lsXml = lsXml + "<ReqdExctnDt>" + callaza_lsField + "</ReqdExctnDt>";
+                    lsXml = lsXml + "<Dbtr>";
+                    lsXml = lsXml + "<Nm>" + NazovFirmy + "</Nm>";
                     if ((UlicaFirmy + MestoFSFirmy + TempRetString) != "")
                     {
-                        lsTmp = lsTmp + "<PstlAdr>";
-                        lsTmp = lsTmp + "<Ctry>" + Krajina + "</Ctry>";
+                        lsXml = lsXml + "<PstlAdr>";
+                        lsXml = lsXml + "<Ctry>" + Krajina + "</Ctry>";
                         if (UlicaFirmy != "")
                         {
-                            lsTmp = lsTmp + "<AdrLine>" + UlicaFirmy + "</AdrLine>";
+                            lsXml = lsXml + "<AdrLine>" + UlicaFirmy + "</AdrLine>";
                         }
                         if (MestoFSFirmy != "")
                         {
-                            lsTmp = lsTmp + "<AdrLine>" + MestoFSFirmy + "</AdrLine>";
+                            lsXml = lsXml + "<AdrLine>" + MestoFSFirmy + "</AdrLine>";
                         }
-                        lsTmp = lsTmp + "</PstlAdr>";
+                        lsXml = lsXml + "</PstlAdr>";
                     }
-                    lsTmp = lsTmp + "</Dbtr>";
-                    lsTmp = lsTmp + "<DbtrAcct>";
-                    lsTmp = lsTmp + "<Id>";
-                    callaza_lsFileNumber = (callaza_lMyBankInfo["iban"].ToString()).Replace(" ", "");
-                    lsTmp = lsTmp + "<IBAN>" + callaza_lsFileNumber + "</IBAN>";
-                    lsTmp = lsTmp + "</Id>";
-                    lsTmp = lsTmp + "<Ccy>" + CurValue + "</Ccy>";
-                    lsTmp = lsTmp + "</DbtrAcct>";
-                    lsTmp = lsTmp + "<DbtrAgt>";		// banka platitela
-                    lsTmp = lsTmp + "<FinInstnId>";
-                    callaza_lsFileNumber = callaza_lMyBankInfo["swift"].ToString();
-                    lsTmp = lsTmp + "<BIC>" + callaza_lsFileNumber + "</BIC>";
-                    lsTmp = lsTmp + "</FinInstnId>";
-                    lsTmp = lsTmp + "</DbtrAgt>";
-                    lsTmp = lsTmp + "<ChrgBr>" + ChargesValue + "</ChrgBr>";
-                    lsTmp = lsTmp + UlozkyElem;
-                    lsTmp = lsTmp + "</PmtInf>";
-                    PmtInfElem = PmtInfElem + lsTmp;
+                    lsXml = lsXml + "</Dbtr>";
+                    lsXml = lsXml + "<DbtrAcct>";
+                    lsXml = lsXml + "<Id>";
+                    callaza_lsField = (callaza_lMyBankInfo["iban"].ToString()).Replace(" ", "");
+                    lsXml = lsXml + "<IBAN>" + callaza_lsField + "</IBAN>";
+                    lsXml = lsXml + "</Id>";
+                    lsXml = lsXml + "<Ccy>" + CurValue + "</Ccy>";
+                    lsXml = lsXml + "</DbtrAcct>";
+                    lsXml = lsXml + "<DbtrAgt>";		// banka platitela
+                    lsXml = lsXml + "<FinInstnId>";
+                    callaza_lsField = callaza_lMyBankInfo["swift"].ToString();
+                    lsXml = lsXml + "<BIC>" + callaza_lsField + "</BIC>";
+                    lsXml = lsXml + "</FinInstnId>";
+                    lsXml = lsXml + "</DbtrAgt>";
+                    lsXml = lsXml + "<ChrgBr>" + ChargesValue + "</ChrgBr>";
+                    lsXml = lsXml + UlozkyElem;
+                    lsXml = lsXml + "</PmtInf>";
+                    PmtInfElem = PmtInfElem + lsXml;
                 } // DueDate
                 lXmlDocFrgPmtInfTemp.InnerXml = PmtInfElem;
-                lsTmp = "<CstmrCdtTrfInitn>";
-                lsTmp = lsTmp + lXmlDocFrgGrpHdr.InnerXml + lXmlDocFrgPmtInfTemp.InnerXml;
-                lsTmp = lsTmp + "</CstmrCdtTrfInitn>";
-                lXmlDocFrgPain.InnerXml = lsTmp;
+                lsXml = "<CstmrCdtTrfInitn>";
+                lsXml = lsXml + lXmlDocFrgGrpHdr.InnerXml + lXmlDocFrgPmtInfTemp.InnerXml;
+                lsXml = lsXml + "</CstmrCdtTrfInitn>";
+                lXmlDocFrgPain.InnerXml = lsXml;
                 lXmlNode.InnerXml = lXmlDocFrgPain.InnerXml;
                 // save the output to a file
                 callaza_lXmlOutFile = new XmlTextWriter(callaza_a_sOutputFile, System.Text.Encoding.UTF8);

@@ -35,7 +35,7 @@ namespace CALLAZA.BANKA
 			string callaza_t_sSQL = null;
 			string callaza_t_sSeriesSQL = (callaza_a_sSeries ?? "").Replace("'", "''");
 			int callaza_t_i;
-			string callaza_t_s = null, callaza_t_s0 = null, callaza_t_sDlm = null, callaza_t_sDlm_enc = null;
+			string callaza_t_s = null, callaza_t_sField = null, callaza_t_sDlm = null, callaza_t_sDlm_enc = null;
 			System.Data.DataTable callaza_t_odt = null;
 			string callaza_t_sRepErr = null;
 			Hashtable callaza_t_htMyInfo = null;
@@ -83,7 +83,7 @@ namespace CALLAZA.BANKA
 					return callaza_t_ok;
 				}
 
-                callaza_t_s0 = callaza_a_sFileName.Substring(callaza_a_sFileName.Length - callaza_a_iLength);
+                callaza_t_sField = callaza_a_sFileName.Substring(callaza_a_sFileName.Length - callaza_a_iLength);
 						
 
 				// kontrola na maximalny limit poloziek (100 a zanedbatelne hlavicka a paticka)
@@ -116,129 +116,129 @@ namespace CALLAZA.BANKA
 				 
 					//	1 tl nrt
 					callaza_t_s = "";
-					callaza_t_s0 = "3";     //  12. filter parameter ( 3 platby )
+					callaza_t_sField = "3";     //  12. filter parameter ( 3 platby )
 
-					callaza_t_s = callaza_t_s + callaza_t_s0 + callaza_t_sDlm_enc;
-					callaza_t_s0 = callaza_t_i.ToString().PadLeft(3, '0');
-					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_s0 + callaza_t_sDlm + callaza_t_sDlm_enc;
+					callaza_t_s = callaza_t_s + callaza_t_sField + callaza_t_sDlm_enc;
+					callaza_t_sField = callaza_t_i.ToString().PadLeft(3, '0');
+					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_sField + callaza_t_sDlm + callaza_t_sDlm_enc;
 
 					// ucet
-					callaza_t_s0 = CALLAZA_m_GetAccountOnlyFromAccount(callaza_t_htMyInfo["account"].ToString()).PadLeft(10, '0').Substring(0, 10);
-					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_s0 + callaza_t_sDlm + callaza_t_sDlm_enc;
+					callaza_t_sField = CALLAZA_m_GetAccountOnlyFromAccount(callaza_t_htMyInfo["account"].ToString()).PadLeft(10, '0').Substring(0, 10);
+					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_sField + callaza_t_sDlm + callaza_t_sDlm_enc;
 
 					if (callaza_t_odt.Rows[callaza_t_i-1]["Avizo"].ToString() != "")
 					{
-						callaza_t_s0 = callaza_t_odt.Rows[callaza_t_i - 1]["VarSym"].ToString().PadLeft(10, '0').Substring(0, 10);
+						callaza_t_sField = callaza_t_odt.Rows[callaza_t_i - 1]["VarSym"].ToString().PadLeft(10, '0').Substring(0, 10);
 					}
 					else
 					{
-						callaza_t_s0 = "";
+						callaza_t_sField = "";
 					}
 
-					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_s0 + callaza_t_sDlm + callaza_t_sDlm_enc;
+					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_sField + callaza_t_sDlm + callaza_t_sDlm_enc;
 
 					// due date
-					callaza_t_s0 = CALLAZA_m_Date1To2(callaza_t_odt.Rows[callaza_t_i - 1]["DueDate"].ToString(), "", true);
-					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_s0 + callaza_t_sDlm + callaza_t_sDlm_enc;
+					callaza_t_sField = CALLAZA_m_Date1To2(callaza_t_odt.Rows[callaza_t_i - 1]["DueDate"].ToString(), "", true);
+					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_sField + callaza_t_sDlm + callaza_t_sDlm_enc;
 
 					// suma doklada
-					callaza_t_s0 = base.CALLAZA_m_TransformNumberToString(base.CALLAZA_m_ParseDecimal(callaza_t_odt.Rows[callaza_t_i - 1]["Amount"].ToString()), 2);
-					callaza_t_s = callaza_t_s + callaza_t_s0 + callaza_t_sDlm_enc;
+					callaza_t_sField = base.CALLAZA_m_TransformNumberToString(base.CALLAZA_m_ParseDecimal(callaza_t_odt.Rows[callaza_t_i - 1]["Amount"].ToString()), 2);
+					callaza_t_s = callaza_t_s + callaza_t_sField + callaza_t_sDlm_enc;
 
 					// mena
-					callaza_t_s0 = callaza_t_odt.Rows[callaza_t_i - 1]["DocCur"].ToString().PadRight(3, ' ').Substring(0, 3);
-					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_s0 + callaza_t_sDlm + callaza_t_sDlm_enc;
+					callaza_t_sField = callaza_t_odt.Rows[callaza_t_i - 1]["DocCur"].ToString().PadRight(3, ' ').Substring(0, 3);
+					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_sField + callaza_t_sDlm + callaza_t_sDlm_enc;
 
 					// IBAN
-					callaza_t_s0 = callaza_t_odt.Rows[callaza_t_i - 1]["IBAN"].ToString().Replace(" ", "");
-					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_s0 + callaza_t_sDlm + callaza_t_sDlm_enc;
+					callaza_t_sField = callaza_t_odt.Rows[callaza_t_i - 1]["IBAN"].ToString().Replace(" ", "");
+					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_sField + callaza_t_sDlm + callaza_t_sDlm_enc;
 
 					// nazov ucty prijemcu
-					callaza_t_s0 = callaza_t_odt.Rows[callaza_t_i - 1]["CardName"].ToString().PadRight(35, ' ').Substring(0, 35).Trim().ToUpper();
-					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_s0 + callaza_t_sDlm + callaza_t_sDlm_enc;
+					callaza_t_sField = callaza_t_odt.Rows[callaza_t_i - 1]["CardName"].ToString().PadRight(35, ' ').Substring(0, 35).Trim().ToUpper();
+					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_sField + callaza_t_sDlm + callaza_t_sDlm_enc;
 
 					// adresa prijemcu
-					callaza_t_s0 = callaza_t_htBPInfo["street"].ToString().PadRight(35, ' ').Substring(0, 35).Trim().ToUpper();
-					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_s0 + callaza_t_sDlm + callaza_t_sDlm_enc;
+					callaza_t_sField = callaza_t_htBPInfo["street"].ToString().PadRight(35, ' ').Substring(0, 35).Trim().ToUpper();
+					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_sField + callaza_t_sDlm + callaza_t_sDlm_enc;
 
 					// city
-					callaza_t_s0 = callaza_t_htBPInfo["city"].ToString().PadRight(35, ' ').Substring(0, 35).Trim().ToUpper();
-					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_s0 + callaza_t_sDlm + callaza_t_sDlm_enc;
+					callaza_t_sField = callaza_t_htBPInfo["city"].ToString().PadRight(35, ' ').Substring(0, 35).Trim().ToUpper();
+					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_sField + callaza_t_sDlm + callaza_t_sDlm_enc;
 
 					// country
-					callaza_t_s0 = callaza_t_htBPInfo["country"].ToString().PadRight(35, ' ').Substring(0, 35).Trim().ToUpper();
-					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_s0 + callaza_t_sDlm + callaza_t_sDlm_enc;
+					callaza_t_sField = callaza_t_htBPInfo["country"].ToString().PadRight(35, ' ').Substring(0, 35).Trim().ToUpper();
+					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_sField + callaza_t_sDlm + callaza_t_sDlm_enc;
 
 					// BP Payyee Bank name
-					callaza_t_s0 = callaza_t_htBPBankInfo["name"].ToString().PadRight(35, ' ').Substring(0, 35).Trim().ToUpper();
-					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_s0 + callaza_t_sDlm + callaza_t_sDlm_enc;
+					callaza_t_sField = callaza_t_htBPBankInfo["name"].ToString().PadRight(35, ' ').Substring(0, 35).Trim().ToUpper();
+					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_sField + callaza_t_sDlm + callaza_t_sDlm_enc;
 
 					// Bank street
-					callaza_t_s0 = callaza_t_htBPBankInfo["street"].ToString().PadRight(35, ' ').Substring(0, 35).Trim().ToUpper();
-					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_s0 + callaza_t_sDlm + callaza_t_sDlm_enc;
+					callaza_t_sField = callaza_t_htBPBankInfo["street"].ToString().PadRight(35, ' ').Substring(0, 35).Trim().ToUpper();
+					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_sField + callaza_t_sDlm + callaza_t_sDlm_enc;
 
 					// Bank city (or branch)
-					callaza_t_s0 = callaza_t_htBPBankInfo["city"].ToString().Trim();
-                    callaza_t_s0 = callaza_t_s0 == "" ? callaza_t_htBPBankInfo["branch"].ToString() : callaza_t_s0;
-					callaza_t_s0 = callaza_t_s0.PadRight(35, ' ').Substring(0, 35).Trim().ToUpper();
-					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_s0 + callaza_t_sDlm + callaza_t_sDlm_enc;
+					callaza_t_sField = callaza_t_htBPBankInfo["city"].ToString().Trim();
+                    callaza_t_sField = callaza_t_sField == "" ? callaza_t_htBPBankInfo["branch"].ToString() : callaza_t_sField;
+					callaza_t_sField = callaza_t_sField.PadRight(35, ' ').Substring(0, 35).Trim().ToUpper();
+					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_sField + callaza_t_sDlm + callaza_t_sDlm_enc;
 
 					// Bank country
-					callaza_t_s0 = callaza_t_htBPBankInfo["country"].ToString().PadRight(35, ' ').Substring(0, 35).Trim().ToUpper();
-					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_s0 + callaza_t_sDlm + callaza_t_sDlm_enc;
+					callaza_t_sField = callaza_t_htBPBankInfo["country"].ToString().PadRight(35, ' ').Substring(0, 35).Trim().ToUpper();
+					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_sField + callaza_t_sDlm + callaza_t_sDlm_enc;
 
 					// VS
 					if (callaza_t_odt.Rows[callaza_t_i - 1]["Avizo"].ToString() != "")
 					{
-						callaza_t_s0 = "VS:" + callaza_t_odt.Rows[callaza_t_i - 1]["Avizo"].ToString().PadLeft(10, '0').Substring(0, 10);
+						callaza_t_sField = "VS:" + callaza_t_odt.Rows[callaza_t_i - 1]["Avizo"].ToString().PadLeft(10, '0').Substring(0, 10);
 					}
 					else 
 					{
-						callaza_t_s0 = "VS:" + callaza_t_odt.Rows[callaza_t_i - 1]["VarSym"].ToString().PadLeft(10, '0').Substring(0, 10);
+						callaza_t_sField = "VS:" + callaza_t_odt.Rows[callaza_t_i - 1]["VarSym"].ToString().PadLeft(10, '0').Substring(0, 10);
 					}
 
-					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_s0 + callaza_t_sDlm + callaza_t_sDlm_enc;
+					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_sField + callaza_t_sDlm + callaza_t_sDlm_enc;
 					// SS
-					callaza_t_s0 = "SS:" + callaza_t_odt.Rows[callaza_t_i - 1]["SpecSym"].ToString().PadLeft(10, '0').Substring(0, 10);
-					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_s0 + callaza_t_sDlm + callaza_t_sDlm_enc;
+					callaza_t_sField = "SS:" + callaza_t_odt.Rows[callaza_t_i - 1]["SpecSym"].ToString().PadLeft(10, '0').Substring(0, 10);
+					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_sField + callaza_t_sDlm + callaza_t_sDlm_enc;
 					// KS
-					callaza_t_s0 = "KS:" + callaza_t_odt.Rows[callaza_t_i - 1]["ConsSym"].ToString().PadLeft(4, '0').Substring(0, 4);
-					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_s0 + callaza_t_sDlm + callaza_t_sDlm_enc;
+					callaza_t_sField = "KS:" + callaza_t_odt.Rows[callaza_t_i - 1]["ConsSym"].ToString().PadLeft(4, '0').Substring(0, 4);
+					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_sField + callaza_t_sDlm + callaza_t_sDlm_enc;
 
 					// Pozn
-					callaza_t_s0 = callaza_t_odt.Rows[callaza_t_i - 1]["Pozn"].ToString().ToUpper();
-					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_s0 + callaza_t_sDlm + callaza_t_sDlm_enc;
+					callaza_t_sField = callaza_t_odt.Rows[callaza_t_i - 1]["Pozn"].ToString().ToUpper();
+					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_sField + callaza_t_sDlm + callaza_t_sDlm_enc;
 
 					// Charges
-					callaza_t_s0 = callaza_t_odt.Rows[callaza_t_i - 1]["Charges"].ToString().PadRight(3, ' ').Substring(0, 3);
-					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_s0 + callaza_t_sDlm + callaza_t_sDlm_enc;
+					callaza_t_sField = callaza_t_odt.Rows[callaza_t_i - 1]["Charges"].ToString().PadRight(3, ' ').Substring(0, 3);
+					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_sField + callaza_t_sDlm + callaza_t_sDlm_enc;
 
 					// Characteristics of Payment Instruction
 					// paymnet int. 1 = Credit transfer
 
-					callaza_t_s0 = "1";
-					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_s0 + callaza_t_sDlm + callaza_t_sDlm_enc;
+					callaza_t_sField = "1";
+					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_sField + callaza_t_sDlm + callaza_t_sDlm_enc;
 
 					// C307 - part "Additional ressources" = Constant Symbol
 					if (callaza_t_odt.Rows[callaza_t_i - 1]["ConsSym"].ToString() != "")
 					{
-						callaza_t_s0 = callaza_t_odt.Rows[callaza_t_i - 1]["ConsSym"].ToString().PadLeft(4,'0').Substring(1, 3);
+						callaza_t_sField = callaza_t_odt.Rows[callaza_t_i - 1]["ConsSym"].ToString().PadLeft(4,'0').Substring(1, 3);
 					}
 					else
 					{
-						callaza_t_s0 = "120";
+						callaza_t_sField = "120";
 					}
 
 					// Transfer type
-					callaza_t_s0 = callaza_t_s0 + "N";
+					callaza_t_sField = callaza_t_sField + "N";
 
 					// Code country of creditor (C309 Part 5.4) iso
-					callaza_t_s0 = callaza_t_s0 + callaza_t_htBPInfo["countrycode"].ToString();
+					callaza_t_sField = callaza_t_sField + callaza_t_htBPInfo["countrycode"].ToString();
 
 					// never repeated instructks
-					callaza_t_s0 = callaza_t_s0 + "1";
+					callaza_t_sField = callaza_t_sField + "1";
 
-					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_s0 + callaza_t_sDlm;
+					callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_sField + callaza_t_sDlm;
 
 
 					// zakoduj s prikry cia a zapis
@@ -252,14 +252,14 @@ namespace CALLAZA.BANKA
 				callaza_t_i = callaza_t_i + 1;
 
 				callaza_t_s = "";
-				callaza_t_s0 = "9";     //  koncovy sudobac
-				callaza_t_s = callaza_t_s + callaza_t_s0 + callaza_t_sDlm_enc;
-				callaza_t_s0 = callaza_t_i.ToString().PadLeft(3, '0');
-				callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_s0 + callaza_t_sDlm + callaza_t_sDlm_enc;
+				callaza_t_sField = "9";     //  koncovy sudobac
+				callaza_t_s = callaza_t_s + callaza_t_sField + callaza_t_sDlm_enc;
+				callaza_t_sField = callaza_t_i.ToString().PadLeft(3, '0');
+				callaza_t_s = callaza_t_s + callaza_t_sDlm + callaza_t_sField + callaza_t_sDlm + callaza_t_sDlm_enc;
 				
 				// suma za celu davku
-				callaza_t_s0 = base.CALLAZA_m_TransformNumberToString(callaza_t_d2, 2);
-				callaza_t_s = callaza_t_s + callaza_t_s0;
+				callaza_t_sField = base.CALLAZA_m_TransformNumberToString(callaza_t_d2, 2);
+				callaza_t_s = callaza_t_s + callaza_t_sField;
 
 				// zapis
 				callaza_t_oStreamWriter.WriteLine(callaza_t_s);
@@ -314,7 +314,7 @@ namespace CALLAZA.BANKA
 			System.Data.DataTable callaza_t_odt = null;
 			System.Data.DataTable callaza_t_odt_doklparov = null;
 			int callaza_t_i;
-			string callaza_t_s = "", callaza_t_s0 = null, callaza_t_dlm = null;
+			string callaza_t_s = "", callaza_t_sField = null, callaza_t_dlm = null;
 			string callaza_t_sRepErr = null;			
 			Hashtable callaza_t_htMyInfo = null;
 			decimal callaza_t_d1;    // dolezity je decimal, aby nedochadzalo k zaokruhlovaniu pri porovnavani Control Sum
@@ -363,7 +363,7 @@ namespace CALLAZA.BANKA
 					return callaza_t_ok;
 				}
 
-				callaza_t_s0 = callaza_a_sFileName.Substring(callaza_a_sFileName.Length - callaza_a_iLength);
+				callaza_t_sField = callaza_a_sFileName.Substring(callaza_a_sFileName.Length - callaza_a_iLength);
 				callaza_t_i = 0;
 
 				// vytvori subor
@@ -395,7 +395,7 @@ namespace CALLAZA.BANKA
 
 				// vyplnim generalke
 				callaza_t_CreDtTm = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss");
-				callaza_t_TransId = DateTime.Now.ToString("yyyyMMdd-HHmmss") + "-" + callaza_t_s0;
+				callaza_t_TransId = DateTime.Now.ToString("yyyyMMdd-HHmmss") + "-" + callaza_t_sField;
 				callaza_t_MsgId = "MS-" + callaza_t_TransId;	// jednoznacne identifikuje spravu
 
 				CALLAZA_m_GetAdminInfo("CompanyName", ref callaza_t_s);
@@ -464,34 +464,34 @@ namespace CALLAZA.BANKA
 						callaza_t_oXMLtext += "<InstrId>" + "IN-" + callaza_t_TransId + "-" + callaza_t_i.ToString() + "-" + callaza_t_j.ToString() + "</InstrId>";
 
 						// nech je to com nebo sepa EndToEndId je VS avizo prepinanlne
-						callaza_t_s0 = "";
+						callaza_t_sField = "";
 						if (callaza_t_row1["Avizo"].ToString() != "")
 						{
-							callaza_t_s0 = callaza_t_s0 + "/VS" + callaza_t_row1["Avizo"].ToString().PadLeft(10, '0').Substring(0, 10);
+							callaza_t_sField = callaza_t_sField + "/VS" + callaza_t_row1["Avizo"].ToString().PadLeft(10, '0').Substring(0, 10);
 						}
 						else
 						{
-							callaza_t_s0 = callaza_t_s0 + "/VS" + callaza_t_row1["VarSym"].ToString().PadLeft(10, '0').Substring(0, 10);
+							callaza_t_sField = callaza_t_sField + "/VS" + callaza_t_row1["VarSym"].ToString().PadLeft(10, '0').Substring(0, 10);
 						}
 
 						if (callaza_t_row1["SpecSym"].ToString().Trim() != "") { 
-							callaza_t_s0 = callaza_t_s0 + "/SS" + callaza_t_row1["SpecSym"].ToString().PadLeft(10, '0').Substring(0, 10);
+							callaza_t_sField = callaza_t_sField + "/SS" + callaza_t_row1["SpecSym"].ToString().PadLeft(10, '0').Substring(0, 10);
 						}
 						else
 						{
-							callaza_t_s0 = callaza_t_s0 + "/SS";
+							callaza_t_sField = callaza_t_sField + "/SS";
 						}
 
 						if (callaza_t_row1["ConsSym"].ToString().Trim() != "")
 						{
-							callaza_t_s0 = callaza_t_s0 + "/KS" + callaza_t_row1["ConsSym"].ToString().PadLeft(4,'0').Substring(0, 4);
+							callaza_t_sField = callaza_t_sField + "/KS" + callaza_t_row1["ConsSym"].ToString().PadLeft(4,'0').Substring(0, 4);
 						}
 						else
 						{
-							callaza_t_s0 = callaza_t_s0 + "/KS";
+							callaza_t_sField = callaza_t_sField + "/KS";
 						}
 						
-						callaza_t_oXMLtext += "<EndToEndId>" + callaza_t_s0 + "</EndToEndId>";
+						callaza_t_oXMLtext += "<EndToEndId>" + callaza_t_sField + "</EndToEndId>";
 						callaza_t_oXMLtext += "</PmtId>";
 
 						callaza_t_oXMLtext += "<Amt>";
@@ -502,8 +502,8 @@ namespace CALLAZA.BANKA
 							callaza_t_bSepaFirst = false;
 						}
 						callaza_t_oXMLtext += "<InstdAmt Ccy=" + callaza_t_dlm + callaza_t_Ccy + callaza_t_dlm + ">";
-						callaza_t_s0 = base.CALLAZA_m_TransformNumberToString(base.CALLAZA_m_ParseDecimal(callaza_t_row1["Amount"].ToString()), 2);
-						callaza_t_oXMLtext += callaza_t_s0 + "</InstdAmt>";
+						callaza_t_sField = base.CALLAZA_m_TransformNumberToString(base.CALLAZA_m_ParseDecimal(callaza_t_row1["Amount"].ToString()), 2);
+						callaza_t_oXMLtext += callaza_t_sField + "</InstdAmt>";
 						callaza_t_oXMLtext += "</Amt>";
 
 
@@ -513,26 +513,26 @@ namespace CALLAZA.BANKA
 						callaza_t_oXMLtext += "<FinInstnId>";
 
 
-						callaza_t_s0 = callaza_t_htBPBankInfo["swift"].ToString();
-						if (callaza_t_s0 != "")
+						callaza_t_sField = callaza_t_htBPBankInfo["swift"].ToString();
+						if (callaza_t_sField != "")
 						{
-							callaza_t_oXMLtext += "<BIC>" + callaza_t_s0 + "</BIC>";
+							callaza_t_oXMLtext += "<BIC>" + callaza_t_sField + "</BIC>";
 						}
 
 						callaza_t_oXMLtext += "<ClrSysMmbId>";
-						callaza_t_s0 = CALLAZA_m_GetPureBankCode(callaza_t_row1["BankCode"].ToString()).PadLeft(4, '0').Substring(0, 4);
-						callaza_t_oXMLtext += "<MmbId>" + callaza_t_s0 + "</MmbId>";
+						callaza_t_sField = CALLAZA_m_GetPureBankCode(callaza_t_row1["BankCode"].ToString()).PadLeft(4, '0').Substring(0, 4);
+						callaza_t_oXMLtext += "<MmbId>" + callaza_t_sField + "</MmbId>";
 						callaza_t_oXMLtext += "</ClrSysMmbId>";
 
-						callaza_t_s0 = base.CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(callaza_t_htBPBankInfo["name"].ToString()), "", false);
-						if (callaza_t_s0 != "")
+						callaza_t_sField = base.CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(callaza_t_htBPBankInfo["name"].ToString()), "", false);
+						if (callaza_t_sField != "")
 						{
-							callaza_t_oXMLtext += "<Nm>" + callaza_t_s0 + "</Nm>";
+							callaza_t_oXMLtext += "<Nm>" + callaza_t_sField + "</Nm>";
 						}
 
 						callaza_t_oXMLtext += "<PstlAdr>";
-						callaza_t_s0 = callaza_t_htBPBankInfo["countrycode"].ToString();
-						callaza_t_oXMLtext += "<Ctry>" + callaza_t_s0 + "</Ctry>";
+						callaza_t_sField = callaza_t_htBPBankInfo["countrycode"].ToString();
+						callaza_t_oXMLtext += "<Ctry>" + callaza_t_sField + "</Ctry>";
 
 						callaza_t_oXMLtext += "</PstlAdr>";
 
@@ -541,23 +541,23 @@ namespace CALLAZA.BANKA
 
 
 						callaza_t_oXMLtext += "<Cdtr>";
-						callaza_t_s0 = base.CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(callaza_t_row1["CardName"].ToString()).PadRight(callaza_t_pozlenka_all, ' ').Substring(0, callaza_t_pozlenka_all).Trim(), "", false);
-						callaza_t_oXMLtext += "<Nm>" + callaza_t_s0 + "</Nm>";
+						callaza_t_sField = base.CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(callaza_t_row1["CardName"].ToString()).PadRight(callaza_t_pozlenka_all, ' ').Substring(0, callaza_t_pozlenka_all).Trim(), "", false);
+						callaza_t_oXMLtext += "<Nm>" + callaza_t_sField + "</Nm>";
 
 						callaza_t_oXMLtext += "<PstlAdr>";
-						callaza_t_s0 = callaza_t_htBPInfo["countrycode"].ToString();
-						callaza_t_oXMLtext += "<Ctry>" + callaza_t_s0 + "</Ctry>";
+						callaza_t_sField = callaza_t_htBPInfo["countrycode"].ToString();
+						callaza_t_oXMLtext += "<Ctry>" + callaza_t_sField + "</Ctry>";
 
-						callaza_t_s0 = base.CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(callaza_t_htBPInfo["street"].ToString()), "", false);
-							if (callaza_t_s0 != "")
+						callaza_t_sField = base.CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(callaza_t_htBPInfo["street"].ToString()), "", false);
+							if (callaza_t_sField != "")
 							{
-							callaza_t_oXMLtext += "<AdrLine>" + callaza_t_s0 + "</AdrLine>";
+							callaza_t_oXMLtext += "<AdrLine>" + callaza_t_sField + "</AdrLine>";
 							}
 
-					callaza_t_s0 = base.CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(callaza_t_htBPInfo["city"].ToString()), "", false);
-					if (callaza_t_s0 != "")
+					callaza_t_sField = base.CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(callaza_t_htBPInfo["city"].ToString()), "", false);
+					if (callaza_t_sField != "")
 					{
-						callaza_t_oXMLtext += "<AdrLine>" + callaza_t_s0 + "</AdrLine>";
+						callaza_t_oXMLtext += "<AdrLine>" + callaza_t_sField + "</AdrLine>";
 					}
 
 					callaza_t_oXMLtext += "</PstlAdr>";
@@ -569,8 +569,8 @@ namespace CALLAZA.BANKA
 					callaza_t_oXMLtext += "<Id>";
 					callaza_t_oXMLtext += "<Othr>";
 
-					callaza_t_s0 = callaza_t_row1["Account"].ToString();
-					callaza_t_oXMLtext += "<Id>" + callaza_t_s0 + "</Id>";
+					callaza_t_sField = callaza_t_row1["Account"].ToString();
+					callaza_t_oXMLtext += "<Id>" + callaza_t_sField + "</Id>";
 
 					callaza_t_oXMLtext += "</Othr>";
 					callaza_t_oXMLtext += "</Id>";
@@ -599,40 +599,40 @@ namespace CALLAZA.BANKA
 						{
 							if (callaza_aL_Zlozeny[callaza_t_k].ToString() != "")
 							{
-								callaza_t_s0 = base.CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(callaza_aL_Zlozeny[callaza_t_k].ToString()), "", false);
-								callaza_t_oXMLtext += "<Ustrd>" + callaza_t_s0 + "</Ustrd>";
+								callaza_t_sField = base.CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(callaza_aL_Zlozeny[callaza_t_k].ToString()), "", false);
+								callaza_t_oXMLtext += "<Ustrd>" + callaza_t_sField + "</Ustrd>";
 							}
 						}
 					}
 					else
 					{
-					callaza_t_s0 = base.CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(callaza_t_row1["Pozn"].ToString()), "", false);					
-					if (callaza_t_s0 != "")
+					callaza_t_sField = base.CALLAZA_m_PrekodujRetazec(CALLAZA_m_OcistiRetazecPreXML(callaza_t_row1["Pozn"].ToString()), "", false);					
+					if (callaza_t_sField != "")
 					{
-						callaza_t_oXMLtext += "<Ustrd>" + callaza_t_s0 + "</Ustrd>";
+						callaza_t_oXMLtext += "<Ustrd>" + callaza_t_sField + "</Ustrd>";
 					}
 
 					if (callaza_t_row1["Avizo"].ToString() != "")
 									{
-										callaza_t_s0 = "/EMCV/" + callaza_t_row1["Avizo"].ToString().PadLeft(10, '0').Substring(0, 10);
+										callaza_t_sField = "/EMCV/" + callaza_t_row1["Avizo"].ToString().PadLeft(10, '0').Substring(0, 10);
 									}
 									else
 									{
-										callaza_t_s0 = "/EMCV/" + callaza_t_row1["VarSym"].ToString().PadLeft(10, '0').Substring(0, 10);
+										callaza_t_sField = "/EMCV/" + callaza_t_row1["VarSym"].ToString().PadLeft(10, '0').Substring(0, 10);
 									}
 
-					callaza_t_oXMLtext += "<Ustrd>" + callaza_t_s0 + "</Ustrd>";
+					callaza_t_oXMLtext += "<Ustrd>" + callaza_t_sField + "</Ustrd>";
 
 										if (callaza_t_row1["SpecSym"].ToString().Trim() != "")
 										{
-											callaza_t_s0 = "/EMCS/" + callaza_t_row1["SpecSym"].ToString().PadLeft(10, '0').Substring(0, 10);
+											callaza_t_sField = "/EMCS/" + callaza_t_row1["SpecSym"].ToString().PadLeft(10, '0').Substring(0, 10);
 										}
 										else
 										{
-											callaza_t_s0 = "/EMCS/";
+											callaza_t_sField = "/EMCS/";
 										}
 
-					callaza_t_oXMLtext += "<Ustrd>" + callaza_t_s0 + "</Ustrd>";
+					callaza_t_oXMLtext += "<Ustrd>" + callaza_t_sField + "</Ustrd>";
 					}
 					callaza_t_oXMLtext += "</RmtInf>";
 
@@ -651,12 +651,12 @@ namespace CALLAZA.BANKA
 
 					callaza_t_oXMLtext += "<PmtTpInf>";
 
-					callaza_t_s0 = "CITI555";
+					callaza_t_sField = "CITI555";
 
-					callaza_t_oXMLtext += "<LclInstrm><Prtry>" + callaza_t_s0 + "</Prtry></LclInstrm>";
+					callaza_t_oXMLtext += "<LclInstrm><Prtry>" + callaza_t_sField + "</Prtry></LclInstrm>";
 					callaza_t_oXMLtext += "</PmtTpInf>";
-					callaza_t_s0 = CALLAZA_m_DateToSep(callaza_t_s, "-");
-					callaza_t_oXMLtext += "<ReqdExctnDt>" + callaza_t_s0 + "</ReqdExctnDt>";
+					callaza_t_sField = CALLAZA_m_DateToSep(callaza_t_s, "-");
+					callaza_t_oXMLtext += "<ReqdExctnDt>" + callaza_t_sField + "</ReqdExctnDt>";
 
 					callaza_t_oXMLtext += "<Dbtr>";
 					callaza_t_oXMLtext += "<Nm>" + callaza_t_CompanyName + "</Nm>";
@@ -679,8 +679,8 @@ namespace CALLAZA.BANKA
 
 					callaza_t_oXMLtext += "<DbtrAcct>";
 					callaza_t_oXMLtext += "<Id>";					
-					callaza_t_s0 = callaza_t_htMyInfo["iban"].ToString().Replace(" ", "");
-					callaza_t_oXMLtext += "<IBAN>" + callaza_t_s0 + "</IBAN>";
+					callaza_t_sField = callaza_t_htMyInfo["iban"].ToString().Replace(" ", "");
+					callaza_t_oXMLtext += "<IBAN>" + callaza_t_sField + "</IBAN>";
 
 					callaza_t_oXMLtext += "</Id>";
 					callaza_t_oXMLtext += "<Ccy>" + callaza_t_Ccy + "</Ccy>";
@@ -688,8 +688,8 @@ namespace CALLAZA.BANKA
 
 					callaza_t_oXMLtext += "<DbtrAgt>";
 					callaza_t_oXMLtext += "<FinInstnId>";
-					callaza_t_s0 = callaza_t_htMyInfo["swift"].ToString();
-					callaza_t_oXMLtext += "<BIC>" + callaza_t_s0 + "</BIC>";
+					callaza_t_sField = callaza_t_htMyInfo["swift"].ToString();
+					callaza_t_oXMLtext += "<BIC>" + callaza_t_sField + "</BIC>";
 					callaza_t_oXMLtext += "</FinInstnId>";
 					callaza_t_oXMLtext += "</DbtrAgt>";					
 					callaza_t_oXMLtext += "<ChrgBr>" + callaza_t_ChrgBr + "</ChrgBr>";
@@ -701,12 +701,12 @@ namespace CALLAZA.BANKA
 
 				callaza_t_b2.InnerXml = callaza_t_sPmtInf;
 
-				callaza_t_s0 = "<CstmrCdtTrfInitn>";
-				callaza_t_s0 += callaza_t_b1.InnerXml;
-				callaza_t_s0 += callaza_t_b2.InnerXml;
-				callaza_t_s0 += "</CstmrCdtTrfInitn>";
+				callaza_t_sField = "<CstmrCdtTrfInitn>";
+				callaza_t_sField += callaza_t_b1.InnerXml;
+				callaza_t_sField += callaza_t_b2.InnerXml;
+				callaza_t_sField += "</CstmrCdtTrfInitn>";
 				
-				callaza_t_a.InnerXml = callaza_t_s0;
+				callaza_t_a.InnerXml = callaza_t_sField;
 
 
 				root.InnerXml = callaza_t_a.InnerXml;
@@ -730,7 +730,7 @@ namespace CALLAZA.BANKA
 					try
 					{
 						callaza_t_oStreamWriter.Close();
-						callaza_a_sOutputFile = callaza_t_s0 = callaza_a_sPathOut + callaza_a_sFileName + callaza_a_sExt; System.IO.File.Delete(callaza_t_s0);
+						callaza_a_sOutputFile = callaza_t_sField = callaza_a_sPathOut + callaza_a_sFileName + callaza_a_sExt; System.IO.File.Delete(callaza_t_sField);
 					}
 					catch { }
 				}
