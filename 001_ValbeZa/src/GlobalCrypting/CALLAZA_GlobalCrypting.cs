@@ -286,13 +286,10 @@ namespace CALLAZA.Base.GlobalCrypting
                         // 현재 position 을 0으로 이동
                         callaza_l_msOut.Position = 0;
 
-                        // 스트림 읽어들임
-                        StreamReader callaza_l_srOut = new StreamReader(callaza_l_msOut);
                         // Base64 로 인코딩하여 반환한다
                         callaza_l_OutputData = Convert.ToBase64String(callaza_l_msOut.GetBuffer(), 0, (int)callaza_l_msOut.Length);
 
 
-                        callaza_l_srOut.Close();
                         callaza_l_swOut.Close();
                         callaza_l_msOut.Close();
                         callaza_l_csOut.Close();
