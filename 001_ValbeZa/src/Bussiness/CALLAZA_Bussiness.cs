@@ -108,6 +108,32 @@ namespace CALLAZA.Base.Bussiness
 
 
         /// <summary>
+        /// The month names in the language of the SAP client (Czech, English, else Slovak)
+        /// </summary>
+        private string[] CALLAZA_m_GetMonthNames()
+        {
+            string neutralName;
+            switch (CALLAZA_p_AddOn.CALLAZA_p_SboApplication.Language)
+            {
+                case SAPbouiCOM.BoLanguages.ln_Czech_Cz:
+                    neutralName = "cs-CZ";
+                    break;
+                case SAPbouiCOM.BoLanguages.ln_English:
+                case SAPbouiCOM.BoLanguages.ln_English_Sg:
+                case SAPbouiCOM.BoLanguages.ln_English_Gb:
+                case SAPbouiCOM.BoLanguages.ln_English_Cy:
+                    neutralName = "en-US";
+                    break;
+                case SAPbouiCOM.BoLanguages.ln_Spanish_Pa:
+                case SAPbouiCOM.BoLanguages.ln_Slovak_Sk:
+                default:
+                    neutralName = "sk-SK";
+                    break;
+            }
+            return new CultureInfo(neutralName, false).DateTimeFormat.MonthNames;
+        }
+
+        /// <summary>
         /// Funkcia pre konverziu SAP dátumu (formát dd.MM.yyyy) na SQL formát (yyyyMMdd)
         /// </summary>
         /// <param name="callaza_a_sDate">SAP dátum na konverziu</param>
@@ -203,30 +229,8 @@ namespace CALLAZA.Base.Bussiness
 
 
                             #region "getLocTimeFormat"
-                            SAPbouiCOM.BoLanguages appropriateLanguage = CALLAZA_p_AddOn.CALLAZA_p_SboApplication.Language;
-                            string neutralName;
-                            switch (appropriateLanguage)
-                            {
-                                case SAPbouiCOM.BoLanguages.ln_Czech_Cz:
-                                    neutralName = "cs-CZ";
-                                    break;
-                                case SAPbouiCOM.BoLanguages.ln_English:
-                                case SAPbouiCOM.BoLanguages.ln_English_Sg:
-                                case SAPbouiCOM.BoLanguages.ln_English_Gb:
-                                case SAPbouiCOM.BoLanguages.ln_English_Cy:
-                                    neutralName = "en-US";
-                                    break;
-                                case SAPbouiCOM.BoLanguages.ln_Spanish_Pa:
-                                case SAPbouiCOM.BoLanguages.ln_Slovak_Sk:
-                                default:
-                                    neutralName = "sk-SK";
-                                    break;
-                            }
-
-                            CultureInfo ciTemp = new CultureInfo(neutralName, false);
-                            string[] monthName = ciTemp.DateTimeFormat.MonthNames;
+                            string[] monthName = CALLAZA_m_GetMonthNames();
                             int indx = Array.IndexOf(monthName, dateParts[1]) + 1;
-                            ciTemp = null;
 
                             if (indx < 1)
                             {
@@ -341,24 +345,8 @@ namespace CALLAZA.Base.Bussiness
                         case "dt_DDMonthYYYY":
                         case "5":
                             //dd-mon-yyyy
-                            string neutralName;
-                            switch (CALLAZA_p_AddOn.CALLAZA_p_SboApplication.Language)
-                            {
-                                case SAPbouiCOM.BoLanguages.ln_Czech_Cz:
-                                    neutralName = "cs-CZ";
-                                    break;
-                                case SAPbouiCOM.BoLanguages.ln_English:
-                                case SAPbouiCOM.BoLanguages.ln_English_Sg:
-                                case SAPbouiCOM.BoLanguages.ln_English_Gb:
-                                case SAPbouiCOM.BoLanguages.ln_English_Cy:
-                                    neutralName = "en-US";
-                                    break;
-                                default:
-                                    neutralName = "sk-SK";
-                                    break;
-                            }
                             day = day;
-                            month = new CultureInfo(neutralName, false).DateTimeFormat.MonthNames[int.Parse(month) - 1];
+                            month = CALLAZA_m_GetMonthNames()[int.Parse(month) - 1];
                             year = year;
                             break;
 
