@@ -203,8 +203,8 @@ namespace CALLAZA.BANKA
                             this.callaza_i_sKODCiselnik2 = this.CALLAZA_p_Matrixes[pVal.ItemUID].CALLAZA_m_GetCellValue("Col3", pVal.Row);
                             this.callaza_i_sKODCiselnik3 = this.CALLAZA_p_Matrixes[pVal.ItemUID].CALLAZA_m_GetCellValue("Col5", pVal.Row);
                             this.callaza_i_sKODCiselnik4 = "";
+                            this.callaza_i_sPriznakCALLAZA = this.CALLAZA_p_Matrixes[pVal.ItemUID].CALLAZA_m_GetCellValue("Col8", pVal.Row);
                         }
-                        this.callaza_i_sPriznakCALLAZA = this.CALLAZA_p_Matrixes[pVal.ItemUID].CALLAZA_m_GetCellValue("Col8", pVal.Row);
                     }
                 }
             }

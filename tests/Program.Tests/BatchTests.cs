@@ -155,6 +155,7 @@ namespace Program.Tests
             Assert.Equal("K01 1100 G KM via Tatra banka", start.Row("SELECT U_WELRILIO_FC, U_WELRILIO_BC, U_WELRILIO_CT, U_WELRILIO_FD FROM [@WELRILIO_BPYM] WHERE Code='" + code + "'"));
 
             UserActions.Click("CALLAZA_MPYM", row, "Col0");
+            UserActions.Click("CALLAZA_MPYM", row == 1 ? 2 : 1, "Col3");     // a cell of a code-list format: the selected row stays the one deleted
             UserActions.Answer(1);
             UserActions.Click("5");
             Assert.Null(start.Scalar("SELECT Code FROM [@WELRILIO_BPYM] WHERE Code='" + code + "'"));
