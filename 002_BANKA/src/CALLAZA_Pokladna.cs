@@ -1738,10 +1738,10 @@ namespace CALLAZA.BANKA
                     switch (callaza_a_ZaokruhlitAko)
                     {
                         case ZaokruhlitAko.Hore:
-                            callaza_loc_dcorr = 0.0049m;
+                            callaza_loc_dcorr = 0.049m;
                             break;
                         case ZaokruhlitAko.Dole:
-                            callaza_loc_dcorr = -0.0049m;
+                            callaza_loc_dcorr = -0.049m;
                             break;
                         case ZaokruhlitAko.Normal:
                             break;
@@ -1756,10 +1756,10 @@ namespace CALLAZA.BANKA
                     switch (callaza_a_ZaokruhlitAko)
                     {
                         case ZaokruhlitAko.Hore:
-                            callaza_loc_dcorr = 0.0249m;
+                            callaza_loc_dcorr = 0.249m;
                             break;
                         case ZaokruhlitAko.Dole:
-                            callaza_loc_dcorr = -0.0249m;
+                            callaza_loc_dcorr = -0.249m;
                             break;
                         case ZaokruhlitAko.Normal:
                             break;
@@ -1788,10 +1788,10 @@ namespace CALLAZA.BANKA
                     switch (callaza_a_ZaokruhlitAko)
                     {
                         case ZaokruhlitAko.Hore:
-                            callaza_loc_dcorr = 0.049m;
+                            callaza_loc_dcorr = 0.49m;
                             break;
                         case ZaokruhlitAko.Dole:
-                            callaza_loc_dcorr = -0.049m;
+                            callaza_loc_dcorr = -0.49m;
                             break;
                         case ZaokruhlitAko.Normal:
                             break;

@@ -154,14 +154,14 @@ namespace Program.Tests
             UserActions.Click("58");
             UserActions.Set("74", "EUR");
             UserActions.Click("71", 1, "8");
-            UserActions.Cell("71", "5", 1, "100.3");
+            UserActions.Cell("71", "5", 1, "100.1");
 
             UserActions.Click("btZaokr");
             Assert.Equal("100.5", Value("77"));
             UserActions.Click("1");
 
             Assert.Equal("100.5", start.Scalar("SELECT CashSum FROM OVPM"));
-            Assert.Equal(new[] { "518000 100.3 Postage", "548000 0.2 Rounding" }, Enumerable.Range(0, 2).Select(i => start.Row("SELECT AcctCode, SumApplied, Descrip FROM VPM4 ORDER BY LineId LIMIT 1 OFFSET " + i)).ToArray());
+            Assert.Equal(new[] { "518000 100.1 Postage", "548000 0.4 Rounding" }, Enumerable.Range(0, 2).Select(i => start.Row("SELECT AcctCode, SumApplied, Descrip FROM VPM4 ORDER BY LineId LIMIT 1 OFFSET " + i)).ToArray());
         }
 
         [Fact]
