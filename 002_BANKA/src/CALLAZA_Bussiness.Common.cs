@@ -63,11 +63,13 @@ namespace CALLAZA.BANKA
         #region Rights
 
         /// <summary>
-        /// Rights of the current user to work with a DI object (only a superuser has them all)
+        /// Rights of the current user to work with a DI object (a superuser has them all, another user full authorization of the object)
         /// </summary>
         public bool CALLAZA_m_ObjectPermission(string callaza_a_sObject, bool callaza_a_bMessage)
         {
-            bool callaza_l_bPermitted = CALLAZA_m_GetFirstValueFromRecord("SELECT \"SUPERUSER\" FROM \"OUSR\" WHERE \"USERID\"=" + CALLAZA_p_SboCompany.UserSignature.ToString()) == "Y";
+            bool callaza_l_bPermitted = CALLAZA_m_GetFirstValueFromRecord("SELECT \"SUPERUSER\" FROM \"OUSR\" WHERE \"USERID\"=" + CALLAZA_p_SboCompany.UserSignature.ToString()) == "Y"
+                || CALLAZA_m_ParseInt(CALLAZA_m_GetFirstValueFromRecord("SELECT COUNT(*) FROM \"USR3\" WHERE \"UserLink\"=" + CALLAZA_p_SboCompany.UserSignature.ToString()
+                    + " AND \"PermId\"='" + CALLAZA_m_EscapeSqlValue(callaza_a_sObject) + "' AND \"Permission\"='F'")) > 0;
             if (!callaza_l_bPermitted && callaza_a_bMessage)
             {
                 callaza_i_sErrMsg = CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_ObjectPermission_01");

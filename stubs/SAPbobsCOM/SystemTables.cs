@@ -52,6 +52,7 @@ namespace SAPbobsCOM
             "ODIM(DimCode int PRIMARY KEY, DimName nvarchar(30), DimDesc nvarchar(30), DimActive nvarchar(1) DEFAULT 'N')",
             "OUSR(USERID int PRIMARY KEY, USER_CODE nvarchar(25), U_NAME nvarchar(155), SUPERUSER nvarchar(1), E_Mail nvarchar(100), PortNum nvarchar(50), " +
                 "Department int, Branch int, Locked nvarchar(1) DEFAULT 'N', Language int)",
+            "USR3(UserLink int, PermId nvarchar(20), Permission nvarchar(1), PRIMARY KEY (UserLink, PermId))",
             "OHEM(empID int PRIMARY KEY, firstName nvarchar(50), middleName nvarchar(50), lastName nvarchar(50), userId int, jobTitle nvarchar(20), " +
                 "email nvarchar(100), officeTel nvarchar(20), mobile nvarchar(50), dept int, branch int, Active nvarchar(1) DEFAULT 'Y')",
             "OCRN(CurrCode nvarchar(3) PRIMARY KEY, CurrName nvarchar(20), ChkName nvarchar(20), Chk100Name nvarchar(20), DocCurrCod nvarchar(3), " +

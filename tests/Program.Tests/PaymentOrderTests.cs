@@ -351,6 +351,14 @@ namespace Program.Tests
             Assert.Equal("N", Cell("CALLAZA_FDPLN", "CALLAZA_MFakt", "Col12", Array.IndexOf(Documents(), "FA-5004|1") + 1));
             Assert.Empty(Directory.GetFiles(Out("K01O")));
             Assert.Equal("0", start.Scalar("SELECT COUNT(*) FROM [@WELRILIO_BABO1]"));
+
+            // a user who is no superuser works with the G/L account only with full authorization of the chart of accounts
+            start.Exec("UPDATE OUSR SET SUPERUSER='N' WHERE USERID=1");
+            log = UserActions.Log.Count;
+            UserActions.Click("CALLAZA_NGLAc");
+            start.Exec("INSERT INTO USR3 (UserLink, PermId, Permission) VALUES (1, 'oChartOfAccounts', 'F')");
+            UserActions.Click("CALLAZA_NGLAc");
+            Assert.Equal(new[] { "[msgbox] You are not permitted to work with oChartOfAccounts." }, UserActions.Log.Skip(log).Where(l => l.StartsWith("[msgbox]")));
         }
 
         public void Dispose()
