@@ -19,9 +19,9 @@ namespace CALLAZA.Base.VatService
     [DataContract(Namespace = callaza_VatNs.Types)]
     public enum matchCode
     {
-        [XmlEnum("1")] [EnumMember(Value = "1")] Item1,
-        [XmlEnum("2")] [EnumMember(Value = "2")] Item2,
-        [XmlEnum("3")] [EnumMember(Value = "3")] Item3
+        [XmlEnum("1")] [EnumMember(Value = "1")] Item1 = 1,
+        [XmlEnum("2")] [EnumMember(Value = "2")] Item2 = 2,
+        [XmlEnum("3")] [EnumMember(Value = "3")] Item3 = 3
     }
 
     [ServiceContract(Namespace = "urn:ec.europa.eu:taxud:vies:services:checkVat")]
